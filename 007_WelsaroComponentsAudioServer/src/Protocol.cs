@@ -1,0 +1,11 @@
+namespace Welsaro.Components.AudioServer
+{
+	/// <summary>
+	/// Transfer protocol for audio server calls.
+	/// </summary>
+	public enum Protocol
+	{
+		HTTP,
+		FTP
+	}
+}

@@ -1,0 +1,7 @@
+namespace Welsaro.Components.ConnectionAssistant.Presenter
+{
+    public interface IConnectionAssistPresenter
+    {
+        bool ShowAudioServerSetup();
+    }
+}

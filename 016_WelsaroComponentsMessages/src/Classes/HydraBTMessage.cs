@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Welsaro.Components.Messages.Enums;
+
+namespace Welsaro.Components.Messages.Classes
+{
+    /// <summary>
+    /// Bluetooth event message: event type, integer value, then any number of extra text fields.
+    /// </summary>
+    public class HydraBTMessage : Message
+    {
+        public HydraBTMessage(MessageHeader messageHeader, BluetoothEventArgs bluetoothEventArgs, params string[] message) :
+            base(messageHeader, MessageTypes.HYDRA_BLUETOOTH_EVENT)
+        {
+            Header = messageHeader;
+            BluetoothEventArgs = bluetoothEventArgs;
+            Message = message;
+        }
+
+        /// <summary>
+        /// Parsing drops empty entries, so an empty extra field vanishes and later fields shift
+        /// down. At least type and value must be present, or indexing throws.
+        /// </summary>
+        public HydraBTMessage(MessageHeader messageHeader, string message) :
+            base(messageHeader, MessageTypes.HYDRA_BLUETOOTH_EVENT)
+        {
+            string[] myArgs = message.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+            var type =(BluetoothEventTypes) Enum.Parse(typeof(BluetoothEventTypes), myArgs[0]);
+            var value = int.Parse(myArgs[1]);
+            BluetoothEventArgs = new BluetoothEventArgs(type, value);
+            var numberOfMessages = myArgs.Length - 2;
+            Message = new string[numberOfMessages];
+            Array.Copy(myArgs,2,Message,0,numberOfMessages);
+        }
+
+
+        public BluetoothEventArgs BluetoothEventArgs { get; set; }
+
+        public string[] Message { get; private set; }
+
+        public override string GetString(bool includeHeader)
+        {
+            System.Text.StringBuilder bldr = new System.Text.StringBuilder();
+            bldr.Append(base.GetString(includeHeader));
+            // The value is formatted with the current culture, while parsing uses int.Parse with
+            // the current culture.
+            bldr.AppendFormat(",{0},{1}", BluetoothEventArgs.Type.ToString(), BluetoothEventArgs.Value);
+            // Extra fields take precedence. BluetoothEventArgs.Message is written only when there
+            // are none.
+            if (Message != null && Message.Length > 0)
+            {
+                foreach (string m in Message)
+                {
+                    bldr.AppendFormat(",{0}", m);
+                }
+            }
+            else if (!string.IsNullOrEmpty(BluetoothEventArgs.Message))
+            {
+                bldr.AppendFormat(",{0}", BluetoothEventArgs.Message);
+            }
+                return bldr.ToString();
+        }
+
+        public override System.Collections.Generic.List<object> GetObjectList(bool includeHeader)
+        {
+            var list = base.GetObjectList(includeHeader);
+            list.Add(BluetoothEventArgs.Type);
+            list.Add(BluetoothEventArgs.Value);
+            if (Message != null && Message.Length > 0)
+            {
+                foreach(string m in Message)
+                    list.Add(m);
+            }
+            else if (!string.IsNullOrEmpty(BluetoothEventArgs.Message))
+            {
+                list.Add(BluetoothEventArgs.Message);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Header, event args and array are shared with the copy, not duplicated.
+        /// </summary>
+        public override IMessage Clone()
+        {
+            return new HydraBTMessage(Header, BluetoothEventArgs,  Message);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Welsaro.Components.Messages
+{
+    /// <summary>
+    /// Values are explicit so stored numbers keep meaning.
+    /// </summary>
+    public enum DelayMeasurementMethod
+    {
+        SLIDING_WINDOW=0, 
+        LEADING_EDGE=1,
+        TRAILING_EDGE=2, 
+        FILTERED_SLIDING_WINDOW=3
+    }
+}

@@ -1,0 +1,67 @@
+namespace Welsaro.Components.Messages.Enums
+{
+    /// <summary>
+    /// Audio codec chosen for the Bluetooth link.
+    /// </summary>
+    public enum BluetoothCodec
+    {
+        CVSD, mSBC
+    }
+
+    /// <summary>
+    /// Parsed by name with Enum.Parse from the first field of Bluetooth messages, so names must
+    /// match the sender's text exactly, including case. Renaming a member makes incoming events
+    /// fail to parse.
+    /// </summary>
+    public enum BluetoothEventTypes
+    {
+        InitializationComplete,
+        Closed,
+        Failure,
+        Warning,
+        Connected,
+        ConnectionFailed,
+        Disconnected,
+        InquiryComplete,
+        InquiryFailed,
+        InquiryResult,
+        Paired,
+        CodecSelected,
+        AudioConnected,
+        AudioDisconnected,
+        AudioConnectFailed,
+        HfpConnectionEstablished,
+        HfpConnectFailed,
+        HfpStatusIndicators,
+        HfpCmeError,
+        HfpIncomingCall,
+        HfpCallingNumber,
+        HfpCallWaiting,
+        HfpSubscriberNumber,
+        HfpNetworkOperator,
+        HfpUnparsed,
+        RssiNotification,
+        LinkQualityNotification,
+        RemoteNameNotification,
+        ConnectRequest,
+        StartConnectToPair,
+        HfpResponse,
+        PairAddressSet,
+        Unpaired,
+        ScanModeSet,
+        RfTestStatus,
+        HciEventTrace,
+        HciCommandTrace
+
+
+    }
+
+    /// <summary>
+    /// Line state events reported by the landline.
+    /// </summary>
+    public enum LandLineStatusEventType
+    {
+        Ringing, NotRinging, Hangup
+    }
+
+}

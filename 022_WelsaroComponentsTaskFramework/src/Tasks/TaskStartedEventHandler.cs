@@ -1,0 +1,7 @@
+namespace Welsaro.Components.TaskFramework.Tasks
+{
+    /// <summary>
+    /// Follows the usual sender plus event-args shape.
+    /// </summary>
+    public delegate void TaskStartedEventHandler(object sender, TaskStartedEventArgs eventArgs);
+}

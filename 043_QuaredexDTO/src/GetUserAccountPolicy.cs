@@ -1,0 +1,8 @@
+namespace Quaredex.DTO
+{
+  //nothing...it only has an empty constructor
+  public class GetUserAccountPolicy
+  {
+
+  }
+}
