@@ -71,13 +71,13 @@ namespace Welsaro.Components.KML
                             placemark.StyleUrl = "#red-pushpin";
                             break;
                         case KMLColor.Black:
-                            placemark.StyleUrl = "black-pushpin";
+                            placemark.StyleUrl = "#black-pushpin";
                             break;
                         case KMLColor.Gray:
-                            placemark.StyleUrl = "gray-pushpin";
+                            placemark.StyleUrl = "#gray-pushpin";
                             break;
                         case KMLColor.Orange:
-                            placemark.StyleUrl = "orange-pushpin";
+                            placemark.StyleUrl = "#orange-pushpin";
                             break;
                     }
                 }

@@ -94,6 +94,7 @@ namespace Welsaro.Components.KML
             AddStyleToDoc(doc, "aqua", "http://maps.google.com/mapfiles/kml/shapes/shaded_dot.png", 0.5f, Color.Aqua);
             AddStyleToDoc(doc, "black", "http://maps.google.com/mapfiles/kml/shapes/shaded_dot.png", 0.5f, Color.Black);
             AddStyleToDoc(doc, "gray", "http://maps.google.com/mapfiles/kml/shapes/shaded_dot.png", 0.5f, Color.Gray);
+            AddStyleToDoc(doc, "orange", "http://maps.google.com/mapfiles/kml/shapes/shaded_dot.png", 0.5f, Color.Orange);
         }
     }
 }
