@@ -177,7 +177,7 @@ namespace Welsaro.DirectoryServer
                     defaultSpecFile = true;
                 }
 
-                string testURIString = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\" + string.Format("{0}.xml", configFileName);
+                string testURIString = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), string.Format("{0}.xml", configFileName));
                 Uri testURI = new Uri(testURIString);
                 string fileName = testURI.LocalPath;
 
@@ -434,14 +434,14 @@ namespace Welsaro.DirectoryServer
         {
             // The setting is a base name and ".xml" is added here; the call server file setting
             // below must include its own extension.
-            string testURIString = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase) + "\\" + Properties.Settings.Default.directoryServerFile + ".xml";
+            string testURIString = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), Properties.Settings.Default.directoryServerFile + ".xml");
             Uri testURI = new Uri(testURIString);
             return testURI.LocalPath;
         }
 
         private string GetCallServerInfoFile()
         {
-            string testURIString = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase) + "\\" + Properties.Settings.Default.CallServerInfoFile;
+            string testURIString = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), Properties.Settings.Default.CallServerInfoFile);
             Uri testURI = new Uri(testURIString);
             return testURI.LocalPath;
         }
