@@ -8,6 +8,7 @@ namespace Miroria.QXDM
     using System.Threading;
     using System.Threading.Tasks;
     using Miroria.Extensions;
+    using JetBrains.Annotations;
 
     /// <summary>
     /// A QxdmApplication.

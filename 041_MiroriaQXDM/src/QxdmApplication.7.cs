@@ -1,4 +1,3 @@
-using SpreadsheetGear;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Miroria.Common.Charts.Histogram;
 using Welsaro.Components.MVVM;
 using Welsaro.Components.Tasks.Delay.Model;
 using Welsaro.Components.Messages;
