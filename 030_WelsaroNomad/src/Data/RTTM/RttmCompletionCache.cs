@@ -8,7 +8,6 @@ using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Nomad.Logging;
 using Welsaro.Nomad.Data.LoggingSessions.Completion;
-using Welsaro.Components.MVVM.Extensions;
 using Welsaro.Nomad.Data.StaticData;
 
 namespace Welsaro.Nomad.Data.RTTM
