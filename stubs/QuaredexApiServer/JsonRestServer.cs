@@ -101,7 +101,15 @@ namespace Stubs
             lock (Data)
             {
                 Requests.Add(request);
-                result = Handle(request, ref status);
+                try
+                {
+                    result = Handle(request, ref status);
+                }
+                catch (Exception ex)
+                {
+                    status = 500;
+                    result = ex.Message;
+                }
             }
             if (result == null && status == 200)
             {
