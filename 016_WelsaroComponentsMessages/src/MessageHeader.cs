@@ -56,6 +56,19 @@ namespace Welsaro.Components.Messages
             TaskID = CurrentTaskId == 0 && taskID != 0 ? CurrentTaskId : taskID;
         }
 
+        /// <summary>
+        /// Without a GPS fix; TaskID is CurrentTaskId, as with the parameterless constructor.
+        /// </summary>
+        public MessageHeader(uint channelIndex, DateTime dateTime)
+            : this(channelIndex, dateTime, false, 0, 0)
+        {
+        }
+
+        public MessageHeader(uint channelIndex, DateTime dateTime, bool isGPSValid, double lat, double lon)
+            : this(channelIndex, dateTime, isGPSValid, lat, lon, CurrentTaskId)
+        {
+        }
+
         public static string GetHeaders()
         {
             var sb = new StringBuilder();
