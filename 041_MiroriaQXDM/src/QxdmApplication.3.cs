@@ -184,7 +184,7 @@ namespace Miroria.QXDM
                                             }
 
                                             // Get the type of QXDM
-                                            Type _qxdmType = Type.GetTypeFromProgID("QXDM.Application");
+                                            Type _qxdmType = ApplicationType ?? Type.GetTypeFromProgID("QXDM.Application");
                         
                                             // This is checked again after the ProgID lookup, so no
                                             // instance is created once cancellation has disposed

@@ -10,6 +10,19 @@ namespace Miroria.QXDM
     public partial class QxdmApplication
     {
         /// <summary>
+        /// The automation type to create instead of the registered "QXDM.Application" (null uses
+        /// the ProgID).
+        /// </summary>
+        public static Type ApplicationType { get; set; }
+
+        /// <summary>Gets or sets the qxdm_pcap_export tool that StartIsfMerge runs.</summary>
+        public string PcapExportPath
+        {
+            get { return _pcapExportPath; }
+            set { _pcapExportPath = value; }
+        }
+
+        /// <summary>
         /// Returns an observable which saves the items QXDM has collected to an item store (.isf) file.
         /// </summary>
         /// <param name="path">The .isf file to write.</param>
