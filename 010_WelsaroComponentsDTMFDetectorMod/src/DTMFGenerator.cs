@@ -34,7 +34,7 @@ namespace Welsaro.Components.DTMFDetector.Model
             WaveFileWriter writer = new WaveFileWriter();
             // Output is fixed at 8000 Hz, 16-bit to match the --samplerate 8000 passed to the
             // tool.
-            writer.Create(DirectoryHelper.GetTonesWAVFileSpec(directory, logicalChannelIndex), WaveSampleRate.SPS_8000, 16);
+            writer.Create(DirectoryHelper.GetTonesWAVFileSpec(directory, logicalChannelIndex), WaveSampleRate.Rate8K, 16);
             short[] samples = null;
             using (BinaryReader reader = new BinaryReader(File.Open(DirectoryHelper.GetTonesPCMFileSpec(directory, logicalChannelIndex), FileMode.Open)))
             {
