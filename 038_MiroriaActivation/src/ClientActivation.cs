@@ -4,6 +4,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using System;
+using com.veldelix.Activation;
 using com.veldelix.activation.exceptions;
 
 namespace Miroria.Activation
@@ -15,7 +16,8 @@ namespace Miroria.Activation
 
         private static readonly Regex PrefixMatcher = new Regex(string.Format("({0}|{1})", Regex.Escape(DevPrefix), Regex.Escape(QaPrefix)), RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
-        private static readonly Dictionary<string, Uri> PrefixServerMap = new Dictionary<string, Uri>
+        // Activation server by customer-code prefix; a setting or test may point an entry at another server.
+        public static readonly Dictionary<string, Uri> PrefixServerMap = new Dictionary<string, Uri>
                                                                               {
                                                                                   {
                                                                                       string.Empty,
