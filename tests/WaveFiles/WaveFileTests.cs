@@ -135,6 +135,7 @@ namespace Welsaro.Tests.WaveFiles
         [Fact]
         public void DTMFGeneratorStreamsEachToneFollowedByAnEqualSilence()
         {
+            // The generator extracts its table file into the current directory.
             string previous = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             try
@@ -148,10 +149,11 @@ namespace Welsaro.Tests.WaveFiles
                     streamed.AddRange(block);
                 }
 
-                // The table is extracted beside the test as dtmf8.bin: 16 tones of 768 samples.
-                byte[] bytes = File.ReadAllBytes("dtmf8.bin");
+                // The embedded table holds 16 tones of 768 samples.
+                var bytes = new MemoryStream();
+                typeof(DTMFGenerator).Assembly.GetManifestResourceStream("Welsaro.Components.WaveData.Resources.dtmf8.bin").CopyTo(bytes);
                 var table = new short[bytes.Length / 2];
-                Buffer.BlockCopy(bytes, 0, table, 0, bytes.Length);
+                Buffer.BlockCopy(bytes.ToArray(), 0, table, 0, (int)bytes.Length);
                 var expected = new List<short>();
                 foreach (int slot in new[] { 1, 2, 3 })
                 {
