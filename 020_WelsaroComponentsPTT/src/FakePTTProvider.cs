@@ -1,6 +1,5 @@
 using log4net;
 using Welsaro.Components.Messages.PTT;
-using Welsaro.Components.Messages.PTT.Events;
 using System;
 
 namespace Welsaro.Components.PTT
@@ -49,23 +48,23 @@ namespace Welsaro.Components.PTT
       public override bool StartSession()
       {
          base.StartSession();
-         // BPOptionsInd is what marks a device's session as started, so it stands in for the
+         // SESSION_STARTED is what marks a device's session as started, so it stands in for the
          // provider's session confirmation.
-         OnPTTEventRx(0, PTTEvent.BPOptionsInd, string.Empty, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.SESSION_STARTED, string.Empty, DateTime.UtcNow);
          return true;
       }
 
       internal override bool EndCall()
       {
          base.EndCall();
-         OnPTTEventRx(0, PTTEvent.ConnectAbort, string.Empty, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.CALL_ENDED, string.Empty, DateTime.UtcNow);
          return true;
       }
 
       public override bool EndSession()
       {
          base.EndSession();
-         OnPTTEventRx(0, PTTEvent.SessionEnd, string.Empty, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.SESSION_ENDED, string.Empty, DateTime.UtcNow);
          return true;
       }
 
@@ -81,7 +80,7 @@ namespace Welsaro.Components.PTT
          base.SetSendSelectTarget(targetType);
          // Events carry the active device's address because devices discard any event whose
          // address differs from their own.
-         OnPTTEventRx(0, PTTEvent.TargetSelect, ActiveDevice.Address, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.TARGET_SELECTED, ActiveDevice.Address, DateTime.UtcNow);
          return true;
       }
 
@@ -89,10 +88,10 @@ namespace Welsaro.Components.PTT
       {
          CheckActiveDevice();
          base.SendPTTDown();
-         OnPTTEventRx(0, PTTEvent.PttDown, ActiveDevice.Address, DateTime.UtcNow);
-         // PttDown is followed by CallConnectedAndTxReq so the device enters a call and a talk
+         OnPTTEventRx(0, PTTEvent.PTT_DOWN, ActiveDevice.Address, DateTime.UtcNow);
+         // PTT_DOWN is followed by TALK_PERMITTED so the device enters a call and a talk
          // burst.
-         OnPTTEventRx(0, PTTEvent.CallConnectedAndTxReq, ActiveDevice.Address, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.TALK_PERMITTED, ActiveDevice.Address, DateTime.UtcNow);
          return true;
       }
 
@@ -100,10 +99,10 @@ namespace Welsaro.Components.PTT
       {
          CheckActiveDevice();
          base.SendPTTUp();
-         OnPTTEventRx(0, PTTEvent.PttUp, ActiveDevice.Address, DateTime.UtcNow);
-         // VoiceStop ends the talk burst that PttDown started, but IsInCall stays set until
-         // ConnectAbort.
-         OnPTTEventRx(0, PTTEvent.VoiceStop, ActiveDevice.Address, DateTime.UtcNow);
+         OnPTTEventRx(0, PTTEvent.PTT_UP, ActiveDevice.Address, DateTime.UtcNow);
+         // TALK_BURST_ENDED ends the talk burst that PTT_DOWN started, but IsInCall stays set until
+         // CALL_ENDED.
+         OnPTTEventRx(0, PTTEvent.TALK_BURST_ENDED, ActiveDevice.Address, DateTime.UtcNow);
          return true;
       }
    }

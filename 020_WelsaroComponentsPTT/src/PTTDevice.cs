@@ -1,5 +1,4 @@
 using Welsaro.Components.Messages.PTT;
-using Welsaro.Components.Messages.PTT.Events;
 using Miroria.Components.Shared;
 using System;
 using System.Collections.Generic;
@@ -84,7 +83,7 @@ namespace Welsaro.Components.PTT
             return false;
          bool result = _provider.SendPTTDown();
          // The down state follows the request's result here, without waiting for the provider's
-         // PttDown event.
+         // PTT_DOWN event.
          IsPTTDown = result;
          return result;
       }
@@ -103,11 +102,11 @@ namespace Welsaro.Components.PTT
 
       public bool SetTarget(BT_TARGET_TYPE targetType)
       {
-         // While in a call no target is sent; a local TargetSelect event is raised so listeners
+         // While in a call no target is sent; a local TARGET_SELECTED event is raised so listeners
          // still see one.
          if (IsInCall)
          {
-            OnPTTEvent(0, PTTEvent.TargetSelect, SharedCompnentInfo.Instance.NomadDateTimeUtc);
+            OnPTTEvent(0, PTTEvent.TARGET_SELECTED, SharedCompnentInfo.Instance.NomadDateTimeUtc);
             return true;
          }
          if (!SetAsActiveDevice())
@@ -177,42 +176,42 @@ namespace Welsaro.Components.PTT
 
          switch(e.EventType)
          {
-            case PTTEvent.ConnectAbort:
+            case PTTEvent.CALL_ENDED:
                IsPTTDown = false;
                IsInCall = false;
                IsInTalkBurst = false;
                break;
 
-            case PTTEvent.PttDown:
+            case PTTEvent.PTT_DOWN:
                IsPTTDown = true;
                break;
 
-            case PTTEvent.PttUp:
+            case PTTEvent.PTT_UP:
                IsPTTDown = false;
                break;
 
-            case PTTEvent.VoiceStop:
+            case PTTEvent.TALK_BURST_ENDED:
                IsInTalkBurst = false;
                break;
 
-            case PTTEvent.CallConnectedAndTxReq:
+            case PTTEvent.TALK_PERMITTED:
                IsInCall = true;
                IsInTalkBurst = true;
                break;
 
-            case PTTEvent.AutoRespConnect:
+            case PTTEvent.TARGET_FIRST_PKT_RCVD:
                IsInCall = true;
                IsInTalkBurst = true;
                break;
 
-            // IsInCall is not cleared here; only ConnectAbort or RemoveFromSession clear it.
-            case PTTEvent.SessionEnd:
+            // IsInCall is not cleared here; only CALL_ENDED or RemoveFromSession clear it.
+            case PTTEvent.SESSION_ENDED:
                IsSessionStarted = false;
                IsPTTDown = false;
                IsInTalkBurst = false;
                break;
 
-            case PTTEvent.BPOptionsInd:
+            case PTTEvent.SESSION_STARTED:
                IsSessionStarted = true;
                break;
          }

@@ -1,6 +1,5 @@
 using System;
 using Welsaro.Components.Messages.PTT;
-using Welsaro.Components.Messages.PTT.Events;
 
 namespace Welsaro.Components.PTT
 {
