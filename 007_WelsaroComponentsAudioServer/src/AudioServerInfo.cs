@@ -15,6 +15,9 @@ namespace Welsaro.Components.AudioServer
 
         public AudioServerInfo() { }
 
+        public AudioServerInfo(string username, string password, string url)
+            : this(username, password, url, null, null) { }
+
         public AudioServerInfo(string username, string password, string url, string alias, string displayName)
         {
             Username = username;

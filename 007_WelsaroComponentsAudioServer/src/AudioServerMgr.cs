@@ -15,7 +15,9 @@ namespace Welsaro.Components.AudioServer
         private readonly List<AudioServerUser> userList;
         private Protocol protocol;
 
-        
+        public AudioServerMgr(string aHost, Protocol aProtocol)
+            : this(aHost, aProtocol, 21, false, string.Empty) { }
+
         public AudioServerMgr(string aHost, Protocol aProtocol, int aFtpPort, bool aFtpPasvFlag, string friendlyName)
         {
             host = aHost;

@@ -48,8 +48,8 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
             try
             {
-                _audioServerMgr = new AudioServerMgr(this._audioServerInfo.URL, AudioServer.Protocol.FTP);                    
-                _audioServerUser = _audioServerMgr.AddUser(this._audioServerInfo.Username, _audioServerInfo.Password, AudioServer.Protocol.FTP);
+                _audioServerMgr = new AudioServerMgr(this._audioServerInfo.URL, AudioServer.Protocol.HTTP);                    
+                _audioServerUser = _audioServerMgr.AddUser(this._audioServerInfo.Username, _audioServerInfo.Password, AudioServer.Protocol.HTTP);
             }
             catch (Exception ex)
             {

@@ -52,8 +52,8 @@ namespace Welsaro.Nomad.UplinkScoring.Model
             StartTimeUTC = DateTime.Today.Subtract(new TimeSpan(24, 0, 0));
             EndTimeUTC = DateTime.Today;
 
-            _asMgr = new AudioServerMgr(config.AudioServerInfo.URL, Protocol.FTP, 0, false, string.Empty);
-            _user = _asMgr.AddUser(config.AudioServerInfo.Username, config.AudioServerInfo.Password, Protocol.FTP);
+            _asMgr = new AudioServerMgr(config.AudioServerInfo.URL, Protocol.HTTP, 0, false, string.Empty);
+            _user = _asMgr.AddUser(config.AudioServerInfo.Username, config.AudioServerInfo.Password, Protocol.HTTP);
 
             this.channelCount = channelCount;
             
