@@ -16,7 +16,7 @@ namespace Welsaro.Components.AudioServer.Classes_Internal
       {
          // Base magnitude for each of the 8 mu-law exponent segments; a decoded sample is this
          // base plus the mantissa shifted by exponent + 3.
-         short[] pntBase = { 0, 0x84, 0x18C, 0x39C, 0x7C4, 0xF84, 0x1F7C, 0x3EFC };
+         short[] pntBase = { 0, 0x84, 0x18C, 0x39C, 0x7BC, 0xFFC, 0x207C, 0x417C };
          short sign, exponent, mantissa, sample;
 
          const int exponentOffset = 21;

@@ -11,13 +11,13 @@ using System.Threading.Tasks;
 
 namespace Stubs
 {
-    public class AudioServer
+    public class HttpAudioServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string root;
         private readonly string authorization;
 
-        public AudioServer(string rootFolder, string username, string password)
+        public HttpAudioServer(string rootFolder, string username, string password)
         {
             root = rootFolder;
             authorization = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
@@ -140,7 +140,7 @@ namespace Stubs
         /// </summary>
         public static void Main(string[] args)
         {
-            var server = new AudioServer(args[0], args[1], args[2]);
+            var server = new HttpAudioServer(args[0], args[1], args[2]);
             server.Start(args.Length > 3 ? int.Parse(args[3]) : 0);
             Console.WriteLine("Serving " + args[0] + " at " + server.BaseUri + "; Enter stops.");
             Console.ReadLine();
