@@ -220,7 +220,7 @@ namespace Welsaro.Components.GPS
         /// </summary>
         public virtual bool IsGPSValid()
         {
-            return Fix != GPSFix.NoPositionComputed &&
+            return Fix != GPSFix.NoFix_0 &&
                    Fix != GPSFix.NoFix_1 &&
                    Fix != GPSFix.NoFix_6;
         }

@@ -912,7 +912,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         longitude = _gpsProvider.Longitude;
                     }
                 }
-                else if (_gpsProvider.Fix == GPSFix.PPPGPS || _gpsProvider.Fix == GPSFix.RTKFIXED || _gpsProvider.Fix == GPSFix.SPS || _gpsProvider.Fix == GPSFix.RTKFLOAT)
+                else if (_gpsProvider.Fix == GPSFix.HighQuality || _gpsProvider.Fix == GPSFix.ThreeDDiff || _gpsProvider.Fix == GPSFix.ThreeD || _gpsProvider.Fix == GPSFix.TwoD || _gpsProvider.Fix == GPSFix.TwoDDiff)
                 {
                     isGPSValid = true;
                     latitude = _gpsProvider.Latitude;
