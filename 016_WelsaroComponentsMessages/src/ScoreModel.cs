@@ -10,6 +10,7 @@ namespace Welsaro.Components.Messages
         [Description("PESQ")]
         P862,
         [Description("POLQA")]
-        P863
+        P863,
+        Opinet23
     }
 }

@@ -67,7 +67,7 @@ namespace Welsaro.Components.Scoring
 
         /// <summary>
         /// Analyzer failures never propagate from here. They produce an Error result with a
-        /// corrected score of 0, reported as NoReferenceFile.
+        /// corrected score of 0, reported as Error.
         /// </summary>
         public static ScoreResult ScoreP862(ScoreConfig config)
         {
@@ -91,20 +91,20 @@ namespace Welsaro.Components.Scoring
                 LogTo.Error("ScoreP862", ex);
             }
 
-            // Error becomes NoReferenceFile, Shifted and Uncorrelated become TransferError, and
-            // Silent becomes SilenceDetected. Every other classification stays Normal.
+            // Error stays Error, Shifted and Uncorrelated become Shifted, and
+            // Silent becomes Silence. Every other classification stays Normal.
             AudioClassification classification = AudioClassification.Normal;
             switch (result.MosClassification)
             {
                 case P862MOSClassification.Error:
-                    classification = AudioClassification.NoReferenceFile; 
+                    classification = AudioClassification.Error; 
                     break;
                 case P862MOSClassification.Shifted:
                 case P862MOSClassification.Uncorrelated:
-                    classification = AudioClassification.TransferError;
+                    classification = AudioClassification.Shifted;
                     break;
                 case P862MOSClassification.Silent:
-                    classification = AudioClassification.SilenceDetected;
+                    classification = AudioClassification.Silence;
                     break;
             }
 
@@ -363,11 +363,11 @@ namespace Welsaro.Components.Scoring
             else
             {
                 // update only the classification if error.
-                P863DetailResult.Classification = AudioClassification.NoReferenceFile;
+                P863DetailResult.Classification = AudioClassification.Error;
             }
 
             // This runs after correction and on the error path alike. An error score of 0 never
-            // contains "1.007", so NoReferenceFile survives.
+            // contains "1.007", so Error survives.
             AudioClassification classification = ChangeScoreClassification(P863DetailResult.Score,P863DetailResult.Classification);
             P863DetailResult.Classification = classification;
 
@@ -504,7 +504,7 @@ namespace Welsaro.Components.Scoring
             else
             {
                 // update only the classification if error.
-                P863DetailResult.Classification = AudioClassification.NoReferenceFile;
+                P863DetailResult.Classification = AudioClassification.Error;
             }
 
             // This reclassification applies after correction, as in the other overload.
@@ -615,7 +615,7 @@ namespace Welsaro.Components.Scoring
             // qualify. Under a comma decimal separator the text reads "1,007" and never matches.
             if (mosscore.ToString().Contains("1.007"))
             {
-                return AudioClassification.BadReferenceFile;
+                return AudioClassification.Error;
             }
             return classification;
         }
@@ -731,7 +731,7 @@ namespace Welsaro.Components.Scoring
             else
             {
                 // update only the classification if error.
-                P863DetailResult.Classification = AudioClassification.NoReferenceFile;
+                P863DetailResult.Classification = AudioClassification.Error;
             }
 
             // Create a summary result

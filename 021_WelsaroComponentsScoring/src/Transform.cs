@@ -4,6 +4,7 @@ namespace Welsaro.Components.Scoring
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using NAudio.Wave;
 
     public class Transform
     {
@@ -27,7 +28,7 @@ namespace Welsaro.Components.Scoring
             using (var newFileReader = new MediaFoundationResampler(wave, sampleRate))
             {
                 var ms = new MemoryStream();
-                WaveFileWriter.CreateWaveFile(ms, newFileReader);
+                WaveFileWriter.WriteWavFileToStream(ms, newFileReader);
 
                 // A fresh stream starts at position 0 and stays open for the returned reader,
                 // which the caller must dispose.
@@ -62,7 +63,7 @@ namespace Welsaro.Components.Scoring
             volume.Volume = linearVolume;
 
             var ms = new MemoryStream();            
-            WaveFileWriter.CreateWaveFile(ms, volume);
+            WaveFileWriter.WriteWavFileToStream(ms, volume);
 
             var st = new MemoryStream(ms.ToArray());
             var reader = new WaveFileReader(st);
@@ -84,7 +85,7 @@ namespace Welsaro.Components.Scoring
 
                 //Volume to Memory
                 var ms = new MemoryStream();
-                WaveFileWriter.CreateWaveFile(ms, volume);
+                WaveFileWriter.WriteWavFileToStream(ms, volume);
 
                 var st = new MemoryStream(ms.ToArray());
                 var reader = new WaveFileReader(st);
@@ -109,7 +110,7 @@ namespace Welsaro.Components.Scoring
 
                 //Volume to Memory
                 var ms = new MemoryStream();
-                WaveFileWriter.CreateWaveFile(ms, volume);
+                WaveFileWriter.WriteWavFileToStream(ms, volume);
 
                 var st = new MemoryStream(ms.ToArray());
                 var reader = new WaveFileReader(st);
@@ -133,7 +134,7 @@ namespace Welsaro.Components.Scoring
 
                 //Volume to Memory
                 var ms = new MemoryStream();
-                WaveFileWriter.CreateWaveFile(ms, volume);
+                WaveFileWriter.WriteWavFileToStream(ms, volume);
 
                 var st = new MemoryStream(ms.ToArray());
                 var reader = new WaveFileReader(st);

@@ -4,6 +4,7 @@ namespace Welsaro.Components.Scoring
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using NAudio.Wave;
 
     public static class Utilities
     {

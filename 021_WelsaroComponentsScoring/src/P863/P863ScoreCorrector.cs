@@ -29,7 +29,7 @@ namespace Welsaro.Components.Scoring.P863
         {
             var mos = result.MOSLQO;
 
-            AudioClassification classification = AudioClassification.Default;
+            AudioClassification classification = AudioClassification.Normal;
             // The delay is the larger magnitude of the max and min delays, converted from ms to
             // seconds. For example, 120 ms and -350 ms give 0.35 s.
             var delay = GetDelay(result.MaxDelayMS);
@@ -45,18 +45,18 @@ namespace Welsaro.Components.Scoring.P863
             else if (checkCorrelation && result.DegActiveSpeechRatio >= CORRELATION_THRESHOLD)
             {
                 LogTo.WarnFormat("P863 Correlation Threshold Exceeded: {0:F2}, {1:F2}", result.DegActiveSpeechRatio, CORRELATION_THRESHOLD);
-                classification = AudioClassification.Uncorrelated;
+                classification = AudioClassification.Shifted;
                 mos = CORRECTED_MOS_VALUE;
             }
             else if (checkDelay && delay > delayThresholdSeconds)
             {
                 LogTo.WarnFormat("P863 Delay Threshold Exceeded: {0:F2} s, {1:F2} s", delay, delayThresholdSeconds);
-                classification = AudioClassification.Uncorrelated;
+                classification = AudioClassification.Shifted;
                 mos = CORRECTED_MOS_VALUE;
             }
             else
             {
-                classification = AudioClassification.Default;
+                classification = AudioClassification.Normal;
                 mos = result.MOSLQO;
             }
 

@@ -68,17 +68,17 @@ namespace Welsaro.Nomad.UplinkScoring.Model
             switch (_config.SampleRate)
             {
                 case AudioSampleRate.Sample8000Hz:
-                    _sampleRate = ScoringSampleRate.Sample8kHz;
+                    _sampleRate = ScoringSampleRate.Narrowband;
                     break;
                 case AudioSampleRate.Sample16000Hz:
-                    _sampleRate = ScoringSampleRate.Sample16kHz;
+                    _sampleRate = ScoringSampleRate.Wideband;
                     break;
                 // 48 kHz recordings are scored at 16 kHz; any unlisted rate falls back to 8 kHz.
                 case AudioSampleRate.Sample48000Hz:
-                    _sampleRate = ScoringSampleRate.Sample16kHz;
+                    _sampleRate = ScoringSampleRate.Wideband;
                     break;
                 default:
-                    _sampleRate = ScoringSampleRate.Sample8kHz;
+                    _sampleRate = ScoringSampleRate.Narrowband;
                     break;
             }
 
@@ -120,16 +120,16 @@ namespace Welsaro.Nomad.UplinkScoring.Model
                 switch (descriptor.SampleRate)
                 {
                     case AudioSampleRate.Sample8000Hz:
-                        _sampleRate = ScoringSampleRate.Sample8kHz;
+                        _sampleRate = ScoringSampleRate.Narrowband;
                         break;
                     case AudioSampleRate.Sample16000Hz:
-                        _sampleRate = ScoringSampleRate.Sample16kHz;
+                        _sampleRate = ScoringSampleRate.Wideband;
                         break;
                     case AudioSampleRate.Sample48000Hz:
-                        _sampleRate = ScoringSampleRate.Sample16kHz;
+                        _sampleRate = ScoringSampleRate.Wideband;
                         break;
                     default:
-                        _sampleRate = ScoringSampleRate.Sample8kHz;
+                        _sampleRate = ScoringSampleRate.Narrowband;
                         break;
                 }
             }
@@ -326,7 +326,7 @@ namespace Welsaro.Nomad.UplinkScoring.Model
                             OnMessage(string.Format("Scoring file: {0}", path));
                             // Reference level auto-adjust is always on at 8 kHz; at 16 kHz it
                             // depends on the SWB POLQA level alignment setting.
-                            var autoAdjustRefFile = _sampleRate == ScoringSampleRate.Sample8kHz || General.Default.IsSWBPolqaLevelAlignmentEnabled;
+                            var autoAdjustRefFile = _sampleRate == ScoringSampleRate.Narrowband || General.Default.IsSWBPolqaLevelAlignmentEnabled;
 
                             LogTo.DebugFormat("SampleRate: {0}, SWB Polqa Level Alignment Enabled: {1}, AutoAdjustReferenceFile: {2}", _sampleRate, General.Default.IsSWBPolqaLevelAlignmentEnabled, autoAdjustRefFile);
 

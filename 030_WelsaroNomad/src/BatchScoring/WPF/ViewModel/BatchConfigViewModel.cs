@@ -258,11 +258,11 @@ namespace Welsaro.Nomad.BatchScoring.WPF.ViewModel
 		private void CreateSampleRateOptions()
 		{
 			SampleRateOptions = new ObservableCollection<OptionViewModel<ScoringSampleRate>>();
-			SampleRateOptions.Add(new OptionViewModel<ScoringSampleRate>("Narrowband", ScoringSampleRate.NB_8kHz));
+			SampleRateOptions.Add(new OptionViewModel<ScoringSampleRate>("Narrowband", ScoringSampleRate.Narrowband));
 			// Wideband is listed only when P863 is allowed. The index 1 choice below relies on
 			// this.
 			if(Config.AllowP863)
-				SampleRateOptions.Add(new OptionViewModel<ScoringSampleRate>("Wideband", ScoringSampleRate.WB_16kHz));
+				SampleRateOptions.Add(new OptionViewModel<ScoringSampleRate>("Wideband", ScoringSampleRate.Wideband));
 			foreach(OptionViewModel<ScoringSampleRate> rate in SampleRateOptions)
 			{
 				rate.PropertyChanged += rate_PropertyChanged;
