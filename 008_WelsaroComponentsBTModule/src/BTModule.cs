@@ -785,7 +785,7 @@ namespace Welsaro.Components.BTModule
         /// <summary>
         /// The caller chooses the index, which lets it differ from PhysicalIndex.
         /// </summary>
-        protected void OnBTMessageToDevice(uint physicalIndex, Message message)
+        protected void OnBTMessageToDevice(uint physicalIndex, Welsaro.Components.Messages.Message message)
         {
             if (MessageToDevice != null)
             {
@@ -796,7 +796,7 @@ namespace Welsaro.Components.BTModule
         /// <summary>
         /// Messages toward the app are always tagged with PhysicalIndex.
         /// </summary>
-        public void SendMessageToApp(Message message)
+        public void SendMessageToApp(Welsaro.Components.Messages.Message message)
         {
             if (MessageFromDevice != null)
             {
@@ -818,19 +818,19 @@ namespace Welsaro.Components.BTModule
         }
 
         /// <summary>
-        /// True for any state in a call process, including SERVICE_LOST and CALL_ENDED. This set
+        /// True for any state in a call process: set up, active, waiting or on hold. This set
         /// must stay the same as IsPhoneInAnyActiveCallProcess.
         /// </summary>
         public bool NeedsHungUp()
         {
-            return BTDeviceState == BluetoothDeviceState.CONNECTED
-                || BTDeviceState == BluetoothDeviceState.INCOMING
-                || BTDeviceState == BluetoothDeviceState.OUTGOING
-                || BTDeviceState == BluetoothDeviceState.ONHOLD
-                || BTDeviceState == BluetoothDeviceState.ACTIVE
-                || BTDeviceState == BluetoothDeviceState.RETURN_ONLINE
-                || BTDeviceState == BluetoothDeviceState.SERVICE_LOST
-                || BTDeviceState == BluetoothDeviceState.CALL_ENDED;
+            return BTDeviceState == BluetoothDeviceState.ACTIVE_CALL_NO_SCO
+                || BTDeviceState == BluetoothDeviceState.INCOMING_CALL_ESTABLISH
+                || BTDeviceState == BluetoothDeviceState.OUTGOING_CALL_ESTABLISH
+                || BTDeviceState == BluetoothDeviceState.THREE_WAY_CALL_ON_HOLD
+                || BTDeviceState == BluetoothDeviceState.ACTIVE_CALL_SCO
+                || BTDeviceState == BluetoothDeviceState.THREE_WAY_CALL_WAITING
+                || BTDeviceState == BluetoothDeviceState.THREE_WAY_MULTI_CALL
+                || BTDeviceState == BluetoothDeviceState.INCOMING_CALL_ON_HOLD;
         }
     }
 
@@ -841,14 +841,14 @@ namespace Welsaro.Components.BTModule
         /// </summary>
         public static bool IsPhoneInAnyActiveCallProcess(this IBluetoothModule iBluetoothModule)
         {
-            return iBluetoothModule.BTDeviceState == BluetoothDeviceState.CONNECTED
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.INCOMING
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.OUTGOING
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.ONHOLD
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.ACTIVE
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.RETURN_ONLINE
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.SERVICE_LOST
-                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.CALL_ENDED;
+            return iBluetoothModule.BTDeviceState == BluetoothDeviceState.ACTIVE_CALL_NO_SCO
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.INCOMING_CALL_ESTABLISH
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.OUTGOING_CALL_ESTABLISH
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.THREE_WAY_CALL_ON_HOLD
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.ACTIVE_CALL_SCO
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.THREE_WAY_CALL_WAITING
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.THREE_WAY_MULTI_CALL
+                    || iBluetoothModule.BTDeviceState == BluetoothDeviceState.INCOMING_CALL_ON_HOLD;
 
         }
     }

@@ -360,7 +360,7 @@ namespace Welsaro.Components.BTModule
             _log.Debug("OnDeviceError");
             if (FatalDeviceError != null) FatalDeviceError(this, EventArgs.Empty);
         }
-        protected void OnBTMessageToDevice(uint physicalIndex, Message message)
+        protected void OnBTMessageToDevice(uint physicalIndex, Welsaro.Components.Messages.Message message)
         {
             if (MessageToDevice != null) MessageToDevice(this, new MessageEventArgs(physicalIndex, message));
         }
@@ -368,7 +368,7 @@ namespace Welsaro.Components.BTModule
         /// Messages are tagged with PhysicalIndex, which is set from the channel index at
         /// construction.
         /// </summary>
-        public void SendMessageToApp(Message message)
+        public void SendMessageToApp(Welsaro.Components.Messages.Message message)
         {
             if (MessageFromDevice != null) MessageFromDevice(this, new MessageEventArgs(PhysicalIndex, message));
         }

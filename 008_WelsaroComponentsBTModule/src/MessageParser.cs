@@ -270,8 +270,8 @@ namespace Welsaro.Components.BTModule
                 var msg = new NetworkOperatorStatusMessage(GetMessageHeader(), ValueExtractor.ExtractValueBetweenBrackets(originalMessage));
                 if (msg != null)
                 {
-                    // Cops format support is recorded only from a NO_ERROR status.
-                    this._btModule.SupportsCopsFormat = msg.Status == HfpLibStatus.NO_ERROR;
+                    // Cops format support is recorded only from a SUCCESS status.
+                    this._btModule.SupportsCopsFormat = msg.Status == HfpLibStatus.SUCCESS;
                 }
 
                 OnBTMessageFromDevice(msg);

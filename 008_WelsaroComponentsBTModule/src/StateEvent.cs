@@ -61,13 +61,13 @@ namespace Welsaro.Components.BTModule
                         break;
                     case WelsaroBTState.CONNECTABLE:
                         _hfpState = HFPState.CONNECTABLE;
-                        BTState = BluetoothDeviceState.CONNECTABLE;
+                        BTState = BluetoothDeviceState.READY;
                         break;
-                    // Discoverable still maps to CONNECTABLE for the app; the difference survives
+                    // Discoverable still maps to READY for the app; the difference survives
                     // only in the HFP state used to set the pairing flag.
                     case WelsaroBTState.CONNECTABLE_DISCOVERABLE:
                         _hfpState = HFPState.CONNECTABLE_DISCOVERABLE;
-                        BTState = BluetoothDeviceState.CONNECTABLE;
+                        BTState = BluetoothDeviceState.READY;
                         break;
                     case WelsaroBTState.CONNECTED:
                         _hfpState = HFPState.CONNECTED;

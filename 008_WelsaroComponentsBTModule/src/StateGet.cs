@@ -29,7 +29,7 @@ namespace Welsaro.Components.BTModule
         /// </summary>
         public StateGet(params string[] args)
         {
-            _profile = args[1] == "HFP" ? Profile.HFP : Profile.DUNP;
+            _profile = args[1] == "HFP" ? Profile.HFP : Profile.SPP;
 
             // Non-HFP profiles leave the state at its default and the name null.
             if (_profile != Profile.HFP) return;

@@ -231,18 +231,18 @@ namespace Welsaro.Components.BTModule
             {
                 switch (BTDeviceState)
                 {
-                    case BluetoothDeviceState.Idle:
+                    case BluetoothDeviceState.INITIALIZING:
                         IsPowerOn = false;
-                        CCDeviceState = CallControlDeviceState.Idle;
+                        CCDeviceState = CallControlDeviceState.NOT_READY;
                         // Marks the link as dropped, so the next Connected state asks for operator
                         // info again and starts polling.
                         _hasBeenDisconnectedFromRemoteDevice = true;
                         StopPollingDevice();
                         CheckHFPStatus(null);
                         break;
-                    case BluetoothDeviceState.Ready:
+                    case BluetoothDeviceState.READY:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.Idle;
+                        CCDeviceState = CallControlDeviceState.NOT_READY;
                         InitializeRemoteDevice();
                         StopPollingDevice();
                         _hasBeenDisconnectedFromRemoteDevice = true;
@@ -251,16 +251,16 @@ namespace Welsaro.Components.BTModule
                         InitiateReconnect();
                         CheckHFPStatus(null);
                         break;
-                    case BluetoothDeviceState.Paired:
+                    case BluetoothDeviceState.CONNECTING:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.Idle;
+                        CCDeviceState = CallControlDeviceState.NOT_READY;
                         InitializeRemoteDevice();
                         StopPollingDevice();
                         _hasBeenDisconnectedFromRemoteDevice = true;
                         break;
-                    case BluetoothDeviceState.Connected:
+                    case BluetoothDeviceState.CONNECTED:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.Ready;
+                        CCDeviceState = CallControlDeviceState.READY;
                         // Operator, registration and remote info are fetched only on the first
                         // Connected after a drop, not on every return to Connected.
                         if (_hasBeenDisconnectedFromRemoteDevice)
@@ -279,41 +279,35 @@ namespace Welsaro.Components.BTModule
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         break;
-                    case BluetoothDeviceState.Dialing:
+                    case BluetoothDeviceState.OUTGOING_CALL_ESTABLISH:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.Dialing;
+                        CCDeviceState = CallControlDeviceState.DIALING;
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         break;
-                    case BluetoothDeviceState.OnIncoming:
+                    case BluetoothDeviceState.INCOMING_CALL_ESTABLISH:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.OnIncoming;
+                        CCDeviceState = CallControlDeviceState.RINGING;
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         OnRing();
                         break;
-                    case BluetoothDeviceState.Calling:
-                    case BluetoothDeviceState.OnCall:
+                    case BluetoothDeviceState.ACTIVE_CALL_SCO:
+                    case BluetoothDeviceState.ACTIVE_CALL_NO_SCO:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.Connected;
+                        CCDeviceState = CallControlDeviceState.ACTIVE_CALL;
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         break;
-                    case BluetoothDeviceState.OnHold:
+                    case BluetoothDeviceState.THREE_WAY_CALL_ON_HOLD:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.OnHold;
+                        CCDeviceState = CallControlDeviceState.THREE_WAY_CALL_ON_HOLD;
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         break;
-                    case BluetoothDeviceState.OnHangup:
+                    case BluetoothDeviceState.THREE_WAY_CALL_WAITING:
                         IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.OnHangup;
-                        _hasBeenDisconnectedFromRemoteDevice = false;
-                        _hasBeenConnected = true;
-                        break;
-                    case BluetoothDeviceState.OnCallWaiting:
-                        IsPowerOn = true;
-                        CCDeviceState = CallControlDeviceState.OnCallWaiting;
+                        CCDeviceState = CallControlDeviceState.THREE_WAY_CALL_WAITING;
                         _hasBeenDisconnectedFromRemoteDevice = false;
                         _hasBeenConnected = true;
                         break;
@@ -361,7 +355,7 @@ namespace Welsaro.Components.BTModule
             CheckHFPStatus(null);
             // This retries only while the state stays Ready; with 0 attempts no DO CONNECT LAST is
             // sent. Each attempt waits _reconnectWaitTime seconds, so 3 attempts of 5 s take 15 s.
-            while (attempts++ < _reconnectAttempts && BTDeviceState == BluetoothDeviceState.Ready)
+            while (attempts++ < _reconnectAttempts && BTDeviceState == BluetoothDeviceState.READY)
             {
                 _deviceMessageController.SendMessage("DO CONNECT LAST");
                 Thread.Sleep((int)_reconnectWaitTime * 1000);
@@ -369,7 +363,7 @@ namespace Welsaro.Components.BTModule
             _isReconnectSequenceRunning = false;
             // After the first failed round the module disconnects; a second failed round in a row
             // raises the fatal device error and clears the flag.
-            if (BTDeviceState == BluetoothDeviceState.Ready || BTDeviceState == BluetoothDeviceState.Paired)
+            if (BTDeviceState == BluetoothDeviceState.READY || BTDeviceState == BluetoothDeviceState.CONNECTING)
             {
                 if (!_hasTriedReconnect)
                 {
@@ -463,7 +457,7 @@ namespace Welsaro.Components.BTModule
             }
             // The redial is sent only when the call-control state is still Ready, so a call that
             // started while waiting is not redialed.
-            if (IsAutoRedialEnabled && CCDeviceState == CallControlDeviceState.Ready)
+            if (IsAutoRedialEnabled && CCDeviceState == CallControlDeviceState.READY)
             {
                 Redial();
             }
@@ -489,7 +483,7 @@ namespace Welsaro.Components.BTModule
             }
             // Any state other than an idle or connected one after the retries counts as a fatal
             // device error.
-            if (BTDeviceState != BluetoothDeviceState.Connected && BTDeviceState != BluetoothDeviceState.Ready && BTDeviceState != BluetoothDeviceState.Idle && BTDeviceState != BluetoothDeviceState.Paired) OnDeviceError();
+            if (BTDeviceState != BluetoothDeviceState.CONNECTED && BTDeviceState != BluetoothDeviceState.READY && BTDeviceState != BluetoothDeviceState.INITIALIZING && BTDeviceState != BluetoothDeviceState.CONNECTING) OnDeviceError();
             // The flag is cleared last, so a Hangup that arrives during the error handling is
             // ignored.
             _isHangupSequenceRunning = false;

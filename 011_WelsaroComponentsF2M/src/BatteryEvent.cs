@@ -17,11 +17,11 @@ namespace Welsaro.Components.F2M
 
         /// <summary>
         /// Needs at least three args or indexing throws. args[1] must be exactly "DEAD" to mean
-        /// Dead; any other value, including "dead", becomes Low.
+        /// DEAD; any other value, including "dead", becomes LOW.
         /// </summary>
         public BatteryEvent(params string[] args)
         {
-            _message = args[1] == "DEAD" ? BatteryMessage.Dead : BatteryMessage.Low;
+            _message = args[1] == "DEAD" ? BatteryMessage.DEAD : BatteryMessage.LOW;
             _comment = args[2];
         }
 

@@ -25,7 +25,7 @@ namespace Welsaro.Components.F2M
 
             // Resends the hangup every 2 s, up to 5 times, while a call is still active or being
             // set up. Other in-call states, such as hold or audio established, stop the loop.
-            while (attemptIndex++ < HANGUP_REQUEST_ATTEMPTS && (_btDeviceState == BluetoothDeviceState.VoiceCallEstablished || _btDeviceState == BluetoothDeviceState.Dialling || _btDeviceState == BluetoothDeviceState.Ringing))
+            while (attemptIndex++ < HANGUP_REQUEST_ATTEMPTS && (_btDeviceState == BluetoothDeviceState.ACTIVE_CALL_SCO || _btDeviceState == BluetoothDeviceState.OUTGOING_CALL_ESTABLISH || _btDeviceState == BluetoothDeviceState.INCOMING_CALL_ESTABLISH))
             {
                 _deviceMessageController.SendMessage("DO HANGUP");
                 Thread.Sleep(2000);
@@ -33,7 +33,7 @@ namespace Welsaro.Components.F2M
 
             // If a call is still active after all attempts, for example after about 12 s,
             // FatalDeviceError is raised.
-            if (_btDeviceState == BluetoothDeviceState.VoiceCallEstablished || _btDeviceState == BluetoothDeviceState.Dialling || _btDeviceState == BluetoothDeviceState.Ringing)
+            if (_btDeviceState == BluetoothDeviceState.ACTIVE_CALL_SCO || _btDeviceState == BluetoothDeviceState.OUTGOING_CALL_ESTABLISH || _btDeviceState == BluetoothDeviceState.INCOMING_CALL_ESTABLISH)
             {
                 OnDeviceError();
             }

@@ -688,13 +688,13 @@ namespace Welsaro.Components.F2M
         /// </summary>
         private void CheckCanDeviceDial()
         {
-            if (BTDeviceState != BluetoothDeviceState.Connected)
+            if (BTDeviceState != BluetoothDeviceState.CONNECTED)
             {
                 CanDial = false;
                 return;
             }
 
-            if (CCDeviceState != CallControlDeviceState.Idle)
+            if (CCDeviceState != CallControlDeviceState.READY)
             {
                 CanDial = false;
                 return;
@@ -711,48 +711,48 @@ namespace Welsaro.Components.F2M
             {
                 // Toggling power off then on raises IsPowerOnChanged twice, so listeners see a
                 // power cycle even though no command is sent to the module.
-                case BluetoothDeviceState.Error:
+                case BluetoothDeviceState.INITIALIZING:
                     IsPowerOn = false;
                     IsPowerOn = true;
-                    CCDeviceState = CallControlDeviceState.Disconnected;
+                    CCDeviceState = CallControlDeviceState.NOT_READY;
                     break;
                 // The service is available but the link is not up. If a connection existed before,
                 // this counts as a lost link and may start the reconnect sequence.
-                case BluetoothDeviceState.ServiceAvailable:
-                    CCDeviceState = CallControlDeviceState.Disconnected;
+                case BluetoothDeviceState.READY:
+                    CCDeviceState = CallControlDeviceState.NOT_READY;
                     InitializeRemoteDevice();
                     InitiateReconnect();
                     break;
 
-                case BluetoothDeviceState.Disconnected:
-                    CCDeviceState = CallControlDeviceState.Disconnected;
+                case BluetoothDeviceState.CONNECTING:
+                    CCDeviceState = CallControlDeviceState.NOT_READY;
                     InitializeRemoteDevice();
                     break;
 
-                case BluetoothDeviceState.Connected:
+                case BluetoothDeviceState.CONNECTED:
                     // Marks that a link existed, which arms the single reconnect attempt in
                     // InitiateReconnect.
-                    CCDeviceState = CallControlDeviceState.Idle;
+                    CCDeviceState = CallControlDeviceState.READY;
                     _hasBeenConnected = true;
                     break;
 
-                case BluetoothDeviceState.Dialling:
-                    CCDeviceState = CallControlDeviceState.Dialing;
+                case BluetoothDeviceState.OUTGOING_CALL_ESTABLISH:
+                    CCDeviceState = CallControlDeviceState.DIALING;
                     break;
-                case BluetoothDeviceState.Ringing:
-                    CCDeviceState = CallControlDeviceState.Ringing;
+                case BluetoothDeviceState.INCOMING_CALL_ESTABLISH:
+                    CCDeviceState = CallControlDeviceState.RINGING;
                     OnRing();
                     break;
 
-                case BluetoothDeviceState.VoiceCallEstablished:
-                case BluetoothDeviceState.VoiceCallEstablishedTa:
-                case BluetoothDeviceState.VoiceCallAudioEstablished:
-                case BluetoothDeviceState.ServiceConnected:
-                case BluetoothDeviceState.Hold:
+                case BluetoothDeviceState.ACTIVE_CALL_SCO:
+                case BluetoothDeviceState.ACTIVE_CALL_NO_SCO:
+                case BluetoothDeviceState.THREE_WAY_CALL_WAITING:
+                case BluetoothDeviceState.THREE_WAY_MULTI_CALL:
+                case BluetoothDeviceState.THREE_WAY_CALL_ON_HOLD:
                 // Unknown is deliberately treated as in a call, so CanDial stays false until a
                 // known state arrives.
-                case BluetoothDeviceState.Unknown:
-                    CCDeviceState = CallControlDeviceState.InCall;
+                default:
+                    CCDeviceState = CallControlDeviceState.ACTIVE_CALL;
                     break;
             }
         }
@@ -770,7 +770,7 @@ namespace Welsaro.Components.F2M
             _remoteDevice.SubscriberNumber = "N/A";
         }
 
-        private void OnBTMessageToDevice(uint physicalIndex, Message message)
+        private void OnBTMessageToDevice(uint physicalIndex, Welsaro.Components.Messages.Message message)
         {
             if (MessageToDevice != null)
             {
@@ -778,7 +778,7 @@ namespace Welsaro.Components.F2M
             }
         }
 
-        private void OnBTMessageFromDevice(uint physicalIndex, Message message)
+        private void OnBTMessageFromDevice(uint physicalIndex, Welsaro.Components.Messages.Message message)
         {
             if (MessageFromDevice != null)
             {
@@ -806,12 +806,12 @@ namespace Welsaro.Components.F2M
         {
             int attemptIndex = 0;
             // State is re-checked before each attempt, so the loop ends early once the link leaves
-            // ServiceAvailable. For example, 3 attempts with a 5 s wait take at most 2 + 15 s.
+            // READY. For example, 3 attempts with a 5 s wait take at most 2 + 15 s.
             Thread.Sleep(2000);
 
             // With zero attempts configured the loop never runs, and FatalDeviceError fires
             // straight away if the state has not changed.
-            while (attemptIndex++ < _reconnectAttempts &&  BTDeviceState == BluetoothDeviceState.ServiceAvailable)
+            while (attemptIndex++ < _reconnectAttempts &&  BTDeviceState == BluetoothDeviceState.READY)
             {
                 _deviceMessageController.SendMessage("DO CONNECT HFP");
                 // The seconds value is cast to int before multiplying, so very large values
@@ -820,7 +820,7 @@ namespace Welsaro.Components.F2M
             }
 
             _isReconnectSequenceRunning = false;
-            if (BTDeviceState == BluetoothDeviceState.ServiceAvailable)
+            if (BTDeviceState == BluetoothDeviceState.READY)
             {
                 OnDeviceError();
             }
@@ -986,7 +986,7 @@ namespace Welsaro.Components.F2M
 
             OnRing();
 
-            var controlEvent = new CallControlEventMessage(GetMessageHeader(), CallControlEventType.StartRinging);
+            var controlEvent = new CallControlEventMessage(GetMessageHeader(), CallControlEventType.RING_EVENT);
             OnBTMessageFromDevice(PhysicalIndex, controlEvent);
         }
 
@@ -997,9 +997,11 @@ namespace Welsaro.Components.F2M
 
             // Only HFP profile states drive BTDeviceState; states for other profiles are dropped
             // and not forwarded.
-            if (stateEvent.Profile != HfpMessageProfile.HFP) return;
+            if (stateEvent.Profile != Profile.HFP) return;
 
-            BTDeviceState = stateEvent.F2MState;
+            // The F2M state numbers 0 to 6 are those of BluetoothDeviceState; ACTIVE_CALL is
+            // ACTIVE_CALL_SCO.
+            BTDeviceState = (BluetoothDeviceState)stateEvent.F2MState;
 
             var btMessage = new BluetoothDeviceStateMessage(GetMessageHeader(), BTDeviceState);
             OnBTMessageFromDevice(PhysicalIndex, btMessage);
@@ -1044,9 +1046,9 @@ namespace Welsaro.Components.F2M
             StateGet stateGet = eventArgs.GetMessage as StateGet;
             if(stateGet == null){ return ;}
 
-            if (stateGet.Profile != HfpMessageProfile.HFP) return;
+            if (stateGet.Profile != Profile.HFP) return;
 
-            BTDeviceState = stateGet.F2MState;
+            BTDeviceState = (BluetoothDeviceState)stateGet.F2MState;
 
             var btMessage = new BluetoothDeviceStateMessage(GetMessageHeader(), BTDeviceState);
             OnBTMessageFromDevice(PhysicalIndex, btMessage);
@@ -1228,7 +1230,7 @@ namespace Welsaro.Components.F2M
                 _autoRedialTimer = null;
             }
 
-            if ((IsAutoRedialEnabled) && (CCDeviceState == CallControlDeviceState.Idle))
+            if ((IsAutoRedialEnabled) && (CCDeviceState == CallControlDeviceState.READY))
             {
                 SendMessage("DO CALL LAST");
             }
@@ -1238,8 +1240,8 @@ namespace Welsaro.Components.F2M
         {
             if (DialStatusMessageReceived != null)
             {
-                // This always reports HFP_SUCCESS, whatever the device sent.
-                DialStatusMessageReceived(this, new GenericEventArgs<HfpDialStatusMessage>(new HfpDialStatusMessage(GetMessageHeader(), HfpLibStatus.HFP_SUCCESS)));
+                // This always reports SUCCESS, whatever the device sent.
+                DialStatusMessageReceived(this, new GenericEventArgs<HfpDialStatusMessage>(new HfpDialStatusMessage(GetMessageHeader(), HfpLibStatus.SUCCESS)));
             }
         }
     }
