@@ -1,8 +1,9 @@
 using System;
 using System.Configuration;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Unity.Configuration;
 using System.Collections.Generic;
+using System.Linq;
 using log4net;
 
 namespace Welsaro.Components.TaskFramework
@@ -84,6 +85,14 @@ namespace Welsaro.Components.TaskFramework
         }
 
         /// <summary>
+        /// The registration without a name.
+        /// </summary>
+        public Object GetComponent<T>()
+        {
+            return this.GetComponent<T>(null);
+        }
+
+        /// <summary>
         /// Resolution errors are logged and swallowed, so callers receive null instead of an
         /// exception. The result is typed Object and must be cast by the caller.
         /// </summary>
@@ -108,6 +117,14 @@ namespace Welsaro.Components.TaskFramework
         public IEnumerable<T> GetComponentList<T>()
         {
             return this._container.ResolveAll<T>();
+        }
+
+        /// <summary>
+        /// Unity keeps one registration per type and name, so the list holds at most that one.
+        /// </summary>
+        public IEnumerable<T> GetComponentList<T>(String name)
+        {
+            return this._container.Registrations.Where(registration => registration.RegisteredType == typeof(T) && registration.Name == name).Select(registration => this._container.Resolve<T>(registration.Name)).ToList();
         }
     }
 }

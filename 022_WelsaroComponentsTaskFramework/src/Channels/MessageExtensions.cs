@@ -15,11 +15,11 @@ namespace Welsaro.Components.TaskFramework.Channels
                 return false;
             }
 
-            // A placeholder has a score of exactly 0 and NoClassification; a nonzero score or any
+            // A placeholder has a score of exactly 0 and classification NA; a nonzero score or any
             // classification makes it a real result.
             var containsResults =
                 mosMessage.Score != 0f ||
-                mosMessage.Classification != AudioClassification.NoClassification;
+                mosMessage.Classification != AudioClassification.NA;
 
             return !containsResults;
         }

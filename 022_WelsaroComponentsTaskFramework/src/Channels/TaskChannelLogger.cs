@@ -3,7 +3,6 @@ namespace Welsaro.Components.TaskFramework.Channels
     using Comparers;
     using Data;
     using Devices;
-    using Metrics;
     using Welsaro.Components.MVVM.Classes;
     using Welsaro.Components.Messages;
     using Welsaro.Components.TaskFramework.Tasks;
@@ -224,7 +223,7 @@ namespace Welsaro.Components.TaskFramework.Channels
             // For a landline call, any message that is not a MOS result is dropped without notice.
             if (message is MOSResultBaseMessage mosMessage)
             {
-                mosMessage.TransferDirection = AudioTransferDirection.Received;
+                mosMessage.TransferDirection = AudioTransferDirection.Downlink;
                 lock (_messageLock)
                 {
                     //Results can arrive with identical timestamps; a duplicate is shifted by one tick
@@ -256,7 +255,7 @@ namespace Welsaro.Components.TaskFramework.Channels
                         // This path skips tick shifting and placeholder clearing. A message whose
                         // tick is already taken makes Add throw, and the empty catch drops it and
                         // goes on to the next. Transfer direction is left as it is.
-                        if (mosMessage.MessageType == MessageTypes.MOSResult || mosMessage.MessageType == MessageTypes.MOSSummaryResult)
+                        if (mosMessage.MessageType == MessageTypes.AUDIO_CYCLE_DETAILED_RESULT || mosMessage.MessageType == MessageTypes.AUDIO_CYCLE_SUMMARY_RESULT)
                             SortedMessages.Add(mosMessage.Header.DateTime.Ticks, mosMessage);
                     }
                     catch (Exception)
@@ -674,7 +673,7 @@ namespace Welsaro.Components.TaskFramework.Channels
             // A merge is accepted when either side is named "Landline" or both names match. For
             // LLMTVQ, only the source's MOS results are taken, and they are marked Received. The
             // source list is copied with ToList, but its own lock is not taken.
-            var messageComparer = new MessageComparer();
+            var messageComparer = new Comparers.MessageComparer();
 
             lock (_messageLock)
             {

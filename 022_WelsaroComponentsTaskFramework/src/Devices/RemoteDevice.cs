@@ -35,7 +35,7 @@ namespace Welsaro.Components.TaskFramework.Devices
         /// </summary>
         public RemoteDevice()
         {
-            AccessTechnology = AccessTechnology.Unknown;
+            AccessTechnology = AccessTechnology.UNKNOWN;
             this.DeviceID = "N/A";
             Name = "N/A";
             SubscriberNumber = "N/A";
