@@ -9,7 +9,6 @@ using System.Threading;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using log4net;
-using Miroria.Windows;
 
 namespace Welsaro.Components.Updates.Model
 {

@@ -8,7 +8,7 @@ namespace Welsaro.Components.Updates.ViewModel
         #region Private
 
         private string _status;
-        protected UpdateManager UpdateMgr { get; private set; }
+        protected internal UpdateManager UpdateMgr { get; private set; }
 
         #endregion
 

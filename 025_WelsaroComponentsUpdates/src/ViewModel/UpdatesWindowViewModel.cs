@@ -51,6 +51,8 @@ namespace Welsaro.Components.Updates.ViewModel
 
         public UpdatesWindowViewModel( UpdatesPageViewModelBase startPage )
         {
+            _updateMgr = startPage.UpdateMgr;
+
             if ( startPage is ShowUpdatePageViewModel )
             {
                 _showUpdatePage = startPage as ShowUpdatePageViewModel;
