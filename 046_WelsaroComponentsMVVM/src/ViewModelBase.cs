@@ -1,7 +1,5 @@
 using System;
-using System.ComponentModel;
-using System.Linq.Expressions;
-using System.Runtime.CompilerServices;
+using Welsaro.Components.MVVM.Classes;
 
 namespace Welsaro.Components.MVVM
 {
@@ -9,11 +7,9 @@ namespace Welsaro.Components.MVVM
     /// Base of the view models: raises property changes, asks its view to close through
     /// RequestClose and lets derived classes release what they hold in OnDispose.
     /// </summary>
-    public abstract class ViewModelBase : INotifyPropertyChanged, IDisposable
+    public abstract class ViewModelBase : ObservableObject, IDisposable
     {
         private string _displayName;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public event EventHandler RequestClose;
 
@@ -45,34 +41,6 @@ namespace Welsaro.Components.MVVM
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);
-            }
-        }
-
-        /// <summary>
-        /// Stores the value and raises PropertyChanged only when it differs from the field.
-        /// </summary>
-        protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
-        {
-            if (Equals(field, value))
-            {
-                return false;
-            }
-            field = value;
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        protected void OnPropertyChanged<T>(Expression<Func<T>> property)
-        {
-            OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
-        }
-
-        protected void OnPropertyChanged(string propertyName)
-        {
-            PropertyChangedEventHandler handler = PropertyChanged;
-            if (handler != null)
-            {
-                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
     }
