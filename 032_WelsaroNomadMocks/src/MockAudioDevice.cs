@@ -54,7 +54,7 @@ namespace Welsaro.Nomad.Mocks
 
         public AudioSampleRate MaxSampleRate
         {
-            get { return AudioSampleRate.AudioRate96000; }
+            get { return AudioSampleRate.Rate96kHz; }
         }
 
         /// <summary>

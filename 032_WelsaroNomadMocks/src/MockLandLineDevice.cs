@@ -26,7 +26,7 @@ namespace Welsaro.Nomad.Mocks
         /// </summary>
         public AudioSampleRate GetSampleRateByChannelIndex(int channelIndex)
         {
-            return AudioSampleRate.eHz8000;
+            return AudioSampleRate.Rate8kHz;
         }
         public void SetSampleRateByChannelIndex(int channelIndex, AudioSampleRate audioSampleRate) { }
         public void SetSampleRate(AudioSampleRate audioSampleRate) { }
