@@ -38,8 +38,8 @@ namespace Welsaro.Components.NativeBT
             PhysicalChannelIndex = physicalChannelIndex;
             PhysicalIndex = physicalChannelIndex;
 
-            CCDeviceState = CallControlDeviceState.NA;
-            BTDeviceState = BluetoothDeviceState.PAIRING;
+            CCDeviceState = CallControlDeviceState.NOT_READY;
+            BTDeviceState = BluetoothDeviceState.READY;
             // The reader thread is created once and started by Connect, so a second Connect on the
             // same instance throws when Start runs again.
             _connectionThread = new Thread(ConnectionThread);
