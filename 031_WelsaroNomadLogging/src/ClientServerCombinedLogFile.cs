@@ -91,12 +91,12 @@ namespace Welsaro.Nomad.Logging
             bool received        = false;
             bool serviceReceived = false;
             // hasService starts true, and serviceReceived must also be set, so a log with no
-            // service message never yields NoService.
+            // service message never yields NO_SERVICE.
             bool hasService      = true;
             bool linkLost        = false;
             IMessage lastMessageWithHeader = null;
-            CallControlDeviceState lastCCState = CallControlDeviceState.Offline;
-            BluetoothDeviceState lastBTState = BluetoothDeviceState.Disabled;
+            CallControlDeviceState lastCCState = CallControlDeviceState.NOT_READY;
+            BluetoothDeviceState lastBTState = BluetoothDeviceState.INITIALIZING;
 
             foreach (IMessage message in MessageList)
             {
@@ -147,14 +147,14 @@ namespace Welsaro.Nomad.Logging
                 {
                     lastMessageWithHeader = message;
                     
-                    // Only a transition out of Busy changes linkLost. Leaving Busy for Ready
-                    // clears it, and leaving Busy for any other state sets it. Other transitions
+                    // Only a transition out of ACTIVE_CALL changes linkLost. Leaving it for READY
+                    // clears it, and leaving it for any other state sets it. Other transitions
                     // keep the previous value.
-                    if (lastCCState == CallControlDeviceState.Busy)
+                    if (lastCCState == CallControlDeviceState.ACTIVE_CALL)
                     {
                         linkLost = false;
 
-                        if (((CallControlDeviceStateMessage)message).DeviceState != CallControlDeviceState.Ready)
+                        if (((CallControlDeviceStateMessage)message).DeviceState != CallControlDeviceState.READY)
                             linkLost = true;
                     }
 
@@ -196,26 +196,26 @@ namespace Welsaro.Nomad.Logging
                     {
                         _outputMessageList.Add(new ClientCallResultMessage(serverResultMessage.Header, serverResultMessage.CallID,
                             serverResultMessage.AccessTimeout, serverResultMessage.AccessTime,
-                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.BluetoothTimeout));
+                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.BC_ERROR));
 
                     }
                     else if (linkLost)
                     {
                         _outputMessageList.Add(new ClientCallResultMessage(serverResultMessage.Header, serverResultMessage.CallID,
                             serverResultMessage.AccessTimeout, serverResultMessage.AccessTime,
-                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.DroppedCall));
+                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.DROP));
                     }
                     else if (serviceReceived == true && hasService == false)
                     {
                         _outputMessageList.Add(new ClientCallResultMessage(serverResultMessage.Header, serverResultMessage.CallID,
                             serverResultMessage.AccessTimeout, serverResultMessage.AccessTime,
-                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.NoService));
+                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.NO_SERVICE));
                     }
                     else if (received == true && signalCached == 0)
                     {
                         _outputMessageList.Add(new ClientCallResultMessage(serverResultMessage.Header, serverResultMessage.CallID,
                             serverResultMessage.AccessTimeout, serverResultMessage.AccessTime,
-                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.NoService));
+                            serverResultMessage.ExpectedDuration, serverResultMessage.ActualDuration, CallResult.NO_SERVICE));
                     }
                     else
                     {
@@ -252,22 +252,22 @@ namespace Welsaro.Nomad.Logging
         }
 
         /// <summary>
-        /// The link is valid only if Bluetooth was not Disabled, Discoverable or Error and call
-        /// control was not Offline. With the initial states (Disabled, Offline), a result seen
-        /// before any state message becomes BluetoothTimeout.
+        /// The link is valid only if Bluetooth was not INITIALIZING (disabled or in error) or READY
+        /// (discoverable) and call control was not NOT_READY. With the initial states (INITIALIZING,
+        /// NOT_READY), a result seen before any state message becomes BC_ERROR.
         /// </summary>
         private static bool WasCallControlDeviceLinkValid(BluetoothDeviceState lastKnownBTState, CallControlDeviceState lastKnownCCState)
         {
-            if (lastKnownBTState == BluetoothDeviceState.Disabled)
+            if (lastKnownBTState == BluetoothDeviceState.INITIALIZING)
                 return false;
 
-            if (lastKnownBTState == BluetoothDeviceState.Discoverable)
+            if (lastKnownBTState == BluetoothDeviceState.READY)
                 return false;
 
-            if (lastKnownBTState == BluetoothDeviceState.Error)
+            if (lastKnownBTState == BluetoothDeviceState.INITIALIZING)
                 return false;
 
-            if (lastKnownCCState == CallControlDeviceState.Offline)
+            if (lastKnownCCState == CallControlDeviceState.NOT_READY)
                 return false;
 
             return true; 
