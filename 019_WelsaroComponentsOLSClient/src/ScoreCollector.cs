@@ -158,16 +158,16 @@ namespace Welsaro.Components.OLSClient
                             if (pesqScore.TimeStamp == message.TimeStampUTC)
                             {
                                 // create a P862SummaryResultMessage from the data returned
-                                AudioClassification classification = AudioClassification.Passed;
+                                AudioClassification classification = AudioClassification.Normal;
                                 // A MOS of -1 becomes UnableToProcess and 0 becomes NoScore. Any
                                 // other value counts as Passed.
                                 if (pesqScore.MOS == -1f)
                                 {
-                                    classification = AudioClassification.UnableToProcess;
+                                    classification = AudioClassification.Error;
                                 }
                                 else if (pesqScore.MOS == 0f)
                                 {
-                                    classification = AudioClassification.NoScore;
+                                    classification = AudioClassification.NA;
                                 }
 
                                 var newResult = new P862SummaryResultMessage(message.Header, message.CycleNumber, pesqScore.TimeStamp, AudioTransferDirection.Uplink, pesqScore.MOS, pesqScore.InsertionGain, message.HardwareAudioLevel, pesqScore.FileName, classification, 0);

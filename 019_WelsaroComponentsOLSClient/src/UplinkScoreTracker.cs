@@ -268,13 +268,13 @@ namespace Welsaro.Components.OLSClient
                 MOSSummaryResultBaseMessage matchingResult = MessagesToGet.FirstOrDefault(m => m.TimeStampUTC == score.TimeStampUTC);
                 if (matchingResult != null)
                 {
-                    AudioClassification classification = AudioClassification.Valid;
+                    AudioClassification classification = AudioClassification.Normal;
                     // A score of 0 is reported as Non_Intrusive and -1 as FlatLine. Any other
                     // value, including negative ones, counts as Valid.
                     if (score.MOSLQO == 0)
-                        classification = AudioClassification.Non_Intrusive;
+                        classification = AudioClassification.NA;
                     if (score.MOSLQO == -1)
-                        classification = AudioClassification.FlatLine;
+                        classification = AudioClassification.Error;
 
                     // create a new message to send back
                     P863SummaryResultMessage newMessage = new P863SummaryResultMessage(matchingResult.Header, matchingResult.CycleNumber,
@@ -308,11 +308,11 @@ namespace Welsaro.Components.OLSClient
                 MOSSummaryResultBaseMessage matchingResult = MessagesToGet.FirstOrDefault(m => m.TimeStampUTC == score.TimeStamp);
                 if (matchingResult != null)
                 {
-                    AudioClassification classification = AudioClassification.Valid;
+                    AudioClassification classification = AudioClassification.Normal;
                     if (score.PESQ_P862 == 0)
-                        classification = AudioClassification.Non_Intrusive;
+                        classification = AudioClassification.NA;
                     if (score.PESQ_P862 == -1)
-                        classification = AudioClassification.FlatLine;
+                        classification = AudioClassification.Error;
 
                     // create a new message to send back
                     P862SummaryResultMessage newMessage = new P862SummaryResultMessage(matchingResult.Header, matchingResult.CycleNumber, 
@@ -387,7 +387,7 @@ namespace Welsaro.Components.OLSClient
         private UplinkScoreCollectionConfig GetConfig()
         {
             UplinkScoreCollectionConfig config = new UplinkScoreCollectionConfig(
-                    UplinkScoreSpec.Summary
+                    UplinkScoreSpec.SUMMARY
                 );
             config.UplinkHostName = Settings.Default.UplinkServiceHostname;
             config.AudioServerAlias = _audioServerAlias;
@@ -496,11 +496,11 @@ namespace Welsaro.Components.OLSClient
                 MOSSummaryResultBaseMessage matchingResult = unscoredMessages.FirstOrDefault(m => m.TimeStampUTC == score.TimeStampUTC);
                 if (matchingResult != null)
                 {
-                    AudioClassification classification = AudioClassification.Valid;
+                    AudioClassification classification = AudioClassification.Normal;
                     if (score.MOSLQO == 0)
-                        classification = AudioClassification.Non_Intrusive;
+                        classification = AudioClassification.NA;
                     if (score.MOSLQO == -1)
-                        classification = AudioClassification.FlatLine;
+                        classification = AudioClassification.Error;
 
                     P863SummaryResultMessage newMessage = new P863SummaryResultMessage(matchingResult.Header, matchingResult.CycleNumber,
                         score.TimeStampUTC, AudioTransferDirection.Uplink,
@@ -522,7 +522,7 @@ namespace Welsaro.Components.OLSClient
         private UplinkScoreCollectionConfig GetConfig(List<MOSSummaryResultBaseMessage> unscoredMessages)
         {
             UplinkScoreCollectionConfig config = new UplinkScoreCollectionConfig(
-                    UplinkScoreSpec.Summary
+                    UplinkScoreSpec.SUMMARY
                 )
             {
                 UplinkHostName = Settings.Default.UplinkServiceHostname,
@@ -563,11 +563,11 @@ namespace Welsaro.Components.OLSClient
                 MOSSummaryResultBaseMessage matchingResult = unscoredMessages.FirstOrDefault(m => m.TimeStampUTC == score.TimeStamp);
                 if (matchingResult != null)
                 {
-                    AudioClassification classification = AudioClassification.Valid;
+                    AudioClassification classification = AudioClassification.Normal;
                     if (score.PESQ_P862 == 0)
-                        classification = AudioClassification.Non_Intrusive;
+                        classification = AudioClassification.NA;
                     if (score.PESQ_P862 == -1)
-                        classification = AudioClassification.FlatLine;
+                        classification = AudioClassification.Error;
 
                     // create a new message to send back
                     P862SummaryResultMessage newMessage = new P862SummaryResultMessage(matchingResult.Header, matchingResult.CycleNumber,
@@ -628,11 +628,11 @@ namespace Welsaro.Components.OLSClient
                         if (matchingResult != null)
                         {
 
-                            AudioClassification classification = AudioClassification.Valid;
+                            AudioClassification classification = AudioClassification.Normal;
                             if (score.MosValue == 0)
-                                classification = AudioClassification.Non_Intrusive;
+                                classification = AudioClassification.NA;
                             else if (score.MosValue == requestScore)
-                                classification = AudioClassification.FlatLine;
+                                classification = AudioClassification.Error;
 
                             // MosValue and Attenuation are unwrapped with .Value. A null throws,
                             // the catch below logs it, and the scores matched before that point

@@ -1,0 +1,104 @@
+// Stand-in for the OLS data service (SOAP 1.1 over HTTP, the service behind 019's
+// MuseDataServiceClient): answers GetUplinkScores with the scores it holds that fall in each range
+// asked for, one result array per range.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Xml;
+using Welsaro.Components.OLSClient.WelsaroOLS;
+
+namespace OLSService.StandIn
+{
+    public class OLSServiceStandIn
+    {
+        const string Tempuri = "http://tempuri.org/";
+        const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
+        private readonly HttpListener _listener = new HttpListener();
+
+        /// <summary>One stored score of a call.</summary>
+        public class StoredScore
+        {
+            public string ANI, DNIS;
+            public PesqScore Score;
+        }
+
+        public List<StoredScore> Scores { get; } = new List<StoredScore>();
+
+        /// <summary>The audio server alias of the last request.</summary>
+        public string LastAudioServer { get; private set; }
+
+        public void Start(string url)
+        {
+            _listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
+            _listener.Start();
+            new Thread(Listen) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener.Close();
+        }
+
+        private void Listen()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = _listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    context.Response.StatusCode = 500;
+                }
+                context.Response.Close();
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            var request = new XmlDocument();
+            request.Load(context.Request.InputStream);
+            var ns = new XmlNamespaceManager(request.NameTable);
+            ns.AddNamespace("t", Tempuri);
+            XmlNode call = request.SelectSingleNode("//t:GetUplinkScores", ns);
+            if (call == null)
+            {
+                context.Response.StatusCode = 500;
+                return;
+            }
+            var rangeSerializer = new DataContractSerializer(typeof(ScoreRange[]), "scoreRanges", Tempuri);
+            var ranges = (ScoreRange[])rangeSerializer.ReadObject(new XmlNodeReader(call.SelectSingleNode("t:scoreRanges", ns)));
+            LastAudioServer = call.SelectSingleNode("t:audioServer", ns)?.InnerText;
+
+            PesqScore[][] result = ranges.Select(r => Scores
+                .Where(s => s.ANI == r.ANI && s.DNIS == r.DNIS && s.Score.TimeStamp >= r.StartTime && s.Score.TimeStamp <= r.EndTime)
+                .Select(s => s.Score).ToArray()).ToArray();
+
+            context.Response.ContentType = "text/xml; charset=utf-8";
+            using (XmlWriter w = XmlWriter.Create(context.Response.OutputStream))
+            {
+                w.WriteStartElement("s", "Envelope", SoapEnvelope);
+                w.WriteStartElement("s", "Body", SoapEnvelope);
+                w.WriteStartElement("GetUplinkScoresResponse", Tempuri);
+                new DataContractSerializer(typeof(PesqScore[][]), "GetUplinkScoresResult", Tempuri).WriteObject(w, result);
+                w.WriteEndElement();
+                w.WriteEndElement();
+                w.WriteEndElement();
+            }
+        }
+    }
+}
