@@ -13,7 +13,7 @@ namespace Welsaro.Components.OLSClient
 
         public static List<T> GetScores<T>(UplinkScoreCollectionConfig config, uint channel)
         {
-            List<T> scores = UplinkScoreCollector.GetScores<T>(config);
+            List<T> scores = UplinkScoreService.Client.UplinkScoreCollector.GetScores<T>(config);
             LogTo.InfoFormat("Channel {0}: {1} uplink scores from {2}", channel, scores.Count, config.UplinkHostName);
             return scores;
         }

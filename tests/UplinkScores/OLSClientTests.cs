@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -15,9 +16,29 @@ using Xunit;
 
 namespace Welsaro.Tests.UplinkScores
 {
-    /// <summary>The stand-ins listen where tests/app.config points the clients.</summary>
+    /// <summary>The OLS stand-in listens where tests/app.config points the client's endpoint.</summary>
     public class OLSClientTests
     {
+        /// <summary>
+        /// Mono's WCF looks the endpoint's contract up in every loaded assembly, marking each as
+        /// searched before reading its types, so every assembly built against WPF (which Mono lacks,
+        /// and which this test run loads) fails one lookup; after that the lookups pass them by.
+        /// </summary>
+        static void PassMonoContractLookup()
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    new MuseDataServiceClient().Abort();
+                    return;
+                }
+                catch (System.Reflection.ReflectionTypeLoadException)
+                {
+                }
+            }
+        }
+
         static readonly DateTime Call = UplinkScoreServiceTests.Call;
 
         static ChannelMetaData Channel(uint index)
@@ -32,6 +53,7 @@ namespace Welsaro.Tests.UplinkScores
 
         static OLSServiceStandIn StartOls()
         {
+            PassMonoContractLookup();
             var ols = new OLSServiceStandIn();
             ols.Scores.Add(new OLSServiceStandIn.StoredScore { ANI = "5559876", DNIS = "5551234", Score = new PesqScore { TimeStamp = Call.AddSeconds(20), MOS = 3.8f, InsertionGain = -2f, FileName = "u1.wav" } });
             ols.Scores.Add(new OLSServiceStandIn.StoredScore { ANI = "5559876", DNIS = "5551234", Score = new PesqScore { TimeStamp = Call.AddSeconds(40), MOS = -1f, InsertionGain = 0, FileName = "u2.wav" } });
@@ -101,7 +123,9 @@ namespace Welsaro.Tests.UplinkScores
         {
             var service = new ScoreServiceStandIn();
             service.P863Scores.Add(new P863UplinkScore { DNIS = "5551234", ANI = "5559876", TimeStampUTC = Call.AddSeconds(10), DegFile = "u.wav", MOSLQO = 4.1, MOSLQO_Corrected = 4.0, Attenuation_dB = 3 });
-            service.Start(18737);
+            service.Start(UplinkScoreServiceTests.FreePort());
+            var settings = (ApplicationSettingsBase)typeof(UplinkScoreTracker).Assembly.GetType("Welsaro.Components.OLSClient.Settings").GetProperty("Default").GetValue(null);
+            settings["UplinkServiceHostname"] = service.HostName;
             var nomad = new NomadServerStandIn();
             nomad.Scores.Add(new NomadServerStandIn.StoredScore { NumberToDial = "5551234", NumberDialingFrom = "5559876", Score = new MosScore { RecordTime = Call.AddSeconds(10), MosValue = 0, Attenuation = 1, RecordedFileName = "n.wav" } });
             nomad.Start(UplinkScoreServiceTests.FreePort());
