@@ -144,6 +144,8 @@ namespace Welsaro.Components.Messages
                     return new RemoteDeviceSignalMessage(header, sb.ToString());
                 case MessageTypes.REMOTE_DEVICE_SERVICE:
                     return new RemoteDeviceServiceMessage(header, sb.ToString());
+                case MessageTypes.REMOTE_DEVICE_ROAM:
+                    return new RemoteDeviceRoamMessage(header, sb.ToString());
                 case MessageTypes.RF_AVG_DATA:
                     return new RFAvgDataMessage(header, sb.ToString());
                 case MessageTypes.SERVER_CALL_RESULT:

@@ -35,7 +35,8 @@ namespace Welsaro.Tests.Messages
                 p863Detail,
                 new RemoteDeviceSignalMessage(Header(), 4),
                 new RemoteDeviceBatteryMessage(Header(), 85),
-                new RemoteDeviceServiceMessage(Header(), true)
+                new RemoteDeviceServiceMessage(Header(), true),
+                new RemoteDeviceRoamMessage(Header(), true)
             };
 
             foreach (var message in messages)
