@@ -20,7 +20,7 @@ namespace Stubs
     {
         public string Method { get; set; }
         public string Path { get; set; }
-        public string Query { get; set; }
+        public System.Collections.Specialized.NameValueCollection Query { get; set; }
         public string Authorization { get; set; }
         public JToken Body { get; set; }
     }
@@ -92,7 +92,7 @@ namespace Stubs
             {
                 Method = context.Request.HttpMethod,
                 Path = path.StartsWith("api/") ? path.Substring(4) : path,
-                Query = context.Request.Url.Query,
+                Query = context.Request.QueryString,
                 Authorization = context.Request.Headers["Authorization"],
                 Body = text.Length == 0 ? null : JToken.Parse(text)
             };

@@ -88,7 +88,7 @@ namespace Stubs
                 {
                     item["accountId"] = item["id"];
                     item["name"] = item["email"];
-                    var orgId = System.Web.HttpUtility.ParseQueryString(request.Query)["orgId"];
+                    var orgId = request.Query["orgId"];
                     if (orgId != null)
                     {
                         item["orgId"] = int.Parse(orgId);
