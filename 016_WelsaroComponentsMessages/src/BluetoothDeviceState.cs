@@ -16,7 +16,12 @@ namespace Welsaro.Components.Messages
         THREE_WAY_CALL_WAITING,
         THREE_WAY_CALL_ON_HOLD,
         THREE_WAY_MULTI_CALL,
-        INCOMING_CALL_ON_HOLD
+        INCOMING_CALL_ON_HOLD,
+        PAIRING,
+        NOT_AVAILABLE,
+        INQUIRING,
+        DISCONNECTING,
+        ACQUIRED
         
     } ;
 }

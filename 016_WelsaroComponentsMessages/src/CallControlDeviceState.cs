@@ -14,6 +14,8 @@ namespace Welsaro.Components.Messages
         THREE_WAY_CALL_ON_HOLD,
         THREE_WAY_MULTI_CALL,
         INCOMING_CALL_ON_HOLD,
-        HANGUP_LANDLINE
+        HANGUP_LANDLINE,
+        PAUSED,
+        NOT_CONNECTED
     }
 }

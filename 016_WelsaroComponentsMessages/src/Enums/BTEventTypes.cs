@@ -51,7 +51,41 @@ namespace Welsaro.Components.Messages.Enums
         ScanModeSet,
         RfTestStatus,
         HciEventTrace,
-        HciCommandTrace
+        HciCommandTrace,
+        LinkKeyNotification,
+        CallInitiated,
+        SupportedFeaturesResponse,
+        AudioPathInfoResponse,
+        SupportedFeatures,
+        BTStartedPairing,
+        ScanModeChangedEvent,
+        OutputLevelChangeSpeaker,
+        InputLevelChangeMic,
+        Information,
+        VpBtReady,
+        Connecting,
+        ConnectTimeout,
+        InquiryStopped,
+        ScoConnectStarted,
+        ScoConnectSucceeded,
+        ScoConnectFailed,
+        Held,
+        Unused39,
+        Protocol,
+        Error,
+        AutoHangupTimerWarning,
+        AutoHangupTimerExpired,
+        AudioConnecting,
+        RefusedPhonebookAccess,
+        EventsChanged,
+        AudioConnectTimeout,
+        CallHeldChanged,
+        CallStatus,
+        ContactNameInfo,
+        VoiceRecognitionActivated,
+        InbandRingToneSetting,
+        RemainingPhonebookSlots,
+        MaxContactNameSize
 
 
     }
@@ -61,7 +95,7 @@ namespace Welsaro.Components.Messages.Enums
     /// </summary>
     public enum LandLineStatusEventType
     {
-        Ringing, NotRinging, Hangup
+        Ringing, NotRinging, Hangup, OffHook
     }
 
 }

@@ -30,6 +30,14 @@ namespace Welsaro.Components.TaskFramework.Devices
         /// <summary>
         /// The audio is routed via the Wideband codec over Bluetooth
         /// </summary>
-        BluetoothWideband
+        BluetoothWideband,
+        /// <summary>
+        /// The audio is routed via the digital (PCM) interface.
+        /// </summary>
+        Digital,
+        /// <summary>
+        /// The audio is routed via the landline interface.
+        /// </summary>
+        LandLine
     }
 }

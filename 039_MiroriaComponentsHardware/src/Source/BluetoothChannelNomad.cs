@@ -5,7 +5,6 @@ using Welsaro.Components.Messages.Classes;
 using Welsaro.Components.Messages.Enums;
 using Welsaro.Components.MVVM.Classes;
 using Welsaro.Components.TaskFramework.Devices;
-using Welsaro.Components.TaskFramework.Licensing;
 using Miroria.Components.Hardware.Enums;
 using Miroria.Components.Hardware.Interfaces;
 using Miroria.Components.Shared;
@@ -144,7 +143,7 @@ namespace Miroria.Components.Hardware.Source
 
                 // Reconnects only when a device is known. The 1 s pause sits between the
                 // disconnect and the reconnect, and it blocks the caller's thread.
-                if (shouldDisconnect && _nomadBTModule.BTDeviceState != BluetoothDeviceState.NotAvailable && _nomadBTModule.BTDeviceState != BluetoothDeviceState.DisconnectedUnpaired)
+                if (shouldDisconnect && _nomadBTModule.BTDeviceState != BluetoothDeviceState.NOT_AVAILABLE && _nomadBTModule.BTDeviceState != BluetoothDeviceState.READY)
                 {
                     Disconnect();
                     Thread.Sleep(TimeSpan.FromSeconds(1));
@@ -204,7 +203,7 @@ namespace Miroria.Components.Hardware.Source
         #region Constructor
         public BluetoothChannelNomad(NomadBluetoothDevice bluetoothDevice, int channelIndex)
         {
-            HardwareAudioInterface = AudioInterface.NarrowbandBluetooth;
+            HardwareAudioInterface = AudioInterface.Bluetooth;
             IsAudioGateway = false;
             IsBusy = new Subject<bool>();
             AudioDevice = bluetoothDevice;
@@ -563,7 +562,7 @@ namespace Miroria.Components.Hardware.Source
                     int maxValue = 255;
                     int minValue = 70;
 
-                    if (HardwareAudioInterface == AudioInterface.NarrowbandAnalog || HardwareAudioInterface == AudioInterface.NarrowbandPcm)
+                    if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Digital)
                     {
                         maxValue = 16;
                         minValue = 1;
@@ -619,7 +618,7 @@ namespace Miroria.Components.Hardware.Source
                 int maxValue = 255;
                 int minValue = 70;
 
-                if (HardwareAudioInterface == AudioInterface.NarrowbandAnalog || HardwareAudioInterface == AudioInterface.NarrowbandPcm)
+                if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Digital)
                 {
                     maxValue = 16;
                     minValue = 1;
@@ -643,7 +642,7 @@ namespace Miroria.Components.Hardware.Source
                 {
                     _logTo.DebugFormat("Recording file {0} created @ {1}", RecordFilePath, sampleRate);
 
-                    var started = _baseDevice.StartRecording(ChannelIndex);
+                    _baseDevice.StartRecording(ChannelIndex);
 
                     _logTo.Info("Recording started.");
                 }
@@ -654,7 +653,7 @@ namespace Miroria.Components.Hardware.Source
             }
             else
             {
-                var stopped = _baseDevice.StopRecording(ChannelIndex) ? "Succeed" : "Failed";
+                _baseDevice.StopRecording(ChannelIndex);
 
                 _logTo.InfoFormat("Recording stopped on {0}", RecordFilePath);
             }
@@ -953,7 +952,7 @@ namespace Miroria.Components.Hardware.Source
                 _logTo.Info("BluetoothModule.BTDeviceState : {0}" + BluetoothModule.BTDeviceState);
                 _logTo.Info("CanConnectToLastDevice: {0}" + CanConnectToLastDevice);
 
-                if (IsHardwareConnected && ChannelController.BtCommandsOk && BluetoothModule.CCDeviceState == CallControlDeviceState.Disconnected)
+                if (IsHardwareConnected && ChannelController.BtCommandsOk && BluetoothModule.CCDeviceState == CallControlDeviceState.NOT_READY)
                 {
                     SetPairAddress();
                     ConnectToLastDevice2()
@@ -989,7 +988,7 @@ namespace Miroria.Components.Hardware.Source
                                            _logTo.InfoFormat("Attempting to connect to paired device");
                                            _baseDevice.BtConnectWithPair(ChannelIndex);
                                            Thread.Sleep(TimeSpan.FromSeconds(3));
-                                           if (BluetoothModule.CCDeviceState != CallControlDeviceState.Connected)
+                                           if (BluetoothModule.CCDeviceState != CallControlDeviceState.READY)
                                            {
                                                observer.OnError(new Exception());
                                                return;
@@ -1020,8 +1019,8 @@ namespace Miroria.Components.Hardware.Source
         {
             // Skips the disconnect when there is no link to drop: not available, pairing, or
             // already disconnected.
-            if (IsHardwareConnected && ChannelController.BluetoothDeviceState != BluetoothDeviceState.NotAvailable
-                && ChannelController.BluetoothDeviceState != BluetoothDeviceState.Pairing && ChannelController.BluetoothDeviceState != BluetoothDeviceState.DisconnectedUnpaired)
+            if (IsHardwareConnected && ChannelController.BluetoothDeviceState != BluetoothDeviceState.NOT_AVAILABLE
+                && ChannelController.BluetoothDeviceState != BluetoothDeviceState.PAIRING && ChannelController.BluetoothDeviceState != BluetoothDeviceState.READY)
             {
                 _logTo.InfoFormat("Disconnect");
                 _baseDevice.BtDisconnect(ChannelIndex);
@@ -1310,10 +1309,10 @@ namespace Miroria.Components.Hardware.Source
 
             switch (e.Type)
             {
-                case BluetoothEventTypes.BTFailure: _logTo.ErrorFormat("BTFailure:{0}", e.Message); CloseBTChannel(); break;
+                case BluetoothEventTypes.Failure: _logTo.ErrorFormat("BTFailure:{0}", e.Message); CloseBTChannel(); break;
                 case BluetoothEventTypes.Paired:
                     {
-                        SetBTDeviceState(BluetoothDeviceState.Connected);
+                        SetBTDeviceState(BluetoothDeviceState.CONNECTED);
 
                         // The 500 ms pause comes between the state change and the read of the
                         // paired address.
@@ -1341,13 +1340,13 @@ namespace Miroria.Components.Hardware.Source
                         break;
                     }
                 // Connect maps to DisconnectedUnpaired. This is the mapping the code uses.
-                case BluetoothEventTypes.Connect: SetBTDeviceState(BluetoothDeviceState.DisconnectedUnpaired); break;
+                case BluetoothEventTypes.Connected: SetBTDeviceState(BluetoothDeviceState.READY); break;
                 case BluetoothEventTypes.Disconnected:
                     _logTo.Debug("DisconnectEvent Set!");
                     // Releases Disconnect(), which waits on this event for up to
                     // _boardResponseTimeout.
                     _btDisconnectEvent.Set();
-                    SetBTDeviceState(BluetoothDeviceState.DisconnectedUnpaired);
+                    SetBTDeviceState(BluetoothDeviceState.READY);
                     break;
                 case BluetoothEventTypes.LinkKeyNotification:
                     {
@@ -1382,7 +1381,7 @@ namespace Miroria.Components.Hardware.Source
 
                         break;
                     }
-                case BluetoothEventTypes.BTCodecSelectedEvent:
+                case BluetoothEventTypes.CodecSelected:
                     {
                         try
                         {
@@ -1401,8 +1400,8 @@ namespace Miroria.Components.Hardware.Source
                     }
                 case BluetoothEventTypes.AudioConnected: _logTo.Debug("Audio Connected"); IsAudioConnected = true; break;
                 case BluetoothEventTypes.AudioDisconnected: _logTo.Debug("Audio Disconnected"); IsAudioConnected = false; break;
-                case BluetoothEventTypes.AudioConnectionFailed: _logTo.Debug("Audio Connect Failed"); break;
-                case BluetoothEventTypes.ServiceConnected:
+                case BluetoothEventTypes.AudioConnectFailed: _logTo.Debug("Audio Connect Failed"); break;
+                case BluetoothEventTypes.HfpConnectionEstablished:
                     {
                         // The hands-free role asks the phone for its name, subscriber number and
                         // network operator. The answers come back later as separate events.
@@ -1415,7 +1414,7 @@ namespace Miroria.Components.Hardware.Source
                         }
                         break;
                     }
-                case BluetoothEventTypes.StatusIndicatorValuesReceived:
+                case BluetoothEventTypes.HfpStatusIndicators:
                     {
                         // Byte layout: 0 is service, 1 is calls in progress, 2 is call setup (0 to
                         // 3), 3 is held state (0 to 2), 4 is signal, 5 is roaming, 6 is battery.
@@ -1449,9 +1448,9 @@ namespace Miroria.Components.Hardware.Source
                             {
                                 switch (e.Data[2])
                                 {
-                                    case 0: SetBTDeviceState(BluetoothDeviceState.Connected); break;
-                                    case 1: SetBTDeviceState(BluetoothDeviceState.RingingIn); break;
-                                    case 2: SetBTDeviceState(BluetoothDeviceState.RingingOut); break;
+                                    case 0: SetBTDeviceState(BluetoothDeviceState.CONNECTED); break;
+                                    case 1: SetBTDeviceState(BluetoothDeviceState.INCOMING_CALL_ESTABLISH); break;
+                                    case 2: SetBTDeviceState(BluetoothDeviceState.OUTGOING_CALL_ESTABLISH); break;
                                     default: break;
                                 }
                             }
@@ -1460,15 +1459,15 @@ namespace Miroria.Components.Hardware.Source
                                 switch (e.Data[3])
                                 {
                                     case 0:
-                                        SetBTDeviceState(BluetoothDeviceState.CallActive);
+                                        SetBTDeviceState(BluetoothDeviceState.ACTIVE_CALL_SCO);
                                         a.Add("No calls held");
                                         break;
                                     case 1:
-                                        SetBTDeviceState(BluetoothDeviceState.CallHeld);
+                                        SetBTDeviceState(BluetoothDeviceState.THREE_WAY_CALL_ON_HOLD);
                                         a.Add("Call is placed on hold or active/held calls swapped");
                                         break;
                                     case 2:
-                                        SetBTDeviceState(BluetoothDeviceState.CallConferenced);
+                                        SetBTDeviceState(BluetoothDeviceState.THREE_WAY_MULTI_CALL);
                                         a.Add("Call on hold, no active call");
                                         break;
                                 }
@@ -1495,12 +1494,12 @@ namespace Miroria.Components.Hardware.Source
                         break;
                     }
 
-                case BluetoothEventTypes.IncomingCall: CallingTelephoneNumber = e.Message; break;
-                case BluetoothEventTypes.OutgoingCall: SetBTDeviceState(BluetoothDeviceState.Answered); break;
-                case BluetoothEventTypes.SubscriberNumberResponse: _nomadBTModule.RemoteDevice.SubscriberNumber = e.Message; break;
-                case BluetoothEventTypes.RssiLevelChanged: _nomadBTModule.RemoteDevice.RSSI = e.Value; break;
-                case BluetoothEventTypes.RxQualLevelChanged: _nomadBTModule.RemoteDevice.RXQUAL = (uint)e.Value; break;
-                case BluetoothEventTypes.RemoteNameResponse: _nomadBTModule.RemoteDevice.Name = e.Message; break;
+                case BluetoothEventTypes.HfpIncomingCall: CallingTelephoneNumber = e.Message; break;
+                case BluetoothEventTypes.CallInitiated: SetBTDeviceState(BluetoothDeviceState.OUTGOING_CALL_ESTABLISH); break;
+                case BluetoothEventTypes.HfpSubscriberNumber: _nomadBTModule.RemoteDevice.SubscriberNumber = e.Message; break;
+                case BluetoothEventTypes.RssiNotification: _nomadBTModule.RemoteDevice.RSSI = e.Value; break;
+                case BluetoothEventTypes.LinkQualityNotification: _nomadBTModule.RemoteDevice.RXQUAL = (uint)e.Value; break;
+                case BluetoothEventTypes.RemoteNameNotification: _nomadBTModule.RemoteDevice.Name = e.Message; break;
                 case BluetoothEventTypes.SupportedFeaturesResponse:
                 {
                         a.Add(ByteArrayToString(e.Data));
@@ -1511,7 +1510,7 @@ namespace Miroria.Components.Hardware.Source
                         a.Add(ByteArrayToString(e.Data));
                         break;
                     }
-                case BluetoothEventTypes.BondingState:
+                case BluetoothEventTypes.ScanModeSet:
                     {
                         // Values 0 to 3 combine bit 0 (discoverable) and bit 1 (connectable). Only
                         // 3, which means both, counts as pairing.
@@ -1520,11 +1519,11 @@ namespace Miroria.Components.Hardware.Source
 
                         if (_nomadBTModule.IsPairing)
                         {
-                            SetBTDeviceState(BluetoothDeviceState.Pairing);
+                            SetBTDeviceState(BluetoothDeviceState.PAIRING);
                         }
-                        else if (ChannelController.BluetoothDeviceState == BluetoothDeviceState.Pairing)
+                        else if (ChannelController.BluetoothDeviceState == BluetoothDeviceState.PAIRING)
                         {
-                            SetBTDeviceState(BluetoothDeviceState.DisconnectedUnpaired);
+                            SetBTDeviceState(BluetoothDeviceState.READY);
                         }
 
                         switch (e.Value)
@@ -1640,8 +1639,8 @@ namespace Miroria.Components.Hardware.Source
 
                 // Goes ahead only while the selected interface is narrowband analog or PCM. Any
                 // other interface returns at this point with the state left at BluetoothOpening.
-                if (HardwareAudioInterface != AudioInterface.NarrowbandAnalog &&
-                    HardwareAudioInterface != AudioInterface.NarrowbandPcm)
+                if (HardwareAudioInterface != AudioInterface.Analog &&
+                    HardwareAudioInterface != AudioInterface.Digital)
                 {
                     IsBusy.OnNext(false);
                     return;
@@ -1672,13 +1671,13 @@ namespace Miroria.Components.Hardware.Source
                 // clears busy once that event has been handled.
                 var subscription = _stateChanged.Take(1).Finally(() => IsBusy.OnNext(false)).Subscribe(state =>
                     {
-                        if (state == BluetoothEventTypes.InitializedEvent)
+                        if (state == BluetoothEventTypes.InitializationComplete)
                         {
                             _logTo.DebugFormat("Bluetooth opened and initialized as {0}", IsAudioGateway ? "Audio Gateway" : "Hands Free");
                             _logTo.DebugFormat("BtEnablePlc true");
                             _baseDevice.BtEnablePlc(ChannelIndex, true);
 
-                            SetBTDeviceState(BluetoothDeviceState.DisconnectedUnpaired);
+                            SetBTDeviceState(BluetoothDeviceState.READY);
 
                             _logTo.DebugFormat("BluetoothHfpVersion set to {0}", (BluetoothHfpVersion)HFPVersion);
                             _baseDevice.BtSetHfpVersion(ChannelIndex, (BluetoothHfpVersion)HFPVersion);
@@ -1694,7 +1693,7 @@ namespace Miroria.Components.Hardware.Source
                         else
                         {
                             _logTo.Error("Failed to initialize Bluetooth!");
-                            SetBTDeviceState(BluetoothDeviceState.NotAvailable);
+                            SetBTDeviceState(BluetoothDeviceState.NOT_AVAILABLE);
                             _audioInterfaceState = AudioInterfaceState.BluetoothClosed;
                         }
                     });
@@ -1705,7 +1704,7 @@ namespace Miroria.Components.Hardware.Source
                 if (!_baseDevice.BtOpen(ChannelIndex, BluetoothAddressRaw, _name, _pin, IsAudioGateway))
                 {
                     subscription.Dispose();
-                    SetBTDeviceState(BluetoothDeviceState.NotAvailable);
+                    SetBTDeviceState(BluetoothDeviceState.NOT_AVAILABLE);
                     _logTo.Error("Failed to initialize Bluetooth!");
                     IsBusy.OnNext(false);
                 }
@@ -1736,10 +1735,10 @@ namespace Miroria.Components.Hardware.Source
                 // Take(1) comes before Where, so if the next event is not DeinitializedEvent, the
                 // wait ends, busy is cleared, and the state stays at BluetoothClosing.
                 // OpenBTChannel accepts that state.
-                var subscription = _stateChanged.Take(1).Finally(() => IsBusy.OnNext(false)).Where(types => types == BluetoothEventTypes.DeinitializedEvent).Subscribe(state =>
+                var subscription = _stateChanged.Take(1).Finally(() => IsBusy.OnNext(false)).Where(types => types == BluetoothEventTypes.Closed).Subscribe(state =>
                     {
                         _nomadBTModule.IsPairing = false;
-                        _nomadBTModule.BTDeviceState = BluetoothDeviceState.NotAvailable;
+                        _nomadBTModule.BTDeviceState = BluetoothDeviceState.NOT_AVAILABLE;
                         _logTo.Debug("Bluetooth channel closed");
                         _audioInterfaceState = AudioInterfaceState.BluetoothClosed;
                     });
@@ -1752,8 +1751,8 @@ namespace Miroria.Components.Hardware.Source
         {
             // Wideband is chosen only when the device has the Hydra license and a wideband
             // interface is selected. Otherwise the interface is narrowband.
-            bool isWideband =   _btDevice.IsLicensedForHydra && (HardwareAudioInterface == AudioInterface.WidebandAnalog ||
-                                                          HardwareAudioInterface == AudioInterface.WidebandPcm);
+            bool isWideband =   _btDevice.IsLicensedForHydra && (HardwareAudioInterface == AudioInterface.Wideband ||
+                                                          HardwareAudioInterface == AudioInterface.Wideband);
 
             if (_baseDevice.SelectAnalogInterface(ChannelIndex, isWideband))
             {

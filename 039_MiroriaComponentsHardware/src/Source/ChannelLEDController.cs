@@ -148,7 +148,7 @@ namespace Miroria.Components.Hardware.Source
         /// Bluetooth commands are only meaningful while this channel is in Bluetooth mode and the
         /// device is not off.
         /// </summary>
-        public bool BtCommandsOk { get { return State == ChannelState.Bluetooth && BluetoothDeviceState != BluetoothDeviceState.Off; } }
+        public bool BtCommandsOk { get { return State == ChannelState.Bluetooth && BluetoothDeviceState != BluetoothDeviceState.NOT_AVAILABLE; } }
 
         public void Dispose()
         {
@@ -296,11 +296,11 @@ namespace Miroria.Components.Hardware.Source
                     case AudioInterface.LandLine:
                         break;
 
-                    case AudioInterface.Narrowband:
+                    case AudioInterface.Analog:
                         ExecuteTransition(ChannelTransition.OpenNarrowband);
                         break;
 
-                    case AudioInterface.DigitalStub:
+                    case AudioInterface.Digital:
                         // DigitalStub shows wideband only on a Bluetooth channel whose device is
                         // licensed for Hydra; otherwise it falls back to narrowband.
                         if ((AudioChannel is BluetoothChannelNomad) && ((BluetoothChannelNomad)AudioChannel).BluetoothDevice.IsLicensedForHydra)
@@ -321,7 +321,7 @@ namespace Miroria.Components.Hardware.Source
                         ExecuteTransition(ChannelTransition.OpenBluetooth);
                         break;
 
-                    case AudioInterface.BluetoothV41:
+                    case AudioInterface.BluetoothWideband:
                         ExecuteTransition(ChannelTransition.OpenBluetooth);
                         break;
                 }
@@ -419,34 +419,34 @@ namespace Miroria.Components.Hardware.Source
             BluetoothDeviceState = newState;
             switch (newState)
             {
-                case BluetoothDeviceState.Off:
+                case BluetoothDeviceState.NOT_AVAILABLE:
                     StopLEDTimer();
                     LEDColor = LEDColor.Dark;
                     break;
 
-                case BluetoothDeviceState.Open:
+                case BluetoothDeviceState.READY:
                     StopLEDTimer();
                     LEDColor = LEDColor.Cyan;
                     break;
 
-                case BluetoothDeviceState.Inquiring:
+                case BluetoothDeviceState.INQUIRING:
                     RunLEDTimer(SlowBlink, LEDColor.Blue);
                     break;
 
-                case BluetoothDeviceState.Connected:
+                case BluetoothDeviceState.CONNECTED:
                     StopLEDTimer();
                     LEDColor = LEDColor.Blue;
                     break;
 
-                case BluetoothDeviceState.Connecting:
+                case BluetoothDeviceState.CONNECTING:
                     RunLEDTimer(FastBlink, LEDColor.Yellow);
                     break;
 
-                case BluetoothDeviceState.Disconnecting:
+                case BluetoothDeviceState.DISCONNECTING:
                     RunLEDTimer(FastBlink, LEDColor.Magenta);
                     break;
 
-                case BluetoothDeviceState.Acquired:
+                case BluetoothDeviceState.ACQUIRED:
                     // Only the blinking stops; the LED keeps the colour it had at this moment.
                     StopLEDTimer();
                     break;
@@ -457,20 +457,20 @@ namespace Miroria.Components.Hardware.Source
         {
             switch (cCDeviceState)
             {
-                case CallControlDeviceState.Paused:
+                case CallControlDeviceState.PAUSED:
                     LEDColor = LEDColor.Magenta;
                     break;
 
-                case CallControlDeviceState.Disconnected:
+                case CallControlDeviceState.NOT_READY:
                     LEDColor = LEDColor.Red;
                     break;
 
-                case CallControlDeviceState.Connected:
-                case CallControlDeviceState.Connecting:
+                case CallControlDeviceState.READY:
+                case CallControlDeviceState.DIALING:
                     LEDColor = LEDColor.Green;
                     break;
 
-                case CallControlDeviceState.NotConnected:
+                case CallControlDeviceState.NOT_CONNECTED:
                     LEDColor = LEDColor.Dark;
                     break;
 

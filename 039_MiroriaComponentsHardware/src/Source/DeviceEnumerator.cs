@@ -75,19 +75,19 @@ namespace Miroria.Components.Hardware.Source
         /// Picks the interface number by device type; a VID_PID_UNKNOWN device takes on the hint
         /// type and is resolved again.
         /// </summary>
-        public static IDevice GetDeviceInterface(DeviceIdentifier deviceId, DeviceType hint = DeviceType.NONE)
+        public static IDevice GetDeviceInterface(DeviceIdentifier deviceId, DeviceType hint = DeviceType.None)
         {
             switch(deviceId.DeviceType)
             {
-                case DeviceType.HYDRA_CLASS:
+                case DeviceType.Hydra:
                     return new NomadDevice(DefaultVendorIfhidNumber);
-                case DeviceType.KRAKEN_BT_CLASS:
-                    return new NomadDevice(KrakenIfhidNumber, DeviceType.KRAKEN_BT_CLASS);
-                case DeviceType.LAND_LINE_BT_CLASS:
-                    return new NomadDevice(DefaultVendorIfhidNumber, DeviceType.LAND_LINE_BT_CLASS);
+                case DeviceType.Kraken:
+                    return new NomadDevice(KrakenIfhidNumber, DeviceType.Kraken);
+                case DeviceType.LandLine:
+                    return new NomadDevice(DefaultVendorIfhidNumber, DeviceType.LandLine);
                 // The hint overwrites the identifier's type, so the caller's DeviceIdentifier is
                 // changed. A NONE hint falls through to null on the second pass.
-                case DeviceType.VID_PID_UNKNOWN:
+                case DeviceType.VidPidNotSet:
                     deviceId.SetDeviceType(hint);
                     return GetDeviceInterface(deviceId);
                 // Muse, Nomad and other classes get no interface here, so callers must handle

@@ -71,7 +71,7 @@ namespace Miroria.Components.Hardware.Source
                 // mapped to the VID_PID_UNKNOWN member here.
                 if (devType[deviceIndex] == VID_PID_UNKNOWN)
                 {
-                    vt = DeviceType.VID_PID_UNKNOWN;
+                    vt = DeviceType.VidPidNotSet;
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace Miroria.Components.Hardware.Source
 
                 // Entries at or below NONE are skipped, and the path index is not advanced for
                 // them. Such an entry shifts every later path one slot earlier.
-                if (vt > DeviceType.NONE)
+                if (vt > DeviceType.None)
                 {
                     // The path ends at the first null, or runs the full slot if no null is found:
                     // a 256-character slot with no terminator gives a 256-character string.
@@ -101,38 +101,38 @@ namespace Miroria.Components.Hardware.Source
                     string devTypeName = null;
                     switch (vt)
                     {
-                        case DeviceType.MUSE_CLASSIC_CLASS:
+                        case DeviceType.MuseClassic:
                             devTypeName = "Muse Classic";
                             break;
-                        case DeviceType.MUSE_TI_CLASS:
+                        case DeviceType.MuseTI:
                             devTypeName = "Muse-TI";
                             break;
-                        case DeviceType.MUSE_MINI_CLASS:
+                        case DeviceType.MuseMini:
                             devTypeName = "Muse Mini";
                             break;
-                        case DeviceType.MUSE_BT_CLASS:
+                        case DeviceType.MuseBT:
                             devTypeName = "Muse-BT";
                             break;
-                        case DeviceType.WELSARO_ME_CLASS:
+                        case DeviceType.WelsaroME:
                             devTypeName = "Welsaro ME";
                             break;
-                        case DeviceType.NOMAD_CLASS:
+                        case DeviceType.Nomad:
                             devTypeName = "Nomad";
                             break;
-                        case DeviceType.AUDIO_HUB_CLASS:
+                        case DeviceType.AudioHub:
                             devTypeName = "AudioHub";
                             break;
-                        case DeviceType.HYDRA_CLASS:
+                        case DeviceType.Hydra:
                             devTypeName = "Hydra";
                             break;
-                        case DeviceType.KRAKEN_BT_CLASS:
+                        case DeviceType.Kraken:
                             devTypeName = "Kraken";
                             break;
-                        case DeviceType.LAND_LINE_BT_CLASS:
+                        case DeviceType.LandLine:
                             devTypeName = "LandLine";
                             break;
                         // A type not listed here leaves the name null.
-                        case DeviceType.VID_PID_UNKNOWN:
+                        case DeviceType.VidPidNotSet:
                             devTypeName = "No VID/PID";
                             break;
                     }

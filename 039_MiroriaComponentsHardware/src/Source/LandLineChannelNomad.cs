@@ -4,7 +4,6 @@ using Welsaro.Components.Messages.Enums;
 using Welsaro.Components.MVVM.Classes;
 using Welsaro.Components.TaskFramework.Devices;
 using Miroria.Components.Hardware.Interfaces;
-using Miroria.Components.Hardware.Source.Nomad;
 using System;
 using System.Reactive.Subjects;
 using System.Threading;
@@ -440,7 +439,7 @@ namespace Miroria.Components.Hardware.Source
             // level, power and audio calls below all go through BaseDevice, so it must be set
             // first.
             this.BaseDevice = _llDevice.NomadDevice;
-            this.HardwareAudioInterface = AudioInterface.NomadModule;
+            this.HardwareAudioInterface = AudioInterface.LandLine;
             this.AudioDevice = landLineDevice;
             // ChannelIndex is set before the controller is built because the controller receives
             // this instance and may read the index.
@@ -524,22 +523,22 @@ namespace Miroria.Components.Hardware.Source
             // Ringing and Hangup are ignored.
             switch (e.Type.ToString())
             {
-                case nameof(LandLineStatusEventType.Ringing):
+                case nameof(Welsaro.Components.Messages.Enums.LandLineStatusEventType.Ringing):
                     // A ringing line is marked as an incoming call and then answered at once, so
                     // the state briefly passes through IncomingCall before it reaches CallActive.
-                    _nomadLLModule.CCDeviceState = CallControlDeviceState.IncomingCall;
+                    _nomadLLModule.CCDeviceState = CallControlDeviceState.RINGING;
                     _logTo.Info("We are ringing, lets answer the call");
-                    SetLedColor(CallControlDeviceState.IncomingCall);
+                    SetLedColor(CallControlDeviceState.RINGING);
                     AnswerCall();
                     break;
 
-                case nameof(LandLineStatusEventType.Hangup):
+                case nameof(Welsaro.Components.Messages.Enums.LandLineStatusEventType.Hangup):
                     _logTo.Info("We hang up.");
                     // The line goes on hook before the state becomes Idle, so listeners never see
                     // Idle while the line is still off hook.
                     BaseDevice.SetOnHook(ChannelIndex);
-                    _nomadLLModule.CCDeviceState = CallControlDeviceState.Idle;
-                    SetLedColor(CallControlDeviceState.Idle);
+                    _nomadLLModule.CCDeviceState = CallControlDeviceState.READY;
+                    SetLedColor(CallControlDeviceState.READY);
                     break;
             }
         }
@@ -654,9 +653,9 @@ namespace Miroria.Components.Hardware.Source
             _logTo.Info("Answer the call");
             // The line goes off hook before the state is set to CallActive.
             BaseDevice.SetOffHook(ChannelIndex);
-            _nomadLLModule.CCDeviceState = CallControlDeviceState.CallActive;
+            _nomadLLModule.CCDeviceState = CallControlDeviceState.ACTIVE_CALL;
             // The LED is updated after the state change so the colour matches the new state.
-            SetLedColor(CallControlDeviceState.CallActive);
+            SetLedColor(CallControlDeviceState.ACTIVE_CALL);
         }
 
         /// <summary>
@@ -664,8 +663,8 @@ namespace Miroria.Components.Hardware.Source
         /// </summary>
         public void SetCallSetStateToActiveCall()
         {
-            _nomadLLModule.CCDeviceState = CallControlDeviceState.CallActive;
-            SetLedColor(CallControlDeviceState.CallActive);
+            _nomadLLModule.CCDeviceState = CallControlDeviceState.ACTIVE_CALL;
+            SetLedColor(CallControlDeviceState.ACTIVE_CALL);
         }
         /// <summary>
         /// Dials the specified number to dial.
@@ -688,8 +687,8 @@ namespace Miroria.Components.Hardware.Source
             }
 
             // The state becomes Dialing only after every digit has been sent.
-            _nomadLLModule.CCDeviceState = CallControlDeviceState.Dialing;
-            SetLedColor(CallControlDeviceState.Dialing);
+            _nomadLLModule.CCDeviceState = CallControlDeviceState.DIALING;
+            SetLedColor(CallControlDeviceState.DIALING);
         }
         /// <summary>
         /// Hangs up.
@@ -699,7 +698,7 @@ namespace Miroria.Components.Hardware.Source
             // HangUp sets the state to Ready, whereas a Hangup event sets it to Idle. Listeners
             // can tell the two paths apart, and the LED is not changed here.
             BaseDevice.SetOnHook(ChannelIndex);
-            _nomadLLModule.CCDeviceState = CallControlDeviceState.Ready;
+            _nomadLLModule.CCDeviceState = CallControlDeviceState.READY;
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace Miroria.Components.Hardware.Source
         /// This reports 48 kHz as the ceiling, which is the highest rate the conversions above
         /// accept.
         /// </summary>
-        public AudioSampleRate _maxSampleRate = AudioSampleRate.SampleRate48000Hz;
+        public AudioSampleRate _maxSampleRate = AudioSampleRate.Rate48kHz;
         private DeviceIdentifier _deviceIdentifier;
 
         private uint _serialNumber;
@@ -312,16 +312,16 @@ namespace Miroria.Components.Hardware.Source
             SampleRate sampleRate = SampleRate.Rate8K;
             switch (audioSampleRate)
             {
-                case AudioSampleRate.SampleRate08000Hz:
+                case AudioSampleRate.Rate8kHz:
                     sampleRate = SampleRate.Rate8K;
                     break;
-                case AudioSampleRate.SampleRate16000Hz:
+                case AudioSampleRate.Rate16kHz:
                     sampleRate = SampleRate.Rate16K;
                     break;
-                case AudioSampleRate.SampleRate32000Hz:
+                case AudioSampleRate.Rate32kHz:
                     sampleRate = SampleRate.Rate32K;
                     break;
-                case AudioSampleRate.SampleRate48000Hz:
+                case AudioSampleRate.Rate48kHz:
                     sampleRate = SampleRate.Rate48K;
                     break;
                 default:
@@ -480,13 +480,13 @@ namespace Miroria.Components.Hardware.Source
         {
             switch (AudioSampleRates[channelIndex])
             {
-                case AudioSampleRate.SampleRate08000Hz:
+                case AudioSampleRate.Rate8kHz:
                     return SampleRate.Rate8K;
-                case AudioSampleRate.SampleRate16000Hz:
+                case AudioSampleRate.Rate16kHz:
                     return SampleRate.Rate16K;
-                case AudioSampleRate.SampleRate32000Hz:
+                case AudioSampleRate.Rate32kHz:
                     return SampleRate.Rate32K;
-                case AudioSampleRate.SampleRate48000Hz:
+                case AudioSampleRate.Rate48kHz:
                     return SampleRate.Rate48K;
                 default:
                     _log.ErrorFormat("Invalid sample rate conversion");
@@ -513,13 +513,13 @@ namespace Miroria.Components.Hardware.Source
         {
             switch (audioSampleRate)
             {
-                case AudioSampleRate.SampleRate08000Hz:
+                case AudioSampleRate.Rate8kHz:
                     return SampleRate.Rate8K;
-                case AudioSampleRate.SampleRate16000Hz:
+                case AudioSampleRate.Rate16kHz:
                     return SampleRate.Rate16K;
-                case AudioSampleRate.SampleRate32000Hz:
+                case AudioSampleRate.Rate32kHz:
                     return SampleRate.Rate32K;
-                case AudioSampleRate.SampleRate48000Hz:
+                case AudioSampleRate.Rate48kHz:
                     return SampleRate.Rate48K;
                 default:
                     _log.ErrorFormat("Invalid sample rate conversion");
@@ -701,7 +701,7 @@ namespace Miroria.Components.Hardware.Source
                 {
                     return "Kraken Device";
                 }
-                if (_baseDevice.NomaDeviceType == DeviceType.Landline)
+                if (_baseDevice.NomaDeviceType == DeviceType.LandLine)
                 {
                     return "Landline Device";
                 }
@@ -722,7 +722,7 @@ namespace Miroria.Components.Hardware.Source
 
         public PhysicalDeviceCaps Caps
         {
-            get { return PhysicalDeviceCaps.BluetoothModules | PhysicalDeviceCaps.Hangup | PhysicalDeviceCaps.OutputLevel; }
+            get { return PhysicalDeviceCaps.Bluetooth | PhysicalDeviceCaps.CallControl | PhysicalDeviceCaps.AudioQuality; }
         }
 
         public void LEDEnable(int physicalIndex, bool enable)

@@ -83,7 +83,7 @@ namespace Miroria.Components.Hardware.Source
                     // We only have ASCII text messages from the DLL, so we don't handle
                     // the CallingName here, though it may come along as a BluetoothData event.
                     if ((flags & (1 << 11)) != 0)
-                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(LandLineStatusEventType.Ring));
+                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(Welsaro.Components.Messages.Enums.LandLineStatusEventType.Ringing));
                     // The shift happens whether or not the bit was set, so every channel consumes
                     // exactly one bit position; skipping it would misassign the following events.
                     flags <<= 1;
@@ -93,7 +93,7 @@ namespace Miroria.Components.Hardware.Source
                 for (int channel = 3; channel >= 0; channel--)
                 {
                     if ((flags & (1 << 11)) != 0)
-                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(LandLineStatusEventType.OffHook));
+                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(Welsaro.Components.Messages.Enums.LandLineStatusEventType.OffHook));
                     flags <<= 1;
                 }
                 // After eight shifts, the OnHook group now sits in bits 11 to 8. Since flags is a
@@ -101,7 +101,7 @@ namespace Miroria.Components.Hardware.Source
                 for (int channel = 3; channel >= 0; channel--)
                 {
                     if ((flags & (1 << 11)) != 0)
-                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(LandLineStatusEventType.OnHook));
+                        LandlineEventReceived(channel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(Welsaro.Components.Messages.Enums.LandLineStatusEventType.Hangup));
                     flags <<= 1;
                 }
             }
@@ -129,7 +129,7 @@ namespace Miroria.Components.Hardware.Source
         private void Timer_HangUp(Object channel)
         {
             int realChannel = (int)channel;
-            LandlineEventReceived(realChannel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(LandLineStatusEventType.OnHook));
+            LandlineEventReceived(realChannel, new Welsaro.Components.Messages.Enums.LandLineEventArgs(Welsaro.Components.Messages.Enums.LandLineStatusEventType.Hangup));
             timer.Dispose();
             timer = null;
         }
@@ -300,7 +300,7 @@ namespace Miroria.Components.Hardware.Source
         public void BtSetHfpVersion(int channel, BluetoothHfpVersion hfpVersion)
         {
             // Hfp15 is sent as 1, and every other version is sent as 0.
-            BtSendCommandWithValue(devHandle, channel, BTCommandType.HfpVersion, hfpVersion == BluetoothHfpVersion.Hfp15 ? 1 : 0);
+            BtSendCommandWithValue(devHandle, channel, BTCommandType.HfpVersion, hfpVersion == BluetoothHfpVersion.V1_5 ? 1 : 0);
         }
 
         public void BtSetHfpResponseFilter(int channel, BluetoothResponseFilter filter)
@@ -517,7 +517,7 @@ namespace Miroria.Components.Hardware.Source
                         {
                             case BluetoothEventTypes.Information:
                             case BluetoothEventTypes.VpBtReady:
-                            case BluetoothEventTypes.LinkTerminated:
+                            case BluetoothEventTypes.Disconnected:
                             case BluetoothEventTypes.Connecting:
                             case BluetoothEventTypes.ConnectionFailed:
                             case BluetoothEventTypes.ConnectTimeout:
@@ -529,18 +529,24 @@ namespace Miroria.Components.Hardware.Source
                             case BluetoothEventTypes.AudioDisconnected:
                             case BluetoothEventTypes.Held:
                             case BluetoothEventTypes.Unused39:
+                            case BluetoothEventTypes.Closed:
+                            case BluetoothEventTypes.Connected:
+                            case BluetoothEventTypes.AudioConnectFailed:
                                 eventArgs = new BluetoothEventArgs(btEvent);
                                 break;
                             case BluetoothEventTypes.Protocol:
                             case BluetoothEventTypes.Error:
                             case BluetoothEventTypes.AutoHangupTimerWarning:
                             case BluetoothEventTypes.AutoHangupTimerExpired:
-                            case BluetoothEventTypes.Ringing:
+                            case BluetoothEventTypes.HfpIncomingCall:
                             case BluetoothEventTypes.AudioConnecting:
                             case BluetoothEventTypes.AudioConnected:
                             case BluetoothEventTypes.RefusedPhonebookAccess:
-                            case BluetoothEventTypes.RspWithText:
-                            case BluetoothEventTypes.OperatorNameResponse:
+                            case BluetoothEventTypes.HfpResponse:
+                            case BluetoothEventTypes.HfpNetworkOperator:
+                            case BluetoothEventTypes.Failure:
+                            case BluetoothEventTypes.HfpSubscriberNumber:
+                            case BluetoothEventTypes.RemoteNameNotification:
                                 string str;
                                 // The last byte of the payload is excluded from the text. A size
                                 // of 0 or 1 gives an empty string.
@@ -550,18 +556,26 @@ namespace Miroria.Components.Hardware.Source
                                     str = String.Empty;
                                 eventArgs = new BluetoothEventArgs(btEvent, str);
                                 break;
-                            case BluetoothEventTypes.PairResults:
-                            case BluetoothEventTypes.ServiceLevelConnected:
+                            case BluetoothEventTypes.Paired:
+                            case BluetoothEventTypes.HfpConnectionEstablished:
                             case BluetoothEventTypes.EventsChanged:
-                            case BluetoothEventTypes.UnknownAtCommand:
+                            case BluetoothEventTypes.HfpUnparsed:
                             case BluetoothEventTypes.AudioConnectTimeout:
                             case BluetoothEventTypes.CallHeldChanged:
+                            case BluetoothEventTypes.LinkKeyNotification:
+                            case BluetoothEventTypes.HfpStatusIndicators:
+                            case BluetoothEventTypes.SupportedFeaturesResponse:
+                            case BluetoothEventTypes.AudioPathInfoResponse:
                                 eventArgs = new BluetoothEventArgs(btEvent, buff);
                                 break;
                             case BluetoothEventTypes.CallStatus:
                             case BluetoothEventTypes.ContactNameInfo:
                             case BluetoothEventTypes.VoiceRecognitionActivated:
                             case BluetoothEventTypes.InbandRingToneSetting:
+                            case BluetoothEventTypes.CodecSelected:
+                            case BluetoothEventTypes.RssiNotification:
+                            case BluetoothEventTypes.LinkQualityNotification:
+                            case BluetoothEventTypes.ScanModeSet:
                                 // Only the first payload byte is used as the integer value.
                                 eventArgs = new BluetoothEventArgs(btEvent, (int)buff[0]);
                                 break;
@@ -571,7 +585,7 @@ namespace Miroria.Components.Hardware.Source
                                 // integer in machine byte order and then widened to int.
                                 eventArgs = new BluetoothEventArgs(btEvent, (int)BitConverter.ToInt16(buff, 0));
                                 break;
-                            case BluetoothEventTypes.Init:
+                            case BluetoothEventTypes.InitializationComplete:
                                 // Init payload layout: buff[0] is the name length, then the name,
                                 // then 9 bytes, then a 16-bit version. For example, with a name
                                 // length of 5, the name is in bytes 1-5, the 9 bytes are 6-14, and
@@ -588,7 +602,7 @@ namespace Miroria.Components.Hardware.Source
                                 // buffer. ConstrainedCopy handles the overlapping source and
                                 // destination within one array.
                                 Array.ConstrainedCopy(buff, nameLength, buff, 0, 9);
-                                eventArgs = new BluetoothEventArgs(BluetoothEventTypes.Init, str, version, buff);
+                                eventArgs = new BluetoothEventArgs(BluetoothEventTypes.InitializationComplete, str, version, buff);
                                 break;
                             // Event types not listed here are skipped without raising the event,
                             // and the loop goes on to the next queued event.
@@ -665,7 +679,7 @@ namespace Miroria.Components.Hardware.Source
                         FileName = "KrakenFW.bin";
                         break;
 
-                    case DeviceType.KrakenTi: 
+                    case DeviceType.LandLine: 
                         FileName = "KrakenTIFW.bin";
                         break;
                 }
@@ -689,7 +703,7 @@ namespace Miroria.Components.Hardware.Source
                         FileName = "KrakenConfig.bin";
                         break;
 
-                    case DeviceType.KrakenTi:
+                    case DeviceType.LandLine:
                         FileName = "KrakenTIConfig.bin";
                         break;
                 }
@@ -713,7 +727,7 @@ namespace Miroria.Components.Hardware.Source
                         FileName = "KrakenFpga.rbf";
                         break;
 
-                    case DeviceType.KrakenTi:
+                    case DeviceType.LandLine:
                         FileName = "KrakenTIFpga.rbf";
                         break;
                 }
@@ -768,7 +782,7 @@ namespace Miroria.Components.Hardware.Source
             {
                 case DeviceType.Hydra:
                 case DeviceType.Kraken:
-                case DeviceType.KrakenTi:
+                case DeviceType.LandLine:
                     Console.WriteLine("Device Type:" + deviceId.DeviceType.ToString());
                     break;
                 default:

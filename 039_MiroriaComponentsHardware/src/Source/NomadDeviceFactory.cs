@@ -76,16 +76,16 @@ namespace Miroria.Components.Hardware.Source
 
             switch (devID.DeviceType)
             {
-                case Miroria.Components.Shared.DeviceType.MUSE_BT_CLASS:
-                case Miroria.Components.Shared.DeviceType.MUSE_CLASSIC_CLASS:
-                case Miroria.Components.Shared.DeviceType.MUSE_MINI_CLASS:
-                case Miroria.Components.Shared.DeviceType.MUSE_TI_CLASS:
-                case Miroria.Components.Shared.DeviceType.WELSARO_ME_CLASS:
-                case Miroria.Components.Shared.DeviceType.KRAKEN_BT_CLASS:
-                case Miroria.Components.Shared.DeviceType.HYDRA_CLASS:
+                case Miroria.Components.Shared.DeviceType.MuseBT:
+                case Miroria.Components.Shared.DeviceType.MuseClassic:
+                case Miroria.Components.Shared.DeviceType.MuseMini:
+                case Miroria.Components.Shared.DeviceType.MuseTI:
+                case Miroria.Components.Shared.DeviceType.WelsaroME:
+                case Miroria.Components.Shared.DeviceType.Kraken:
+                case Miroria.Components.Shared.DeviceType.Hydra:
                     dev = CreateNomadDevice(devID);
                     break;
-                case Miroria.Components.Shared.DeviceType.LAND_LINE_BT_CLASS:
+                case Miroria.Components.Shared.DeviceType.LandLine:
                     dev = CreateNomadLandLineDevice(devID);
                     break;
             }

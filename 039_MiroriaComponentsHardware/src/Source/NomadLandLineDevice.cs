@@ -168,7 +168,7 @@ namespace Miroria.Components.Hardware.Source
                 // read identity.
                 var deviceInitStatus = _baseDevice.Open(_deviceIdentifier);
 
-                if (deviceInitStatus != InitializationStatus.SUCCESS)
+                if (deviceInitStatus != InitializationStatus.Success)
                 {
                     throw new Exception($"Failed to open Landline device. {deviceInitStatus}");
                 }
@@ -176,7 +176,7 @@ namespace Miroria.Components.Hardware.Source
                 // Initialize the device & load any needed firmware
                 deviceInitStatus = _baseDevice.Initialize(_baseDevice.SetupFirmwareFileName, _baseDevice.FpgaFileName, true);
 
-                if (deviceInitStatus != InitializationStatus.SUCCESS)
+                if (deviceInitStatus != InitializationStatus.Success)
                 {
                     throw new Exception($"Failed to initialize Landline device. {deviceInitStatus}");
                 }
@@ -193,7 +193,7 @@ namespace Miroria.Components.Hardware.Source
 
                 // ChannelCount must be set before the LED flash and CreateAudioChannels, which
                 // both use it.
-                if (_deviceIdentifier.DeviceType == DeviceType.KRAKEN_BT_CLASS)
+                if (_deviceIdentifier.DeviceType == DeviceType.Kraken)
                 {
                     ChannelCount = 6;
                 }
@@ -209,7 +209,7 @@ namespace Miroria.Components.Hardware.Source
                     // Flash all the LEDS
                     foreach (LEDColor color in Enum.GetValues(typeof(LEDColor)))
                     {
-                        if (color != LEDColor.None)
+                        if (color != LEDColor.Dark)
                         {
                             for (int channelIndex = 0; channelIndex < ChannelCount; channelIndex++)
                             {
@@ -398,13 +398,13 @@ namespace Miroria.Components.Hardware.Source
             switch (AudioSampleRates[channelIndex])
             {
                 // Any unmapped rate logs an error and falls back to 8 kHz.
-                case AudioSampleRate.EIGHT_K:
+                case AudioSampleRate.Rate8kHz:
                     return SampleRate.Rate8K;
-                case AudioSampleRate.SIXTEEN_K:
+                case AudioSampleRate.Rate16kHz:
                     return SampleRate.Rate16K;
-                case AudioSampleRate.THRITYTWO_K:
+                case AudioSampleRate.Rate32kHz:
                     return SampleRate.Rate32K;
-                case AudioSampleRate.FORTYEIGHT_K:
+                case AudioSampleRate.Rate48kHz:
                     return SampleRate.Rate48K;
                 default:
                     _log.ErrorFormat("Invalid sample rate conversion");
@@ -447,16 +447,16 @@ namespace Miroria.Components.Hardware.Source
 
             switch (audioSampleRate)
             {
-                case AudioSampleRate.EIGHT_K:
+                case AudioSampleRate.Rate8kHz:
                     nomadSampleRate = SampleRate.Rate8K;
                     break;
-                case AudioSampleRate.SIXTEEN_K:
+                case AudioSampleRate.Rate16kHz:
                     nomadSampleRate = SampleRate.Rate16K;
                     break;
-                case AudioSampleRate.THRITYTWO_K:
+                case AudioSampleRate.Rate32kHz:
                     nomadSampleRate = SampleRate.Rate32K;
                     break;
-                case AudioSampleRate.FORTYEIGHT_K:
+                case AudioSampleRate.Rate48kHz:
                     nomadSampleRate = SampleRate.Rate48K;
                     break;
                 default:
