@@ -562,7 +562,7 @@ namespace Miroria.Components.Hardware.Source
                     int maxValue = 255;
                     int minValue = 70;
 
-                    if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Digital)
+                    if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Bluetooth)
                     {
                         maxValue = 16;
                         minValue = 1;
@@ -618,7 +618,7 @@ namespace Miroria.Components.Hardware.Source
                 int maxValue = 255;
                 int minValue = 70;
 
-                if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Digital)
+                if (HardwareAudioInterface == AudioInterface.Analog || HardwareAudioInterface == AudioInterface.Bluetooth)
                 {
                     maxValue = 16;
                     minValue = 1;
@@ -1640,7 +1640,7 @@ namespace Miroria.Components.Hardware.Source
                 // Goes ahead only while the selected interface is narrowband analog or PCM. Any
                 // other interface returns at this point with the state left at BluetoothOpening.
                 if (HardwareAudioInterface != AudioInterface.Analog &&
-                    HardwareAudioInterface != AudioInterface.Digital)
+                    HardwareAudioInterface != AudioInterface.Bluetooth)
                 {
                     IsBusy.OnNext(false);
                     return;
@@ -1752,7 +1752,7 @@ namespace Miroria.Components.Hardware.Source
             // Wideband is chosen only when the device has the Hydra license and a wideband
             // interface is selected. Otherwise the interface is narrowband.
             bool isWideband =   _btDevice.IsLicensedForHydra && (HardwareAudioInterface == AudioInterface.Wideband ||
-                                                          HardwareAudioInterface == AudioInterface.Wideband);
+                                                          HardwareAudioInterface == AudioInterface.BluetoothWideband);
 
             if (_baseDevice.SelectAnalogInterface(ChannelIndex, isWideband))
             {

@@ -295,6 +295,11 @@ namespace Miroria.Components.Hardware.Source
                 w.Start();
 
             }
+            catch (NotImplementedException ex)
+            {
+                // Mono's System.Management has no WMI event watching: unplugging goes unnoticed there.
+                _log.Warn("USB event detection is not available", ex);
+            }
             catch (Exception ex)
             {
                 StopUSBEventDetection();

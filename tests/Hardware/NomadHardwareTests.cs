@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Miroria.Components.Hardware.Source;
+using Miroria.Components.Shared;
+using Welsaro.Components.TaskFramework.Devices;
+using Xunit;
+
+namespace Welsaro.Tests.Hardware
+{
+    /// <summary>
+    /// Runs 039's Nomad driver against the box stand-in (stubs/native/NomadNativeAPI.c), which lists a
+    /// Hydra and a LandLine box. The boxes load their firmware from the working directory, as the
+    /// program does from its own folder, so each test works in the output folder.
+    /// </summary>
+    public class NomadHardwareTests : IDisposable
+    {
+        private readonly string _previousDirectory = Environment.CurrentDirectory;
+        private readonly Dictionary<DeviceIdentifier, IAudioDevice> _devices;
+
+        public NomadHardwareTests()
+        {
+            // The channels block pool threads while they wait for the box's events.
+            ThreadPool.GetMinThreads(out var workers, out var io);
+            ThreadPool.SetMinThreads(Math.Max(workers, 32), io);
+            Environment.CurrentDirectory = FirmwareExtractor.OutputDirectory;
+            _devices = NomadDeviceFactory.Create(true, true);
+        }
+
+        public void Dispose()
+        {
+            foreach (var device in _devices.Values)
+            {
+                device?.Dispose();
+            }
+            Environment.CurrentDirectory = _previousDirectory;
+        }
+
+        private static void WaitFor(Func<bool> condition, int ms = 10000)
+        {
+            for (int i = 0; i < ms / 50 && !condition(); i++)
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void FactoryListsTheBoxesAndTheirChannels()
+        {
+            Assert.Equal(new[] { DeviceType.Hydra, DeviceType.LandLine }, _devices.Keys.Select(k => k.DeviceType));
+            Assert.Equal(new[] { "Hydra", "LandLine" }, _devices.Keys.Select(k => k.DeviceTypeName));
+            Assert.All(_devices.Values, d => Assert.Equal(4, d.AudioChannels.Length));
+            Assert.IsType<BluetoothChannelNomad>(_devices.Values.First().AudioChannels[0]);
+            Assert.IsType<LandLineChannelNomad>(_devices.Values.Last().AudioChannels[0]);
+            Assert.True(File.Exists(Path.Combine(FirmwareExtractor.OutputDirectory, "HydraConfig.bin")));
+        }
+    }
+}
