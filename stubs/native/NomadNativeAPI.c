@@ -80,6 +80,7 @@ static const uint8_t phone_key[16] = { 0x3C, 0x91, 0x0E, 0x7A, 0x55, 0x21, 0xB4,
 
 /* ---- wait handles through Mono's embedding API ---- */
 static void *(*p_root_domain)(void);
+static void *(*p_domain_get)(void);
 static void *(*p_thread_attach)(void *);
 static void (*p_thread_detach)(void *);
 static void *(*p_corlib)(void);
@@ -93,13 +94,14 @@ static void *(*p_unbox)(void *);
 static void *m_ctor, *m_get_handle, *m_set, *c_event;
 
 #define MAX_EVENTS 256
-static struct { void *handle; uint32_t gc; } events[MAX_EVENTS];
+static struct { void *handle; uint32_t gc; void *domain; } events[MAX_EVENTS];
 static int event_count;
 
 static int mono_ready(void)
 {
     if (m_set) return 1;
     p_root_domain = dlsym(RTLD_DEFAULT, "mono_get_root_domain");
+    p_domain_get = dlsym(RTLD_DEFAULT, "mono_domain_get");
     p_thread_attach = dlsym(RTLD_DEFAULT, "mono_thread_attach");
     p_thread_detach = dlsym(RTLD_DEFAULT, "mono_thread_detach");
     p_corlib = dlsym(RTLD_DEFAULT, "mono_get_corlib");
@@ -111,7 +113,7 @@ static int mono_ready(void)
     p_gchandle_get_target = dlsym(RTLD_DEFAULT, "mono_gchandle_get_target");
     p_unbox = dlsym(RTLD_DEFAULT, "mono_object_unbox");
     if (!p_root_domain || !p_corlib || !p_class_from_name || !p_method_from_name || !p_object_new
-        || !p_invoke || !p_gchandle_new || !p_gchandle_get_target || !p_unbox || !p_thread_attach)
+        || !p_invoke || !p_gchandle_new || !p_gchandle_get_target || !p_unbox || !p_thread_attach || !p_domain_get)
         return 0;
     void *corlib = p_corlib();
     c_event = p_class_from_name(corlib, "System.Threading", "AutoResetEvent");
@@ -127,14 +129,16 @@ static int mono_ready(void)
 static void *new_event(void)
 {
     if (!mono_ready() || event_count >= MAX_EVENTS) return NULL;
-    p_thread_attach(p_root_domain());
-    void *obj = p_object_new(p_root_domain(), c_event);
+    /* made in the caller's application domain (the program's, or a test runner's) */
+    void *domain = p_domain_get();
+    void *obj = p_object_new(domain, c_event);
     int initial = 0; void *args[1] = { &initial }; void *exc = NULL;
     p_invoke(m_ctor, obj, args, &exc);
     void *boxed = p_invoke(m_get_handle, obj, NULL, &exc);
     void *handle = *(void **)p_unbox(boxed);
     events[event_count].handle = handle;
     events[event_count].gc = p_gchandle_new(obj, 0);
+    events[event_count].domain = domain;
     event_count++;
     return handle;
 }
@@ -144,7 +148,7 @@ static void signal_event(void *handle)
     for (int i = 0; i < event_count; i++)
         if (events[i].handle == handle) {
             void *exc = NULL;
-            p_thread_attach(p_root_domain());
+            if (!p_domain_get()) p_thread_attach(events[i].domain);
             p_invoke(m_set, p_gchandle_get_target(events[i].gc), NULL, &exc);
             return;
         }
@@ -418,7 +422,7 @@ static void *output_done(void *p)
     if (a->c->playing) {
         a->c->output_event_type = 2; /* OutputDone */
         if (a->c->output_event) signal_event(a->c->output_event);
-        if (p_thread_detach) p_thread_detach(p_thread_attach(p_root_domain()));
+        if (p_thread_detach && p_domain_get()) p_thread_detach(p_thread_attach(p_domain_get()));
     }
     free(a);
     return NULL;

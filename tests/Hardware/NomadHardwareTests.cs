@@ -32,9 +32,10 @@ namespace Welsaro.Tests.Hardware
 
         public void Dispose()
         {
-            foreach (var device in _devices.Values)
+            // A LandLine box's Dispose is not supported (it throws); it stays open like the program's.
+            foreach (var device in _devices.Values.OfType<NomadBluetoothDevice>())
             {
-                device?.Dispose();
+                device.Dispose();
             }
             Environment.CurrentDirectory = _previousDirectory;
         }
@@ -49,8 +50,8 @@ namespace Welsaro.Tests.Hardware
         [Fact]
         public void FactoryListsTheBoxesAndTheirChannels()
         {
-            Assert.Equal(new[] { DeviceType.Hydra, DeviceType.LandLine }, _devices.Keys.Select(k => k.DeviceType));
-            Assert.Equal(new[] { "Hydra", "LandLine" }, _devices.Keys.Select(k => k.DeviceTypeName));
+            Assert.Equal(new[] { DeviceType.Hydra, DeviceType.LandLine }, _devices.Keys.Select(k => k.DeviceType).ToArray());
+            Assert.Equal(new[] { "Hydra", "LandLine" }, _devices.Keys.Select(k => k.DeviceTypeName).ToArray());
             Assert.All(_devices.Values, d => Assert.Equal(4, d.AudioChannels.Length));
             Assert.IsType<BluetoothChannelNomad>(_devices.Values.First().AudioChannels[0]);
             Assert.IsType<LandLineChannelNomad>(_devices.Values.Last().AudioChannels[0]);

@@ -271,6 +271,7 @@ namespace Miroria.Components.Hardware.Source
             {
                 // Mono's System.Management has no WMI event watching: unplugging goes unnoticed there.
                 _log.Warn("USB event detection is not available", ex);
+                w = null;
             }
             catch (Exception ex)
             {
@@ -281,6 +282,7 @@ namespace Miroria.Components.Hardware.Source
 
         internal void StopUSBEventDetection()
         {
+            if (w == null) return;
             w.EventArrived -= UsbEventArrived;
             w.Stop();
             w.Dispose();
