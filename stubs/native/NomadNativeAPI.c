@@ -554,6 +554,8 @@ void *GetBluetoothWaitHandle(void *handle, int channel)
     Channel *c = chan(handle, channel);
     if (!c) return NULL;
     if (!c->bt_event) c->bt_event = new_event();
+    /* events queued before the caller asked for the handle (the init event of BtOpen) are pending */
+    if (c->q_count > 0) signal_event(c->bt_event);
     return c->bt_event;
 }
 

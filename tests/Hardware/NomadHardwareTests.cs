@@ -47,6 +47,51 @@ namespace Welsaro.Tests.Hardware
             Assert.True(condition());
         }
 
+
+        [DllImport("NomadNativeAPI.dll", CharSet = CharSet.Unicode)]
+        private static extern int NomadStandInRingLine(int channel);
+
+        [DllImport("NomadNativeAPI.dll", CharSet = CharSet.Unicode)]
+        private static extern int NomadStandInDialedDigits(int channel, char[] digits, int size);
+
+        private BluetoothChannelNomad OpenBluetoothChannel()
+        {
+            var channel = (BluetoothChannelNomad)_devices.Values.OfType<NomadBluetoothDevice>().Single().AudioChannels[0];
+            channel.IsEnabled = true;
+            WaitFor(() => channel.BluetoothModule.BTDeviceState == Welsaro.Components.Messages.BluetoothDeviceState.READY);
+            return channel;
+        }
+
+        [Fact]
+        public void BluetoothPairsDialsAndHangsUpThroughTheModule()
+        {
+            var channel = OpenBluetoothChannel();
+            var module = (NomadBTModule)channel.BluetoothModule;
+            var messages = new List<Welsaro.Components.Messages.Message>();
+            module.MessageFromDevice += (s, e) => { lock (messages) messages.Add(e.Message); };
+            var states = new List<Welsaro.Components.Messages.BluetoothDeviceState>();
+            module.BTDeviceStateChanged += (s, e) => { lock (states) states.Add(e.Value); };
+
+            module.StartPairing();
+            WaitFor(() => module.CCDeviceState == Welsaro.Components.Messages.CallControlDeviceState.READY);
+            Assert.True(module.IsPairing);
+            WaitFor(() => module.RemoteDevice.DeviceID == "00:02:5B:12:34:56");
+            Assert.Equal(Welsaro.Components.Messages.BluetoothDeviceState.PAIRING, states.First());
+
+            module.Dial("5550123");
+            WaitFor(() => module.CCDeviceState == Welsaro.Components.Messages.CallControlDeviceState.ACTIVE_CALL);
+            Assert.True(module.NeedsHungUp());
+
+            module.Hangup();
+            WaitFor(() => module.CCDeviceState == Welsaro.Components.Messages.CallControlDeviceState.READY);
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Blue, channel.ChannelController.LEDColor);
+            lock (messages)
+            {
+                Assert.Contains(messages, m => m is Welsaro.Components.Messages.CallControlDeviceStateMessage);
+                Assert.Contains(messages, m => m is Welsaro.Components.Messages.CallControlDeviceMessageRX);
+            }
+        }
+
         [Fact]
         public void FactoryListsTheBoxesAndTheirChannels()
         {
