@@ -25,7 +25,7 @@ namespace Welsaro.Tests.Hardware
         {
             // The channels block pool threads while they wait for the box's events.
             ThreadPool.GetMinThreads(out var workers, out var io);
-            ThreadPool.SetMinThreads(Math.Max(workers, 32), io);
+            ThreadPool.SetMinThreads(Math.Max(workers, 100), io);
             Environment.CurrentDirectory = FirmwareExtractor.OutputDirectory;
             _devices = NomadDeviceFactory.Create(true, true);
         }
@@ -47,9 +47,6 @@ namespace Welsaro.Tests.Hardware
             Assert.True(condition());
         }
 
-
-        [DllImport("NomadNativeAPI.dll", CharSet = CharSet.Unicode)]
-        private static extern int NomadStandInRingLine(int channel);
 
         [DllImport("NomadNativeAPI.dll", CharSet = CharSet.Unicode)]
         private static extern int NomadStandInDialedDigits(int channel, char[] digits, int size);
@@ -89,6 +86,71 @@ namespace Welsaro.Tests.Hardware
             {
                 Assert.Contains(messages, m => m is Welsaro.Components.Messages.CallControlDeviceStateMessage);
                 Assert.Contains(messages, m => m is Welsaro.Components.Messages.CallControlDeviceMessageRX);
+            }
+        }
+
+        [Fact]
+        public void LandLineGoesOffHookAndDialsByDtmf()
+        {
+            var channel = (LandLineChannelNomad)_devices.Values.OfType<NomadLandLineDevice>().Single().AudioChannels[1];
+            var module = channel.LandLineModule;
+
+            channel.Dial("5551");
+            Assert.Equal(Welsaro.Components.Messages.CallControlDeviceState.DIALING, module.CCDeviceState);
+            var digits = new char[64];
+            Assert.Equal("5551", new string(digits, 0, NomadStandInDialedDigits(1, digits, digits.Length)));
+            channel.HangUp();
+            Assert.Equal(Welsaro.Components.Messages.CallControlDeviceState.READY, module.CCDeviceState);
+        }
+
+        [Fact]
+        public void ChannelSetsLevelsPlaysASourceFileAndRecordsAWav()
+        {
+            var channel = (BluetoothChannelNomad)_devices.Values.OfType<NomadBluetoothDevice>().Single().AudioChannels[2];
+            var source = Path.Combine(Path.GetTempPath(), "nomad-source.wav");
+            var record = Path.Combine(Path.GetTempPath(), "nomad-record.wav");
+            var tone = Enumerable.Range(0, 4000).Select(i => (short)(8000 * Math.Sin(2 * Math.PI * 1000 * i / 8000.0))).ToArray();
+            WriteWav(source, tone);
+
+            channel.InputLevel = 120;
+            channel.OutputLevel = 200;
+            Assert.Equal(120, channel.InputLevel);
+            Assert.Equal(200, channel.OutputLevel);
+
+            channel.SourceFilePath = source;
+            channel.RecordFilePath = record;
+            channel.PlaySourceFile(true);
+            channel.Record(true);
+            Thread.Sleep(300);
+            channel.Record(false);
+
+            var bytes = File.ReadAllBytes(record);
+            Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
+            var samples = (bytes.Length - 44) / 2;
+            Assert.InRange(samples, 2000, 4000);
+            Assert.Contains(Enumerable.Range(0, samples).Select(i => BitConverter.ToInt16(bytes, 44 + 2 * i)), s => s > 4000);
+        }
+
+        [Fact]
+        public void BluetoothModuleFactoryPicksTheModuleByFirmware()
+        {
+            var channel = new Welsaro.Tests.BTModule.ScriptedBluetoothChannel();
+            Assert.IsType<Welsaro.Components.BTModule.WelsaroBTModule>(BluetoothModuleFactory.CreateBTModule(channel, false, "Welsaro HFP 2.1"));
+            Assert.IsType<Welsaro.Components.F2M.F2MDevice>(BluetoothModuleFactory.CreateBTModule(channel, false, "F2M 1.3"));
+        }
+
+        private static void WriteWav(string path, short[] samples)
+        {
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + samples.Length * 2);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16); writer.Write((short)1); writer.Write((short)1); writer.Write(8000); writer.Write(16000);
+                writer.Write((short)2); writer.Write((short)16);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                writer.Write(samples.Length * 2);
+                foreach (var s in samples) writer.Write(s);
             }
         }
 
