@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 
 using Miroria.Components.Shared;
-using Miroria.Components.Hardware.HardwareInterfaces;
 
 namespace Welsaro.Components.Tasks.Delay.Model
 {
@@ -245,6 +244,37 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 // Input level is applied to the destination channel, which records the signal.
                 _delayAPI.SetInputLevel(DestinationChannelIndex, inputLevel);
             }
+        }
+
+        protected override void SetOutputLevelByChannelIndex(int channelIndex, byte level)
+        {
+            if (_delayAPI != null)
+            {
+                _delayAPI.SetOutputLevel(channelIndex, level);
+            }
+        }
+
+        protected override void SetInputLevelByChannelIndex(int channelIndex, byte level)
+        {
+            if (_delayAPI != null)
+            {
+                _delayAPI.SetInputLevel(channelIndex, level);
+            }
+        }
+
+        public override void Pause()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Runs a single sample with 10 ms spacing and no subtraction, leaving the raw result in
+        /// the shared field.
+        /// </summary>
+        protected override void HackMeasureDelay()
+        {
+            _delayAPI.MeasureDelay(SourceChannelIndex, DestinationChannelIndex, 1, 10, _taskDescriptor.Threshold / 200.0, _measurementMethod, 0);
+            _delayMeasurementResult = _delayAPI.GetMeasurementResult(1);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using log4net;
 using Welsaro.Components.MVVM.Classes;
 using Welsaro.Components.Messages;
 using Welsaro.Components.TaskFramework;
-using Welsaro.Components.TaskFramework.Hardware;
 using Welsaro.Components.TaskFramework.Tasks;
 using Miroria.Components.Shared;
 using System.IO;

@@ -207,6 +207,11 @@ namespace Welsaro.Components.Tasks.Delay.Model
             LogTo.Debug("SetInputLevel for Channel :" + channelindex + "Result: " + result);
         }
 
+        public override void Pause()
+        {
+            throw new NotSupportedException();
+        }
+
         protected override void ProgressTimerCallback(object data)
         {
             CycleProgress++;

@@ -9,6 +9,8 @@ using System.Windows;
 
 namespace Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel
 {
+    using Histogram = Welsaro.Components.Histogram.Model.Histogram;
+
     /// <summary>
     /// Builds two histograms of per-sample delays, one for odd cycles and one for even cycles.
     /// </summary>
