@@ -14,6 +14,7 @@ namespace Welsaro.Components.Messages
         SYS_ERROR,
         FILE_NOT_FOUND,
         FILE_READ_ERROR,
-        CANCELED
+        CANCELED,
+        MUSE_RESET
     }
 }

@@ -31,6 +31,7 @@ namespace Welsaro.Components.TaskFramework
         PTT_LOCAL_SOURCE,
         PTT_REMOTE_SOURCE,
         CallPerformanceBase,
-        LandLineRemoteReceiver
+        LandLineRemoteReceiver,
+        MiroriaCopperBridge
     }
 }

@@ -273,6 +273,12 @@ namespace Welsaro.Components.Tasks.Delay.Model
         /// </summary>
         protected override void HackMeasureDelay()
         {
+            // Start runs this before LoadDevice opens the device; without one there is nothing to measure.
+            if (_delayAPI == null)
+            {
+                return;
+            }
+
             _delayAPI.MeasureDelay(SourceChannelIndex, DestinationChannelIndex, 1, 10, _taskDescriptor.Threshold / 200.0, _measurementMethod, 0);
             _delayMeasurementResult = _delayAPI.GetMeasurementResult(1);
         }
@@ -326,13 +332,13 @@ namespace Welsaro.Components.Tasks.Delay.Model
 
 		    switch (_taskDescriptor.MeasurementMethod)
 		    {
-		        case DelayMeasurementMethod.SlidingWindow:
+		        case DelayMeasurementMethod.SLIDING_WINDOW:
 		            _measurementMethod = MeasurementMethod.SlidingWindow;
 		            break;
-		        case DelayMeasurementMethod.LeadingEdge:
+		        case DelayMeasurementMethod.LEADING_EDGE:
 		            _measurementMethod = MeasurementMethod.LeadingEdge;
 		            break;
-		        case DelayMeasurementMethod.TrailingEdge:
+		        case DelayMeasurementMethod.TRAILING_EDGE:
 		            _measurementMethod = MeasurementMethod.TrailingEdge;
 		            break;
 		    }
@@ -432,7 +438,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
 					(float)_delayMeasurementResult.Delays.Min(),
 					(float)_delayMeasurementResult.Delays.Max(),
 					(float)GetMedianDelay(_delayMeasurementResult.Delays),
-					DelayCycleResult.Completed,
+					DelayCycleResult.SUCCESS,
 					_taskDescriptor.MeasurementMethod
 				);
 
@@ -442,44 +448,44 @@ namespace Welsaro.Components.Tasks.Delay.Model
 			else
 			{
                 // Default for any status not mapped below.
-                DelayCycleResult measurementStatus = DelayCycleResult.BadSignal;
+                DelayCycleResult measurementStatus = DelayCycleResult.BAD_SIGNAL;
 
                 switch (_delayMeasurementResult.Status)
                 {
                     case DelayMeasurementStatus.Incomplete:
-                        measurementStatus = DelayCycleResult.Incomplete;
+                        measurementStatus = DelayCycleResult.INCOMPLETE;
                         break;
 
                     case DelayMeasurementStatus.HighSignal:
-                        measurementStatus = DelayCycleResult.HighSignal;
+                        measurementStatus = DelayCycleResult.HIGH_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.LowSignal:
-                        measurementStatus = DelayCycleResult.LowSignal;
+                        measurementStatus = DelayCycleResult.LOW_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.BadSignal:
-                        measurementStatus = DelayCycleResult.BadSignal;
+                        measurementStatus = DelayCycleResult.BAD_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.MuseIOError:
-                        measurementStatus = DelayCycleResult.MuseIOError;
+                        measurementStatus = DelayCycleResult.IO_ERROR;
                         break;
 
                     case DelayMeasurementStatus.SysError:
-                        measurementStatus = DelayCycleResult.SysError;
+                        measurementStatus = DelayCycleResult.SYS_ERROR;
                         break;
 
                     case DelayMeasurementStatus.FileReadError:
-                        measurementStatus = DelayCycleResult.FileReadError;
+                        measurementStatus = DelayCycleResult.FILE_READ_ERROR;
                         break;
 
                     case DelayMeasurementStatus.FileNotFound:
-                        measurementStatus = DelayCycleResult.FileNotFound;
+                        measurementStatus = DelayCycleResult.FILE_NOT_FOUND;
                         break;
 
                     case DelayMeasurementStatus.Canceled:
-                        measurementStatus = DelayCycleResult.Canceled;
+                        measurementStatus = DelayCycleResult.CANCELED;
                         break;
                 }
 

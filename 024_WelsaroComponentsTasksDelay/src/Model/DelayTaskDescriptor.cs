@@ -142,9 +142,9 @@ namespace Welsaro.Components.Tasks.Delay.Model
 
             // The default audio interface depends on the host build flag.
             if (SharedCompnentInfo.IsKarken)
-                DefaultAudioInterface = AudioInterface.AndroidBluetooth;
+                DefaultAudioInterface = AudioInterface.Bluetooth;
             else
-                DefaultAudioInterface = AudioInterface.CopperBridge;
+                DefaultAudioInterface = AudioInterface.Analog;
 
             AvailableExternalDevices = new[] {ExternalDevice.MiroriaCopperBridge};
             Cycles = 10;
@@ -157,7 +157,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
             DestinationChannelInputLevel = 200;
             WindowThreshold = 0.015;
             AlternateChannels = true;
-            MeasurementMethod = DelayMeasurementMethod.TwoWayPriorConferenceLatencyRemoval;
+            MeasurementMethod = DelayMeasurementMethod.TWO_WAY_PRIOR_CONFERENCE_LATENCY_REMOVAL;
             SelectedExternalDevice = ExternalDevice.MiroriaCopperBridge;
             DelaySubtractionConstant = 0;
             IsSideToneRejectionEnabled = false;
@@ -166,7 +166,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
             CanRevertToIncomplete = false;
             NeedsAudioAdapter = true;
 
-            TaskType = TaskType.Delay;
+            TaskType = TaskType.DELAY;
         }
         #endregion
 
@@ -186,7 +186,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 // accepts.
                 var dictionary = new Dictionary<string, string>
                 {
-                    { "TaskType", Enum.GetName(typeof(TaskType), TaskType.Delay)},
+                    { "TaskType", Enum.GetName(typeof(TaskType), TaskType.DELAY)},
                     { "Threshold", Threshold.ToString()},
                     { "SourceChannelIndex", SourceChannelIndex.ToString()},
                     { "SourceChannelOutputLevel", SourceChannelOutputLevel.ToString()},

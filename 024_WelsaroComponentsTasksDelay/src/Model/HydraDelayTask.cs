@@ -53,12 +53,12 @@ namespace Welsaro.Components.Tasks.Delay.Model
         private void HydraDeviceOnOutputChannelEventReceived(int channel, Miroria.Components.Hardware.Interfaces.OutputChannelEventType eventType)
         {
             // The two event types are checked separately, so each one signals only its own handle.
-            if (eventType == Miroria.Components.Hardware.Interfaces.OutputChannelEventType.PlaybackPreloadNextComplete)
+            if (eventType == Miroria.Components.Hardware.Interfaces.OutputChannelEventType.PreloadDone)
             {
                 _preloadEvent.Set();
             }
 
-            if (eventType == Miroria.Components.Hardware.Interfaces.OutputChannelEventType.PlaybackAllComplete)
+            if (eventType == Miroria.Components.Hardware.Interfaces.OutputChannelEventType.OutputDone)
             {
                 _outputDoneEvent.Set();
             }

@@ -280,8 +280,9 @@ namespace Welsaro.Components.Tasks.Delay.Model
         }
 
         /// <summary>
-        /// Only MuseClassic and WelsaroME have a firmware file here; every other type returns
-        /// false without calling the native loader.
+        /// Only MuseClassic and WelsaroME have a firmware file here (the delay firmware that
+        /// LibExtractor writes out); every other type returns false without calling the native
+        /// loader.
         /// </summary>
         public bool LoadFirmware()
         {
@@ -289,10 +290,10 @@ namespace Welsaro.Components.Tasks.Delay.Model
             switch (deviceType)
             {
                 case MuseDeviceType.MuseClassic:
-                    filename = string.Format(@"{0}\MuseFW.bin", LibExtractor.LOCAL_DIRECTORY);
+                    filename = string.Format(@"{0}\MuseDelayFW.bin", LibExtractor.LOCAL_DIRECTORY);
                     break;
                 case MuseDeviceType.WelsaroME:
-                    filename = string.Format(@"{0}\MuseUniFW.bin", LibExtractor.LOCAL_DIRECTORY);
+                    filename = string.Format(@"{0}\MuseUniDelayFW.bin", LibExtractor.LOCAL_DIRECTORY);
                     break;
             }
             // Short-circuit: the native loader is called only when a file was chosen.

@@ -34,7 +34,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
         /// </summary>
         private byte _cancelMeasurement;
         private DelayMeasurementMethod _delayMeasurementMethod;
-        private DelayMeasurementResult _delayMeasurementResult;
+        private Miroria.Components.Hardware.Interfaces.DelayMeasurementResult _delayMeasurementResult;
         private double _duration;
         private readonly ManualResetEvent _outputDoneEvent = new ManualResetEvent(false);
         private readonly ManualResetEvent _preloadEvent = new ManualResetEvent(false);
@@ -92,7 +92,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
         }
 
         /// <summary>
-        /// Plays the primer file once on the source channel before measuring, and only for the Ae
+        /// Plays the primer file once on the source channel before measuring, and only for the Wideband
         /// interface; a missing file just skips priming.
         /// </summary>
         protected override void Prime()
@@ -103,7 +103,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 LogTo.Error("delayprimer.wav is missing");
                 return;
             }
-            if (_taskDescriptor.AudioInterface != AudioInterface.Ae)
+            if (_taskDescriptor.AudioInterface != AudioInterface.Wideband)
             {
                 return;
             }
@@ -184,14 +184,14 @@ namespace Welsaro.Components.Tasks.Delay.Model
             LogTo.DebugFormat("Source Channel {0} set to {1}", SourceChannelIndex, _taskDescriptor.AudioInterface);
             // The analog interface is picked before the level is set, because the level applies to
             // the selected interface.
-            _nomadDevice.SelectAnalogInterface(SourceChannelIndex, _taskDescriptor.AudioInterface == AudioInterface.Ae);
+            _nomadDevice.SelectAnalogInterface(SourceChannelIndex, _taskDescriptor.AudioInterface == AudioInterface.Wideband);
             _nomadDevice.SetOutputLevel(SourceChannelIndex, outputLevel);
         }
 
         protected override void SetInputLevel(byte inputLevel)
         {
             LogTo.DebugFormat("Destination Channel {0} set to {1}", DestinationChannelIndex, _taskDescriptor.AudioInterface);
-            _nomadDevice.SelectAnalogInterface(DestinationChannelIndex, _taskDescriptor.AudioInterface == AudioInterface.Ae);
+            _nomadDevice.SelectAnalogInterface(DestinationChannelIndex, _taskDescriptor.AudioInterface == AudioInterface.Wideband);
             _nomadDevice.SetInputLevel(DestinationChannelIndex, inputLevel);
         }
 
@@ -226,24 +226,24 @@ namespace Welsaro.Components.Tasks.Delay.Model
 
         /// <summary>
         /// Maps the task's method onto the hardware enum; any value not listed falls back to
-        /// Sliding.
+        /// SlidingWindow.
         /// </summary>
         protected override void SelectMeasurementMethod()
         {
-            _delayMeasurementMethod = DelayMeasurementMethod.Sliding;
+            _delayMeasurementMethod = DelayMeasurementMethod.SlidingWindow;
             switch (_taskDescriptor.MeasurementMethod)
             {
-                case Messages.DelayMeasurementMethod.Sliding:
-                    _delayMeasurementMethod = DelayMeasurementMethod.Sliding;
+                case Messages.DelayMeasurementMethod.SLIDING_WINDOW:
+                    _delayMeasurementMethod = DelayMeasurementMethod.SlidingWindow;
                     break;
-                case Messages.DelayMeasurementMethod.FirstEdge:
-                    _delayMeasurementMethod = DelayMeasurementMethod.FirstEdge;
+                case Messages.DelayMeasurementMethod.LEADING_EDGE:
+                    _delayMeasurementMethod = DelayMeasurementMethod.LeadingEdge;
                     break;
-                case Messages.DelayMeasurementMethod.LastEdge:
-                    _delayMeasurementMethod = DelayMeasurementMethod.LastEdge;
+                case Messages.DelayMeasurementMethod.TRAILING_EDGE:
+                    _delayMeasurementMethod = DelayMeasurementMethod.TrailingEdge;
                     break;
-                case Messages.DelayMeasurementMethod.FirstEdgeAbsolute:
-                    _delayMeasurementMethod = DelayMeasurementMethod.FirstEdgeAbsolute;
+                case Messages.DelayMeasurementMethod.LEADING_EDGE_ABSOLUTE:
+                    _delayMeasurementMethod = DelayMeasurementMethod.LeadingEdgeAbsolute;
                     break;
             }
             LogTo.Info("Measurement method: " + _delayMeasurementMethod);
@@ -350,7 +350,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
                     (float)_delayMeasurementResult.Delays.Min(),
                     (float)_delayMeasurementResult.Delays.Max(),
                     (float)GetMedianDelay(_delayMeasurementResult.Delays),
-                    DelayCycleResult.DataOk,
+                    DelayCycleResult.SUCCESS,
                     _taskDescriptor.MeasurementMethod);
 
 
@@ -362,48 +362,48 @@ namespace Welsaro.Components.Tasks.Delay.Model
             else
             {
                 // Handle the error cases and determine the appropriate cycle result
-                DelayCycleResult measurementErrorCode = DelayCycleResult.NoDelay;
+                DelayCycleResult measurementErrorCode = DelayCycleResult.INCOMPLETE;
 
                 // Map the measurement status to the corresponding cycle result
                 switch (_delayMeasurementResult.Status)
                 {
                     case HardwareDelayStatus.Incomplete:
-                        measurementErrorCode = DelayCycleResult.NoDelay;
+                        measurementErrorCode = DelayCycleResult.INCOMPLETE;
                         break;
                     case HardwareDelayStatus.Canceled:
-                        measurementErrorCode = DelayCycleResult.Canceled;
+                        measurementErrorCode = DelayCycleResult.CANCELED;
                         break;
-                    case HardwareDelayStatus.MuseIOError:
-                        measurementErrorCode = DelayCycleResult.MuseIoError;
+                    case HardwareDelayStatus.IOError:
+                        measurementErrorCode = DelayCycleResult.IO_ERROR;
                         break;
-                    case HardwareDelayStatus.FileNotFound:
-                        measurementErrorCode = DelayCycleResult.FileNotFound;
+                    case HardwareDelayStatus.ChirpFileNotFound:
+                        measurementErrorCode = DelayCycleResult.FILE_NOT_FOUND;
                         break;
                     // A read failure is reported with the same code as a missing file.
-                    case HardwareDelayStatus.FileReadError:
-                        measurementErrorCode = DelayCycleResult.FileNotFound;
+                    case HardwareDelayStatus.ChirpFileReadError:
+                        measurementErrorCode = DelayCycleResult.FILE_NOT_FOUND;
                         break;
                     // A disconnect is reported as an IO error.
                     case HardwareDelayStatus.MuseDisconnected:
-                        measurementErrorCode = DelayCycleResult.MuseIoError;
+                        measurementErrorCode = DelayCycleResult.IO_ERROR;
                         break;
                     case HardwareDelayStatus.MuseReset:
-                        measurementErrorCode = DelayCycleResult.MuseReset;
+                        measurementErrorCode = DelayCycleResult.MUSE_RESET;
                         break;
                     case HardwareDelayStatus.BadSignal:
-                        measurementErrorCode = DelayCycleResult.BadSignal;
+                        measurementErrorCode = DelayCycleResult.BAD_SIGNAL;
                         break;
                     case HardwareDelayStatus.HighSignal:
-                        measurementErrorCode = DelayCycleResult.HighSignal;
+                        measurementErrorCode = DelayCycleResult.HIGH_SIGNAL;
                         break;
                     case HardwareDelayStatus.LowSignal:
-                        measurementErrorCode = DelayCycleResult.LowSignal;
+                        measurementErrorCode = DelayCycleResult.LOW_SIGNAL;
                         break;
-                    case HardwareDelayStatus.InternalError:
-                        measurementErrorCode = DelayCycleResult.DataError;
+                    case HardwareDelayStatus.SysError:
+                        measurementErrorCode = DelayCycleResult.SYS_ERROR;
                         break;
                     case HardwareDelayStatus.Success:
-                        measurementErrorCode = DelayCycleResult.DataOk;
+                        measurementErrorCode = DelayCycleResult.SUCCESS;
                         break;
                 }
 

@@ -76,7 +76,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
             // Edge threshold is expressed on a different scale than the task's Threshold, which
             // the task divides by 200.
             settings.EdgeThreshold = 2;
-            settings.Method = DelayMeasurementMethod.Sliding;
+            settings.Method = DelayMeasurementMethod.SLIDING_WINDOW;
             settings.RecordIndex = 1;
             settings.RecordLevel = 180;
             settings.SampleCount = 5;

@@ -77,7 +77,10 @@ namespace Miroria.Components.Hardware.Interfaces
         FilterFileReadError,
         NoTempo,
         ParamError,
-        Canceled
+        Canceled,
+        Incomplete,
+        MuseDisconnected,
+        MuseReset
     }
 
     public enum DelayMeasurementMethod
@@ -85,7 +88,8 @@ namespace Miroria.Components.Hardware.Interfaces
         SlidingWindow = 0,
         FilteredSlidingWindow = 1,
         LeadingEdge = 2,
-        TrailingEdge = 3
+        TrailingEdge = 3,
+        LeadingEdgeAbsolute = 4
     }
 
     /// <summary>

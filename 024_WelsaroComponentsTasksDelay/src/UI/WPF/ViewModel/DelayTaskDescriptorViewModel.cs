@@ -57,7 +57,7 @@ namespace Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel
 
             // A stored filtered method is shown as index 0 when isHydra is false, so applying
             // changes in that case saves the plain sliding window.
-            if (taskDescriptor.MeasurementMethod == DelayMeasurementMethod.SlidingWindowFilter && isHydra)
+            if (taskDescriptor.MeasurementMethod == DelayMeasurementMethod.FILTERED_SLIDING_WINDOW && isHydra)
             {
                 SelectedMeasurementMethodIndex = 1;
             }
@@ -365,7 +365,7 @@ namespace Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel
             TaskDescriptor.Threshold = EdgeThreshold;
             TaskDescriptor.Cycles = Cycles;
             // Any index other than 0 maps to the filtered method.
-            TaskDescriptor.MeasurementMethod = SelectedMeasurementMethodIndex == 0 ? DelayMeasurementMethod.SlidingWindow : DelayMeasurementMethod.SlidingWindowFilter;
+            TaskDescriptor.MeasurementMethod = SelectedMeasurementMethodIndex == 0 ? DelayMeasurementMethod.SLIDING_WINDOW : DelayMeasurementMethod.FILTERED_SLIDING_WINDOW;
             TaskDescriptor.DelaySubtractionConstant = int.Parse(this.DelaySubtractionConstant);
             TaskDescriptor.IsSideToneRejectionEnabled = this.IsSideToneRejectionEnabled;
             TaskDescriptor.SideToneDuration = int.Parse(this.SideToneDuration);

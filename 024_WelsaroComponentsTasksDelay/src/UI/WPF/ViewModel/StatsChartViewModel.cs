@@ -85,7 +85,7 @@ namespace Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel
 
             var stats = e.ArgValue;
             // Failed cycles are left out of the lists.
-            if (stats.Result != Messages.DelayCycleResult.Success)
+            if (stats.Result != Messages.DelayCycleResult.SUCCESS)
             {
                 return;
             }
