@@ -245,7 +245,13 @@ void *Open(const uint16_t *devPath, int devType)
         char p[128];
         snprintf(p, sizeof p, "nomad%d#", i);
         if (strstr(path, p) && boxes[i].type == devType) {
+            /* each opening gets its own event handles: an earlier opener's waits see none of this one's */
             boxes[i].open = 1;
+            boxes[i].line_event = NULL;
+            for (int c = 0; c < MAX_CH; c++) {
+                boxes[i].ch[c].bt_event = boxes[i].ch[c].output_event = NULL;
+                boxes[i].ch[c].playing = boxes[i].ch[c].off_hook = boxes[i].ch[c].q_count = 0;
+            }
             result = (void *)(intptr_t)(i + 1);
         }
     }
@@ -261,7 +267,7 @@ void Close(void *handle)
         if (b->ch[c].rec) fclose(b->ch[c].rec);
         free(b->ch[c].source);
         b->ch[c].rec = NULL; b->ch[c].source = NULL;
-        b->ch[c].bt_open = b->ch[c].connected = 0;
+        b->ch[c].bt_open = b->ch[c].connected = b->ch[c].playing = 0;
     }
     b->open = b->initialized = 0;
 }
