@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 
 using Miroria.Components.Shared;
-using Miroria.Components.Hardware.HardwareInterfaces;
 
 namespace Welsaro.Components.Tasks.Delay.Model
 {
@@ -247,6 +246,43 @@ namespace Welsaro.Components.Tasks.Delay.Model
             }
         }
 
+        protected override void SetOutputLevelByChannelIndex(int channelIndex, byte level)
+        {
+            if (_delayAPI != null)
+            {
+                _delayAPI.SetOutputLevel(channelIndex, level);
+            }
+        }
+
+        protected override void SetInputLevelByChannelIndex(int channelIndex, byte level)
+        {
+            if (_delayAPI != null)
+            {
+                _delayAPI.SetInputLevel(channelIndex, level);
+            }
+        }
+
+        public override void Pause()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Runs a single sample with 10 ms spacing and no subtraction, leaving the raw result in
+        /// the shared field.
+        /// </summary>
+        protected override void HackMeasureDelay()
+        {
+            // Start runs this before LoadDevice opens the device; without one there is nothing to measure.
+            if (_delayAPI == null)
+            {
+                return;
+            }
+
+            _delayAPI.MeasureDelay(SourceChannelIndex, DestinationChannelIndex, 1, 10, _taskDescriptor.Threshold / 200.0, _measurementMethod, 0);
+            _delayMeasurementResult = _delayAPI.GetMeasurementResult(1);
+        }
+
         /// <summary>
         /// Handles the notification when the progress timer has ticked
         /// </summary>
@@ -296,13 +332,13 @@ namespace Welsaro.Components.Tasks.Delay.Model
 
 		    switch (_taskDescriptor.MeasurementMethod)
 		    {
-		        case DelayMeasurementMethod.SlidingWindow:
+		        case DelayMeasurementMethod.SLIDING_WINDOW:
 		            _measurementMethod = MeasurementMethod.SlidingWindow;
 		            break;
-		        case DelayMeasurementMethod.LeadingEdge:
+		        case DelayMeasurementMethod.LEADING_EDGE:
 		            _measurementMethod = MeasurementMethod.LeadingEdge;
 		            break;
-		        case DelayMeasurementMethod.TrailingEdge:
+		        case DelayMeasurementMethod.TRAILING_EDGE:
 		            _measurementMethod = MeasurementMethod.TrailingEdge;
 		            break;
 		    }
@@ -402,7 +438,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
 					(float)_delayMeasurementResult.Delays.Min(),
 					(float)_delayMeasurementResult.Delays.Max(),
 					(float)GetMedianDelay(_delayMeasurementResult.Delays),
-					DelayCycleResult.Completed,
+					DelayCycleResult.SUCCESS,
 					_taskDescriptor.MeasurementMethod
 				);
 
@@ -412,44 +448,44 @@ namespace Welsaro.Components.Tasks.Delay.Model
 			else
 			{
                 // Default for any status not mapped below.
-                DelayCycleResult measurementStatus = DelayCycleResult.BadSignal;
+                DelayCycleResult measurementStatus = DelayCycleResult.BAD_SIGNAL;
 
                 switch (_delayMeasurementResult.Status)
                 {
                     case DelayMeasurementStatus.Incomplete:
-                        measurementStatus = DelayCycleResult.Incomplete;
+                        measurementStatus = DelayCycleResult.INCOMPLETE;
                         break;
 
                     case DelayMeasurementStatus.HighSignal:
-                        measurementStatus = DelayCycleResult.HighSignal;
+                        measurementStatus = DelayCycleResult.HIGH_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.LowSignal:
-                        measurementStatus = DelayCycleResult.LowSignal;
+                        measurementStatus = DelayCycleResult.LOW_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.BadSignal:
-                        measurementStatus = DelayCycleResult.BadSignal;
+                        measurementStatus = DelayCycleResult.BAD_SIGNAL;
                         break;
 
                     case DelayMeasurementStatus.MuseIOError:
-                        measurementStatus = DelayCycleResult.MuseIOError;
+                        measurementStatus = DelayCycleResult.IO_ERROR;
                         break;
 
                     case DelayMeasurementStatus.SysError:
-                        measurementStatus = DelayCycleResult.SysError;
+                        measurementStatus = DelayCycleResult.SYS_ERROR;
                         break;
 
                     case DelayMeasurementStatus.FileReadError:
-                        measurementStatus = DelayCycleResult.FileReadError;
+                        measurementStatus = DelayCycleResult.FILE_READ_ERROR;
                         break;
 
                     case DelayMeasurementStatus.FileNotFound:
-                        measurementStatus = DelayCycleResult.FileNotFound;
+                        measurementStatus = DelayCycleResult.FILE_NOT_FOUND;
                         break;
 
                     case DelayMeasurementStatus.Canceled:
-                        measurementStatus = DelayCycleResult.Canceled;
+                        measurementStatus = DelayCycleResult.CANCELED;
                         break;
                 }
 
