@@ -28,7 +28,6 @@ namespace Welsaro.Tests.Delay
         private static readonly ResolveEventHandler Wpf = (s, e) =>
             new AssemblyName(e.Name).Name == "PresentationFramework" ? typeof(System.Windows.MessageBox).Assembly : null;
         private readonly string _previousDirectory = Environment.CurrentDirectory;
-        private readonly List<IAudioDevice> _devices = new List<IAudioDevice>();
         private readonly string _logFile = Path.Combine(Path.GetTempPath(), "delay" + Guid.NewGuid().ToString("N"), "run.txt");
 
         public DelayTaskTests()
@@ -38,11 +37,6 @@ namespace Welsaro.Tests.Delay
 
         public void Dispose()
         {
-            // A LandLine box's Dispose is not supported (it throws); it stays open like the program's.
-            foreach (var device in _devices.OfType<NomadBluetoothDevice>())
-            {
-                device.Dispose();
-            }
             AppDomain.CurrentDomain.AssemblyResolve -= Wpf;
             Environment.SetEnvironmentVariable("MUSE_STANDIN_DEVICES", null);
             if (Directory.Exists(Path.GetDirectoryName(_logFile)))
@@ -68,11 +62,8 @@ namespace Welsaro.Tests.Delay
 
         private IAudioDevice Hydra()
         {
-            ThreadPool.GetMinThreads(out var workers, out var io);
-            ThreadPool.SetMinThreads(Math.Max(workers, 32), io);
             Environment.CurrentDirectory = FirmwareExtractor.OutputDirectory;
-            _devices.AddRange(NomadDeviceFactory.Create(true, true).Values);
-            return _devices.First();
+            return Welsaro.Tests.Hardware.NomadBoxes.Devices.Values.First();
         }
 
         /// <summary>Runs the task to its end and gives the cycles the source channel reported.</summary>

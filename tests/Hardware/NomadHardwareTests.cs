@@ -13,8 +13,9 @@ namespace Welsaro.Tests.Hardware
 {
     /// <summary>
     /// Runs 039's Nomad driver against the box stand-in (stubs/native/NomadNativeAPI.c), which lists a
-    /// Hydra and a LandLine box. The boxes load their firmware from the working directory, as the
-    /// program does from its own folder, so each test works in the output folder.
+    /// Hydra and a LandLine box (opened once, see NomadBoxes). The boxes load their files from the
+    /// working directory, as the program does from its own folder, so each test works in the output
+    /// folder.
     /// </summary>
     public class NomadHardwareTests : IDisposable
     {
@@ -23,20 +24,12 @@ namespace Welsaro.Tests.Hardware
 
         public NomadHardwareTests()
         {
-            // The channels block pool threads while they wait for the box's events.
-            ThreadPool.GetMinThreads(out var workers, out var io);
-            ThreadPool.SetMinThreads(Math.Max(workers, 100), io);
             Environment.CurrentDirectory = FirmwareExtractor.OutputDirectory;
-            _devices = NomadDeviceFactory.Create(true, true);
+            _devices = NomadBoxes.Devices;
         }
 
         public void Dispose()
         {
-            // A LandLine box's Dispose is not supported (it throws); it stays open like the program's.
-            foreach (var device in _devices.Values.OfType<NomadBluetoothDevice>())
-            {
-                device.Dispose();
-            }
             Environment.CurrentDirectory = _previousDirectory;
         }
 
