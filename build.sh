@@ -20,6 +20,9 @@ dotnet build Welsaro.Nomad.sln -c Debug -nologo -v q -clp:ErrorsOnly
 
 [ "$1" = "--no-test" ] && exit 0
 
+# Mono's thread pool gives every registered wait (the Nomad boxes' events) a pool thread of its own and
+# adds threads only slowly; ThreadPool.SetMinThreads doesn't change that, this does.
+export MONO_THREADS_PER_CPU=25
 PKG=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 mono "$PKG/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/bin/Debug/net48/Welsaro.Tests.dll -noshadow -parallel none

@@ -44,6 +44,9 @@ namespace Welsaro.Tests.Hardware
         [DllImport("NomadNativeAPI.dll", CharSet = CharSet.Unicode)]
         private static extern int NomadStandInDialedDigits(int channel, char[] digits, int size);
 
+        [DllImport("NomadNativeAPI.dll")]
+        private static extern int NomadStandInRingLine(int channel);
+
         private BluetoothChannelNomad OpenBluetoothChannel()
         {
             var channel = (BluetoothChannelNomad)_devices.Values.OfType<NomadBluetoothDevice>().Single().AudioChannels[0];
@@ -94,6 +97,45 @@ namespace Welsaro.Tests.Hardware
             Assert.Equal("5551", new string(digits, 0, NomadStandInDialedDigits(1, digits, digits.Length)));
             channel.HangUp();
             Assert.Equal(Welsaro.Components.Messages.CallControlDeviceState.READY, module.CCDeviceState);
+        }
+
+        [Fact]
+        public void LandLineAnswersARing()
+        {
+            var channel = (LandLineChannelNomad)_devices.Values.OfType<NomadLandLineDevice>().Single().AudioChannels[2];
+
+            Assert.Equal(1, NomadStandInRingLine(2));
+
+            WaitFor(() => channel.LandLineModule.CCDeviceState == Welsaro.Components.Messages.CallControlDeviceState.ACTIVE_CALL);
+            Assert.Equal(0, NomadStandInRingLine(2));
+            channel.HangUp();
+            Assert.Equal(Welsaro.Components.Messages.CallControlDeviceState.READY, channel.LandLineModule.CCDeviceState);
+        }
+
+        [Fact]
+        public void ChannelLedFollowsTheChannelAndDeviceStates()
+        {
+            var channel = (BluetoothChannelNomad)_devices.Values.OfType<NomadBluetoothDevice>().Single().AudioChannels[3];
+            var led = channel.ChannelController;
+
+            channel.HardwareAudioInterface = AudioInterface.Analog;
+            channel.IsEnabled = true;
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Green, led.LEDColor);
+            channel.HardwareAudioInterface = AudioInterface.Wideband;
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.White, led.LEDColor);
+            Assert.Equal((int)Miroria.Components.Hardware.Interfaces.LEDColor.White, (int)channel.LEDColor);
+
+            led.HandleBTDeviceState(Welsaro.Components.Messages.BluetoothDeviceState.CONNECTING);
+            WaitFor(() => led.LEDColor == Miroria.Components.Hardware.Interfaces.LEDColor.Yellow, 2000);
+            led.HandleBTDeviceState(Welsaro.Components.Messages.BluetoothDeviceState.CONNECTED);
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Blue, led.LEDColor);
+            led.HandleLlLedColor(Welsaro.Components.Messages.CallControlDeviceState.NOT_READY);
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Red, led.LEDColor);
+            led.HandleLlLedColor(Welsaro.Components.Messages.CallControlDeviceState.ACTIVE_CALL);
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Green, led.LEDColor);
+
+            channel.IsEnabled = false;
+            Assert.Equal(Miroria.Components.Hardware.Interfaces.LEDColor.Dark, led.LEDColor);
         }
 
         [Fact]
