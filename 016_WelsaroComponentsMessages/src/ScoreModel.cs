@@ -11,6 +11,7 @@ namespace Welsaro.Components.Messages
         P862,
         [Description("POLQA")]
         P863,
-        Opinet23
+        Opinet23,
+        Auto
     }
 }

@@ -32,6 +32,13 @@ namespace Welsaro.Components.TaskFramework
         PTT_REMOTE_SOURCE,
         CallPerformanceBase,
         LandLineRemoteReceiver,
-        MiroriaCopperBridge
+        MiroriaCopperBridge,
+        MobileToMobileCoordinator,
+        MobileToMobile,
+        HAC,
+        Auto,
+        MobileToMobileSlave,
+        HeadsetSlave,
+        QuaredexDataDialer
     }
 }

@@ -38,6 +38,7 @@ namespace Welsaro.Components.TaskFramework.Devices
         /// <summary>
         /// The audio is routed via the landline interface.
         /// </summary>
-        LandLine
+        LandLine,
+        NomadAudioCS
     }
 }

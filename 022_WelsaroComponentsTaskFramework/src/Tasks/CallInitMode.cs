@@ -11,6 +11,8 @@ namespace Welsaro.Components.TaskFramework.Tasks
         [Description("Synchronous")]
         Fixed,
         [Description("Asynchronous")]        
-        Variable
+        Variable,
+        NomadToPhone,
+        PhoneToNomad
     }
 }

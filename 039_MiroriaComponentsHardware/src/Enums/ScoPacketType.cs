@@ -29,6 +29,11 @@ namespace Miroria.Components.Hardware.Enums
         TwoEV5MayNotBeUsed = 0x0100,
 
         [Description("3-EV5 May Not Be Used")]
-        ThreeEV5MayNotBeUsed = 0x0200
+        ThreeEV5MayNotBeUsed = 0x0200,
+
+        /// <summary>
+        /// The packet type mask 0x549 as one value (HV1, EV3, 2-EV3 and 2-EV5 not used, bit 0x0400).
+        /// </summary>
+        Mask549 = 0x0549
     }
 }

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 
 using Welsaro.Components.Messages;
-using Welsaro.Components.Messages.Messages;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.TaskExtensions;
 using Welsaro.Components.TaskFramework.Channels;
@@ -409,18 +408,18 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
 
             switch (this.TaskType)
             {
-                case TaskType.CallPerformanceMobileOriginated:
-                    this.SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.None;
+                case TaskType.CPMOVQ:
+                    this.SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.NONE;
                     this.Task = TaskFlags.Mobile | TaskFlags.MobileOriginated | TaskFlags.VoiceQuality;
                     break;
-                case TaskType.CallPerformanceMobileTerminated:
-                    this.SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.None;
+                case TaskType.CPMTVQ:
+                    this.SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.NONE;
                     this.Task = TaskFlags.Mobile | TaskFlags.MobileTerminated;
                     break;
-                case TaskType.CallPerformanceMobileToMobileOriginated:
+                case TaskType.CPMO2MTVQ:
                     this.Task = TaskFlags.Mobile | TaskFlags.MobileToMobile | TaskFlags.MobileOriginated | TaskFlags.VoiceQuality;
                     break;
-                case TaskType.CallPerformanceMobileToMobileTerminated:
+                case TaskType.CPMT2MOVQ:
                     this.Task = TaskFlags.Mobile | TaskFlags.MobileToMobile | TaskFlags.MobileTerminated | TaskFlags.VoiceQuality;
                     break;
             }
@@ -467,7 +466,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
             else
             {
                 // Without the MobileToMobile flag, None is the only device offered.
-                availableExternalDevices.Add(ExternalDevice.None);
+                availableExternalDevices.Add(ExternalDevice.NONE);
             }
 
             if (Task.HasFlag(TaskFlags.MobileOriginated))
@@ -498,7 +497,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
         public CallPerformanceTaskDescriptor()
         {
             CanRevertToIncomplete = true;
-            this.TaskType = TaskType.CallPerformanceMobileOriginated;
+            this.TaskType = TaskType.CPMOVQ;
 
             this.IsUserConfigurable = true;
             this.AllowEmail = true;
@@ -523,7 +522,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
             this.ScoringAlgorithm = ScoreModel.Auto;
 
             this.DeviceRestriction = string.Empty;
-            this.SampleRate = Welsaro.Components.TaskFramework.Devices.AudioSampleRate.Rate_8kHz;
+            this.SampleRate = Welsaro.Components.TaskFramework.Devices.AudioSampleRate.Rate8kHz;
             this.ProbePairId = string.Empty;
             this.PolqaVersion = "V2";
         }
@@ -757,7 +756,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
         {
             switch (this.TaskType)
             {
-                case TaskType.CallPerformanceMobileToMobileOriginated:
+                case TaskType.CPMO2MTVQ:
                     if (this.SelectedExternalDevice == ExternalDevice.MobileToMobile)
                     {
                         // Builds the far end of a mobile-to-mobile pair. TaskType is set in the
@@ -770,13 +769,13 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
                             SourceFilePath = this.SourceFilePath,
                             ScoringAlgorithm = this.ScoringAlgorithm,
                             ExternalDeviceChannelIndex = localTargetIndex,
-                            TaskType = TaskType.CallPerformanceMobileToMobileTerminated,
+                            TaskType = TaskType.CPMT2MOVQ,
                             SelectedExternalDevice = ExternalDevice.MobileToMobileSlave,
                             PolqaVersion = this.PolqaVersion
                         }).Update(this);
                     }
                     break;
-                case TaskType.CallPerformanceMobileToMobileTerminated:
+                case TaskType.CPMT2MOVQ:
                     if (this.SelectedExternalDevice == ExternalDevice.MobileToMobileSlave)
                     {
                         return (new CallPerformanceTaskDescriptor()
@@ -784,7 +783,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
                             SourceFilePath = this.SourceFilePath,
                             ScoringAlgorithm = this.ScoringAlgorithm,
                             ExternalDeviceChannelIndex = localTargetIndex,
-                            TaskType = TaskType.CallPerformanceMobileToMobileOriginated,
+                            TaskType = TaskType.CPMO2MTVQ,
                             SelectedExternalDevice = ExternalDevice.MobileToMobile,
                             PolqaVersion = this.PolqaVersion
                         }).Update(this);

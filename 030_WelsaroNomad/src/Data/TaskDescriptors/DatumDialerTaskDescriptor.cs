@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 
 using Welsaro.Components.Messages;
-using Welsaro.Components.Messages.Messages;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Components.TaskFramework.Data;
@@ -35,7 +34,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
 
             this.CanRevertToIncomplete = true;
 
-            this.TaskType = TaskType.QuaredexDataDialer;
+            this.TaskType = TaskType.DATUM_DIALER;
             this.FriendlyTaskClassName = "Quaredex Data Dialer";
             this.FriendlyTaskTypeName = "Quaredex Data Dialer";
             this.FriendlySummaryTaskClassName = "DD";
@@ -178,7 +177,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
             {
                 return new Dictionary<string, string>
                 {
-                    { "TaskType", Enum.GetName(typeof(TaskType), TaskType.QuaredexDataDialer) },
+                    { "TaskType", Enum.GetName(typeof(TaskType), TaskType.DATUM_DIALER) },
                     { "DeviceMake", this.DeviceMake },
                     { "DeviceModel", this.DeviceModel },
                     { "DeviceRole", this.DeviceRole },
