@@ -113,6 +113,11 @@ namespace Welsaro.Components.Messages
         /// <summary>
         /// The user manually ended the call, through any means other than the reference phone
         /// </summary>
-        USER_TERMINATED
+        USER_TERMINATED,
+
+        /// <summary>
+        ///     The call did not complete for a reason the call server names no further.
+        /// </summary>
+        OTHER_INCOMPLETE
     }
 }

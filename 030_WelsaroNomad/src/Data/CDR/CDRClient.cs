@@ -172,7 +172,7 @@ namespace Welsaro.Nomad.Data.CDR
                 results.AddRange(eligibleResults.Where(call => call.EndTimeUTC.HasValue).
                     Where(call => call.EndTimeUTC.Value >= startTimeUtc).
                     Select(call => new CDRResultMessage(
-                        new MessageHeader(channelIndex, call.EndTimeUTC.Value, false, 0, 0, 0),
+                        new Welsaro.Components.Messages.MessageHeader(channelIndex, call.EndTimeUTC.Value, false, 0, 0, 0),
                         call.DNIS,
                         call.ANI,
                         call.StartTimeUTC,

@@ -18,16 +18,16 @@ namespace Welsaro.Nomad.Data.CDR
         {
             var cdrCollection = new List<LocalCDRCall>();
             var results = new List<CDRResultMessage>();
-            // Each Dialing state opens a new call. Disconnected closes only the most recent call,
+            // Each DIALING state opens a new call. READY (the device back from a call) closes only the most recent call,
             // and only while it is still open, so repeated disconnects keep the first end time.
             foreach (var message in foreignLogger.Messages)
                 {
                     if (message is CallControlDeviceStateMessage)
                     {
                         var deviceStateMessage = message as CallControlDeviceStateMessage;
-                        if (deviceStateMessage.DeviceState == CallControlDeviceState.Dialing)
+                        if (deviceStateMessage.DeviceState == CallControlDeviceState.DIALING)
                             cdrCollection.Add(new LocalCDRCall(deviceStateMessage.Header.DateTime));
-                        if (deviceStateMessage.DeviceState == CallControlDeviceState.Disconnected)
+                        if (deviceStateMessage.DeviceState == CallControlDeviceState.READY)
                         {
                             var lastLocalCdr = cdrCollection.LastOrDefault();
                             if (lastLocalCdr != null)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Welsaro.Components.Tasks.Connection;
+using Welsaro.Components.TaskFramework.Tasks;
 using MethodTimer;
 
 namespace Welsaro.Nomad.Data.CallProxy
@@ -34,7 +34,7 @@ namespace Welsaro.Nomad.Data.CallProxy
         /// </summary>
         public int Attempts { get; set; }
 
-        public CampaignCallInitiationMode CallInitiationMode { get; set; }
+        public CallInitMode CallInitiationMode { get; set; }
 
         public List<CallChannelDescriptor> ChannelList { get; private set; }
 

@@ -93,7 +93,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
                 newCampaign.StartTime = campaignStartTime;
                 newCampaign.Name = campaignDescriptor.Name;
                 newCampaign.ClientID = sessionDescriptor.ClientID;
-                newCampaign.Mode = (campaignDescriptor.CallInitiationMode == CallInitMode.Synchronous ? CampaignMode.Synchronous : CampaignMode.Asynchronous);
+                newCampaign.Mode = (campaignDescriptor.CallInitiationMode == CallInitMode.Fixed ? CampaignMode.Synchronous : CampaignMode.Asynchronous);
                 // INIT CHANNELS
                 newCampaign.Channels = new CallChannel[campaignDescriptor.ChannelList.Count];
                 for (int i = 0; i < campaignDescriptor.ChannelList.Count; i++)
@@ -185,11 +185,11 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
                     // Channel numbers are zero-based here. Display names add 1.
                     if (mtChannel.ChannelNo == channelIndex)
                     {
-                        var nomadCallTaskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(TaskType.CallPerformance) as CallPerformanceTaskDescriptor;
+                        var nomadCallTaskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(TaskType.CPMTVQ) as CallPerformanceTaskDescriptor;
                         nomadCallTaskDescriptor.AccessTimeoutSeconds = mtCampaign.AccessTimeout;
                         nomadCallTaskDescriptor.Attempts = mtCampaign.Attempts;
                         nomadCallTaskDescriptor.DurationSeconds = mtCampaign.Duration;
-                        nomadCallTaskDescriptor.CallInitMode = (mtCampaign.Mode == CampaignMode.Asynchronous ? CallInitMode.Asynchronous : CallInitMode.Synchronous);
+                        nomadCallTaskDescriptor.CallInitMode = (mtCampaign.Mode == CampaignMode.Asynchronous ? CallInitMode.Variable : CallInitMode.Fixed);
                         nomadCallTaskDescriptor.WaitDurationSeconds = mtCampaign.WaitTime;
                         // Each attempt yields up to three messages in this order: dial request,
                         // connection confirmed (only when it connected) and call result. All of
@@ -255,7 +255,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
         }
         private static CallControlEventMessage GetDialRequest(CallAttempt call)
         {
-            return new CallControlEventMessage(GetMessageHeader(call.ChannelNo, call.AttemptTime), CallControlEventType.DialRequested);
+            return new CallControlEventMessage(GetMessageHeader(call.ChannelNo, call.AttemptTime), CallControlEventType.DIAL_REQUEST);
         }
         private static CallControlEventMessage GetConnectionConfirmed(CallAttempt call)
         {
@@ -264,7 +264,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
                 return null;
             }
 
-            return new CallControlEventMessage(GetMessageHeader(call.ChannelNo, call.ConnectTime.Value), CallControlEventType.ConnectionConfirmed);
+            return new CallControlEventMessage(GetMessageHeader(call.ChannelNo, call.ConnectTime.Value), CallControlEventType.CONNECTION_CONFIRMED);
         }
         private static ServerCallResultMessage GetCallResult(CallAttempt call, CallCampaign campaign)
         {
@@ -293,27 +293,27 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
             switch (mtResult)
             {
                 case CampaignCallResult.AccessTimeout:
-                    return CallResult.AccessTimeout;
+                    return CallResult.ACCESS_TIMEOUT;
                 case CampaignCallResult.Busy:
-                    return CallResult.Busy;
+                    return CallResult.BUSY;
                 case CampaignCallResult.Drop:
-                    return CallResult.Drop;
+                    return CallResult.DROP;
                 case CampaignCallResult.FastBusy:
-                    return CallResult.FastBusy;
+                    return CallResult.FAST_BUSY;
                 case CampaignCallResult.NoCapacity:
-                    return CallResult.NoCapacity;
+                    return CallResult.NO_CAPACITY;
                 case CampaignCallResult.OtherIncomplete:
-                    return CallResult.OtherIncomplete;
+                    return CallResult.OTHER_INCOMPLETE;
                 case CampaignCallResult.Success:
-                    return CallResult.Success;
+                    return CallResult.SUCCESS;
                 case CampaignCallResult.Terminated:
-                    return CallResult.Terminated;
+                    return CallResult.TERMINATED;
                 case CampaignCallResult.Undefined:
-                    return CallResult.OtherIncomplete;
+                    return CallResult.OTHER_INCOMPLETE;
                 case CampaignCallResult.Voicemail:
-                    return CallResult.Voicemail;
+                    return CallResult.VOICEMAIL;
                 default:
-                    return CallResult.OtherIncomplete;
+                    return CallResult.OTHER_INCOMPLETE;
             }
         }
         public static MTChannelInfo GetCallChannels(Guid campaignGuid, int channelIndex)
