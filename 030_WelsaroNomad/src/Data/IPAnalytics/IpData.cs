@@ -599,22 +599,22 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                         var device = new CaptureFileReaderDevice(FilePath);
                         device.Open();
                         // The first lambda turns the Rx handler into the PacketArrivalEventHandler
-                        // that the device event expects.
-                        Observable.FromEventPattern<PacketArrivalEventHandler, CaptureEventArgs>(
-                                handler => new PacketArrivalEventHandler(handler.Invoke),
+                        // that the device event expects. SharpPcap hands each packet over as a
+                        // PacketCapture, a ref struct, so the raw packet is taken out in the handler.
+                        Observable.FromEvent<PacketArrivalEventHandler, RawCapture>(
+                                onNext => (sender, capture) => onNext(capture.GetPacket()),
                                 handler => device.OnPacketArrival += handler,
                                 handler => device.OnPacketArrival -= handler)
-                            .Select(pattern=>pattern.EventArgs.Packet)
                             .Subscribe(
                                 packet =>
                                 {
-                                    IpPacket ipPacket;
+                                    IPPacket ipPacket;
                                     // Non-raw frames are parsed from the link layer down. Any that
                                     // yield no IP packet are skipped below when ipPacket is null.
                                     if (packet.LinkLayerType != LinkLayers.Raw)
                                     {
                                         //Standard packet
-                                        ipPacket = IpPacket.GetEncapsulated(Packet.ParsePacket(packet.LinkLayerType, packet.Data));
+                                        ipPacket = Packet.ParsePacket(packet.LinkLayerType, packet.Data).Extract<IPPacket>();
                                     }
                                     else
                                     {
@@ -633,7 +633,7 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                                             LogTo.Error(e.ToString());
                                             return;
                                         }
-                                        if (ipPacket.Version == IpVersion.IPv6)
+                                        if (ipPacket.Version == IPVersion.IPv6)
                                         {
                                             try
                                             {
