@@ -32,6 +32,31 @@ namespace Welsaro.Components.TaskFramework
         PTT_REMOTE_SOURCE,
         CallPerformanceBase,
         LandLineRemoteReceiver,
-        MiroriaCopperBridge
+        MiroriaCopperBridge,
+        // the external scoring devices and sides that 023's audio-quality tasks select
+        Eu,
+        Microphone_Both,
+        Microphone_Downlink,
+        Microphone_Uplink,
+        Mobile_Both,
+        Mobile_Downlink,
+        Mobile_Uplink,
+        Mouth,
+        NGH,
+        NetAlyzr_A_Channel,
+        NetAlyzr_B_Channel,
+        Nomad,
+        NomadSf1,
+        Nomad_Channel_A,
+        OLS,
+        PCA1,
+        PESQ_IP_Channel,
+        Premium_VoIP,
+        QSPR,
+        SqruiDownlink_OLS_Mono,
+        SqruiDownlink_OLS_Stereo,
+        Sqrui_Mono,
+        Sqrui_Stereo,
+        Us
     }
 }

@@ -3,22 +3,11 @@ using System.Threading;
 using log4net;
 using Welsaro.Components.WaveData;
 using Welsaro.Components.TaskFramework;
-using Welsaro.Components.TaskFramework.PostProcessor;
 using Welsaro.Components.TaskFramework.Devices;
-using Welsaro.Components.TaskFramework.Directory;
-using Welsaro.Components.TaskFramework.Collectors;
-using Welsaro.Components.TaskFramework.Database;
-using Welsaro.Components.Interface;
 using Welsaro.Components.Messages;
-using Welsaro.Components.Messages.AudioQuality.Model;
 using Welsaro.Components.MOS;
 using Welsaro.Components.Tasks.AudioQuality.Model;
-using Miroria.Components.HardwareBase.BMS;
 using Miroria.Components.Shared;
-using Miroria.Components.Shared.BMS;
-using Miroria.Components.Shared.Diagnostics;
-using Miroria.Components.Shared.Events;
-using Miroria.Components.Shared.Utilities;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
 
 namespace Welsaro.Components.Tasks.AudioQuality
@@ -64,9 +53,9 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
         #endregion
         #region Public Event Handlers
-        public event EventHandler<EventArgs> WorkItemFinished;
+        public override event EventHandler<EventArgs> WorkItemFinished;
 
-        public event EventHandler<EventArgs> WorkItemStarted;
+        public override event EventHandler<EventArgs> WorkItemStarted;
 
         public event EventHandler<EventArgs> DurationTimerComplete;
         #endregion

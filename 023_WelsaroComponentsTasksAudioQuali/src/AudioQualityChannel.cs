@@ -8,7 +8,6 @@ using System.Threading;
 using Welsaro.Components.Messages;
 using Welsaro.Components.MOS;
 using Welsaro.Components.OLSClient;
-using Welsaro.Components.OLSClient.Messages;
 using Welsaro.Components.Scoring;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Channels;
@@ -16,12 +15,10 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
 using Welsaro.Components.Tasks.AudioQuality.Model;
-using Welsaro.Components.Tasks.AudioQuality.Model.IO;
-using Welsaro.Components.Tasks.AudioQuality.Model.DirectSound;
+using Welsaro.Components.Tasks.AudioQuality.Model.IMS;
 using Welsaro.Components.Tasks.AudioQuality.ViewModel;
 using Welsaro.Components.WaveData;
 using Miroria.Components.Hardware;
-using Welsaro.Components.Tasks.AudioQuality.Model.AudioFileSampling;
 using System.Windows.Interop;
 using System.Windows;
 using Welsaro.Components.MVVM.Classes;
@@ -322,13 +319,13 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 int sampleRate = 8000;
                 switch(AudioChannel.SampleRate)
                 {
-                    case AudioSampleRate.SR_16K:
+                    case AudioSampleRate.Rate16kHz:
                         sampleRate = 16000;
                         break;
-                    case AudioSampleRate.SR_32K:
+                    case AudioSampleRate.Rate32kHz:
                         sampleRate = 32000;
                         break;
-                    case AudioSampleRate.SR_48K:
+                    case AudioSampleRate.Rate48kHz:
                         sampleRate = 48000;
                         break;
                 }
@@ -441,7 +438,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
 
             //Dial only if Audio is OverAnalog
-            if (AudioChannel.HardwareAudioInterface == AudioInterface.Overanalog || AudioChannel.HardwareAudioInterface == AudioInterface.MobileAudioAnalog)
+            if (AudioChannel.HardwareAudioInterface == AudioInterface.Analog)
             {
                 // Auto dial is only for analog audio with a Bluetooth channel and a mobile
                 // descriptor; the number comes from the channel metadata.
@@ -468,7 +465,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             CallControlDeviceState state = e.ArgValue;
 
-            if(state == CallControlDeviceState.BTHeadsetStandby)
+            if(state == CallControlDeviceState.READY)
             {
                 var bChannel = AudioChannel as Miroria.Components.Hardware.Source.BluetoothChannelNomad;
                 if (bChannel != null && _taskDescriptor != null && _taskDescriptor.IsAudioOverAnalog)
@@ -507,7 +504,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             }
 
             // Hangup phone only if Audio is OverAnalog
-            if (AudioChannel.HardwareAudioInterface == AudioInterface.Overanalog || AudioChannel.HardwareAudioInterface == AudioInterface.MobileAudioAnalog)
+            if (AudioChannel.HardwareAudioInterface == AudioInterface.Analog)
             {
                 if (AudioChannel is IBluetoothChannel)
                 {
@@ -769,7 +766,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             string scoreStr = String.Empty;
             switch (message.Classification)
             {
-                case AudioClassification.OK:
+                case AudioClassification.Normal:
                     scoreStr = message.Score.ToString("F3");
                     break;
                 case AudioClassification.Shifted:
@@ -792,7 +789,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             // Any classification other than OK (shifted or silence) counts toward the event
             // threshold, and an OK result resets it; after an event fires the count restarts from
             // zero.
-            if (message.Classification != AudioClassification.OK)
+            if (message.Classification != AudioClassification.Normal)
                 _consecutiveNullMOSScores++;
             else
                 _consecutiveNullMOSScores = 0;

@@ -1,13 +1,9 @@
-using Welsaro.Components.TaskFramework.PhaseIndicator;
-using Welsaro.Components.TaskFramework.Scoring;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
-using Welsaro.Components.TaskFramework.WaveData;
 using Miroria.Components.Shared;
 using System;
 using System.Collections.Generic;
 using Welsaro.Components.Scoring;
-using Welsaro.Components.TaskFramework.WaveData.Source;
 using System.Linq;
 using System.Threading;
 
@@ -83,6 +79,11 @@ namespace Welsaro.Components.Tasks.AudioQuality
         /// Does nothing when not running, including not raising ExecutionFinished, so a second call
         /// is harmless.
         /// </summary>
+        public void Pause()
+        {
+            throw new NotSupportedException();
+        }
+
         public virtual void Stop(bool stoppedExternally)
         {
             if(this.IsRunning)

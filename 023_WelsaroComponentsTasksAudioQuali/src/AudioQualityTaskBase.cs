@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Welsaro.Components.GPS;
 using Welsaro.Components.TaskFramework.Tasks;
 using Miroria.Components.Shared;
-using Welsaro.Components.TaskFramework.PhaseIndicator;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Devices;
-using Welsaro.Components.TaskFramework.Tasks.Inputs.PTT;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 using Welsaro.Components.MVVM;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
@@ -157,6 +155,11 @@ namespace Welsaro.Components.Tasks.AudioQuality
             {
                 TaskStarted(this, new TaskStartedEventArgs(SharedCompnentInfo.Instance.NomadDateTimeUtc));
             }            
+        }
+
+        public void Pause()
+        {
+            throw new NotSupportedException();
         }
 
         public virtual void Stop(bool stoppedExternally)

@@ -63,7 +63,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         // not listed below produces no task, with no error.
                         switch (group[0].TaskDescriptor.TaskType)
                         {
-                            case TaskType.PTT:
+                            case TaskType.AQ_PTT:
                                 // PTT and FullDuplex tasks are created without the landline
                                 // settings, and only the Mobile task receives the audio server
                                 // info.
@@ -73,14 +73,14 @@ namespace Welsaro.Components.Tasks.AudioQuality
                                     campaignGuid,
                                     scoringLock));
                                 break;
-                            case TaskType.FullDuplex:
+                            case TaskType.AQ_FULL_DUPLEX:
                                 tasks.Add(new FullDuplexAQTask(group[0].TaskDescriptor,
                                     group,
                                     sessionGuid,
                                     campaignGuid,
                                     scoringLock));
                                 break;
-                            case TaskType.Landline:
+                            case TaskType.AQ_BASE:
                                 tasks.Add(new BaseAQTask(group[0].TaskDescriptor,
                                     group,
                                     landlineSettings,
@@ -88,7 +88,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                                     campaignGuid,
                                     scoringLock));
                                 break;
-                            case TaskType.Mobile:
+                            case TaskType.AQ_MOBILE:
                                 tasks.Add(new MobileAQTask(audioServerInfo, group[0].TaskDescriptor,
                                     group,
                                     landlineSettings,
@@ -96,7 +96,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                                     campaignGuid,
                                     scoringLock));
                                 break;
-                            case TaskType.UplinkDegradation:
+                            case TaskType.AQ_SOURCE_ONLY:
                                 tasks.Add(new SourceOnlyAQTask(group[0].TaskDescriptor,
                                     group,
                                     landlineSettings,
@@ -104,7 +104,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                                     campaignGuid,
                                     scoringLock));
                                 break;
-                            case TaskType.DownlinkDegradation:
+                            case TaskType.AQ_RECORD_ONLY:
                                 tasks.Add(new RecordOnlyAQTask(group[0].TaskDescriptor,
                                     group,
                                     landlineSettings,
@@ -142,19 +142,19 @@ namespace Welsaro.Components.Tasks.AudioQuality
             {
                 switch (taskDescriptor.TaskType)
                 {
-                    case TaskType.PTT:
+                    case TaskType.AQ_PTT:
                         return new PTTAQTask(taskDescriptor,
                             channelDescriptors,
                             sessionGuid,
                             campaignGuid,
                             scoringLock);
-                    case TaskType.FullDuplex:
+                    case TaskType.AQ_FULL_DUPLEX:
                         return new FullDuplexAQTask(taskDescriptor,
                             channelDescriptors,
                             sessionGuid,
                             campaignGuid,
                             scoringLock);
-                    case TaskType.Mobile:
+                    case TaskType.AQ_MOBILE:
                         return new MobileAQTask(audioServerInfo, 
                             taskDescriptor,
                             channelDescriptors,
@@ -162,21 +162,21 @@ namespace Welsaro.Components.Tasks.AudioQuality
                             sessionGuid,
                             campaignGuid,
                             scoringLock);
-                    case TaskType.Landline:
+                    case TaskType.AQ_BASE:
                          return new BaseAQTask(taskDescriptor,
                             channelDescriptors,
                             landlineSettings,
                             sessionGuid,
                             campaignGuid,
                             scoringLock);
-                    case TaskType.UplinkDegradation:
+                    case TaskType.AQ_SOURCE_ONLY:
                         return new SourceOnlyAQTask(taskDescriptor,
                            channelDescriptors,
                            landlineSettings,
                            sessionGuid,
                            campaignGuid,
                            scoringLock);
-                    case TaskType.DownlinkDegradation:
+                    case TaskType.AQ_RECORD_ONLY:
                         return new RecordOnlyAQTask(taskDescriptor,
                            channelDescriptors,
                            landlineSettings,

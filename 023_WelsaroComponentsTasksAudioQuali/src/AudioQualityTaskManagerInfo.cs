@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Welsaro.Components.AudioServer;
 using Welsaro.Components.GPS;
-using Welsaro.Components.Tasks.AudioQuality.Model.Shared;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.OLSClient;
+using Welsaro.Components.Tasks.AudioQuality.Model;
 
 namespace Welsaro.Components.Tasks.AudioQuality
 {

@@ -6,8 +6,6 @@ using Welsaro.Components.Messages;
 using Welsaro.Components.OLSClient;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.WaveData;
-using Welsaro.Components.Messages.AudioQuality.Model;
-using Miroria.Components.HardwareBase.Interface;
 using Miroria.Components.Shared;
 
 namespace Welsaro.Components.Tasks.AudioQuality
@@ -25,7 +23,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             switch(cd.TaskDescriptor.TaskType)
             {
-                case TaskType.AqPtt:
+                case TaskType.AQ_PTT:
                     return new PTTAudioQualityChannel(cd);
                 default:
                     return new AudioQualityChannel(cd);

@@ -90,13 +90,13 @@ namespace Welsaro.Components.Tasks.AudioQuality
                     {
                         // The older scoring version is chosen only for FullDuplexAq with Eu or
                         // BaseAq with Us, and only if its file exists. Any other case keeps false.
-                        if (descriptor.TaskType == Welsaro.Components.TaskFramework.Tasks.TaskType.FullDuplexAq &&
+                        if (descriptor.TaskType == Welsaro.Components.TaskFramework.Tasks.TaskType.AQ_FULL_DUPLEX &&
                             descriptor.SelectedExternalDevice == Welsaro.Components.TaskFramework.ExternalDevice.Eu &&
                             Miroria.Components.Shared.SharedCompnentInfo.Instance.DoesPolqaOldVersionFileExist)
                         {
                             usePolqaOldVersion = true;
                         }
-                        else if (descriptor.TaskType == Welsaro.Components.TaskFramework.Tasks.TaskType.BaseAq &&
+                        else if (descriptor.TaskType == Welsaro.Components.TaskFramework.Tasks.TaskType.AQ_BASE &&
                                  descriptor.SelectedExternalDevice == Welsaro.Components.TaskFramework.ExternalDevice.Us &&
                                  Miroria.Components.Shared.SharedCompnentInfo.Instance.DoesPolqaOldVersionFileExist)
                         {
@@ -110,14 +110,14 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 var scoreTask = new Welsaro.Components.Tasks.AudioQuality.Model.ScoreTask(TimeStampUTC,
                     _recordFilePath,
                     CycleNumber, AudioQualityChannel, ReferenceFilePath, _isEchoRecording, _taskDescriptor.ScoringModel,
-                    Messages.AudioTransferDirection.Rx, widebandRatio, usePolqaOldVersion, _taskDescriptor.PolqaVersion, false);
+                    Messages.AudioTransferDirection.Downlink, widebandRatio, usePolqaOldVersion, _taskDescriptor.PolqaVersion, false);
                 AudioQualityChannel.TaskManager.ScoreManager.AddTask(scoreTask);
 
                 uint outputLevelBits = (uint)AudioQualityChannel.AudioChannel.OutputLevel;
                 // Check if channel is wireless headset, if so uses the sample size from the headset instead
                 if (AudioQualityChannel.AudioChannel is Welsaro.Components.TaskFramework.Devices.IBluetoothChannel &&
                     AudioQualityChannel.AudioChannel.HardwareAudioInterface ==
-                    Welsaro.Components.TaskFramework.Devices.AudioInterface.BLUETOOTH)
+                    Welsaro.Components.TaskFramework.Devices.AudioInterface.Bluetooth)
                 {
                     outputLevelBits =
                         (uint)(AudioQualityChannel.AudioChannel as Welsaro.Components.TaskFramework.Devices.IBluetoothChannel)
@@ -127,7 +127,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 // The header takes the current time, but the message carries the cycle's own
                 // TimeStampUTC.
                 var message = new P862SummaryResultMessage(GetMessageHeader(), CycleNumber, TimeStampUTC,
-                    AudioTransferDirection.Tx, 0, 0, outputLevelBits, string.Empty,
+                    AudioTransferDirection.Uplink, 0, 0, outputLevelBits, string.Empty,
                     AudioClassification.Normal, 0);
 
                 // The result is handed to the thread pool so that Stop does not wait on the

@@ -163,7 +163,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             if (this._settings.HibernationSettings.IsHibernationEnabled)
             {
                 AudioClassification classification = score.Classification;
-                if (classification == AudioClassification.Null)
+                if (classification == AudioClassification.NA)
                 {
                     this._consecutiveNullCycles = this._consecutiveNullCycles + 1;
                 }

@@ -51,7 +51,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 {
                     // The local audio server is created only when no external device or the
                     // AudioServer device is selected. With IMS it is not created.
-                    if ((this._taskDescriptor.SelectedExternalDevice == ExternalDevice.None) || this._taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.AudioServer))
+                    if ((this._taskDescriptor.SelectedExternalDevice == ExternalDevice.NONE) || this._taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.AudioServer))
                     {
                         this._audioServerManager.CreateAudioServer();
                     }
@@ -197,7 +197,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                     
                     // Convert.ToInt16 throws OverflowException for indices above 32767.
                     int chanIndex = Convert.ToInt16(channel.LogicalChannelIndex);
-                    if (_taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMS))
+                    if (_taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMSClient))
                     {
                         // With IMS, channels 0, 2 and 4 record the remote client while they
                         // source. Channels 1, 3 and 5 source the remote client during the record
@@ -237,7 +237,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                     channel.ActiveItem.Start();
                     
                     int chanIndex = Convert.ToInt16(channel.LogicalChannelIndex);
-                    if (_taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMS))
+                    if (_taskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMSClient))
                     {
                         if (chanIndex == 1 || chanIndex == 3 || chanIndex == 5)
                         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Welsaro.Components.Messages.AudioQuality.Model;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;

@@ -9,7 +9,6 @@ using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.Messages;
 using Welsaro.Components.Messages.PTT;
-using Miroria.Components.HardwareBase.BMS;
 using Miroria.Components.Shared;
 
 namespace Welsaro.Components.Tasks.AudioQuality
@@ -245,7 +244,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             if (!PTTDevice.RequestPTTDown())
             {
                 // A refused press is logged as an ERROR_PTT error message instead of throwing.
-                LogPTTEvent(PTTDevice.Address, PTTEvent.ERROR_PTT, true, SharedCompnentInfo.Instance.NomadDateTimeUtc);
+                LogPTTEvent(PTTDevice.Address, PTTEvent.PTT_DOWN_FAILED, true, SharedCompnentInfo.Instance.NomadDateTimeUtc);
             }
         }
 
@@ -253,7 +252,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             if (!PTTDevice.RequestPTTUp())
             {
-                LogPTTEvent(PTTDevice.Address, PTTEvent.ERROR_RELEASE, true, SharedCompnentInfo.Instance.NomadDateTimeUtc);
+                LogPTTEvent(PTTDevice.Address, PTTEvent.PTT_UP_FAILED, true, SharedCompnentInfo.Instance.NomadDateTimeUtc);
             }
         }
 

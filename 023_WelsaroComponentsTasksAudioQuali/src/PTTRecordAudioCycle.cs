@@ -6,7 +6,6 @@ using Welsaro.Components.Messages;
 using Welsaro.Components.Messages.PTT;
 using Welsaro.Components.PTT;
 using Welsaro.Components.WaveData;
-using Miroria.Components.HardwareBase.BMS;
 using Miroria.Components.Shared;
 
 namespace Welsaro.Components.Tasks.AudioQuality
@@ -102,7 +101,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             switch (e.EventType)
             {
-                case PTTEvent.TPT:
+                case PTTEvent.TALK_PERMITTED:
                     // Only the first TPT starts recording; later TPT events in the same cycle are
                     // ignored.
                     if (!_gotFirstPacket)
@@ -114,7 +113,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         StartRecording();
                     }
                     break;
-                case PTTEvent.TALKBURST_END:
+                case PTTEvent.TALK_BURST_ENDED:
                     _talkburstEnded = true;
                     // A burst end before the first TPT only sets the flag and does not stop the
                     // cycle.
@@ -123,11 +122,11 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         Stop(false);    //PTT is assumed to have been released
                     }
                     break;
-                case PTTEvent.CC_DROP:
+                case PTTEvent.CALL_DROPPED:
                     _pttChannel.Status = "PTT call ended";
                     // A drop is logged as CC_CLEAR with the event's own time; the cast needs
                     // TimeStampUTC to be set.
-                    LogPTTError(PTTEvent.CC_CLEAR, (DateTime)e.TimeStampUTC);
+                    LogPTTError(PTTEvent.CALL_ENDED, (DateTime)e.TimeStampUTC);
                     Stop(false);    //PTT is assumed to have been released
                     break;
             }
@@ -178,7 +177,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         /// </summary>
         private void OnTalkburstTimeout(object data)
         {
-            LogPTTError(PTTEvent.CYCLE_TPT_TIMEOUT, SharedCompnentInfo.Instance.NomadDateTimeUtc);
+            LogPTTError(PTTEvent.TALK_PERMIT_TIMEOUT, SharedCompnentInfo.Instance.NomadDateTimeUtc);
             LogTo.Warn("Talkburst timeout");
             StopTalkburstTimer();
             Stop(false);

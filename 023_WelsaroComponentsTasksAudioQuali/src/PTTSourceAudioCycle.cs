@@ -5,7 +5,6 @@ using Welsaro.Components.MOS;
 using Welsaro.Components.Messages;
 using Welsaro.Components.Messages.PTT;
 using Welsaro.Components.PTT;
-using Miroria.Components.HardwareBase.BMS;
 using Miroria.Components.Shared;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 using Welsaro.Components.Tasks.AudioQuality.Model.PTT;
@@ -125,8 +124,8 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
             switch (e.EventType)
             {
-                case PTTEvent.CC_DROP:
-                    LogPTTError(PTTEvent.CC_CLEAR, e.TimeStampUTC);
+                case PTTEvent.CALL_DROPPED:
+                    LogPTTError(PTTEvent.CALL_ENDED, e.TimeStampUTC);
                     _pttChannel.Status = "PTT call ended";
                     Stop(false);
                     break;

@@ -130,7 +130,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
                     LogTo.Debug("Stop, Before ScoreTask:" + ReferenceFilePath + "LogicalChannelIndex:" + AudioQualityChannel.LogicalChannelIndex);
 
-                    ScoreTask scoreTask = new ScoreTask(TimeStampUTC, _recordFilePath, CycleNumber, AudioQualityChannel, ReferenceFilePath, TaskDescriptor.ScoringModel, AudioTransferDirection.Download, widebandRatio, saveAudio, TaskDescriptor.PolqaVersion);
+                    ScoreTask scoreTask = new ScoreTask(TimeStampUTC, _recordFilePath, CycleNumber, AudioQualityChannel, ReferenceFilePath, TaskDescriptor.ScoringModel, AudioTransferDirection.Downlink, widebandRatio, saveAudio, TaskDescriptor.PolqaVersion);
                     scoreTask.Channel = AudioQualityChannel;
                     AudioQualityChannel.TaskManager.ScoreManager.AddTask(scoreTask);
                 }

@@ -1,7 +1,6 @@
 namespace Welsaro.Components.Tasks.AudioQuality
 {
     using Welsaro.Components.TaskFramework;
-    using Welsaro.Components.TaskFramework.TestRunners;
     using Welsaro.Components.TaskFramework.Tasks;
     using Welsaro.Components.TaskFramework.Tasks.Interfaces;
     using Model;

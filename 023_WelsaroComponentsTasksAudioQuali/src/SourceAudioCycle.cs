@@ -176,7 +176,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 // A recording is fetched only when uplink files are collected or the device is
                 // Nomad or IMS. Every other case reports a placeholder result with zero scores
                 // straight away.
-                if (_collectUplinkFiles || (TaskDescriptor.SelectedExternalDevice == ExternalDevice.Nomad) || TaskDescriptor.SelectedExternalDevice == ExternalDevice.IMS)
+                if (_collectUplinkFiles || (TaskDescriptor.SelectedExternalDevice == ExternalDevice.Nomad) || TaskDescriptor.SelectedExternalDevice == ExternalDevice.IMSClient)
                 {
                     ThreadPools.QueueUserWorkItem(SourceCycleCompletedThread);
                 }
@@ -222,14 +222,14 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             // Zero scores, an empty string and NoDegradation mark a cycle that has no real
             // measurement.
-            return new P863SummaryResultMessage(GetMessageHeader(), CycleNumber, TimeStampUTC, AudioTransferDirection.EchoUplink,
-                 0.0f, 0.0f, outputLevel, string.Empty, AudioClassification.NoDegradation, 0.0);
+            return new P863SummaryResultMessage(GetMessageHeader(), CycleNumber, TimeStampUTC, AudioTransferDirection.Uplink,
+                 0.0f, 0.0f, outputLevel, string.Empty, AudioClassification.Normal, 0.0);
         }
 
         private P862SummaryResultMessage GetP862Message(uint outputLevel)
         {
-            return new P862SummaryResultMessage(GetMessageHeader(), CycleNumber, TimeStampUTC, AudioTransferDirection.EchoUplink,
-                 0.0f, 0.0f, outputLevel, string.Empty, AudioClassification.NoDegradation, 0.0);
+            return new P862SummaryResultMessage(GetMessageHeader(), CycleNumber, TimeStampUTC, AudioTransferDirection.Uplink,
+                 0.0f, 0.0f, outputLevel, string.Empty, AudioClassification.Normal, 0.0);
         }
 
         private void SourceCycleCompletedThread(object data)
@@ -248,7 +248,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 // The IMS path is built from a naming rule without checking that the file exists.
                 // For example, channel 3, cycle 12 gives
                 // RemoteRecordPath\Channel_3_cycle_12_IMS.wav.
-                if (TaskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMS))
+                if (TaskDescriptor.SelectedExternalDevice.Equals(ExternalDevice.IMSClient))
                 {
                     var audioInterface = this.AudioQualityChannel.AudioChannel;
                     LogMessage("Locating IMS uplink file for timestamp: " + TimeStampUTC);
@@ -261,7 +261,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                        CycleNumber, this.AudioQualityChannel,
                        TaskDescriptor.ReferenceFilePath,
                        TaskDescriptor.ScoringModel,
-                       AudioTransferDirection.EchoUplink, 0.0, false, "V2.4");
+                       AudioTransferDirection.Uplink, 0.0, false, "V2.4");
 
                     this.AudioQualityChannel.TaskManager.ScoreManager.AddTask(scoreTask);
                 }
@@ -325,7 +325,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         }
                     }
                     var scoreTask = new ScoreTask(TimeStampUTC, info.FullName, CycleNumber, this.AudioQualityChannel, TaskDescriptor.ReferenceFilePath,
-                                                  TaskDescriptor.ScoringModel, AudioTransferDirection.EchoUplink, this.AudioQualityChannel.AudioChannel.GetWidebandRatio(), is16KB, TaskDescriptor.PolqaVersion)
+                                                  TaskDescriptor.ScoringModel, AudioTransferDirection.Uplink, this.AudioQualityChannel.AudioChannel.GetWidebandRatio(), is16KB, TaskDescriptor.PolqaVersion)
                     {
                         CompleteCallback = (message, baseMessage) =>
                         {

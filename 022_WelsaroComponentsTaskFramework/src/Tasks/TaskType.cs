@@ -30,6 +30,12 @@ namespace Welsaro.Components.TaskFramework.Tasks
         LLMTVQ,
         LLMOVQ,
         LLMO2MTVQ,
-        LLMT2MOVQ
+        LLMT2MOVQ,
+        // audio-quality variants that 023's cycles and views tell apart
+        Narrowband_Only_Ptt,
+        Wideband_Only_Ptt,
+        AQSourceOnlyOutdoors,
+        AQSourceOnlyBluetooth,
+        VQTT
     }
 }

@@ -95,13 +95,13 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 
                 switch (SelectedExternalDevice)
                 {
-                    case ExternalDevice.LOCAL_RELATIVE_FULL_DUPLEX:
+                    case ExternalDevice.LocalDuplex:
                         // The channel index is displayed one-based, so index 0 shows as "channel
                         // 1".
                         externalDeviceName = string.Format("Duplex task on channel {0}", ExternalDeviceChannelIndex + 1);
                         break;
 
-                    case ExternalDevice.REMOTE_RELATIVE_FULL_DUPLEX:
+                    case ExternalDevice.RemoteDuplex:
                         externalDeviceName = "Duplex task on remote unit";
                         break;
 
@@ -141,7 +141,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         public AQFullDuplexTaskDescriptor()
         {
-            SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.REMOTE_RELATIVE_FULL_DUPLEX;
+            SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.RemoteDuplex;
 
             // Set default property values
             DeviceRole = DuplexRole.DEVICE_A;
@@ -157,12 +157,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 
             CanRevertToIncomplete = false;
 
-            TaskType = TaskType.FULL_DUPLEX;
+            TaskType = TaskType.AQ_FULL_DUPLEX;
             FriendlyTaskTypeName = "Full-Duplex";
             FriendlySummaryTaskTypeName = "Full-Duplex";
             AvailableExternalDevices = new ExternalDevice[] {
-                ExternalDevice.LOCAL_RELATIVE_FULL_DUPLEX,
-                ExternalDevice.REMOTE_RELATIVE_FULL_DUPLEX
+                ExternalDevice.LocalDuplex,
+                ExternalDevice.RemoteDuplex
             };
 
             SetDefaultFiles();
@@ -175,7 +175,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         protected AQFullDuplexTaskDescriptor(XElement element)
         {
             // This is for deserializing a task descriptor from xml.
-            SelectedExternalDevice = ExternalDevice.REMOTE_RELATIVE_FULL_DUPLEX;
+            SelectedExternalDevice = ExternalDevice.RemoteDuplex;
             // This does not chain to the default constructor, so role, scenario and paths come
             // only from Parse.
             this.Parse(element);
@@ -289,14 +289,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         public override TaskDescriptor GetComplimentaryTaskDescriptor(uint localTargetIndex)
         {
             // Only a local relative task gets a complement, and a remote one returns null.
-            if (this.SelectedExternalDevice == ExternalDevice.LOCAL_RELATIVE_FULL_DUPLEX)
+            if (this.SelectedExternalDevice == ExternalDevice.LocalDuplex)
             {
                 // want to create a complimentary task descriptor...
                 AQFullDuplexTaskDescriptor compDuplexTask = new AQFullDuplexTaskDescriptor();
 
                 // Set the standard values per the TaskDescriptor interface, complimentary.
                 compDuplexTask.ExternalDeviceChannelIndex = localTargetIndex;
-                compDuplexTask.SelectedExternalDevice = ExternalDevice.LOCAL_RELATIVE_FULL_DUPLEX;
+                compDuplexTask.SelectedExternalDevice = ExternalDevice.LocalDuplex;
 
                 // copy over the properties from this original task
                 compDuplexTask.Scenario = this.Scenario;

@@ -92,21 +92,21 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 
                 switch (SelectedExternalDevice)
                 {
-                    case ExternalDevice.PTT_SOURCE_LOCAL_RELATIVE:
+                    case ExternalDevice.PTT_LOCAL_SOURCE:
                         // The channel index is displayed one-based, so index 0 shows as "channel
                         // 1".
                         externalDeviceName = string.Format("PTT Source task on channel {0}", ExternalDeviceChannelIndex + 1);
                         break;
 
-                    case ExternalDevice.PTT_TARGET_LOCAL_RELATIVE:
+                    case ExternalDevice.PTT_LOCAL_TARGET:
                         externalDeviceName = string.Format("PTT Target task on channel {0}", ExternalDeviceChannelIndex + 1);
                         break;
 
-                    case ExternalDevice.PTT_SOURCE_REMOTE_RELATIVE:
+                    case ExternalDevice.PTT_REMOTE_SOURCE:
                         externalDeviceName = string.Format("PTT Source task on remote unit");
                         break;
 
-                    case ExternalDevice.PTT_TARGET_REMOTE_RELATIVE:
+                    case ExternalDevice.PTT_REMOTE_TARGET:
                         externalDeviceName = string.Format("PTT Target task on remote unit");
                         break;
 
@@ -149,7 +149,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         {
             CanRevertToIncomplete = false; // there are no valid unparsed states for this task
 
-            TaskType = TaskType.PTT;
+            TaskType = TaskType.AQ_PTT;
             // These names use Scenario as it stands before SetDefaultValues runs. Later changes to
             // Scenario do not update them.
             FriendlyTaskTypeName = "PTT" + this.Scenario.ToString();
@@ -362,8 +362,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
             AQPTTTaskDescriptor destination = null;
 
             // Remote relative tasks get no complement, and null is returned.
-            if (this.SelectedExternalDevice == ExternalDevice.PTT_TARGET_REMOTE_RELATIVE ||
-                this.SelectedExternalDevice == ExternalDevice.PTT_SOURCE_REMOTE_RELATIVE)
+            if (this.SelectedExternalDevice == ExternalDevice.PTT_REMOTE_TARGET ||
+                this.SelectedExternalDevice == ExternalDevice.PTT_REMOTE_SOURCE)
             {
                 // Don't want a trivial or missing "complimentary" task in this case!
                 return destination;
@@ -382,7 +382,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                     destination.DeviceRole = PTTRole.TARGET;
 
                     // set the external device
-                    destination.SelectedExternalDevice = ExternalDevice.PTT_SOURCE_LOCAL_RELATIVE;
+                    destination.SelectedExternalDevice = ExternalDevice.PTT_LOCAL_SOURCE;
                     break;
                 case PTTRole.TARGET:
                     // source task
@@ -392,7 +392,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                     destination.DeviceRole = PTTRole.SOURCE;
 
                     // set the external device
-                    destination.SelectedExternalDevice = ExternalDevice.PTT_TARGET_LOCAL_RELATIVE;
+                    destination.SelectedExternalDevice = ExternalDevice.PTT_LOCAL_TARGET;
                     break;
             }
 
@@ -419,7 +419,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
             DeviceRole = PTTRole.TARGET;
             this.Target = Welsaro.Components.Tasks.AudioQuality.Model.PTTTarget.CONTACT;
             this.Scenario = Welsaro.Components.Tasks.AudioQuality.Model.PTTScenario.CONTACT_MOBILITY;
-            this.SelectedExternalDevice = ExternalDevice.PTT_SOURCE_REMOTE_RELATIVE;
+            this.SelectedExternalDevice = ExternalDevice.PTT_REMOTE_SOURCE;
             this.TargetDeviceAddress = string.Empty;
             this.RedialWaitTimeSeconds = 10;
             this.UnitRole = PTTRole.TARGET;

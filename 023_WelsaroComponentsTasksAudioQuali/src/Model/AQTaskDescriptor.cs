@@ -4,8 +4,6 @@ using System.Linq;
 using System.IO;
 using System.Reactive.Subjects;
 using System.Xml.Serialization;
-using Welsaro.Components.Tasks.AudioQuality.Model.AQ862Descriptor;
-using Welsaro.Components.Tasks.AudioQuality.Model.TaskDescriptors;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Tasks;
 using System.Xml.Linq;
@@ -75,11 +73,11 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
             // Everything else uses Default.
             if (SharedCompnentInfo.IsKarken)
             {
-                base.DefaultAudioInterface = Welsaro.Components.TaskFramework.Devices.AudioInterface.IPTelephonyInterface1;
+                base.DefaultAudioInterface = Welsaro.Components.TaskFramework.Devices.AudioInterface.Telephony;
             }
             else
             {
-                base.DefaultAudioInterface = Welsaro.Components.TaskFramework.Devices.AudioInterface.Default;
+                base.DefaultAudioInterface = Welsaro.Components.TaskFramework.Devices.AudioInterface.Analog;
             }
             // Rederives SourceFilePath from the final rate and model. ReferenceFilePath is already
             // filled by now, so it stays as set above.
@@ -736,7 +734,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         public override DataCompletionResult CompleteData(TaskChannelLogger logger, List<TaskChannelLogger> allLoggers)
         {
-            CompletionState completionState = CompletionState.PendingMorganSoftwareCompletion;
+            CompletionState completionState = CompletionState.Incomplete;
 
             switch (SelectedExternalDevice)
             {
@@ -765,7 +763,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                             }
 
                             SaveLogFile(true, logger);
-                            completionState = CompletionState.ClosedNormally;
+                            completionState = CompletionState.Complete;
                             break;
                 case ExternalDevice.NGH:
                     {
@@ -822,7 +820,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                         }
 
                         SaveLogFile(true, logger);
-                        completionState = CompletionState.ClosedNormally;
+                        completionState = CompletionState.Complete;
                         break;
                     }
                 case ExternalDevice.Microphone_Uplink:

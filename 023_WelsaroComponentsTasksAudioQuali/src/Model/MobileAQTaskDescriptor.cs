@@ -6,8 +6,6 @@ using Welsaro.Components.TaskFramework.Data;
 using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 
-using Welsaro.Components.Tasks.AudioQuality.Model.AudioFileSampling;
-using ScoringModels;
 using Miroria.Components.Shared;
 using System;
 using System.Collections.Generic;
@@ -79,7 +77,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		{
 			get
 			{
-				return SelectedExternalDevice.Equals(ExternalDevice.AUDIOSERVER) || SelectedExternalDevice.Equals(ExternalDevice.MOBAS);
+				return SelectedExternalDevice.Equals(ExternalDevice.AudioServer) || SelectedExternalDevice.Equals(ExternalDevice.HDAudioServer);
 			}
 		}
 
@@ -91,26 +89,26 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 				string result = "";
 				switch (this.SelectedExternalDevice)
 				{
-					case ExternalDevice.AUDIOSERVER:
+					case ExternalDevice.AudioServer:
 						result = "Audio Server";
 						break;
-					case ExternalDevice.LANDLINE:
+					case ExternalDevice.LandlineModule:
 						result = "Landline Module";
 						break;
-					case ExternalDevice.LANDLINERU:
+					case ExternalDevice.LandLineRemoteReceiver:
 						result = "Landline on remote unit";
 						break;
-					case ExternalDevice.BASE:
+					case ExternalDevice.LocalBase:
 						// The stored index is zero-based and is shown one-based, so index 0 reads
 						// "channel 1".
 						result = $"Base task on channel {this.ExternalDeviceChannelIndex + 1U}";
 						break;
-					case ExternalDevice.BASERU:
+					case ExternalDevice.RemoteBase:
 						result = "Base task on remote unit";
 						break;
-					case ExternalDevice.MOBAS:
+					case ExternalDevice.HDAudioServer:
 						break;
-					case ExternalDevice.MOBBR:
+					case ExternalDevice.MiroriaCopperBridge:
 						break;
 				}
 				return result;
@@ -126,7 +124,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		{
 			// The default device is set before parsing, so an element that names a device replaces
 			// it and one that does not keeps Audio Server.
-			SelectedExternalDevice = ExternalDevice.AUDIOSERVER;
+			SelectedExternalDevice = ExternalDevice.AudioServer;
 			Parse(element);
 		}
 
@@ -150,7 +148,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		{
 			base.OnSelectedExternalDeviceChanged();
 			//just update audioserver for now
-			NeedsAudioServer = SelectedExternalDevice == ExternalDevice.AUDIOSERVER;
+			NeedsAudioServer = SelectedExternalDevice == ExternalDevice.AudioServer;
 		}
 
 		/// <summary>
@@ -337,12 +335,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			// Only a BASE task gets a partner. That partner is a BASEKEYED base-mode task on the
 			// given local channel, sharing cycle count, scoring model, reference file, sample rate
 			// and POLQA version.
-			if (SelectedExternalDevice == ExternalDevice.BASE)
+			if (SelectedExternalDevice == ExternalDevice.LocalBase)
 			{
 				return new BaseModeAQTaskDescriptor
 				{
 					ExternalDeviceChannelIndex = localTargetIndex,
-					SelectedExternalDevice = ExternalDevice.BASEKEYED,
+					SelectedExternalDevice = ExternalDevice.LocalMobile,
 					CycleCount = CycleCount,
 					ScoringModel = ScoringModel,
 					ReferenceFilePath = ReferenceFilePath,
@@ -387,16 +385,16 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 				}
 
 				// Downlink scores go into the AFS log first. Then uplink scores are requested.
-				if (taskDescriptor.SelectedExternalDevice == ExternalDevice.AUDIOSERVER)
+				if (taskDescriptor.SelectedExternalDevice == ExternalDevice.AudioServer)
 				{
 					GatherAFSFiles(logger, taskDescriptor, AudioTransferDirection.Downlink);
 					GetUplinkScores(logger);
 					// There is no timeout; this returns only after OnUplinkScores or one of the
 					// Set calls in GetUplinkScores.
 					_scoresEvent.WaitOne();
-					return new DataCompletionResult(CompletionState.Completed, string.Empty);
+					return new DataCompletionResult(CompletionState.Complete, string.Empty);
 				}
-				else if (taskDescriptor.SelectedExternalDevice == ExternalDevice.MOBAS)
+				else if (taskDescriptor.SelectedExternalDevice == ExternalDevice.HDAudioServer)
 				{
 					// The result is Failed only when messages exist and none is an uplink result
 					// with a non-zero score. An empty list also counts as Failed. Every other case
@@ -407,7 +405,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 							.Any(message => message != null && message.TransferDirection.Equals(AudioTransferDirection.Uplink) && !message.Score.Equals(0.0f));
 						if (!hasResults)
 						{
-							return new DataCompletionResult(CompletionState.Failed, string.Empty);
+							return new DataCompletionResult(CompletionState.Error, string.Empty);
 						}
 					}
 					return new DataCompletionResult(CompletionState.Incomplete, string.Empty);
@@ -417,7 +415,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			}
 			catch (Exception ex)
 			{
-				return new DataCompletionResult(CompletionState.Completed, ex.ToString());
+				return new DataCompletionResult(CompletionState.Complete, ex.ToString());
 			}
 		}
 

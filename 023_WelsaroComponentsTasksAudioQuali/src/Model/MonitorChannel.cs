@@ -20,7 +20,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		private log4net.ILog LogTo = log4net.LogManager.GetLogger(string.Format("{0} ", typeof(MonitorChannel).Name));
 		private int _bufferLength;
 		private IAudioQualityChannel _channel;
-		private AudioSampleRate _sampleRate = AudioSampleRate.AudioSampleRate08000Hz;
+		private AudioSampleRate _sampleRate = AudioSampleRate.Rate8kHz;
 
 		public MonitorChannel(IAudioQualityChannel channel, SecondaryBuffer buffer)
 		{
@@ -154,13 +154,13 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			int multiplyer = 1;
 			switch (_sampleRate)
 			{
-				case AudioSampleRate.AudioSampleRate16000Hz:
+				case AudioSampleRate.Rate16kHz:
 					multiplyer = 2;
 					break;
-				case AudioSampleRate.AudioSampleRate32000Hz:
+				case AudioSampleRate.Rate32kHz:
 					multiplyer = 4;
 					break;
-				case AudioSampleRate.AudioSampleRate48000Hz:
+				case AudioSampleRate.Rate48kHz:
 					multiplyer = 8;
 					break;
 			}

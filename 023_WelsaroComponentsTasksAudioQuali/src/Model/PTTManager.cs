@@ -41,7 +41,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
             switch (pttEvent)
             {
                 // Only RETRY_FAILED is acted on, and all other PTT events are ignored.
-                case PTTEvent.RETRY_FAILED:
+                case PTTEvent.PTT_DOWN_FAILED:
                     HangupAllGroupChannels();
                     break;
 
@@ -145,10 +145,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                     {
                         // Any role other than SOURCE or TARGET leaves the device's role unchanged.
                         case PTTRole.SOURCE:
-                            pttDevice.UpdateRole(BT_SRVC_TYPE.AUDIO_SOURCE);
+                            pttDevice.UpdateRole(BT_SRVC_TYPE.SOURCE);
                             break;
                         case PTTRole.TARGET:
-                            pttDevice.UpdateRole(BT_SRVC_TYPE.AUDIO_SINK);
+                            pttDevice.UpdateRole(BT_SRVC_TYPE.TARGET);
                             break;
                     }
 

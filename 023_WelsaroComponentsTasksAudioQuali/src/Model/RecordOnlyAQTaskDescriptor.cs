@@ -15,10 +15,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			base.OnSelectedExternalDeviceChanged();
 			switch (SelectedExternalDevice)
 			{
-				case ExternalDevice.BASEKEYEDINPUT:
+				case ExternalDevice.LocalSourceOnly:
 					ExternalDeviceFriendlyName = $"Source Only task on channel {ExternalDeviceChannelIndex + 1U}";
 					break;
-				case ExternalDevice.RECORDONLY:
+				case ExternalDevice.RemoteSourceOnly:
 					ExternalDeviceFriendlyName = "Source Only task on remote unit";
 					break;
 			}
@@ -34,7 +34,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		protected RecordOnlyAQTaskDescriptor(XElement element)
 		{
-			SelectedExternalDevice = ExternalDevice.RECORDONLY;
+			SelectedExternalDevice = ExternalDevice.RemoteSourceOnly;
 			Parse(element);
 		}
 
@@ -45,12 +45,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		public override TaskDescriptor GetComplimentaryTaskDescriptor(uint localTargetIndex)
 		{
-			if (SelectedExternalDevice == ExternalDevice.BASEKEYEDINPUT)
+			if (SelectedExternalDevice == ExternalDevice.LocalSourceOnly)
 			{
 				return new SourceOnlyAQTaskDescriptor
 				{
 					ExternalDeviceChannelIndex = localTargetIndex,
-					SelectedExternalDevice = ExternalDevice.BASEKEYEDOUTPUT,
+					SelectedExternalDevice = ExternalDevice.LocalRecordOnly,
 					CycleCount = CycleCount,
 					ScoringModel = ScoringModel,
 					ReferenceFilePath = ReferenceFilePath,

@@ -15,10 +15,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			base.OnSelectedExternalDeviceChanged();
 			switch (SelectedExternalDevice)
 			{
-				case ExternalDevice.BASEKEYEDOUTPUT:
+				case ExternalDevice.LocalRecordOnly:
 					ExternalDeviceFriendlyName = $"Record Only task on channel {ExternalDeviceChannelIndex + 1U}";
 					break;
-				case ExternalDevice.SOURCEONLY:
+				case ExternalDevice.RemoteRecordOnly:
 					ExternalDeviceFriendlyName = "Record Only task on remote unit";
 					break;
 			}
@@ -27,7 +27,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		protected SourceOnlyAQTaskDescriptor(XElement element)
 		{
 			// SOURCEONLY is set before parsing, so the element can replace it.
-			SelectedExternalDevice = ExternalDevice.SOURCEONLY;
+			SelectedExternalDevice = ExternalDevice.RemoteRecordOnly;
 			Parse(element);
 		}
 		protected SourceOnlyAQTaskDescriptor(Dictionary<string, string> descriptorDefinitions)
@@ -42,13 +42,13 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		public override TaskDescriptor GetComplimentaryTaskDescriptor(uint localTargetIndex)
 		{
-			if (SelectedExternalDevice == ExternalDevice.BASEKEYEDOUTPUT)
+			if (SelectedExternalDevice == ExternalDevice.LocalRecordOnly)
 			{
 				return new RecordOnlyAQTaskDescriptor
 				{
 					ExternalDeviceChannelIndex = localTargetIndex,
 					ScoringModel = ScoringModel,
-					SelectedExternalDevice = ExternalDevice.BASEKEYEDINPUT,
+					SelectedExternalDevice = ExternalDevice.LocalSourceOnly,
 					CycleCount = CycleCount,
 					ReferenceFilePath = ReferenceFilePath,
                     SampleRate = SampleRate,

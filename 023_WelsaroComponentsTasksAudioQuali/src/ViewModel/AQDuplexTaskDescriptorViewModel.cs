@@ -377,7 +377,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
          AQFullDuplexTaskDescriptor other = null;
 
          // Is my channel associated with another channel?
-         if (_taskDescriptor.SelectedExternalDevice != TaskFramework.ExternalDevice.POLQA)
+         if (_taskDescriptor.SelectedExternalDevice != TaskFramework.ExternalDevice.LocalDuplex)
          {
             return;
          }

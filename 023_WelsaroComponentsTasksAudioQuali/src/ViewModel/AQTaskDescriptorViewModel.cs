@@ -47,7 +47,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                 // leaves the device as it was. No change notification is raised for this property.
                 if (value)
                 {
-                    _taskDescriptor.SelectedExternalDevice = ExternalDevice.Epogee;
+                    _taskDescriptor.SelectedExternalDevice = ExternalDevice.LandLineRemoteReceiver;
                 }
             }
         }
@@ -115,23 +115,23 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                 // rate at 0. Any other value is treated as 8 kHz.
                 switch (_taskDescriptor.SampleRate)
                 {
-                    case AudioSampleRate.AudioRateNarrowband_16:
+                    case AudioSampleRate.Rate16kHz:
                         refSampleRate = 16;
                         break;
-                    case (AudioSampleRate.AudioRateWideband_32):
+                    case (AudioSampleRate.Rate32kHz):
                         refSampleRate = 32;
                         break;
-                    case (AudioSampleRate.AudioRateWideband_48):
+                    case (AudioSampleRate.Rate48kHz):
                         refSampleRate = 48;
                         break;
-                    case (AudioSampleRate.AudioRateWideband_8):
+                    case (AudioSampleRate.Rate8kHz):
                         refSampleRate = 8;
                         break;
-                    case AudioSampleRate.AudioRate_11025:
-                    case AudioSampleRate.AudioRate_22050:
-                    case AudioSampleRate.AudioRate_44100:
-                    case AudioSampleRate.AudioRate_64000:
-                    case AudioSampleRate.AudioRate_96000:
+                    case AudioSampleRate.Rate11kHz:
+                    case AudioSampleRate.Rate22kHz:
+                    case AudioSampleRate.Rate44kHz:
+                    case AudioSampleRate.Rate64kHz:
+                    case AudioSampleRate.Rate96kHz:
                         break;
                     default:
                         refSampleRate = (int)8;
@@ -261,7 +261,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                         SharedCompnentInfo.Instance.SaveUserReferenceFile(ofd.FileName, header.SampleRate);
                         // Same filtering rule as the constructor: VQTT without an external device
                         // offers only narrowband_ref.wav.
-                        if (_taskDescriptor.TaskType == TaskType.VQTT && _taskDescriptor.SelectedExternalDevice == ExternalDevice.None)
+                        if (_taskDescriptor.TaskType == TaskType.VQTT && _taskDescriptor.SelectedExternalDevice == ExternalDevice.NONE)
                         {
                             ReferenceFiles = SharedCompnentInfo.Instance.ReferenceFiles.Where(x => Path.GetFileName(x.SourceFileName) == ("narrowband_ref.wav")).ToList();
                         }
@@ -298,7 +298,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             ShowRefFile = showRefFile;
 
             AllReferenceFiles = SharedCompnentInfo.Instance.ReferenceFiles;
-            if (taskDescriptor.TaskType == TaskType.VQTT && taskDescriptor.SelectedExternalDevice == ExternalDevice.None)
+            if (taskDescriptor.TaskType == TaskType.VQTT && taskDescriptor.SelectedExternalDevice == ExternalDevice.NONE)
             {
                 ReferenceFiles = AllReferenceFiles.Where(x => Path.GetFileName(x.SourceFileName) == ("narrowband_ref.wav")).ToList();
             }

@@ -90,16 +90,16 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             // Each channel's LogicalChannelIndex must be below ChannelCount to fit this array.
             ChannelChartViewModels = new ChannelChartViewModel[SharedCompnentInfo.Instance.ChannelCount];
 
-            MosDownlink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.MCLreceive);
-            MosUplink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.MCLtransmit);
+            MosDownlink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.Downlink);
+            MosUplink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.Uplink);
 
             foreach (var channel in channels)
             {
                 ChannelChartViewModels[channel.LogicalChannelIndex] = new ChannelChartViewModel(channel,dispatcher);
             }
 
-            MosPDFDownlink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.MCLreceive);
-            MosPDFUplink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.MCLtransmit);
+            MosPDFDownlink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.Downlink);
+            MosPDFUplink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.Uplink);
 
             // The event log exists only when a task manager is given.
             if(taskMgr != null)

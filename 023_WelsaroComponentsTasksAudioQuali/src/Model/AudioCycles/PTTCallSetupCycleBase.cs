@@ -2,7 +2,6 @@ using System;
 using Welsaro.Components.Messages.PTT;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
 using Miroria.Components.Shared;
-using Welsaro.Components.Object.Model.Tasks.AudioQuality;
 
 namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles {
     /// <summary>
@@ -11,9 +10,9 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles {
     /// </summary>
     public class PTTCallSetupCycleBase : ITaskWorkItem {
         #region Events
-        public event EventHandler<EventArgs> WorkItemFinished;
+        public override event EventHandler<EventArgs> WorkItemFinished;
 
-        public event EventHandler<EventArgs> WorkItemStarted;
+        public override event EventHandler<EventArgs> WorkItemStarted;
         #endregion
         #region members
         private System.Threading.Timer _durationTimer;

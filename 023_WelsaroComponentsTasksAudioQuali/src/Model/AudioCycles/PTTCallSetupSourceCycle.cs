@@ -71,7 +71,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
 
             switch (pttEvent)
             {
-                case PTTEvent.CALL_END:
+                case PTTEvent.CALL_ENDED:
                     Stop();
                     break;
             }

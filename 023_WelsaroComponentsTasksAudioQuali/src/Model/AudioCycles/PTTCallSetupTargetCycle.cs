@@ -34,7 +34,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
 
             switch (pttEvent)
             {
-                case PTTEvent.FIRST_SPEECH_PACKET_RECEIVED:
+                case PTTEvent.TARGET_FIRST_PKT_RCVD:
                     // Only the first speech packet of the cycle is handled; later ones are
                     // ignored.
                     if (!_gotTalkburst)
@@ -58,7 +58,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
                         base.Start();
                     }
                     break;
-                case PTTEvent.CALL_END_RX:
+                case PTTEvent.SESSION_ENDED:
                     // Call-end events before the first talkburst do not stop the cycle; only
                     // CALL_FAILED does.
                     if (_gotTalkburst)
@@ -78,7 +78,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
                         LogTo.DebugFormat("Did not get first talkburst");
                     }
                     break;
-                case PTTEvent.CALL_END:
+                case PTTEvent.CALL_ENDED:
                     if (_gotTalkburst)
                     {
                         Stop();
@@ -88,7 +88,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
                         LogTo.DebugFormat("Did not get first talkburst");
                     }
                     break;
-                case PTTEvent.CALL_FAILED:
+                case PTTEvent.CALL_DROPPED:
                     Stop();
                     break;
 

@@ -1,10 +1,7 @@
-using Welsaro.Components.Hardware.DataStructures;
 using Welsaro.Components.MOS;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Components.TaskFramework.Data;
-using Miroria.Dimension.Models;
-using Miroria.Dimension.Tasks.AudioQuality.Channels;
 
 namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
     class MobileVQDataCompleter {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Welsaro.Components.Hardware.DataStructures;
 using Welsaro.Components.Messages;
 using Welsaro.Components.Messages.PTT;
-using Welsaro.Components.Object.Model.PTT;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Components.TaskFramework.Data;
 using Miroria.Components.Hardware;
-using Miroria.Dimension.Models;
-using Miroria.Dimension.Tasks.AudioQuality.Channels;
 using IMessage = Welsaro.Components.Messages.IMessage;
 
 namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
@@ -80,7 +76,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
         private static DataCompletionResult CompleteGroupData(AQPTTTaskDescriptor taskDescriptor,
                                                               TaskChannelLogger logger,
                                                               List<TaskChannelLogger> allLoggers) {
-            return new DataCompletionResult(CompletionState.MergeRequired, "This file must be merged with a remote target");
+            return new DataCompletionResult(CompletionState.Incomplete, "This file must be merged with a remote target");
         }
 
         /// <summary>
@@ -93,15 +89,15 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                                                                 List<TaskChannelLogger> allLoggers) {
             DataCompletionResult result = null;
             switch (taskDescriptor.SelectedExternalDevice) {
-                case ExternalDevice.EXTERNAL_SOURCE:
-                case ExternalDevice.EXTERNAL_TARGET:
+                case ExternalDevice.PTT_LOCAL_SOURCE:
+                case ExternalDevice.PTT_LOCAL_TARGET:
                     CompleteVQData(taskDescriptor, logger, allLoggers);
                     CompleteLatencyData(taskDescriptor, logger, allLoggers);
                     return new DataCompletionResult(CompletionState.Complete, string.Empty);
-                case ExternalDevice.REMOTE_TARGET:
-                    return new DataCompletionResult(CompletionState.MergeRequired, "This file must be merged with a remote target channel");
-                case ExternalDevice.REMOTE_SOURCE:
-                    return new DataCompletionResult(CompletionState.MergeRequired, "This file must be merged with a remote source channel");
+                case ExternalDevice.PTT_REMOTE_TARGET:
+                    return new DataCompletionResult(CompletionState.Incomplete, "This file must be merged with a remote target channel");
+                case ExternalDevice.PTT_REMOTE_SOURCE:
+                    return new DataCompletionResult(CompletionState.Incomplete, "This file must be merged with a remote source channel");
                 default:
                     switch (taskDescriptor.DeviceRole) {
                         case PTTRole.SOURCE:
@@ -127,12 +123,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                                                                       TaskChannelLogger logger,
                                                                       List<TaskChannelLogger> allLoggers) {
             switch (taskDescriptor.SelectedExternalDevice) {
-                case ExternalDevice.EXTERNAL_SOURCE:
+                case ExternalDevice.PTT_LOCAL_SOURCE:
                     CompleteVQData(taskDescriptor, logger, allLoggers);
                     CompleteLatencyData(taskDescriptor, logger, allLoggers);
                     return new DataCompletionResult(CompletionState.Complete, string.Empty);
-                case ExternalDevice.REMOTE_SOURCE:
-                    return new DataCompletionResult(CompletionState.MergeRequired, "This file must be merged with a remote target channel");
+                case ExternalDevice.PTT_REMOTE_SOURCE:
+                    return new DataCompletionResult(CompletionState.Incomplete, "This file must be merged with a remote target channel");
             }
             return null;
         }
@@ -144,12 +140,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                                                                       TaskChannelLogger logger,
                                                                       List<TaskChannelLogger> allLoggers) {
             switch (taskDescriptor.SelectedExternalDevice) {
-                case ExternalDevice.EXTERNAL_TARGET:
+                case ExternalDevice.PTT_LOCAL_TARGET:
                     CompleteVQData(taskDescriptor, logger, allLoggers);
                     CompleteLatencyData(taskDescriptor, logger, allLoggers);
                     return new DataCompletionResult(CompletionState.Complete, string.Empty);
-                case ExternalDevice.REMOTE_TARGET:
-                    return new DataCompletionResult(CompletionState.MergeRequired, "This file must be merged with a remote source channel");
+                case ExternalDevice.PTT_REMOTE_TARGET:
+                    return new DataCompletionResult(CompletionState.Incomplete, "This file must be merged with a remote source channel");
             }
             return null;
         }
@@ -170,7 +166,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
             if (localResults.Count() > 0) {
                 foreach (var mOSResultBaseMessage in localResults) {
                     var msg = mOSResultBaseMessage;
-                    if (msg.TransferDirection ==  AudioTransferDirection.LocalUplink){
+                    if (msg.TransferDirection ==  AudioTransferDirection.Uplink){
                         localMessages.Add(msg);
                     }
                 }
@@ -181,9 +177,9 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                 // It is re-tagged LocalUplink so it takes the place of the removed local score.
                 // Header, cycle, timestamp, score and file name are carried over, and the last
                 // argument is fixed at 0.
-                if (msg.TransferDirection == AudioTransferDirection.RemoteDownlink) {
+                if (msg.TransferDirection == AudioTransferDirection.Downlink) {
                     foreignMessages.Add(new P862SummaryResultMessage(msg.Header, msg.CycleNumber, msg.TimeStampUTC,
-                                        AudioTransferDirection.LocalUplink,
+                                        AudioTransferDirection.Uplink,
                                         msg.Score, msg.InsGain, msg.HardwareAudioLevel, msg.FileName, msg.Classification, 0d));
                 }
             }
@@ -214,7 +210,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
             if (localResults.Count() > 0) {
                 foreach (var mOSResultBaseMessage in localResults) {
                     var msg = mOSResultBaseMessage;
-                    if (msg.TransferDirection == AudioTransferDirection.LocalUplink) {
+                    if (msg.TransferDirection == AudioTransferDirection.Uplink) {
                         localMessages.Add(msg);
                     }
                 }
@@ -222,12 +218,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
             // filter all remote results to local results for uplink
             foreach (P862SummaryResultMessage  message in remoteResults) {
                 switch (message.TransferDirection) {
-                     case AudioTransferDirection.LocalUplink:
+                     case AudioTransferDirection.Uplink:
                         localMessages.Add(message);
                         break;
-                    case AudioTransferDirection.RemoteDownlink:
+                    case AudioTransferDirection.Downlink:
                         foreignMessages.Add(new P862SummaryResultMessage(message.Header, message.CycleNumber, message.TimeStampUTC,
-                                            AudioTransferDirection.LocalUplink,
+                                            AudioTransferDirection.Uplink,
                                             message.Score, message.InsGain, message.HardwareAudioLevel, message.FileName, message.Classification, 0d));
                         break;
                 }
@@ -258,8 +254,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                 return;
             }
 
-            IEnumerable<PTTEventMessage> localFirstPacketEvents = localPttMessages.Where(e => e.EventType == PTTEvent.FirstPTTPacketSent);
-            IEnumerable<PTTEventMessage> remotePTTDownEvents = remotePttMessages.Where(e => e.EventType == PTTEvent.CallAccepeted);
+            IEnumerable<PTTEventMessage> localFirstPacketEvents = localPttMessages.Where(e => e.EventType == PTTEvent.TARGET_FIRST_PKT_RCVD);
+            IEnumerable<PTTEventMessage> remotePTTDownEvents = remotePttMessages.Where(e => e.EventType == PTTEvent.PTT_DOWN);
 
             List<PTHEvents> remoteMatchingMessages = new List<PTHEvents>();
             foreach (var pttEventMessage in remotePTTDownEvents) {
@@ -298,8 +294,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
                 return;
             }
 
-            IEnumerable<PTTEventMessage> localFirstPacketEvents = localPttMessages.Where(e => e.EventType == PTTEvent.FirstPTTPacketSent);
-            IEnumerable<PTTEventMessage> remotePTTDownEvents = remotePttMessages.Where(e => e.EventType == PTTEvent.CallAccepeted);
+            IEnumerable<PTTEventMessage> localFirstPacketEvents = localPttMessages.Where(e => e.EventType == PTTEvent.TARGET_FIRST_PKT_RCVD);
+            IEnumerable<PTTEventMessage> remotePTTDownEvents = remotePttMessages.Where(e => e.EventType == PTTEvent.PTT_DOWN);
 
             List<PTHEvents> remoteMatchingMessages = new List<PTHEvents>();
             foreach (var pttEventMessage in remotePTTDownEvents) {
