@@ -15,7 +15,8 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
 using Welsaro.Components.Tasks.AudioQuality.Model;
-using Welsaro.Components.Tasks.AudioQuality.Model.IMS;
+using ImsClientLib;
+
 using Welsaro.Components.Tasks.AudioQuality.ViewModel;
 using Welsaro.Components.WaveData;
 using Miroria.Components.Hardware;

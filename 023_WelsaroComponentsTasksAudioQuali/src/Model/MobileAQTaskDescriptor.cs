@@ -22,6 +22,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
 	public partial class MobileAQTaskDescriptor : AQTaskDescriptor
 	{
+		public MobileAQTaskDescriptor()
+		{
+			TaskType = TaskType.AQ_MOBILE;
+			AvailableExternalDevices = new ExternalDevice[] { ExternalDevice.AudioServer, ExternalDevice.HDAudioServer, ExternalDevice.MiroriaCopperBridge,
+				ExternalDevice.LandlineModule, ExternalDevice.LandLineRemoteReceiver, ExternalDevice.LocalBase, ExternalDevice.RemoteBase };
+			ConnectionInfo = new ConnectionInformation();
+		}
+
 		/// <summary>
 		/// Connection Information
 		/// </summary>

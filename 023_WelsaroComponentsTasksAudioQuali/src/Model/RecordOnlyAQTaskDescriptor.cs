@@ -7,6 +7,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
 	public class RecordOnlyAQTaskDescriptor : AQTaskDescriptor
 	{
+		public RecordOnlyAQTaskDescriptor()
+		{
+			TaskType = TaskType.AQ_RECORD_ONLY;
+			AvailableExternalDevices = new ExternalDevice[] { ExternalDevice.LocalSourceOnly, ExternalDevice.RemoteSourceOnly };
+		}
+
 		/// <summary>
 		/// Only these two devices set a label; any other device keeps the previous one.
 		/// </summary>

@@ -7,6 +7,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
 	public class SourceOnlyAQTaskDescriptor : AQTaskDescriptor
 	{
+		public SourceOnlyAQTaskDescriptor()
+		{
+			TaskType = TaskType.AQ_SOURCE_ONLY;
+			AvailableExternalDevices = new ExternalDevice[] { ExternalDevice.LocalRecordOnly, ExternalDevice.RemoteRecordOnly };
+		}
+
 		/// <summary>
 		/// Only these two devices set a label; any other device keeps the previous one.
 		/// </summary>

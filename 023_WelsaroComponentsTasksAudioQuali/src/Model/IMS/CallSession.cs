@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using log4net;
+using Welsaro.Components.Tasks.AudioQuality.Model.Util;
 
 namespace Welsaro.Components.Tasks.AudioQuality.Model.IMS
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using log4net;
+using Welsaro.Components.Tasks.AudioQuality.Model.Util;
 
 namespace Welsaro.Components.Tasks.AudioQuality.Model.IMS
 {
