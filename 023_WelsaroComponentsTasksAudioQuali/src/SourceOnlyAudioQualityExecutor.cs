@@ -110,11 +110,11 @@ namespace Welsaro.Components.Tasks.AudioQuality
         private void SourceOnlyThread()
         {
             int waitHandleIndex;
-            while ((waitHandleIndex = WaitHandle.WaitAny(MainThreadWaitHandles)) != StopEventIndex)
+            while ((waitHandleIndex = WaitHandle.WaitAny(MainThreadWaitHandles)) != THREAD_EXIT_EVENT_INDEX)
             {
                 switch (waitHandleIndex)
                 {
-                    case SourceEventIndex:
+                    case SOURCE_EVENT_INDEX:
                         // Dispatched to the pool so this thread returns to waiting without delay.
                         ThreadPools.QueueUserWorkItem(Source);
                         break;

@@ -239,7 +239,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.DataCompleters {
         }
 
         /// <summary>
-        /// Produces latency results from local FirstPTTPacketSent events and remote CallAccepeted
+        /// Produces latency results from local TARGET_FIRST_PKT_RCVD events and remote PTT_DOWN
         /// events that lie within the time window. Each call-accepted event is used at most once.
         /// </summary>
         private static void CompleteLatencyData(AQPTTTaskDescriptor taskDescriptor,
