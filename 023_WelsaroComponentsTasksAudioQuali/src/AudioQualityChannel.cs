@@ -16,7 +16,6 @@ using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.TaskFramework.Tasks.Interfaces;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 using ImsClientLib;
-
 using Welsaro.Components.Tasks.AudioQuality.ViewModel;
 using Welsaro.Components.WaveData;
 using Miroria.Components.Hardware;

@@ -4,7 +4,6 @@ using Welsaro.Components.MVVM;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Devices;
 
-using Welsaro.Components.WPF.WaveFormView.ViewModel;
 
 namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
 {

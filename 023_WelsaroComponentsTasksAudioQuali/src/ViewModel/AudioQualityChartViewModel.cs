@@ -1,7 +1,6 @@
 using Welsaro.Components.Messages;
 using Welsaro.Components.MVVM;
 using Welsaro.Components.Tasks.AudioQuality.Model;
-using Welsaro.Components.TaskFramework.UI.Controls.EventLog;
 using Miroria.Components.Shared;
 using System;
 using System.Windows.Threading;
