@@ -40,6 +40,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         public AQTaskDescriptor()
         {
+            PropertyChanged += OnDescriptorPropertyChanged;
             // The enum value and the bit mask start from the same raw value. Keep them in step if
             // either default changes.
             ScoPacketType = (ScoPacketType)0xFC3F;
@@ -92,7 +93,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         public AQTaskDescriptor(Dictionary<string, string> descriptorDefinitions)
         {
+            PropertyChanged += OnDescriptorPropertyChanged;
             Parse(descriptorDefinitions);
+        }
+
+        private void OnDescriptorPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(SelectedExternalDevice))
+                OnSelectedExternalDeviceChanged();
         }
 
         /// <summary>
