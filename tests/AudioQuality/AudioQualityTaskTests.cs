@@ -1,6 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Welsaro.Components.Messages;
+using Welsaro.Components.Messages.PTT;
 using Welsaro.Components.TaskFramework;
+using Welsaro.Components.TaskFramework.Channels;
+using Welsaro.Components.TaskFramework.Data;
 using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.Tasks.AudioQuality.Model;
@@ -10,10 +16,13 @@ namespace Welsaro.Tests.AudioQuality
 {
     /// <summary>
     /// 023's audio-quality tasks as the program joins them: descriptors made by task type through
-    /// tasks.config and read back from their metadata.
+    /// tasks.config, and the completion of a PTT task's channel logs after the run. The task runs
+    /// themselves can't be followed here: every audio-quality channel builds its live monitor through
+    /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks (see README).
     /// </summary>
     public class AudioQualityTaskTests
     {
+
         [Fact]
         public void DescriptorIsMadeByItsTaskTypeAndReadBackFromItsMetadata()
         {
@@ -32,7 +41,62 @@ namespace Welsaro.Tests.AudioQuality
             Assert.Equal(4u, read.CycleCount);
             Assert.Equal(ScoreModel.P863, read.ScoringModel);
             Assert.Equal(AudioSampleRate.Rate48kHz, read.SampleRate);
-            Assert.Equal("swb_ref_48kHz.wav", System.IO.Path.GetFileName(read.SourceFilePath));
+            Assert.Equal("swb_ref_48kHz.wav", Path.GetFileName(read.SourceFilePath));
+        }
+
+        [Fact]
+        public void PTTContactDataOfTheTargetTakesTheSourcesScoresAndPairsPressesWithFirstPackets()
+        {
+            var start = new DateTime(2026, 3, 1, 12, 0, 0, DateTimeKind.Utc);
+            var target = Descriptor(ExternalDevice.PTT_LOCAL_TARGET, 0);
+            var targetLog = new TaskChannelLogger(1, target);
+            targetLog.AddMessage(Score(1, start, AudioTransferDirection.Uplink, 1.5f));
+            targetLog.AddMessage(Event(PTTEvent.TARGET_FIRST_PKT_RCVD, start.AddMilliseconds(800)));
+            targetLog.AddMessage(Event(PTTEvent.TARGET_FIRST_PKT_RCVD, start.AddSeconds(30.65)));
+            var sourceLog = new TaskChannelLogger(0, Descriptor(ExternalDevice.PTT_LOCAL_SOURCE, 1));
+            sourceLog.AddMessage(Score(1, start.AddSeconds(1), AudioTransferDirection.Downlink, 3.9f));
+            sourceLog.AddMessage(Event(PTTEvent.PTT_DOWN, start));
+            sourceLog.AddMessage(Event(PTTEvent.PTT_DOWN, start.AddSeconds(30)));
+            sourceLog.AddMessage(Event(PTTEvent.PTT_DOWN, start.AddSeconds(60)));
+
+            var result = target.CompleteData(targetLog, new List<TaskChannelLogger> { targetLog, sourceLog });
+
+            Assert.Equal(CompletionState.Complete, result.State);
+            var uplink = Assert.Single(targetLog.GetMessages<P862SummaryResultMessage>());
+            Assert.Equal(AudioTransferDirection.Uplink, uplink.TransferDirection);
+            Assert.Equal(3.9f, uplink.Score);
+            Assert.Equal(new float[] { 800, 650 }, targetLog.GetMessages<PTHLatencyMessage>().Select(m => m.LatencyMS).OrderByDescending(l => l));
+        }
+
+        [Fact]
+        public void PTTContactDataOfARemoteSideWaitsForTheMerge()
+        {
+            var source = Descriptor(ExternalDevice.PTT_REMOTE_SOURCE, 1);
+            var log = new TaskChannelLogger(0, source);
+
+            var result = source.CompleteData(log, new List<TaskChannelLogger> { log });
+
+            Assert.Equal(CompletionState.Incomplete, result.State);
+            Assert.Equal("This file must be merged with a remote source channel", result.Message);
+        }
+
+        private static AQPTTTaskDescriptor Descriptor(ExternalDevice device, uint otherChannel)
+        {
+            var descriptor = Assert.IsType<AQPTTTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_PTT));
+            descriptor.Scenario = PTTScenario.CONTACT_STATIONARY;
+            descriptor.ExternalDeviceChannelIndex = otherChannel;
+            descriptor.SelectedExternalDevice = device;
+            return descriptor;
+        }
+
+        private static P862SummaryResultMessage Score(uint cycle, DateTime time, AudioTransferDirection direction, float score)
+        {
+            return new P862SummaryResultMessage(new MessageHeader(0, time), cycle, time, direction, score, 0, 0, "cycle.wav", AudioClassification.Normal, 0);
+        }
+
+        private static PTTEventMessage Event(PTTEvent pttEvent, DateTime time)
+        {
+            return new PTTEventMessage(new MessageHeader(0, time), 1, pttEvent, "00:02:5B:12:34:56", time);
         }
     }
 }

@@ -10,8 +10,9 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
     /// <summary>
     /// Scores the queued recordings one after the other on its own thread, shared by every task
-    /// manager. A result goes to the task's CompleteCallback, or else to its channel as a finished
-    /// record cycle. Stop ends the thread after the task in hand; AddTask starts it again.
+    /// manager. A result goes to the task's CompleteCallback, or else to its channel as the record
+    /// cycle of the task's number (the channel's Stop waits for its last cycle's score). Stop ends
+    /// the thread after the task in hand; AddTask starts it again.
     /// </summary>
     public class ScoringManager
     {
@@ -94,7 +95,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                 if (task.CompleteCallback != null)
                     task.CompleteCallback(result.SummaryResult, result.DetailResult);
                 else
-                    task.Channel.OnRecordCycleCompleted(result.SummaryResult, result.DetailResult);
+                    task.Channel.OnRecordCycleCompleted(result.SummaryResult, result.DetailResult, (int)task.CycleNumber);
             }
             catch (Exception ex)
             {
