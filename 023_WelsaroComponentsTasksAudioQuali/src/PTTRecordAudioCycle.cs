@@ -101,7 +101,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         {
             switch (e.EventType)
             {
-                case PTTEvent.TALK_PERMITTED:
+                case PTTEvent.TARGET_FIRST_PKT_RCVD:
                     // Only the first TPT starts recording; later TPT events in the same cycle are
                     // ignored.
                     if (!_gotFirstPacket)
@@ -177,7 +177,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         /// </summary>
         private void OnTalkburstTimeout(object data)
         {
-            LogPTTError(PTTEvent.TALK_PERMIT_TIMEOUT, SharedCompnentInfo.Instance.NomadDateTimeUtc);
+            LogPTTError(PTTEvent.TALK_BURST_TIMEOUT, SharedCompnentInfo.Instance.NomadDateTimeUtc);
             LogTo.Warn("Talkburst timeout");
             StopTalkburstTimer();
             Stop(false);
