@@ -7,6 +7,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
 	public class RecordOnlyAQTaskDescriptor : AQTaskDescriptor
 	{
+		public RecordOnlyAQTaskDescriptor()
+		{
+			TaskType = TaskType.AQ_RECORD_ONLY;
+			AvailableExternalDevices = new ExternalDevice[] { ExternalDevice.LocalSourceOnly, ExternalDevice.RemoteSourceOnly };
+		}
+
 		/// <summary>
 		/// Only these two devices set a label; any other device keeps the previous one.
 		/// </summary>
@@ -15,10 +21,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			base.OnSelectedExternalDeviceChanged();
 			switch (SelectedExternalDevice)
 			{
-				case ExternalDevice.BASEKEYEDINPUT:
+				case ExternalDevice.LocalSourceOnly:
 					ExternalDeviceFriendlyName = $"Source Only task on channel {ExternalDeviceChannelIndex + 1U}";
 					break;
-				case ExternalDevice.RECORDONLY:
+				case ExternalDevice.RemoteSourceOnly:
 					ExternalDeviceFriendlyName = "Source Only task on remote unit";
 					break;
 			}
@@ -34,7 +40,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		protected RecordOnlyAQTaskDescriptor(XElement element)
 		{
-			SelectedExternalDevice = ExternalDevice.RECORDONLY;
+			SelectedExternalDevice = ExternalDevice.RemoteSourceOnly;
 			Parse(element);
 		}
 
@@ -45,12 +51,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		public override TaskDescriptor GetComplimentaryTaskDescriptor(uint localTargetIndex)
 		{
-			if (SelectedExternalDevice == ExternalDevice.BASEKEYEDINPUT)
+			if (SelectedExternalDevice == ExternalDevice.LocalSourceOnly)
 			{
 				return new SourceOnlyAQTaskDescriptor
 				{
 					ExternalDeviceChannelIndex = localTargetIndex,
-					SelectedExternalDevice = ExternalDevice.BASEKEYEDOUTPUT,
+					SelectedExternalDevice = ExternalDevice.LocalRecordOnly,
 					CycleCount = CycleCount,
 					ScoringModel = ScoringModel,
 					ReferenceFilePath = ReferenceFilePath,

@@ -1,7 +1,6 @@
 using Welsaro.Components.Messages;
 using Welsaro.Components.MVVM;
 using Welsaro.Components.Tasks.AudioQuality.Model;
-using Welsaro.Components.TaskFramework.UI.Controls.EventLog;
 using Miroria.Components.Shared;
 using System;
 using System.Windows.Threading;
@@ -90,16 +89,16 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             // Each channel's LogicalChannelIndex must be below ChannelCount to fit this array.
             ChannelChartViewModels = new ChannelChartViewModel[SharedCompnentInfo.Instance.ChannelCount];
 
-            MosDownlink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.MCLreceive);
-            MosUplink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.MCLtransmit);
+            MosDownlink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.Downlink);
+            MosUplink = new MosChannelTransferDirectionViewModel(channels, AudioTransferDirection.Uplink);
 
             foreach (var channel in channels)
             {
                 ChannelChartViewModels[channel.LogicalChannelIndex] = new ChannelChartViewModel(channel,dispatcher);
             }
 
-            MosPDFDownlink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.MCLreceive);
-            MosPDFUplink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.MCLtransmit);
+            MosPDFDownlink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.Downlink);
+            MosPDFUplink = new MosPDFTransferDirectionViewModel(channels, AudioTransferDirection.Uplink);
 
             // The event log exists only when a task manager is given.
             if(taskMgr != null)
