@@ -7,6 +7,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 {
 	public class SourceOnlyAQTaskDescriptor : AQTaskDescriptor
 	{
+		public SourceOnlyAQTaskDescriptor()
+		{
+			TaskType = TaskType.AQ_SOURCE_ONLY;
+			AvailableExternalDevices = new ExternalDevice[] { ExternalDevice.LocalRecordOnly, ExternalDevice.RemoteRecordOnly };
+		}
+
 		/// <summary>
 		/// Only these two devices set a label; any other device keeps the previous one.
 		/// </summary>
@@ -15,10 +21,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			base.OnSelectedExternalDeviceChanged();
 			switch (SelectedExternalDevice)
 			{
-				case ExternalDevice.BASEKEYEDOUTPUT:
+				case ExternalDevice.LocalRecordOnly:
 					ExternalDeviceFriendlyName = $"Record Only task on channel {ExternalDeviceChannelIndex + 1U}";
 					break;
-				case ExternalDevice.SOURCEONLY:
+				case ExternalDevice.RemoteRecordOnly:
 					ExternalDeviceFriendlyName = "Record Only task on remote unit";
 					break;
 			}
@@ -27,7 +33,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		protected SourceOnlyAQTaskDescriptor(XElement element)
 		{
 			// SOURCEONLY is set before parsing, so the element can replace it.
-			SelectedExternalDevice = ExternalDevice.SOURCEONLY;
+			SelectedExternalDevice = ExternalDevice.RemoteRecordOnly;
 			Parse(element);
 		}
 		protected SourceOnlyAQTaskDescriptor(Dictionary<string, string> descriptorDefinitions)
@@ -42,13 +48,13 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// </summary>
 		public override TaskDescriptor GetComplimentaryTaskDescriptor(uint localTargetIndex)
 		{
-			if (SelectedExternalDevice == ExternalDevice.BASEKEYEDOUTPUT)
+			if (SelectedExternalDevice == ExternalDevice.LocalRecordOnly)
 			{
 				return new RecordOnlyAQTaskDescriptor
 				{
 					ExternalDeviceChannelIndex = localTargetIndex,
 					ScoringModel = ScoringModel,
-					SelectedExternalDevice = ExternalDevice.BASEKEYEDINPUT,
+					SelectedExternalDevice = ExternalDevice.LocalSourceOnly,
 					CycleCount = CycleCount,
 					ReferenceFilePath = ReferenceFilePath,
                     SampleRate = SampleRate,
