@@ -65,6 +65,20 @@ namespace Welsaro.Components.TaskFramework
         Auto,
         MobileToMobileSlave,
         HeadsetSlave,
-        QuaredexDataDialer
+        QuaredexDataDialer,
+        // the external test devices whose need of audio server settings 030 decides
+        OLSVoiceQualityTester,
+        OLSVoiceQualityTesterLTE,
+        OLSVoiceQualityTesterWCDMA,
+        IngenicoVoiceQuality,
+        IngenicoVoiceQualityWCDMA,
+        IngenicoVoiceQualityLTE,
+        ImpostorBluetoothCradle,
+        Omnitor_Audio,
+        Omnitor_Generic,
+        Omnitor_MOS,
+        OLSVideoTester,
+        OLSVideoTesterWCDMA,
+        OLSVideoTesterLTE
     }
 }

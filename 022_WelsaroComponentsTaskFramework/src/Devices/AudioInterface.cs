@@ -39,6 +39,22 @@ namespace Welsaro.Components.TaskFramework.Devices
         /// The audio is routed via the landline interface.
         /// </summary>
         LandLine,
-        NomadAudioCS
+        NomadAudioCS,
+        /// <summary>
+        /// A Bluetooth device attached locally, its audio on the analog levels.
+        /// </summary>
+        LocalExternalBluetoothDevice,
+        /// <summary>
+        /// The audio comes in on the line input.
+        /// </summary>
+        LineIn,
+        /// <summary>
+        /// The audio goes out on the line output.
+        /// </summary>
+        LineOut,
+        /// <summary>
+        /// The audio is routed via an external Bluetooth device.
+        /// </summary>
+        ExternalBluetooth
     }
 }

@@ -20,16 +20,16 @@ namespace Welsaro.Nomad.Data.CallCollections
         public event EventHandler<GenericEventArgs<string>> StatisticChanged;
 
         /// <summary>
-        /// The average counts only Ok messages, while max and min cover every message. On an empty
+        /// The average counts only Normal messages, while max and min cover every message. On an empty
         /// collection Max and Min throw, and the catch sets them to 0.
         /// </summary>
         public void CalculateStats()
         {
             try
             {
-                var scores = this.Where(m => m.Classification == AudioEvaluationClassification.Ok);
+                var scores = this.Where(m => m.Classification == AudioEvaluationClassification.Normal);
 
-                // The average is 0 when no message is classified Ok.
+                // The average is 0 when no message is classified Normal.
                 AverageAudioScore = (scores.Count() > 0) ? scores.Average(m => m.Score) : 0;
             }
             catch (Exception)

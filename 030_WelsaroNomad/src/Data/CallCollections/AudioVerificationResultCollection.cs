@@ -24,7 +24,7 @@ namespace Welsaro.Nomad.Data.CallCollections
             // Order matters: the percent below is computed from the two properties set just before
             // it.
             AudioVerificationAttempts = (uint)Count;
-            VerifiedAudioCount = (uint)this.Count(r => r.Outcome == AudioVerificationOutcome.Verified);
+            VerifiedAudioCount = (uint)this.Count(r => r.Outcome == AudioVerificationOutcome.PASS);
             // A fraction from 0 to 1, not a percentage: 3 verified of 4 attempts gives 0.75. It is
             // 0 when the collection is empty.
             VerifiedAudioPercent = (AudioVerificationAttempts > 0) ? (float)VerifiedAudioCount / AudioVerificationAttempts : 0;

@@ -50,7 +50,7 @@ namespace Welsaro.Nomad.Data.Tasks
         /// </summary>
         public AudioConfig()
         {
-            this.AudioInterface = AudioInterface.LocalDevice;
+            this.AudioInterface = AudioInterface.Analog;
             this.BluetoothInputLevel = 16;
             this.BluetoothOutputLevel = 16;
             this.InputLevel = 215;
@@ -61,8 +61,8 @@ namespace Welsaro.Nomad.Data.Tasks
             this.AutoRedialWaitTimeSeconds = 5;
             this.RemoteBTAddress = string.Empty;
             this.LinkKey = string.Empty;
-            this.HFPVersion = BluetoothHfpVersion.HFP1_5;
-            this.SampleRate = AudioSampleRate._8000;
+            this.HFPVersion = BluetoothHfpVersion.V1_5;
+            this.SampleRate = AudioSampleRate.Rate8kHz;
         }
         #endregion
 
@@ -282,14 +282,14 @@ namespace Welsaro.Nomad.Data.Tasks
             config.LinkKey = this.LinkKey;
             config.HFPVersion = this.HFPVersion;
             // SampleRate is copied here but has no attribute in GetXElement or ParseElement. After
-            // a save and load, it therefore keeps the constructor default _8000.
+            // a save and load, it therefore keeps the constructor default Rate8kHz.
             config.SampleRate = this.SampleRate;
 
             // Every branch assigns the source value unchanged, so the result equals a direct copy.
             switch (this.AudioInterface)
             {
-                case AudioInterface.LocalDevice:
-                    config.AudioInterface = AudioInterface.LocalDevice;
+                case AudioInterface.Analog:
+                    config.AudioInterface = AudioInterface.Analog;
                     break;
                 case AudioInterface.Bluetooth:
                     config.AudioInterface = AudioInterface.Bluetooth;
@@ -428,7 +428,7 @@ namespace Welsaro.Nomad.Data.Tasks
             // level lines.
             switch (this.AudioInterface)
             {
-                case AudioInterface.LocalDevice:
+                case AudioInterface.Analog:
                 case AudioInterface.LocalExternalBluetoothDevice:
                 case AudioInterface.LineIn:
                 case AudioInterface.LineOut:
@@ -449,8 +449,8 @@ namespace Welsaro.Nomad.Data.Tasks
                     str.AppendLine();
                     str.AppendFormat("Bluetooth Output Level: {0}", this.BluetoothOutputLevel);
                     str.AppendLine();
-                    // Any version other than HFP1_5 is shown as "1.6".
-                    str.AppendFormat("HFPVersion: {0}", this.HFPVersion == BluetoothHfpVersion.HFP1_5 ? "1.5" : "1.6");
+                    // Any version other than V1_5 is shown as "1.6".
+                    str.AppendFormat("HFPVersion: {0}", this.HFPVersion == BluetoothHfpVersion.V1_5 ? "1.5" : "1.6");
                     str.AppendLine();
                     break;
             }
