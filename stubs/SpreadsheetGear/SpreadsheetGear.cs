@@ -71,6 +71,24 @@ namespace SpreadsheetGear
         IRange UsedRange { get; }
         /// <summary>Copies this sheet, values and formats, into the other sheet's workbook right after it.</summary>
         void CopyAfter(IWorksheet sheet);
+        IHyperlinks Hyperlinks { get; }
+    }
+
+    public interface IHyperlinks
+    {
+        int Count { get; }
+        IHyperlink this[int index] { get; }
+        /// <summary>Links the anchor cell to an address (file or URL) and/or a place in the workbook ("Sheet!A10"); the cell shows textToDisplay.</summary>
+        IHyperlink Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay);
+    }
+
+    public interface IHyperlink
+    {
+        IRange Range { get; }
+        string Address { get; }
+        string SubAddress { get; }
+        string ScreenTip { get; }
+        string TextToDisplay { get; }
     }
 
     public interface IInterior
@@ -88,6 +106,8 @@ namespace SpreadsheetGear
         IRange this[string address] { get; }
         /// <summary>The top-left cell's value; setting writes every cell of the range.</summary>
         object Value { get; set; }
+        /// <summary>The range's cells, indexed like the range itself.</summary>
+        IRange Cells { get; }
         IRange Rows { get; }
         IRange Columns { get; }
         IRange EntireRow { get; }
@@ -166,6 +186,9 @@ namespace SpreadsheetGear
 
         public string Name { get; set; }
         public IWorkbook Workbook { get { return _workbook; } }
+        public IHyperlinks Hyperlinks { get { return _hyperlinks; } }
+
+        private readonly HyperlinkList _hyperlinks = new HyperlinkList();
         public IRange Cells { get { return new Range(this, 0, 0, MaxRows - 1, MaxColumns - 1); } }
 
         public IRange UsedRange
@@ -221,6 +244,31 @@ namespace SpreadsheetGear
                 .ToDictionary(p => (int)(p.Key & 0xFFFF) > last ? Key((int)(p.Key >> 16), (int)(p.Key & 0xFFFF) - count) : p.Key, p => p.Value);
             ColumnWidths = ColumnWidths.Where(p => p.Key < first || p.Key > last)
                 .ToDictionary(p => p.Key > last ? p.Key - count : p.Key, p => p.Value);
+        }
+    }
+
+    internal class Hyperlink : IHyperlink
+    {
+        public IRange Range { get; set; }
+        public string Address { get; set; }
+        public string SubAddress { get; set; }
+        public string ScreenTip { get; set; }
+        public string TextToDisplay { get; set; }
+    }
+
+    internal class HyperlinkList : IHyperlinks
+    {
+        private readonly List<IHyperlink> _links = new List<IHyperlink>();
+
+        public int Count { get { return _links.Count; } }
+        public IHyperlink this[int index] { get { return _links[index]; } }
+
+        public IHyperlink Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
+        {
+            var link = new Hyperlink { Range = anchor, Address = address, SubAddress = subAddress, ScreenTip = screenTip, TextToDisplay = textToDisplay };
+            _links.Add(link);
+            if (!string.IsNullOrEmpty(textToDisplay)) anchor.Value = textToDisplay;
+            return link;
         }
     }
 
@@ -312,6 +360,7 @@ namespace SpreadsheetGear
             return row >= _row1 && row <= _row2 && column >= _column1 && column <= _column2;
         }
 
+        public IRange Cells { get { return this; } }
         public IRange Rows { get { return this; } }
         public IRange Columns { get { return this; } }
         public IRange EntireRow { get { return new Range(_sheet, _row1, 0, _row2, Sheet.MaxColumns - 1); } }

@@ -982,10 +982,10 @@ namespace Welsaro.Nomad.Data.Reports
             if (p862messages != null && p862messages.Any())
             {
                 int total;
-                // Only Sample results in the downlink direction are counted, whatever updateUL is
+                // Only Normal results in the downlink direction are counted, whatever updateUL is
                 // set to. updateUL only picks which properties receive the result. This is a
                 // deferred query, so each Count below walks the message list again.
-                var audiotransferfilter = p862messages.Where(x => x.TransferDirection == AudioTransferDirection.Downlink && x.Classification == AudioClassification.Sample);
+                var audiotransferfilter = p862messages.Where(x => x.TransferDirection == AudioTransferDirection.Downlink && x.Classification == AudioClassification.Normal);
                 var wbtotal = audiotransferfilter.Where(x => x.WidebandRatio >= 0.09).Sum(x => x.WidebandRatio);
                 var nbtotal = audiotransferfilter.Where(x => x.WidebandRatio < 0.09).Sum(x => x.WidebandRatio);
                 total = audiotransferfilter.Count();
@@ -1063,7 +1063,7 @@ namespace Welsaro.Nomad.Data.Reports
             if (p863messages != null && p863messages.Any())
             {
                 int total;
-                var audiotransferfilter = p863messages.Where(x => x.TransferDirection == AudioTransferDirection.Downlink && x.Classification == AudioClassification.Sample);
+                var audiotransferfilter = p863messages.Where(x => x.TransferDirection == AudioTransferDirection.Downlink && x.Classification == AudioClassification.Normal);
                 var wbtotal = audiotransferfilter.Where(x => x.WidebandRatio >= 0.09).Sum(x => x.WidebandRatio);
                 var nbtotal = audiotransferfilter.Where(x => x.WidebandRatio < 0.09).Sum(x => x.WidebandRatio);
                 total = audiotransferfilter.Count();
@@ -1181,9 +1181,9 @@ namespace Welsaro.Nomad.Data.Reports
             BCErrorCount = collection.BCErrorCount;
             PhysicalLinkErrorCount = collection.PhysicalLinkErrorCount;
 
-            int failedCalls = collection.Count(param => param.Result == CallResult.Failed);
+            int failedCalls = collection.Count(param => param.Result == CallResult.DEVICE_ERROR_DEPRECATED);
 
-            // Failed call results are added to the collection's own logical device error count.
+            // Device error (DEVICE_ERROR) results are added to the collection's own logical device error count.
             // For example, 2 collection errors and 3 failed calls give 5.
             LogicalDeviceErrorCount = collection.LogicalDeviceErrorCount + (uint)failedCalls;
 

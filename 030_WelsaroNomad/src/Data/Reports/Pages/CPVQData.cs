@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Welsaro.Components.Messages;
 using Miroria.Components.Shared;
-using Miroria.Nomad.Settings;
 
 namespace Welsaro.Nomad.Data.Reports.Pages
 {
@@ -398,11 +397,11 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                             // Transfer directions other than DL and UL are ignored.
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    // A non-speech result is kept as the upper-case classification
+                                case AudioTransferDirection.Downlink:
+                                    // A result not classified Normal is kept as the upper-case classification
                                     // name. Enum.GetName returns null for a value that is not a
                                     // defined member, and ToUpper would then throw.
-                                    if (classification == AudioClassification.Speech)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch1DL = aqMessage.Score;
                                     }
@@ -411,7 +410,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch1DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     // UL checks 0 and -1 before the classification, so these
                                     // scores read SILENCE or NULL even when classed as speech. DL
                                     // has no such mapping, so a DL score of 0 is written as 0.
@@ -423,7 +422,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch1UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch1UL = aqMessage.Score;
                                     }
@@ -437,8 +436,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 1:
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    if (classification == AudioClassification.Speech)
+                                case AudioTransferDirection.Downlink:
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch2DL = aqMessage.Score;
                                     }
@@ -447,7 +446,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch2DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     if (aqMessage.Score.Equals(0f))
                                     {
                                         mosRow.Ch2UL = "SILENCE";
@@ -456,7 +455,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch2UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch2UL = aqMessage.Score;
                                     }
@@ -470,8 +469,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 2:
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    if (classification == AudioClassification.Speech)
+                                case AudioTransferDirection.Downlink:
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch3DL = aqMessage.Score;
                                     }
@@ -480,7 +479,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch3DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     if (aqMessage.Score.Equals(0f))
                                     {
                                         mosRow.Ch3UL = "SILENCE";
@@ -489,7 +488,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch3UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch3UL = aqMessage.Score;
                                     }
@@ -503,8 +502,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 3:
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    if (classification == AudioClassification.Speech)
+                                case AudioTransferDirection.Downlink:
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch4DL = aqMessage.Score;
                                     }
@@ -513,7 +512,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch4DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     if (aqMessage.Score.Equals(0f))
                                     {
                                         mosRow.Ch4UL = "SILENCE";
@@ -522,7 +521,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch4UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch4UL = aqMessage.Score;
                                     }
@@ -536,8 +535,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 4:
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    if (classification == AudioClassification.Speech)
+                                case AudioTransferDirection.Downlink:
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch5DL = aqMessage.Score;
                                     }
@@ -546,7 +545,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch5DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     if (aqMessage.Score.Equals(0f))
                                     {
                                         mosRow.Ch5UL = "SILENCE";
@@ -555,7 +554,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch5UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch5UL = aqMessage.Score;
                                     }
@@ -569,8 +568,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 5:
                             switch (aqMessage.TransferDirection)
                             {
-                                case AudioTransferDirection.DL:
-                                    if (classification == AudioClassification.Speech)
+                                case AudioTransferDirection.Downlink:
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch6DL = aqMessage.Score;
                                     }
@@ -579,7 +578,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                         mosRow.Ch6DL = Enum.GetName(typeof(AudioClassification), classification).ToUpper();
                                     }
                                     break;
-                                case AudioTransferDirection.UL:
+                                case AudioTransferDirection.Uplink:
                                     if (aqMessage.Score.Equals(0f))
                                     {
                                         mosRow.Ch6UL = "SILENCE";
@@ -588,7 +587,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                     {
                                         mosRow.Ch6UL = "NULL";
                                     }
-                                    else if (classification == AudioClassification.Speech)
+                                    else if (classification == AudioClassification.Normal)
                                     {
                                         mosRow.Ch6UL = aqMessage.Score;
                                     }

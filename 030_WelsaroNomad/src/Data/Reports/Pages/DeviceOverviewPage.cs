@@ -108,7 +108,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                 {
                     try
                     {
-                        var message = orderedMessages.LastOrDefault(m => m.TransferDirection == AudioTransferDirection.RightToLeft);
+                        var message = orderedMessages.LastOrDefault(m => m.TransferDirection == AudioTransferDirection.Downlink);
                         if (message != null)
                         {
                             inputOutput[0] = message.HardwareAudioLevel.ToString();
@@ -120,7 +120,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                     }
                     try
                     {
-                        var message = orderedMessages.LastOrDefault(m => m.TransferDirection == AudioTransferDirection.LeftToRight);
+                        var message = orderedMessages.LastOrDefault(m => m.TransferDirection == AudioTransferDirection.Uplink);
                         if (message != null)
                         {
                             inputOutput[1] = message.HardwareAudioLevel.ToString();

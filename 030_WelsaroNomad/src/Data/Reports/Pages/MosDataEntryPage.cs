@@ -425,10 +425,10 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                     {
                         case 0:
                             // A downlink result is the numeric score when the classification is
-                            // NONE; otherwise it is the upper-cased classification name.
+                            // Normal; otherwise it is the upper-cased classification name.
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch1DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -450,7 +450,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch1UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
@@ -464,7 +464,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 1:
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch2DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -482,7 +482,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch2UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
@@ -496,7 +496,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 2:
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch3DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -514,7 +514,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch3UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
@@ -528,7 +528,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 3:
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch4DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -546,7 +546,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch4UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
@@ -560,7 +560,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 4:
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch5DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -578,7 +578,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch5UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
@@ -592,7 +592,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         case 5:
                             if (((MOSResultBaseMessage)aqMessage).TransferDirection == AudioTransferDirection.Downlink)
                             {
-                                if (classification == AudioClassification.NONE)
+                                if (classification == AudioClassification.Normal)
                                 {
                                     newRow.Ch6DL = ((MOSResultBaseMessage)aqMessage).Score;
                                 }
@@ -610,7 +610,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                                 }
                                 else
                                 {
-                                    if (classification == AudioClassification.NONE)
+                                    if (classification == AudioClassification.Normal)
                                     {
                                         newRow.Ch6UL = ((MOSResultBaseMessage) aqMessage).Score;
                                     }
