@@ -79,6 +79,11 @@ namespace Welsaro.Components.TaskFramework
         Omnitor_MOS,
         OLSVideoTester,
         OLSVideoTesterWCDMA,
-        OLSVideoTesterLTE
+        OLSVideoTesterLTE,
+        // the Android far ends that 030 pairs channels with for RF data
+        AndroidRemote,
+        ExternalAndroidAudioTestDevice,
+        ExternalAndroidAudioTestDeviceCp,
+        AndroidRemoteCp
     }
 }

@@ -36,6 +36,12 @@ namespace Welsaro.Components.TaskFramework.Tasks
         Wideband_Only_Ptt,
         AQSourceOnlyOutdoors,
         AQSourceOnlyBluetooth,
-        VQTT
+        VQTT,
+        // the remote voice-quality tasks whose RF data 030 caches
+        VoiceQuality,
+        VoiceQualityPostCall,
+        seamlessQoS,
+        seamlessQoSPostCall,
+        VQPerceptualQoS
     }
 }

@@ -8,7 +8,6 @@ using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Nomad.Logging;
 using Welsaro.Nomad.Data.LoggingSessions.Completion;
-using Welsaro.Nomad.Data.StaticData;
 
 namespace Welsaro.Nomad.Data.RTTM
 {
@@ -145,7 +144,7 @@ namespace Welsaro.Nomad.Data.RTTM
                                         foreach (var item in mosSummariesForUUT)
                                         {
                                             var scm = (MOSResultBaseMessage)item;
-                                            if (scm is MOSSummaryResultBaseMessage && scm.TransferDirection == AudioTransferDirection.Inbound)
+                                            if (scm is MOSSummaryResultBaseMessage && scm.TransferDirection == AudioTransferDirection.Downlink)
                                             {
                                                 uutMosSummary = new RttmCompletionRow(scm, callMessages, channelLogger);
                                                 mosSummaryVqCache.RttmCompletionRows.Add(uutMosSummary);

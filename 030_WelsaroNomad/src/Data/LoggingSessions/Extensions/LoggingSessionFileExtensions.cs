@@ -10,8 +10,8 @@ using log4net;
 using Welsaro.Nomad.Data.RTTM;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Tasks;
+using Welsaro.Components.TaskFramework.TaskExtensions;
 using Newtonsoft.Json;
-using Welsaro.Nomad.Data.Compression;
 using MethodTimer;
 using Welsaro.Components.TaskFramework.Channels;
 
