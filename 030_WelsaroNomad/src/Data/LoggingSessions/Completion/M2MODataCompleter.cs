@@ -11,7 +11,7 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Completion
         {
             // The terminated logger goes first, reversing this method's own parameter order;
             // M2MTDataCompleter passes the same order.
-            CompleteM2MChannel(mobileTerminatedLogger, mobileOriginatedLogger, TaskType.M2MMODT);
+            CompleteM2MChannel(mobileTerminatedLogger, mobileOriginatedLogger, TaskType.CPMO2MTVQ);
         }
 
         #endregion

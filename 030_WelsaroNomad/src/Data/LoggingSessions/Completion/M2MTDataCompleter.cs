@@ -11,7 +11,7 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Completion
         {
             // Same call as M2MODataCompleter except for the task type, so both sides finish
             // through one base routine.
-            CompleteM2MChannel(mobileTerminatedlogger, mobileOriginatedLogger, TaskType.M2MMTDT);
+            CompleteM2MChannel(mobileTerminatedlogger, mobileOriginatedLogger, TaskType.CPMT2MOVQ);
         }
 
         #endregion
