@@ -30,5 +30,14 @@ namespace Welsaro.Nomad.BatchScoring.Core
 			ScoreStats.AddValue(score);
 			TimeStats.AddValue(scoreTime);
 		}
+
+		/// <summary>
+		/// Takes in the results of another channel's statistics of the same algorithm.
+		/// </summary>
+		public void Add(AlgorithmStats other)
+		{
+			ScoreStats.AddRange(other.ScoreStats);
+			TimeStats.AddRange(other.TimeStats);
+		}
 	}
 }

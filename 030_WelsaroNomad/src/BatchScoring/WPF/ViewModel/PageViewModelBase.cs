@@ -77,6 +77,13 @@ namespace Welsaro.Nomad.BatchScoring.WPF.ViewModel
 		{
 		}
 
+		/// <summary>
+		/// Writes the page's edits into Config.
+		/// </summary>
+		public virtual void ApplyChanges()
+		{
+		}
+
 		#endregion
 
 		#region Constructor
