@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using NAudio.Wave;
+using SpreadsheetGear;
+using Miroria.Components.Hardware.Enums;
+using Welsaro.Components.Messages;
+using Welsaro.Components.Scoring;
+using Welsaro.Components.TaskFramework;
+using Welsaro.Components.TaskFramework.Channels;
+using Welsaro.Components.TaskFramework.Devices;
+using Welsaro.Components.TaskFramework.Tasks;
+using Welsaro.Nomad.BatchScoring.Core;
+using Welsaro.Nomad.Data.CallCollections;
+using Welsaro.Nomad.Data.LoggingSessions.Model;
+using Welsaro.Nomad.Data.Reports;
+using Welsaro.Nomad.Data.Reports.Pages;
+using Welsaro.Nomad.Data.TaskDescriptors;
+using Xunit;
+
+namespace Welsaro.Tests.Nomad
+{
+    /// <summary>
+    /// 030's jobs through its own code: the descriptors made by task type as tasks.config registers
+    /// them, a logging session saved and read back, a channel's call figures written to the report's
+    /// workbook (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
+    /// </summary>
+    public class NomadDataTests : IDisposable
+    {
+        private static readonly DateTime Start = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "nomad" + Guid.NewGuid().ToString("N"));
+
+        public NomadDataTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private static ClientCallResultMessage Call(uint callId, int second, CallResult result)
+        {
+            return new ClientCallResultMessage(new MessageHeader(0, Start.AddSeconds(second), false, 0, 0, 0), callId, 45, 5, 60, 20, result);
+        }
+
+        [Fact]
+        public void MobileToMobileCallPerformanceDescriptorIsMadeByTaskTypeAndItsFarEndRunsTheSameSchedule()
+        {
+            var descriptor = Assert.IsType<CallPerformanceTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.CPMO2MTVQ));
+            Assert.Equal("Mobile to Mobile Originated with Voice Quality", descriptor.FriendlyTaskTypeName);
+            Assert.True(descriptor.NeedsExternalDevice);
+            descriptor.SelectedExternalDevice = ExternalDevice.MobileToMobile;
+            descriptor.Attempts = 7;
+
+            var farEnd = Assert.IsType<CallPerformanceTaskDescriptor>(descriptor.GetComplimentaryTaskDescriptor(3));
+
+            Assert.Equal(TaskType.CPMT2MOVQ, farEnd.TaskType);
+            Assert.Equal(ExternalDevice.MobileToMobileSlave, farEnd.SelectedExternalDevice);
+            Assert.Equal(3u, farEnd.ExternalDeviceChannelIndex);
+            Assert.Equal(7, farEnd.Attempts);
+        }
+
+        [Fact]
+        public void OlderCallControlMetadataReadsBackAsCallPerformanceWithVoiceQuality()
+        {
+            var descriptor = (CallPerformanceTaskDescriptor)TaskDescriptorFactory.CreateTaskDescriptor(TaskType.CPMOVQ);
+            descriptor.NumberToDial = "5551234";
+            var metadata = descriptor.MetaData;
+            metadata["TaskType"] = "CC_MO";
+
+            var read = Assert.IsType<CallPerformanceTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(metadata));
+
+            Assert.Equal(TaskType.CPMOVQ, read.TaskType);
+            Assert.Equal("5551234", read.NumberToDial);
+            Assert.Equal(ScoPacketType.Mask549, read.ScoPacketType);
+        }
+
+        [Fact]
+        public void DataDialerAndLandlineDescriptorsAreMadeByTaskTypeAndReadBackFromTheirMetadata()
+        {
+            var dialer = Assert.IsType<DatumDialerTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.DATUM_DIALER));
+            dialer.DeviceCode = "DC-42";
+            var landline = Assert.IsType<LandLineTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.LLMTVQ));
+            landline.Attempts = 4;
+            landline.DurationSeconds = 30;
+            landline.WaitDurationSeconds = 5;
+            landline.CallInitMode = CallInitMode.Variable;
+
+            var readDialer = Assert.IsType<DatumDialerTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(dialer.MetaData));
+            var readLandline = Assert.IsType<LandLineTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(landline.MetaData));
+
+            Assert.Equal("DC-42", readDialer.DeviceCode);
+            Assert.Equal(TaskType.LLMTVQ, readLandline.TaskType);
+            Assert.Equal("Landline", readLandline.FriendlyTaskClassName);
+            // 4 calls of 30 s plus the 45 s access timeout (variable initiation), 3 waits of 5 s.
+            Assert.Equal(TimeSpan.FromSeconds(4 * 75 + 3 * 5), readLandline.EstimatedTaskTime());
+        }
+
+        [Fact]
+        public void LoggingSessionIsSavedAndReadBackWithItsSettingsAndChannels()
+        {
+            var path = Path.Combine(_folder, "drive.nmf");
+            var descriptor = (CallPerformanceTaskDescriptor)TaskDescriptorFactory.CreateTaskDescriptor(TaskType.CPMOVQ);
+            descriptor.NumberToDial = "5551234";
+            var logger = new TaskChannelLogger(Path.Combine(_folder, "drive", "drive_0.txt"), 1, descriptor);
+            logger.AddMessage(Call(1, 60, CallResult.SUCCESS));
+            logger.AddMessage(Call(2, 150, CallResult.DROP));
+            var session = new LoggingSessionFile(path)
+            {
+                StartTimeUTC = Start,
+                EndTimeUTC = Start.AddMinutes(5),
+                CallServerAlias = "US2",
+                AudioServerAlias = "http://127.0.0.1:8080",
+                UseCDR = true,
+                AppVersion = "1.9"
+            };
+            session.AddChannelLogger(logger);
+            session.Save();
+
+            Assert.True(LoggingSessionFile.IsLoggingSessionFile(path));
+            Assert.False(LoggingSessionFile.IsLoggingSessionFile(logger.FilePath));
+            var read = LoggingSessionFile.Parse(path);
+
+            Assert.Equal(Start.AddMinutes(5), read.EndTimeUTC);
+            Assert.Equal("US2", read.CallServerAlias);
+            Assert.Equal("http://127.0.0.1:8080", read.AudioServerAlias);
+            Assert.True(read.UseCDR);
+            Assert.Equal("1.9", read.AppVersion);
+            var channel = Assert.Single(read.ChannelLoggers);
+            Assert.Same(channel, read.GetChannelLoggerByChannel(1));
+            Assert.Equal("5551234", Assert.IsType<CallPerformanceTaskDescriptor>(channel.TaskDescriptor).NumberToDial);
+            Assert.Equal(new[] { CallResult.SUCCESS, CallResult.DROP }, channel.GetMessages<ClientCallResultMessage>().Select(m => m.Result).ToArray());
+        }
+
+        [Fact]
+        public void ChannelCallFiguresAreWrittenToTheDevicePerformancePage()
+        {
+            var channel = new NomadReportChannel(1);
+            channel.MessageList.Add(Call(1, 60, CallResult.SUCCESS));
+            channel.MessageList.Add(Call(2, 150, CallResult.DROP));
+            channel.MessageList.Add(Call(3, 240, CallResult.BUSY));
+            channel.MessageList.Add(Call(4, 300, CallResult.BC_ERROR));
+            channel.CalculateValues();
+            var workbook = Factory.GetWorkbook();
+            workbook.Worksheets[0].Name = "Device Performance";
+
+            Assert.True(new DevicePerformanceReportPage(new NomadReport(new ReportSourceFile[0], new[] { channel }), false).OutputDataToWorkbook(workbook));
+
+            // Channel 2 is the second slot, worksheet row 10; the Bluetooth error count is column F.
+            Assert.Equal(1.0, workbook.Worksheets["Device Performance"].Cells[9, 5].Value);
+            Assert.Equal(4f, channel.Attempts);
+            Assert.Equal(2f / 3 * 100, channel.SuccessInitPercent, 3);
+            Assert.Equal(50f, channel.DropPercent, 3);
+        }
+
+        [Fact]
+        public void BatchScoresEachDegradedFileAgainstTheReferenceAndWritesALineEach()
+        {
+            var random = new Random(1);
+            var reference = Enumerable.Range(0, 3 * 8000).Select(i => i % 4000 < 2400 ? (float)(random.NextDouble() - 0.5) / 2 : 0f).ToArray();
+            var referencePath = Wav("reference.wav", reference);
+            var degraded = new[] { Wav("a.wav", reference.Select(s => s / 2).ToArray()), Wav("b.wav", reference) };
+            var config = new BatchProcessConfig(null, false, true, false)
+            {
+                ReferenceFileName = referencePath,
+                OutputFileName = Path.Combine(_folder, "scores.txt")
+            };
+            config.DegradedFiles.AddRange(degraded);
+            var processor = new BatchProcessor(config);
+            var done = new ManualResetEvent(false);
+            BatchResult result = null;
+            var scored = new List<string>();
+            processor.Channels[0].CycleComplete += (s, e) => scored.Add(e.ArgValue.FilePath);
+            processor.BatchComplete += (s, e) => { result = e.ArgValue; done.Set(); };
+
+            processor.Start();
+
+            Assert.True(done.WaitOne(60000));
+            Assert.Equal(degraded, scored);
+            Assert.Equal(2, result.P862Stats.ScoreStats.Count);
+            Assert.InRange(result.P862Stats.ScoreStats.Min, 4f, 4.6f);
+            var lines = File.ReadAllLines(config.OutputFileName);
+            Assert.Equal(2, lines.Length);
+            Assert.StartsWith(degraded[0] + "\tP862\t4.", lines[0]);
+        }
+
+        private string Wav(string name, float[] samples)
+        {
+            var path = Path.Combine(_folder, name);
+            using (var writer = new WaveFileWriter(path, new WaveFormat(8000, 16, 1)))
+            {
+                writer.WriteSamples(samples, 0, samples.Length);
+            }
+            return path;
+        }
+    }
+}
