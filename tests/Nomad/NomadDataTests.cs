@@ -14,7 +14,11 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Nomad.BatchScoring.Core;
 using Welsaro.Nomad.Data.CallCollections;
+using Welsaro.Nomad.Data.LoggingSessions.Extensions;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
+using Welsaro.Nomad.Data.RTTM;
+using RttmService.StandIn;
+using Welsaro.Tests.UplinkScores;
 using Welsaro.Nomad.Data.Reports;
 using Welsaro.Nomad.Data.Reports.Pages;
 using Welsaro.Nomad.Data.TaskDescriptors;
@@ -186,6 +190,43 @@ namespace Welsaro.Tests.Nomad
             var lines = File.ReadAllLines(config.OutputFileName);
             Assert.Equal(2, lines.Length);
             Assert.StartsWith(degraded[0] + "\tP862\t4.", lines[0]);
+        }
+
+        [Fact]
+        public void RttmCompletionGivesEachCallTheDevicesRfReportsAndCachesWhatIsMissing()
+        {
+            var service = new RttmServiceStandIn();
+            service.Start(UplinkScoreServiceTests.FreePort());
+            try
+            {
+                // Reports of this device during the first call (35 s to 60 s) only; the second call (125 s to 150 s) has none.
+                service.Reports.Add(new RttmServiceStandIn.Report { DeviceCode = "DC-42", TimeStampUTC = Start.AddSeconds(50), Values = { { "Rsrp", "-95" } } });
+                service.Reports.Add(new RttmServiceStandIn.Report { DeviceCode = "DC-7", TimeStampUTC = Start.AddSeconds(140) });
+                RttmDataRequestEntity.DatumBaseAddress = service.Url;
+                var descriptor = TaskDescriptorFactory.CreateTaskDescriptor(TaskType.DATUM_DIALER);
+                var logger = new TaskChannelLogger(Path.Combine(_folder, "drive", "drive_0.txt"), 0, descriptor);
+                logger.ChannelMetaData.DeviceCode = "DC-42";
+                // Each call runs from its dial request to its result.
+                logger.AddMessage(new CallControlEventMessage(new MessageHeader(0, Start.AddSeconds(35), false, 0, 0, 0), CallControlEventType.DIAL_REQUEST));
+                logger.AddMessage(Call(1, 60, CallResult.SUCCESS));
+                logger.AddMessage(new CallControlEventMessage(new MessageHeader(0, Start.AddSeconds(125), false, 0, 0, 0), CallControlEventType.DIAL_REQUEST));
+                logger.AddMessage(Call(2, 150, CallResult.SUCCESS));
+                var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));
+                session.AddChannelLogger(logger);
+
+                var completion = session.CompleteRttm()[0];
+
+                Assert.Equal(Welsaro.Nomad.Data.LoggingSessions.Completion.DataCompleterStatus.Incomplete, completion.State);
+                Assert.Equal("No RTTM data found for 1 cycle", completion.Message);
+                Assert.Equal("-95", completion.CallMessages[0].RttmMessages.Single().Fields["Rsrp"]);
+                Assert.Contains("/webservices/tes.svc/devices/DC-42/rttm?startDate=", service.Requests.Single());
+                Assert.Equal(2, RttmCompletionCache.GetMergedRowsForReport(Path.Combine(_folder, "drive")).Count);
+                Assert.Equal("Missing RF Data - 50%", session.GetSessionRttmStatus());
+            }
+            finally
+            {
+                service.Stop();
+            }
         }
 
         private string Wav(string name, float[] samples)
