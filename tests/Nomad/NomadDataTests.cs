@@ -18,6 +18,9 @@ using Welsaro.Nomad.Data.LoggingSessions.Extensions;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.RTTM;
 using RttmService.StandIn;
+using CallProxyService.StandIn;
+using Welsaro.Nomad.Data.CallProxy;
+using Welsaro.Nomad.Data.CallProxyService;
 using Welsaro.Tests.UplinkScores;
 using Welsaro.Nomad.Data.Reports;
 using Welsaro.Nomad.Data.Reports.Pages;
@@ -222,6 +225,44 @@ namespace Welsaro.Tests.Nomad
                 Assert.Contains("/webservices/tes.svc/devices/DC-42/rttm?startDate=", service.Requests.Single());
                 Assert.Equal(2, RttmCompletionCache.GetMergedRowsForReport(Path.Combine(_folder, "drive")).Count);
                 Assert.Equal("Missing RF Data - 50%", session.GetSessionRttmStatus());
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        [Fact]
+        public void MobileTerminatedSessionIsPostedAndItsCallsComeBackAsChannelMessages()
+        {
+            var service = new CallProxyServiceStandIn();
+            service.Start("http://127.0.0.1:18737/CallProxyService.svc");
+            try
+            {
+                service.CallServers.Add(new OutboundCallServer { Alias = "US2", CampaignTerminationNo = "8005550000" });
+                service.Outcomes["15550000002"] = CampaignCallResult.Busy;
+                var campaign = new CallCampaignDescriptor
+                {
+                    CampaignGuid = Guid.NewGuid(), Name = "drive", AccessTimeoutSeconds = 30, WaitTimeSeconds = 5,
+                    DurationSeconds = 10, Attempts = 1, CallInitiationMode = CallInitMode.Fixed, CallServerAlias = "US2"
+                };
+                campaign.ChannelList.Add(new CallChannelDescriptor(0, "5550000001"));
+                campaign.ChannelList.Add(new CallChannelDescriptor(1, "15550000002"));
+                var session = new CallSessionDescriptor { SessionGuid = Guid.NewGuid(), ClientID = "nomad" };
+                session.CampaignList.Add(campaign);
+
+                Assert.Equal("8005550000", MTSession.StartSession(session));
+
+                // A 10-digit number on a US call server gets the country code.
+                Assert.Equal("15550000001", service.Campaigns[campaign.CampaignGuid].Channels[0].DNIS);
+                var answered = MTSession.GetMTMessages(campaign.CampaignGuid, 0);
+                Assert.Equal(new[] { CallControlEventType.DIAL_REQUEST, CallControlEventType.CONNECTION_CONFIRMED },
+                    answered.OfType<CallControlEventMessage>().Select(m => m.EventType).ToArray());
+                Assert.Equal(CallResult.SUCCESS, answered.OfType<ServerCallResultMessage>().Single().Result);
+                var busy = MTSession.GetMTMessages(campaign.CampaignGuid, 1);
+                Assert.Equal(CallResult.BUSY, busy.OfType<ServerCallResultMessage>().Single().Result);
+                Assert.Equal(100f, MTSession.GetCallChannels(campaign.CampaignGuid, 0).SuccessfulInitiationPercent);
+                Assert.True(MTSession.StopSession(session.SessionGuid));
             }
             finally
             {

@@ -9,7 +9,7 @@ namespace Welsaro.Nomad.Data.CDRProxy
     /// The CDR proxy service's contract: the call detail records a call server holds for a
     /// dialled number within a time range.
     /// </summary>
-    [ServiceContract(ConfigurationName = "CDRProxy.ICDRProxyService")]
+    [ServiceContract(ConfigurationName = "Welsaro.Nomad.Data.CDRProxy.ICDRProxyService, Welsaro.Nomad")]
     public interface ICDRProxyService
     {
         [OperationContract]
@@ -18,8 +18,8 @@ namespace Welsaro.Nomad.Data.CDRProxy
     }
 
     /// <summary>
-    /// Client of the CDR proxy service; the parameterless constructor takes the endpoint
-    /// "CDRProxy.ICDRProxyService" from the program's configuration.
+    /// Client of the CDR proxy service; the parameterless constructor takes the endpoint whose
+    /// contract is "Welsaro.Nomad.Data.CDRProxy.ICDRProxyService, Welsaro.Nomad" from the program's configuration.
     /// </summary>
     public class CDRProxyServiceClient : ClientBase<ICDRProxyService>, ICDRProxyService
     {

@@ -9,7 +9,7 @@ namespace Welsaro.Nomad.Data.CallProxyService
     /// The call proxy service's contract: it keeps the mobile-terminated call campaigns that the
     /// call servers dial, and reports each channel's call attempts back.
     /// </summary>
-    [ServiceContract(ConfigurationName = "CallProxyService.ICallProxyService")]
+    [ServiceContract(ConfigurationName = "Welsaro.Nomad.Data.CallProxyService.ICallProxyService, Welsaro.Nomad")]
     public interface ICallProxyService
     {
         [OperationContract]
@@ -32,8 +32,9 @@ namespace Welsaro.Nomad.Data.CallProxyService
     }
 
     /// <summary>
-    /// Client of the call proxy service; the parameterless constructor takes the endpoint
-    /// "CallProxyService.ICallProxyService" from the program's configuration.
+    /// Client of the call proxy service; the parameterless constructor takes the endpoint whose
+    /// contract is "Welsaro.Nomad.Data.CallProxyService.ICallProxyService, Welsaro.Nomad" from the program's
+    /// configuration (named by its type, Mono finds the contract without loading every type of every assembly).
     /// </summary>
     public class CallProxyServiceClient : ClientBase<ICallProxyService>, ICallProxyService
     {
