@@ -19,6 +19,9 @@ using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.RTTM;
 using RttmService.StandIn;
 using CallProxyService.StandIn;
+using CDRProxyService.StandIn;
+using Welsaro.Nomad.Data.CDR;
+using Welsaro.Nomad.Data.CDRProxy;
 using Welsaro.Nomad.Data.CallProxy;
 using Welsaro.Nomad.Data.CallProxyService;
 using Welsaro.Tests.UplinkScores;
@@ -266,6 +269,45 @@ namespace Welsaro.Tests.Nomad
             }
             finally
             {
+                service.Stop();
+            }
+        }
+
+        [Fact]
+        public void CdrSearchKeepsTheEndedCallsOfTheCallingNumberAmongThoseToTheDialledDigits()
+        {
+            var service = new CDRProxyServiceStandIn();
+            var url = "http://127.0.0.1:" + UplinkScoreServiceTests.FreePort() + "/CDRProxyService.svc";
+            service.Start(url);
+            // The CDR client's address is the user setting CDRProxyServiceURI of 030's internal Settings.
+            var settings = typeof(CDRClient).Assembly.GetType("Welsaro.Nomad.Data.Settings").GetProperty("Default").GetValue(null);
+            var address = settings.GetType().GetProperty("CDRProxyServiceURI");
+            var previous = address.GetValue(settings);
+            try
+            {
+                address.SetValue(settings, url);
+                Action<string, string, int, int?> add = (dnis, ani, second, length) => service.Calls.Add(new CDRProxyServiceStandIn.StoredCall
+                {
+                    CallServerAlias = "cs-un01.example",
+                    Call = new Call { DNIS = dnis, ANI = ani, StartTimeUTC = Start.AddSeconds(second), EndTimeUTC = length.HasValue ? Start.AddSeconds(second + length.Value) : (DateTime?)null }
+                });
+                add("15551234567", "14445556666", 10, 60);
+                add("5551234567", "14445556666", 100, null);
+                add("5551234567", "2225556666", 200, 60);
+                add("5559999999", "14445556666", 300, 60);
+
+                // The last 4 dialled digits find the first three. The calling number's ending is
+                // widened until one caller is left ("45556666"), and of its calls the one that ended
+                // is kept ("UN" needs no alias look-up).
+                var found = CDRClient.SearchCdr(Start, Start.AddMinutes(10), "5551234567", "4445556666", 4, "UN", null);
+
+                var call = Assert.Single(found);
+                Assert.Equal("14445556666", call.ANI);
+                Assert.Equal(Start.AddSeconds(70), call.EndTimeUTC);
+            }
+            finally
+            {
+                address.SetValue(settings, previous);
                 service.Stop();
             }
         }

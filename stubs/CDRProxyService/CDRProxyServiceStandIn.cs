@@ -1,0 +1,106 @@
+// Stand-in for the CDR proxy service (SOAP 1.1 over HTTP, the service behind 030's CDRProxyServiceClient):
+// answers GetCDRRecords with the call detail records it holds for that call server whose dialled number
+// ends with the number asked (callers send the whole number or its last digits) and whose call ended in
+// the time range (a call still going counts by its start).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Xml;
+using Welsaro.Nomad.Data.CDRProxy;
+
+namespace CDRProxyService.StandIn
+{
+    public class CDRProxyServiceStandIn
+    {
+        const string Tempuri = "http://tempuri.org/";
+        const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
+        private readonly HttpListener _listener = new HttpListener();
+
+        /// <summary>One record a call server keeps.</summary>
+        public class StoredCall
+        {
+            public string CallServerAlias;
+            public Call Call;
+        }
+
+        public List<StoredCall> Calls { get; } = new List<StoredCall>();
+
+        public void Start(string url)
+        {
+            _listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
+            _listener.Start();
+            new Thread(Listen) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener.Close();
+        }
+
+        private void Listen()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = _listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    context.Response.StatusCode = 500;
+                }
+                context.Response.Close();
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            var request = new XmlDocument();
+            request.Load(context.Request.InputStream);
+            var ns = new XmlNamespaceManager(request.NameTable);
+            ns.AddNamespace("t", Tempuri);
+            XmlNode call = request.SelectSingleNode("//t:GetCDRRecords", ns);
+            if (call == null)
+            {
+                context.Response.StatusCode = 500;
+                return;
+            }
+            var alias = call.SelectSingleNode("t:callServerAlias", ns).InnerText;
+            var start = XmlConvert.ToDateTime(call.SelectSingleNode("t:startTimeUtc", ns).InnerText, XmlDateTimeSerializationMode.Utc);
+            var end = XmlConvert.ToDateTime(call.SelectSingleNode("t:endTimeUtc", ns).InnerText, XmlDateTimeSerializationMode.Utc);
+            var number = call.SelectSingleNode("t:numberDialed", ns).InnerText;
+
+            Call[] result;
+            lock (Calls)
+            {
+                result = Calls.Where(c => c.CallServerAlias == alias && c.Call.DNIS != null && c.Call.DNIS.EndsWith(number))
+                    .Where(c => (c.Call.EndTimeUTC ?? c.Call.StartTimeUTC) >= start && (c.Call.EndTimeUTC ?? c.Call.StartTimeUTC) <= end)
+                    .Select(c => c.Call).ToArray();
+            }
+
+            context.Response.ContentType = "text/xml; charset=utf-8";
+            using (XmlWriter w = XmlWriter.Create(context.Response.OutputStream))
+            {
+                w.WriteStartElement("s", "Envelope", SoapEnvelope);
+                w.WriteStartElement("s", "Body", SoapEnvelope);
+                w.WriteStartElement("GetCDRRecordsResponse", Tempuri);
+                new DataContractSerializer(typeof(Call[]), "GetCDRRecordsResult", Tempuri).WriteObject(w, result);
+                w.WriteEndElement();
+                w.WriteEndElement();
+                w.WriteEndElement();
+            }
+        }
+    }
+}
