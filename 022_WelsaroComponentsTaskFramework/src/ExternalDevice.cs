@@ -84,6 +84,8 @@ namespace Welsaro.Components.TaskFramework
         AndroidRemote,
         ExternalAndroidAudioTestDevice,
         ExternalAndroidAudioTestDeviceCp,
-        AndroidRemoteCp
+        AndroidRemoteCp,
+        // uplink files of a Nomad log, fetched from the audio server and scored afterwards (034)
+        NomadLog
     }
 }

@@ -67,14 +67,14 @@ namespace Welsaro.Nomad.UplinkScoring.Model
             _scoreModel = _config.ScoringModel;
             switch (_config.SampleRate)
             {
-                case AudioSampleRate.Sample8000Hz:
+                case AudioSampleRate.Rate8kHz:
                     _sampleRate = ScoringSampleRate.Narrowband;
                     break;
-                case AudioSampleRate.Sample16000Hz:
+                case AudioSampleRate.Rate16kHz:
                     _sampleRate = ScoringSampleRate.Wideband;
                     break;
                 // 48 kHz recordings are scored at 16 kHz; any unlisted rate falls back to 8 kHz.
-                case AudioSampleRate.Sample48000Hz:
+                case AudioSampleRate.Rate48kHz:
                     _sampleRate = ScoringSampleRate.Wideband;
                     break;
                 default:
@@ -84,7 +84,7 @@ namespace Welsaro.Nomad.UplinkScoring.Model
 
             // The cast yields null if the factory returns another type, and the next line would
             // then throw.
-            var taskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(TaskType.MobileAQ) as BaseModeAQTaskDescriptor;
+            var taskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_BASE) as BaseModeAQTaskDescriptor;
             taskDescriptor.ReferenceFilePath = config.ReferenceFilePath;
             taskDescriptor.IsAFSEnabled = false;
             taskDescriptor.SampleRate = config.SampleRate;
@@ -119,13 +119,13 @@ namespace Welsaro.Nomad.UplinkScoring.Model
                 _scoreModel = descriptor.ScoringModel;
                 switch (descriptor.SampleRate)
                 {
-                    case AudioSampleRate.Sample8000Hz:
+                    case AudioSampleRate.Rate8kHz:
                         _sampleRate = ScoringSampleRate.Narrowband;
                         break;
-                    case AudioSampleRate.Sample16000Hz:
+                    case AudioSampleRate.Rate16kHz:
                         _sampleRate = ScoringSampleRate.Wideband;
                         break;
-                    case AudioSampleRate.Sample48000Hz:
+                    case AudioSampleRate.Rate48kHz:
                         _sampleRate = ScoringSampleRate.Wideband;
                         break;
                     default:

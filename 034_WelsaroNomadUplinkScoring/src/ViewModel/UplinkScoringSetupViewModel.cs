@@ -237,7 +237,7 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
             {
                 foreach (OptionViewModel<UplinkScoringMode> mode in Modes)
                 {
-                    if (mode.GetValue() == UplinkScoringMode.ScoreOnly)
+                    if (mode.GetValue() == UplinkScoringMode.CreateNewSession)
                     {
                         mode.IsSelected = true;
                         break;
@@ -251,15 +251,15 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
             SampleRates = new ObservableCollection<OptionViewModel<AudioSampleRate>>();
             SampleRates.Add(new OptionViewModel<AudioSampleRate>(
                 "8 kHz",
-                AudioSampleRate.SampleRate8));
+                AudioSampleRate.Rate8kHz));
             
             SampleRates.Add(new OptionViewModel<AudioSampleRate>(
                "16 kHz",
-               AudioSampleRate.SampleRate16));
+               AudioSampleRate.Rate16kHz));
             
             SampleRates.Add(new OptionViewModel<AudioSampleRate>(
                "48 kHz",
-               AudioSampleRate.SampleRate48));
+               AudioSampleRate.Rate48kHz));
 
             // Handlers are attached before the first rate is selected. That selection then sets
             // SelectedSampleRate and loads the 8 kHz reference if it exists.
@@ -454,7 +454,7 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
                 // Files\wide_usasts_109dB.wav from the assembly folder.
                 switch (SelectedSampleRate)
                 {
-                    case AudioSampleRate.SampleRate8:
+                    case AudioSampleRate.Rate8kHz:
                         if(File.Exists(GetNarrowbandFileSpec()))
                         {
                             _referenceFilePath = GetNarrowbandFileSpec();
@@ -462,7 +462,7 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
                         }                       
                         break;
 
-                    case AudioSampleRate.SampleRate16:
+                    case AudioSampleRate.Rate16kHz:
                         if (File.Exists(GetWidebandFileSpec()))
                         {
                             _referenceFilePath = GetWidebandFileSpec();
@@ -470,7 +470,7 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
                         }
                         break;
 
-                    case AudioSampleRate.SampleRate48:
+                    case AudioSampleRate.Rate48kHz:
                         if (File.Exists(GetSuperWidebandFileSpec()))
                         {
                             _referenceFilePath = GetSuperWidebandFileSpec();
