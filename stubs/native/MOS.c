@@ -7,7 +7,8 @@
  * with thresholds in seconds) from a 1 ms envelope cross-correlation refined on the samples, and
  * the scores from the correlation r of the aligned signals: raw PESQ -0.5 + 5 r^2, mapped as
  * P.862.1 (Model 0, narrowband) or P.862.2 (Model 3, wideband). Model and SampleRate are inputs.
- * A file that can't be read leaves every output as it was. */
+ * File names may be Windows paths (backslashes), as the callers build them; they are opened with
+ * forward slashes. A file that can't be read leaves every output as it was. */
 #include <math.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -35,8 +36,19 @@ static int read_wav(const char *path, Signal *s)
 {
     unsigned char head[12], chunk[8], fmt[16];
     int format = 0, channels = 0, bits = 0, ok = 0;
-    FILE *f = path != NULL ? fopen(path, "rb") : NULL;
+    char *name = path != NULL ? strdup(path) : NULL;
+    FILE *f = NULL;
 
+    if (name != NULL) {
+        char *c;
+        for (c = name; *c != '\0'; c++) {
+            if (*c == '\\') {
+                *c = '/';
+            }
+        }
+        f = fopen(name, "rb");
+        free(name);
+    }
     if (f == NULL) {
         return 0;
     }
