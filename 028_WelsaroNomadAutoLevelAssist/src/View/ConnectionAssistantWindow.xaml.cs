@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using MahApps.Metro;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using Welsaro.Components.AudioServer;
 using Welsaro.Components.ConnectionAssistant.Model;
 using Welsaro.Components.ConnectionAssistant.View;
