@@ -40,7 +40,8 @@ namespace Welsaro.Components.MVVM
             }
             else
             {
-                _dispatcher.Invoke(action);
+                // Send is the priority of Invoke(Action), an overload Mono's WindowsBase lacks.
+                _dispatcher.Invoke(DispatcherPriority.Send, action);
             }
         }
     }

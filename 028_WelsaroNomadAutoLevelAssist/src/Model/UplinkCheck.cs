@@ -40,7 +40,7 @@ namespace Welsaro.Nomad.AutoLevelAssist.Model
 
         /// <summary>
         /// Stops listening and the tasks; a channel without a confirmed uplink file is an error
-        /// channel.
+        /// channel. A check the user cancelled ends without Done, so it moves no page on.
         /// </summary>
         public void Stop(bool userCancelled)
         {
@@ -63,7 +63,10 @@ namespace Welsaro.Nomad.AutoLevelAssist.Model
             _taskManager.StopTasks();
             Status.ErrorChannels.AddRange(Channels.Where(c => !c.FoundUplinkFile));
 
-            Done?.Invoke(this, EventArgs.Empty);
+            if (!userCancelled)
+            {
+                Done?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private void OnChannelAnswered(object sender, EventArgs e)
