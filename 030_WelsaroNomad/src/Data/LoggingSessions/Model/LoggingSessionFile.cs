@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Welsaro.Components.TaskFramework.Channels;
 using Welsaro.Nomad.Data.LoggingSessions.Completion;
 
@@ -16,7 +17,7 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Model
     /// TaskChannelLogger writes it (the unified log layout that UnifiedNomadLogFile splits).
     /// Channel data of the session lives in the folder named after the file.
     /// </summary>
-    public class LoggingSessionFile
+    public class LoggingSessionFile : IRepositoryItem
     {
         /// <summary>
         /// Key of the session line at the top of the file.
@@ -28,11 +29,14 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Model
 
         public LoggingSessionFile(string filePath)
         {
+            ID = Guid.NewGuid();
             FilePath = filePath;
             ChannelLoggers = new List<TaskChannelLogger>();
             DataCompleters = new List<DataCompleter>();
             AppVersion = string.Empty;
         }
+
+        public Guid ID { get; set; }
 
         public string FilePath { get; private set; }
 
@@ -56,6 +60,14 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Model
         /// One completer per channel logger, rebuilt by ResetCompletionLogic.
         /// </summary>
         public List<DataCompleter> DataCompleters { get; private set; }
+
+        /// <summary>
+        /// The repository's entry: the session's ID and the path of its file.
+        /// </summary>
+        public XElement GetXElement()
+        {
+            return new XElement(LoggingSessionRepository.ITEM_ELEMENT_NAME, new XAttribute("id", ID), new XAttribute("path", FilePath));
+        }
 
         public void AddChannelLogger(TaskChannelLogger logger)
         {

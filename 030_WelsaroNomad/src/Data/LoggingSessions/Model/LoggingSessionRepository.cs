@@ -1,39 +1,49 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Welsaro.Nomad.Data.LoggingSessions.Model
 {
     /// <summary>
-    /// The logging sessions the program knows, one entry per session file path; a session saved
+    /// The logging sessions the program knows, kept as their IDs and file paths; a session saved
     /// again under the same path replaces its entry.
     /// </summary>
-    public class LoggingSessionRepository
+    public class LoggingSessionRepository : Repository<LoggingSessionFile>
     {
-        private readonly List<LoggingSessionFile> _items = new List<LoggingSessionFile>();
-        private readonly object _syncLock = new object();
+        public const string ITEM_ELEMENT_NAME = "loggingsession";
 
-        public List<LoggingSessionFile> GetAllItems()
+        public override string XDocElementName { get { return "loggingsessions"; } }
+
+        public override string ItemXElementName { get { return ITEM_ELEMENT_NAME; } }
+
+        public override string FileName { get { return "LoggingSessionRepository.xml"; } }
+
+        public override void Add(LoggingSessionFile session)
         {
-            lock (_syncLock)
+            var existingItem = AllItems.FirstOrDefault(s => s.FilePath == session.FilePath);
+            if (existingItem != null)
             {
-                return new List<LoggingSessionFile>(_items);
+                Delete(existingItem);
+            }
+            base.Add(session);
+        }
+
+        public override void Import(string filePath)
+        {
+            Add(LoggingSessionFile.Parse(filePath));
+        }
+
+        public override void Import(IEnumerable<string> filePath)
+        {
+            foreach (var path in filePath)
+            {
+                Import(path);
             }
         }
 
-        public void Add(LoggingSessionFile item)
+        public override LoggingSessionFile GetItem(object itemID)
         {
-            lock (_syncLock)
-            {
-                _items.RemoveAll(s => s.FilePath == item.FilePath);
-                _items.Add(item);
-            }
-        }
-
-        public void Delete(LoggingSessionFile item)
-        {
-            lock (_syncLock)
-            {
-                _items.RemoveAll(s => s.FilePath == item.FilePath);
-            }
+            return AllItems.FirstOrDefault(s => s.ID.Equals(itemID));
         }
     }
 }
