@@ -14,11 +14,10 @@ using Welsaro.Nomad.Data.CallProxyService;
 
 namespace CallProxyService.StandIn
 {
-    public class CallProxyServiceStandIn
+    public class CallProxyServiceStandIn : Stubs.StandInListener
     {
         const string Tempuri = "http://tempuri.org/";
         const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
-        private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<Guid, Guid> _sessionOfCampaign = new Dictionary<Guid, Guid>();
         private readonly Dictionary<Guid, DateTime> _terminated = new Dictionary<Guid, DateTime>();
 
@@ -35,38 +34,18 @@ namespace CallProxyService.StandIn
 
         public void Start(string url)
         {
-            _listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
-            _listener.Start();
-            new Thread(Listen) { IsBackground = true }.Start();
+            Listen(url);
         }
 
-        public void Stop()
+        protected override void Handle(HttpListenerContext context)
         {
-            _listener.Close();
-        }
-
-        private void Listen()
-        {
-            while (_listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    lock (Campaigns) Answer(context);
-                }
-                catch (Exception)
-                {
-                    context.Response.StatusCode = 500;
-                }
-                context.Response.Close();
+                lock (Campaigns) Answer(context);
+            }
+            catch (Exception)
+            {
+                context.Response.StatusCode = 500;
             }
         }
 

@@ -12,10 +12,8 @@ using Welsaro.Components.OLSClient;
 
 namespace NomadServer.StandIn
 {
-    public class NomadServerStandIn
+    public class NomadServerStandIn : Stubs.StandInListener
     {
-        private readonly HttpListener _listener = new HttpListener();
-
         /// <summary>One stored score of a call.</summary>
         public class StoredScore
         {
@@ -30,43 +28,23 @@ namespace NomadServer.StandIn
         public void Start(int port)
         {
             Url = "http://127.0.0.1:" + port;
-            _listener.Prefixes.Add(Url + "/");
-            _listener.Start();
-            new Thread(Listen) { IsBackground = true }.Start();
+            Listen(Url + "/");
         }
 
-        public void Stop()
+        protected override void Handle(HttpListenerContext context)
         {
-            _listener.Close();
-        }
-
-        private void Listen()
-        {
-            while (_listener.IsListening)
+            if (context.Request.HttpMethod == "POST" && context.Request.Url.AbsolutePath == "/getmosresult")
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (context.Request.HttpMethod == "POST" && context.Request.Url.AbsolutePath == "/getmosresult")
-                {
-                    UplinkConfig config = JsonConvert.DeserializeObject<UplinkConfig>(new StreamReader(context.Request.InputStream).ReadToEnd());
-                    var found = Scores.Where(s => s.NumberToDial == config.NumberToDial && s.NumberDialingFrom == config.NumberDialingFrom
-                        && s.Score.RecordTime >= config.StartTimeUTC && s.Score.RecordTime <= config.EndTimeUTC).Select(s => s.Score);
-                    byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(found));
-                    context.Response.ContentType = "application/json";
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                }
-                else
-                {
-                    context.Response.StatusCode = 404;
-                }
-                context.Response.Close();
+                UplinkConfig config = JsonConvert.DeserializeObject<UplinkConfig>(new StreamReader(context.Request.InputStream).ReadToEnd());
+                var found = Scores.Where(s => s.NumberToDial == config.NumberToDial && s.NumberDialingFrom == config.NumberDialingFrom
+                    && s.Score.RecordTime >= config.StartTimeUTC && s.Score.RecordTime <= config.EndTimeUTC).Select(s => s.Score);
+                byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(found));
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+            }
+            else
+            {
+                context.Response.StatusCode = 404;
             }
         }
     }

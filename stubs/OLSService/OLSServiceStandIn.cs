@@ -13,12 +13,10 @@ using Welsaro.Components.OLSClient.WelsaroOLS;
 
 namespace OLSService.StandIn
 {
-    public class OLSServiceStandIn
+    public class OLSServiceStandIn : Stubs.StandInListener
     {
         const string Tempuri = "http://tempuri.org/";
         const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
-        private readonly HttpListener _listener = new HttpListener();
-
         /// <summary>One stored score of a call.</summary>
         public class StoredScore
         {
@@ -33,38 +31,18 @@ namespace OLSService.StandIn
 
         public void Start(string url)
         {
-            _listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
-            _listener.Start();
-            new Thread(Listen) { IsBackground = true }.Start();
+            Listen(url);
         }
 
-        public void Stop()
+        protected override void Handle(HttpListenerContext context)
         {
-            _listener.Close();
-        }
-
-        private void Listen()
-        {
-            while (_listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    Answer(context);
-                }
-                catch (Exception)
-                {
-                    context.Response.StatusCode = 500;
-                }
-                context.Response.Close();
+                Answer(context);
+            }
+            catch (Exception)
+            {
+                context.Response.StatusCode = 500;
             }
         }
 

@@ -13,10 +13,8 @@ using System.Xml.Linq;
 
 namespace RttmService.StandIn
 {
-    public class RttmServiceStandIn
+    public class RttmServiceStandIn : Stubs.StandInListener
     {
-        private readonly HttpListener _listener = new HttpListener();
-
         /// <summary>One RF report of a device: when it was taken and its values.</summary>
         public class Report
         {
@@ -35,56 +33,36 @@ namespace RttmService.StandIn
         public void Start(int port)
         {
             Url = "http://127.0.0.1:" + port;
-            _listener.Prefixes.Add(Url + "/");
-            _listener.Start();
-            new Thread(Listen) { IsBackground = true }.Start();
+            Listen(Url + "/");
         }
 
-        public void Stop()
+        protected override void Handle(HttpListenerContext context)
         {
-            _listener.Close();
-        }
-
-        private void Listen()
-        {
-            while (_listener.IsListening)
+            lock (Requests) Requests.Add(context.Request.Url.PathAndQuery);
+            var segments = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+            var query = context.Request.QueryString;
+            DateTime start;
+            if (context.Request.HttpMethod != "GET" || segments.Length < 3 || segments[segments.Length - 1] != "rttm"
+                || !DateTime.TryParseExact(query["startDate"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out start))
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                lock (Requests) Requests.Add(context.Request.Url.PathAndQuery);
-                var segments = context.Request.Url.AbsolutePath.Trim('/').Split('/');
-                var query = context.Request.QueryString;
-                DateTime start;
-                if (context.Request.HttpMethod != "GET" || segments.Length < 3 || segments[segments.Length - 1] != "rttm"
-                    || !DateTime.TryParseExact(query["startDate"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out start))
-                {
-                    Answer(context, 400, "<Error>bad request</Error>");
-                    continue;
-                }
-
-                var deviceCode = segments[segments.Length - 2];
-                var end = query["endDate"] != null
-                    ? DateTime.ParseExact(query["endDate"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
-                    : start + TimeSpan.Parse(query["RttmTimeSpan"] ?? "0", CultureInfo.InvariantCulture);
-
-                List<Report> found;
-                lock (Reports)
-                {
-                    found = Reports.Where(r => r.DeviceCode == deviceCode && r.TimeStampUTC >= start && r.TimeStampUTC <= end).ToList();
-                }
-                var inner = new XElement("RttmMessages", found.Select(r => new XElement("RttmMessage",
-                    new XAttribute("TimeStamp", r.TimeStampUTC.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)),
-                    r.Values.Select(v => new XAttribute(v.Key, v.Value)))));
-                Answer(context, 200, new XElement("RttmResponse", inner.ToString(SaveOptions.DisableFormatting)).ToString());
+                Answer(context, 400, "<Error>bad request</Error>");
+                return;
             }
+
+            var deviceCode = segments[segments.Length - 2];
+            var end = query["endDate"] != null
+                ? DateTime.ParseExact(query["endDate"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
+                : start + TimeSpan.Parse(query["RttmTimeSpan"] ?? "0", CultureInfo.InvariantCulture);
+
+            List<Report> found;
+            lock (Reports)
+            {
+                found = Reports.Where(r => r.DeviceCode == deviceCode && r.TimeStampUTC >= start && r.TimeStampUTC <= end).ToList();
+            }
+            var inner = new XElement("RttmMessages", found.Select(r => new XElement("RttmMessage",
+                new XAttribute("TimeStamp", r.TimeStampUTC.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)),
+                r.Values.Select(v => new XAttribute(v.Key, v.Value)))));
+            Answer(context, 200, new XElement("RttmResponse", inner.ToString(SaveOptions.DisableFormatting)).ToString());
         }
 
         private static void Answer(HttpListenerContext context, int status, string xml)
@@ -94,7 +72,6 @@ namespace RttmService.StandIn
             context.Response.ContentType = "application/xml";
             context.Response.ContentLength64 = body.Length;
             context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
         }
     }
 }

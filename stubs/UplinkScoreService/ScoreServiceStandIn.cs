@@ -12,10 +12,8 @@ using UplinkScoreService.Data;
 
 namespace UplinkScoreService.StandIn
 {
-    public class ScoreServiceStandIn
+    public class ScoreServiceStandIn : Stubs.StandInListener
     {
-        private readonly HttpListener _listener = new HttpListener();
-
         public List<UplinkScore> P862Scores { get; } = new List<UplinkScore>();
         public List<P863UplinkScore> P863Scores { get; } = new List<P863UplinkScore>();
 
@@ -25,38 +23,18 @@ namespace UplinkScoreService.StandIn
         public void Start(int port)
         {
             HostName = "127.0.0.1:" + port;
-            _listener.Prefixes.Add("http://" + HostName + "/UplinkScoreService/ScoreService.svc/");
-            _listener.Start();
-            new Thread(Listen) { IsBackground = true }.Start();
+            Listen("http://" + HostName + "/UplinkScoreService/ScoreService.svc/");
         }
 
-        public void Stop()
+        protected override void Handle(HttpListenerContext context)
         {
-            _listener.Close();
-        }
-
-        private void Listen()
-        {
-            while (_listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    Answer(context);
-                }
-                catch (Exception)
-                {
-                    context.Response.StatusCode = 400;
-                }
-                context.Response.Close();
+                Answer(context);
+            }
+            catch (Exception)
+            {
+                context.Response.StatusCode = 400;
             }
         }
 
