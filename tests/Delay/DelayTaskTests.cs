@@ -86,6 +86,7 @@ namespace Welsaro.Tests.Delay
             descriptor.SampleSpacingMs = 500;
             descriptor.MeasurementMethod = DelayMeasurementMethod.TRAILING_EDGE;
             descriptor.AudioInterface = AudioInterface.Wideband;
+            descriptor.SelectedExternalDevice = Welsaro.Components.TaskFramework.ExternalDevice.NONE;
 
             var read = Assert.IsType<DelayTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(descriptor.MetaData));
 
@@ -93,6 +94,7 @@ namespace Welsaro.Tests.Delay
             Assert.Equal(500, read.SampleSpacingMs);
             Assert.Equal(DelayMeasurementMethod.TRAILING_EDGE, read.MeasurementMethod);
             Assert.Equal(AudioInterface.Wideband, read.AudioInterface);
+            Assert.Equal(Welsaro.Components.TaskFramework.ExternalDevice.NONE, read.SelectedExternalDevice);
         }
 
         [Fact]

@@ -287,11 +287,9 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 IsAudioPrimingEnabled = Boolean.Parse(metadata["IsAudioPrimingEnabled"]);
             }
 
-            // Reads "SelectedExternalDevice", while MetaData writes "ExternalDevice", so a value
-            // saved by MetaData is not read back here.
-            if (metadata.ContainsKey("SelectedExternalDevice"))
+            if (metadata.ContainsKey("ExternalDevice"))
             {
-                SelectedExternalDevice = (ExternalDevice)Enum.Parse(typeof(ExternalDevice), metadata["SelectedExternalDevice"]);
+                SelectedExternalDevice = (ExternalDevice)Enum.Parse(typeof(ExternalDevice), metadata["ExternalDevice"]);
             }
         }
 
