@@ -13,10 +13,8 @@ using Welsaro.Nomad.Data.CDRProxy;
 
 namespace CDRProxyService.StandIn
 {
-    public class CDRProxyServiceStandIn : Stubs.StandInListener
+    public class CDRProxyServiceStandIn : Stubs.SoapStandIn
     {
-        const string Tempuri = "http://tempuri.org/";
-        const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
         /// <summary>One record a call server keeps.</summary>
         public class StoredCall
         {
@@ -31,35 +29,18 @@ namespace CDRProxyService.StandIn
             Listen(url);
         }
 
-        protected override void Handle(HttpListenerContext context)
+        protected override object Answer(XmlNode call, XmlNamespaceManager ns, out Type resultType)
         {
-            try
+            if (call.LocalName != "GetCDRRecords")
             {
-                Answer(context);
-            }
-            catch (Exception)
-            {
-                context.Response.StatusCode = 500;
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            var request = new XmlDocument();
-            request.Load(context.Request.InputStream);
-            var ns = new XmlNamespaceManager(request.NameTable);
-            ns.AddNamespace("t", Tempuri);
-            XmlNode call = request.SelectSingleNode("//t:GetCDRRecords", ns);
-            if (call == null)
-            {
-                context.Response.StatusCode = 500;
-                return;
+                throw new NotSupportedException(call.LocalName);
             }
             var alias = call.SelectSingleNode("t:callServerAlias", ns).InnerText;
             var start = XmlConvert.ToDateTime(call.SelectSingleNode("t:startTimeUtc", ns).InnerText, XmlDateTimeSerializationMode.Utc);
             var end = XmlConvert.ToDateTime(call.SelectSingleNode("t:endTimeUtc", ns).InnerText, XmlDateTimeSerializationMode.Utc);
             var number = call.SelectSingleNode("t:numberDialed", ns).InnerText;
 
+            resultType = typeof(Call[]);
             Call[] result;
             lock (Calls)
             {
@@ -67,18 +48,7 @@ namespace CDRProxyService.StandIn
                     .Where(c => (c.Call.EndTimeUTC ?? c.Call.StartTimeUTC) >= start && (c.Call.EndTimeUTC ?? c.Call.StartTimeUTC) <= end)
                     .Select(c => c.Call).ToArray();
             }
-
-            context.Response.ContentType = "text/xml; charset=utf-8";
-            using (XmlWriter w = XmlWriter.Create(context.Response.OutputStream))
-            {
-                w.WriteStartElement("s", "Envelope", SoapEnvelope);
-                w.WriteStartElement("s", "Body", SoapEnvelope);
-                w.WriteStartElement("GetCDRRecordsResponse", Tempuri);
-                new DataContractSerializer(typeof(Call[]), "GetCDRRecordsResult", Tempuri).WriteObject(w, result);
-                w.WriteEndElement();
-                w.WriteEndElement();
-                w.WriteEndElement();
-            }
+            return result;
         }
     }
 }

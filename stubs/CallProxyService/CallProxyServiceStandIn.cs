@@ -14,10 +14,8 @@ using Welsaro.Nomad.Data.CallProxyService;
 
 namespace CallProxyService.StandIn
 {
-    public class CallProxyServiceStandIn : Stubs.StandInListener
+    public class CallProxyServiceStandIn : Stubs.SoapStandIn
     {
-        const string Tempuri = "http://tempuri.org/";
-        const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
         private readonly Dictionary<Guid, Guid> _sessionOfCampaign = new Dictionary<Guid, Guid>();
         private readonly Dictionary<Guid, DateTime> _terminated = new Dictionary<Guid, DateTime>();
 
@@ -37,78 +35,50 @@ namespace CallProxyService.StandIn
             Listen(url);
         }
 
-        protected override void Handle(HttpListenerContext context)
+        protected override object Answer(XmlNode call, XmlNamespaceManager ns, out Type resultType)
         {
-            try
-            {
-                lock (Campaigns) Answer(context);
-            }
-            catch (Exception)
-            {
-                context.Response.StatusCode = 500;
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            var request = new XmlDocument();
-            request.Load(context.Request.InputStream);
-            var ns = new XmlNamespaceManager(request.NameTable);
-            ns.AddNamespace("t", Tempuri);
-            ns.AddNamespace("s", SoapEnvelope);
-            var call = request.SelectSingleNode("/s:Envelope/s:Body/*", ns);
             Func<string, XmlNode> parameter = name => call.SelectSingleNode("t:" + name, ns);
 
             object result = null;
-            Type resultType = null;
-            switch (call.LocalName)
+            resultType = null;
+            lock (Campaigns)
             {
-                case "GetServerTimes":
-                    result = new ServerTimes { CallProxyTime = DateTime.UtcNow, CallServerTime = DateTime.UtcNow };
-                    resultType = typeof(ServerTimes);
-                    break;
-                case "GetCallServers":
-                    result = CallServers.ToArray();
-                    resultType = typeof(OutboundCallServer[]);
-                    break;
-                case "AddSession":
-                    var sessionId = Guid.Parse(parameter("sessionId").InnerText);
-                    var campaigns = (CallCampaign[])new DataContractSerializer(typeof(CallCampaign[]), "campaigns", Tempuri)
-                        .ReadObject(new XmlNodeReader(parameter("campaigns")));
-                    foreach (var campaign in campaigns)
-                    {
-                        Campaigns[campaign.ID] = campaign;
-                        _sessionOfCampaign[campaign.ID] = sessionId;
-                    }
-                    break;
-                case "TerminateSession":
-                    _terminated[Guid.Parse(parameter("sessionId").InnerText)] = DateTime.UtcNow;
-                    break;
-                case "GetCampaign":
-                    result = Campaigns[Guid.Parse(parameter("campaignId").InnerText)];
-                    resultType = typeof(CallCampaign);
-                    break;
-                case "GetCallsByCampaign":
-                    result = CallsOf(Guid.Parse(parameter("campaignId").InnerText));
-                    resultType = typeof(CallChannel[]);
-                    break;
-                default:
-                    context.Response.StatusCode = 500;
-                    return;
+                switch (call.LocalName)
+                {
+                    case "GetServerTimes":
+                        result = new ServerTimes { CallProxyTime = DateTime.UtcNow, CallServerTime = DateTime.UtcNow };
+                        resultType = typeof(ServerTimes);
+                        break;
+                    case "GetCallServers":
+                        result = CallServers.ToArray();
+                        resultType = typeof(OutboundCallServer[]);
+                        break;
+                    case "AddSession":
+                        var sessionId = Guid.Parse(parameter("sessionId").InnerText);
+                        var campaigns = (CallCampaign[])new DataContractSerializer(typeof(CallCampaign[]), "campaigns", Tempuri)
+                            .ReadObject(new XmlNodeReader(parameter("campaigns")));
+                        foreach (var campaign in campaigns)
+                        {
+                            Campaigns[campaign.ID] = campaign;
+                            _sessionOfCampaign[campaign.ID] = sessionId;
+                        }
+                        break;
+                    case "TerminateSession":
+                        _terminated[Guid.Parse(parameter("sessionId").InnerText)] = DateTime.UtcNow;
+                        break;
+                    case "GetCampaign":
+                        result = Campaigns[Guid.Parse(parameter("campaignId").InnerText)];
+                        resultType = typeof(CallCampaign);
+                        break;
+                    case "GetCallsByCampaign":
+                        result = CallsOf(Guid.Parse(parameter("campaignId").InnerText));
+                        resultType = typeof(CallChannel[]);
+                        break;
+                    default:
+                        throw new NotSupportedException(call.LocalName);
+                }
             }
-
-            context.Response.ContentType = "text/xml; charset=utf-8";
-            using (XmlWriter w = XmlWriter.Create(context.Response.OutputStream))
-            {
-                w.WriteStartElement("s", "Envelope", SoapEnvelope);
-                w.WriteStartElement("s", "Body", SoapEnvelope);
-                w.WriteStartElement(call.LocalName + "Response", Tempuri);
-                if (resultType != null)
-                    new DataContractSerializer(resultType, call.LocalName + "Result", Tempuri).WriteObject(w, result);
-                w.WriteEndElement();
-                w.WriteEndElement();
-                w.WriteEndElement();
-            }
+            return result;
         }
 
         /// <summary>The attempts made so far on each channel of the campaign.</summary>

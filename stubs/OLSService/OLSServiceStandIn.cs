@@ -13,10 +13,8 @@ using Welsaro.Components.OLSClient.WelsaroOLS;
 
 namespace OLSService.StandIn
 {
-    public class OLSServiceStandIn : Stubs.StandInListener
+    public class OLSServiceStandIn : Stubs.SoapStandIn
     {
-        const string Tempuri = "http://tempuri.org/";
-        const string SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
         /// <summary>One stored score of a call.</summary>
         public class StoredScore
         {
@@ -34,49 +32,20 @@ namespace OLSService.StandIn
             Listen(url);
         }
 
-        protected override void Handle(HttpListenerContext context)
+        protected override object Answer(XmlNode call, XmlNamespaceManager ns, out Type resultType)
         {
-            try
+            if (call.LocalName != "GetUplinkScores")
             {
-                Answer(context);
-            }
-            catch (Exception)
-            {
-                context.Response.StatusCode = 500;
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            var request = new XmlDocument();
-            request.Load(context.Request.InputStream);
-            var ns = new XmlNamespaceManager(request.NameTable);
-            ns.AddNamespace("t", Tempuri);
-            XmlNode call = request.SelectSingleNode("//t:GetUplinkScores", ns);
-            if (call == null)
-            {
-                context.Response.StatusCode = 500;
-                return;
+                throw new NotSupportedException(call.LocalName);
             }
             var rangeSerializer = new DataContractSerializer(typeof(ScoreRange[]), "scoreRanges", Tempuri);
             var ranges = (ScoreRange[])rangeSerializer.ReadObject(new XmlNodeReader(call.SelectSingleNode("t:scoreRanges", ns)));
             LastAudioServer = call.SelectSingleNode("t:audioServer", ns)?.InnerText;
 
-            PesqScore[][] result = ranges.Select(r => Scores
+            resultType = typeof(PesqScore[][]);
+            return ranges.Select(r => Scores
                 .Where(s => s.ANI == r.ANI && s.DNIS == r.DNIS && s.Score.TimeStamp >= r.StartTime && s.Score.TimeStamp <= r.EndTime)
                 .Select(s => s.Score).ToArray()).ToArray();
-
-            context.Response.ContentType = "text/xml; charset=utf-8";
-            using (XmlWriter w = XmlWriter.Create(context.Response.OutputStream))
-            {
-                w.WriteStartElement("s", "Envelope", SoapEnvelope);
-                w.WriteStartElement("s", "Body", SoapEnvelope);
-                w.WriteStartElement("GetUplinkScoresResponse", Tempuri);
-                new DataContractSerializer(typeof(PesqScore[][]), "GetUplinkScoresResult", Tempuri).WriteObject(w, result);
-                w.WriteEndElement();
-                w.WriteEndElement();
-                w.WriteEndElement();
-            }
         }
     }
 }
