@@ -149,6 +149,32 @@ namespace Welsaro.Nomad.AutoLevelAssist.Model
         }
 
         /// <summary>
+        /// Adds the score to the current step; a complete step moves on to the next one, whose level
+        /// is set through setLevel. True once the last step is complete.
+        /// </summary>
+        protected bool AddToCurrentStep(AutoLevelAssistScore score, Action<uint> setLevel)
+        {
+            bool done = false;
+            CurrentStep.Scores.Add(score);
+            if (CurrentStep.IsComplete)
+            {
+                if (CurrentStepIndex + 1 < Steps.Count)
+                {
+                    CurrentStepIndex++;
+                    CurrentStep = Steps[CurrentStepIndex];
+                    setLevel(GetNextAudioLevel());
+                }
+                else
+                {
+                    done = true;
+                }
+            }
+
+            CalculateProgressPercent();
+            return done;
+        }
+
+        /// <summary>
         /// Marks the algorithm done and raises Done on the calling thread.
         /// </summary>
         public void Stop()

@@ -74,22 +74,7 @@ namespace Welsaro.Nomad.AutoLevelAssist.Model
                 }
                 else
                 {
-                    CurrentStep.Scores.Add(score);
-                    if (CurrentStep.IsComplete)
-                    {
-                        if (CurrentStepIndex + 1 < Steps.Count)
-                        {
-                            CurrentStepIndex++;
-                            CurrentStep = Steps[CurrentStepIndex];
-                            Channel.UpdateInputLevel(GetNextAudioLevel());
-                        }
-                        else
-                        {
-                            done = true;
-                        }
-                    }
-
-                    CalculateProgressPercent();
+                    done = AddToCurrentStep(score, Channel.UpdateInputLevel);
                 }
             }
 

@@ -32,22 +32,7 @@ namespace Welsaro.Nomad.AutoLevelAssist.Model
                 }
 
                 Scores.Add(score);
-                CurrentStep.Scores.Add(score);
-                if (CurrentStep.IsComplete)
-                {
-                    if (CurrentStepIndex + 1 < Steps.Count)
-                    {
-                        CurrentStepIndex++;
-                        CurrentStep = Steps[CurrentStepIndex];
-                        Channel.UpdateOutputLevel(GetNextAudioLevel());
-                    }
-                    else
-                    {
-                        done = true;
-                    }
-                }
-
-                CalculateProgressPercent();
+                done = AddToCurrentStep(score, Channel.UpdateOutputLevel);
             }
 
             if (done)
