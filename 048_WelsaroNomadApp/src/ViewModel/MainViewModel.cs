@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Input;
+using log4net;
+using Microsoft.Win32;
+using Miroria.Components.Shared;
+using Welsaro.Components.AudioServer;
+using Welsaro.Components.MVVM;
+using Welsaro.Components.TaskFramework;
+using Welsaro.Components.TaskFramework.Devices;
+using Welsaro.Components.TaskFramework.Tasks;
+using Welsaro.Components.Tasks.AudioQuality;
+using Welsaro.Components.Tasks.AudioQuality.Model;
+using Welsaro.Components.Tasks.Delay.Model;
+using Welsaro.Nomad.Data.LoggingSessions.Model;
+using Welsaro.Nomad.Data.Tasks;
+
+namespace Welsaro.Nomad.App.ViewModel
+{
+    /// <summary>
+    /// The main window: a row per channel of the boxes found, the stored task configurations and
+    /// logging sessions, and the run of the rows' tasks.
+    /// </summary>
+    public class MainViewModel : ViewModelBase
+    {
+        private static readonly ILog LogTo = LogManager.GetLogger(typeof(MainViewModel).Name);
+
+        private AudioQualityTaskManager _audioQualityTaskManager;
+        private List<DelayTaskManager> _delayTaskManagers;
+        private LoggingSessionFile _runningSession;
+        private LoggingSessionFile _selectedSession;
+        private AudioServerInfo _selectedAudioServer;
+
+        public MainViewModel(NomadStart start)
+        {
+            Start = start;
+
+            TaskConfigs = new TaskConfigRepository();
+            TaskConfigs.Load();
+            LoggingSessions = new LoggingSessionRepository();
+            LoggingSessions.Load();
+
+            Rows = new ObservableCollection<ChannelRowViewModel>();
+            uint logicalChannelIndex = 0;
+            foreach (var device in start.Devices)
+            {
+                foreach (var channel in device.AudioChannels)
+                {
+                    Rows.Add(new ChannelRowViewModel(this, device, channel, logicalChannelIndex++));
+                }
+            }
+
+            // The task types that a task part registers in tasks.config.
+            TaskTypes = Enum.GetValues(typeof(TaskType)).Cast<TaskType>()
+                .Where(taskType => ComponentProvider.UniqueInstance.GetComponent<TaskDescriptor>(taskType.ToString()) != null)
+                .ToList();
+
+            AudioServers = start.Settings.AudioServers ?? new List<AudioServerInfo>();
+            _selectedAudioServer = AudioServers.FirstOrDefault(server => server.URL == start.Settings.SelectedAudioServer);
+
+            LiveViews = new ObservableCollection<ITaskChannelViewModel>();
+
+            StartCommand = new RelayCommand(o => StartTasks(), o => !IsRunning);
+            StopCommand = new RelayCommand(o => StopTasks(), o => IsRunning);
+            ImportCommand = new RelayCommand(o => Import());
+        }
+
+        public NomadStart Start { get; private set; }
+
+        public TaskConfigRepository TaskConfigs { get; private set; }
+
+        public LoggingSessionRepository LoggingSessions { get; private set; }
+
+        public ObservableCollection<ChannelRowViewModel> Rows { get; private set; }
+
+        public List<TaskType> TaskTypes { get; private set; }
+
+        public List<AudioServerInfo> AudioServers { get; private set; }
+
+        public AudioServerInfo SelectedAudioServer
+        {
+            get { return _selectedAudioServer; }
+            set
+            {
+                _selectedAudioServer = value;
+                Start.Settings.SelectedAudioServer = value == null ? string.Empty : value.URL;
+                Start.Settings.Save();
+                OnPropertyChanged("SelectedAudioServer");
+            }
+        }
+
+        public List<TaskConfig> StoredConfigs
+        {
+            get { return TaskConfigs.GetAllItems(); }
+        }
+
+        public List<LoggingSessionFile> Sessions
+        {
+            get { return LoggingSessions.GetAllItems(); }
+        }
+
+        public LoggingSessionFile SelectedSession
+        {
+            get { return _selectedSession; }
+            set
+            {
+                _selectedSession = value;
+                OnPropertyChanged("SelectedSession");
+            }
+        }
+
+        /// <summary>
+        /// The task channels' own views while a run goes.
+        /// </summary>
+        public ObservableCollection<ITaskChannelViewModel> LiveViews { get; private set; }
+
+        public bool IsRunning
+        {
+            get { return _runningSession != null; }
+        }
+
+        public ICommand StartCommand { get; private set; }
+
+        public ICommand StopCommand { get; private set; }
+
+        public ICommand ImportCommand { get; private set; }
+
+        /// <summary>
+        /// The audio-quality rows run in one task manager, each delay row in its own; their logs
+        /// belong to a new logging session. Rows whose task type has no task (call performance,
+        /// landline, data dialer) are not started.
+        /// </summary>
+        public void StartTasks()
+        {
+            var sessionFolder = Path.Combine(SharedCompnentInfo.Instance.AppDataFolder, "Sessions");
+            Directory.CreateDirectory(sessionFolder);
+            var session = new LoggingSessionFile(Path.Combine(sessionFolder, string.Format("Session_{0:yyyyMMdd_HHmmss}.nmf", DateTime.Now)))
+            {
+                StartTimeUTC = DateTime.UtcNow,
+                AudioServerAlias = SelectedAudioServer == null ? string.Empty : SelectedAudioServer.Alias,
+                AppVersion = GetType().Assembly.GetName().Version.ToString()
+            };
+
+            var rows = Rows.Where(row => row.Config != null && row.Config.TaskDescriptor != null).ToList();
+            rows.ForEach(row => row.ApplyEditorChanges());
+            SharedCompnentInfo.Instance.ChannelDNIS = rows.Select(row => new ChannelDNIS
+            {
+                ChannelIndex = row.LogicalChannelIndex,
+                DNIS = row.Config.MetaData.NumberToDial,
+                NumberCallingFrom = row.Config.MetaData.NumberDialingFrom,
+                SampleRateInt = row.Config.TaskDescriptor is AQTaskDescriptor ? (int)((AQTaskDescriptor)row.Config.TaskDescriptor).SampleRate : 0
+            }).ToList();
+
+            var info = new AudioQualityTaskManagerInfo { AudioServerInfo = SelectedAudioServer, PKey = Start.Settings.PKey };
+            foreach (var row in rows.Where(row => row.Config.TaskDescriptor is AQTaskDescriptor))
+            {
+                // The row's metadata (numbers, device code) goes with the channel into its log.
+                var metaData = row.Config.MetaData.Clone();
+                metaData.LogicalChannelIndex = row.LogicalChannelIndex;
+                info.AddChannelDescriptor(new AudioQualityChannelDescriptor((AQTaskDescriptor)row.Config.TaskDescriptor, row.Channel, Start.Gps, metaData));
+            }
+
+            _audioQualityTaskManager = new AudioQualityTaskManager(Miroria.Nomad.Settings.General.Default.IsSWBPolqaLevelAlignmentEnabled);
+            if (info.ChannelDescriptors.Any(descriptor => descriptor.TaskDescriptor is AQPTTTaskDescriptor))
+            {
+                _audioQualityTaskManager.PTTProvider = Start.PTTProvider;
+            }
+            _audioQualityTaskManager.CreateTasks(info);
+
+            _delayTaskManagers = new List<DelayTaskManager>();
+            foreach (var row in rows.Where(row => row.Config.TaskDescriptor is DelayTaskDescriptor))
+            {
+                var delayTaskManager = new DelayTaskManager();
+                delayTaskManager.CreateTask((DelayTaskDescriptor)row.Config.TaskDescriptor, row.Device);
+                _delayTaskManagers.Add(delayTaskManager);
+            }
+
+            foreach (var row in rows.Where(row => !(row.Config.TaskDescriptor is AQTaskDescriptor) && !(row.Config.TaskDescriptor is DelayTaskDescriptor)))
+            {
+                LogTo.WarnFormat("{0}: {1} has no task to run", row.DisplayName, row.Config.TaskDescriptor.TaskType);
+            }
+
+            LiveViews.Clear();
+            foreach (var channel in GetTaskChannels())
+            {
+                var view = channel.GetViewModel();
+                LiveViews.Add(view);
+                var row = Rows.FirstOrDefault(r => r.LogicalChannelIndex == channel.LogicalChannelIndex);
+                if (row != null)
+                {
+                    row.LiveView = view;
+                }
+            }
+
+            _runningSession = session;
+            _audioQualityTaskManager.StartTasks(session.FilePath);
+            _delayTaskManagers.ForEach(manager => manager.Start(session.FilePath));
+            OnPropertyChanged("IsRunning");
+        }
+
+        /// <summary>
+        /// Stops both managers and keeps the run as a logging session with every channel's log.
+        /// </summary>
+        public void StopTasks()
+        {
+            _audioQualityTaskManager.StopTasks();
+            _delayTaskManagers.ForEach(manager => manager.Stop());
+
+            var session = _runningSession;
+            session.EndTimeUTC = DateTime.UtcNow;
+            foreach (var channel in GetTaskChannels().Where(channel => channel.Logger != null))
+            {
+                session.AddChannelLogger(channel.Logger);
+            }
+            session.Save();
+            LoggingSessions.Add(session);
+
+            _runningSession = null;
+            SelectedSession = session;
+            OnPropertyChanged("Sessions");
+            OnPropertyChanged("IsRunning");
+        }
+
+        private IEnumerable<ITaskChannel> GetTaskChannels()
+        {
+            return _audioQualityTaskManager.Channels.Cast<ITaskChannel>()
+                .Concat(_delayTaskManagers.SelectMany(manager => manager.Channels));
+        }
+
+        private void Import()
+        {
+            var dialog = new OpenFileDialog { Filter = "Task configurations (*.xml)|*.xml", Multiselect = true };
+            if (dialog.ShowDialog() == true)
+            {
+                TaskConfigs.Import(dialog.FileNames);
+                OnConfigsChanged();
+            }
+        }
+
+        internal void OnConfigsChanged()
+        {
+            OnPropertyChanged("StoredConfigs");
+        }
+    }
+}
