@@ -126,7 +126,12 @@ namespace Welsaro.Tests.UplinkScoring
             Run(session, channel, output);
 
             var saved = LoggingSessionFile.Parse(output);
-            Assert.Equal(output, Assert.Single(config.Repository.GetAllItems()).FilePath);
+            var entry = Assert.Single(config.Repository.GetAllItems());
+            Assert.Equal(output, entry.FilePath);
+            // A new repository reads the session back from the repository's file.
+            var repository = new LoggingSessionRepository();
+            repository.Load();
+            Assert.Equal(entry.ID, Assert.Single(repository.GetAllItems()).ID);
             Assert.Equal(_server.Host, saved.AudioServerAlias);
             // The disabled channel is left out; yesterday's file is outside the window.
             var logger = Assert.Single(saved.ChannelLoggers);

@@ -18,6 +18,25 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Model
 
         public override string FileName { get { return "LoggingSessionRepository.xml"; } }
 
+        public override void Load()
+        {
+            base.Load();
+            foreach (var item in GetItemXElementsFromFile())
+            {
+                // A session whose file can't be read is logged and skipped so the rest still load.
+                try
+                {
+                    var session = LoggingSessionFile.Parse(item.Attribute("path").Value);
+                    session.ID = new Guid(item.Attribute("id").Value);
+                    AllItems.Add(session);
+                }
+                catch (Exception e)
+                {
+                    LogTo.Warn("Failed to load logging session.", e);
+                }
+            }
+        }
+
         public override void Add(LoggingSessionFile session)
         {
             var existingItem = AllItems.FirstOrDefault(s => s.FilePath == session.FilePath);
