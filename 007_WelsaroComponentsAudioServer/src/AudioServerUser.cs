@@ -153,7 +153,7 @@ namespace Welsaro.Components.AudioServer
             // Credentials are read back from the built URI, so an empty user name or password
             // fails before any request is made.
             string[] userNamePassword = fullUri.UserInfo.Split(':');
-            if (string.IsNullOrEmpty(userNamePassword[0]) || string.IsNullOrEmpty(userNamePassword[1]))
+            if (userNamePassword.Length < 2 || string.IsNullOrEmpty(userNamePassword[0]) || string.IsNullOrEmpty(userNamePassword[1]))
                 return false;
             try
             {

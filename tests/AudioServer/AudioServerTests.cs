@@ -75,6 +75,7 @@ namespace Welsaro.Tests.AudioServer
         {
             Assert.True(User("secret").SettingsValid);
             Assert.False(User("wrong").SettingsValid);
+            Assert.False(User("").SettingsValid);
         }
 
         [Fact]
