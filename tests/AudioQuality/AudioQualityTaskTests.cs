@@ -33,6 +33,10 @@ namespace Welsaro.Tests.AudioQuality
             descriptor.CycleCount = 4;
             descriptor.ScoringModel = ScoreModel.P863;
             descriptor.SampleRate = AudioSampleRate.Rate48kHz;
+            var duplex = Assert.IsType<AQFullDuplexTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_FULL_DUPLEX));
+            duplex.AuxReferenceFilePath = "aux_ref.wav";
+            var mobile = Assert.IsType<MobileAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_MOBILE));
+            mobile.ConnectionInfo.Host = "10.9.8.7";
 
             var read = Assert.IsType<RecordOnlyAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(descriptor.MetaData));
 
@@ -42,6 +46,8 @@ namespace Welsaro.Tests.AudioQuality
             Assert.Equal(ScoreModel.P863, read.ScoringModel);
             Assert.Equal(AudioSampleRate.Rate48kHz, read.SampleRate);
             Assert.Equal("swb_ref_48kHz.wav", Path.GetFileName(read.SourceFilePath));
+            Assert.Equal("aux_ref.wav", Assert.IsType<AQFullDuplexTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(duplex.MetaData)).AuxReferenceFilePath);
+            Assert.Equal("10.9.8.7", Assert.IsType<MobileAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(mobile.MetaData)).ConnectionInfo.Host);
         }
 
         [Fact]

@@ -274,9 +274,9 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                 AuxSourceFilePath = metadata["AuxSourceFilePath"];
             }
 
-            if (metadata.ContainsKey("AuxReferenceFilePath"))
+            if (metadata.ContainsKey("AuxRefFilePath"))
             {
-                AuxReferenceFilePath = metadata["AuxReferenceFilePath"];
+                AuxReferenceFilePath = metadata["AuxRefFilePath"];
             }
         }
 

@@ -311,14 +311,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			CollectUplinkFiles = metadata.TryGetValue("CollectUplinkFiles", out value) ? bool.Parse(value) : false;
 			CollectUplinkScores = metadata.TryGetValue("CollectUplinkScores", out value) ? bool.Parse(value) : false;
 			ConnectionInfo = ConnectionInfo ?? new ConnectionInformation();
-			ConnectionInfo.Host = metadata.TryGetValue("ConnectionInfo.Host", out value) ? value : "192.168.1.1";
-			ConnectionInfo.Port = metadata.TryGetValue("ConnectionInfo.Port", out value) ? int.Parse(value) : 5060;
-			ConnectionInfo.PublicIdentity = metadata.TryGetValue("ConnectionInfo.PublicIdentity", out value) ? value : "sip:jondoe@open-ims.test";
-			ConnectionInfo.PrivateIdentity = metadata.TryGetValue("ConnectionInfo.PrivateIdentity", out value) ? value : "johndoe@open-ims.test";
-			ConnectionInfo.Password = metadata.TryGetValue("ConnectionInfo.Password", out value) ? value : string.Empty;
-			ConnectionInfo.Realm = metadata.TryGetValue("ConnectionInfo.Realm", out value) ? value : "open-ims.test";
-			ConnectionInfo.IpVersion = metadata.TryGetValue("ConnectionInfo.IpVersion", out value) ? (ConnectionInformation.IpVersionType)Enum.Parse(typeof(ConnectionInformation.IpVersionType), value) : ConnectionInformation.IpVersionType.IPv4;
-			ConnectionInfo.Transport = metadata.TryGetValue("ConnectionInfo.Transport", out value) ? (ConnectionInformation.TransportType)Enum.Parse(typeof(ConnectionInformation.TransportType), value) : ConnectionInformation.TransportType.UDP;
+			ConnectionInfo.Host = metadata.TryGetValue("Connection.Host", out value) ? value : "192.168.1.1";
+			ConnectionInfo.Port = metadata.TryGetValue("Connection.Port", out value) ? int.Parse(value) : 5060;
+			ConnectionInfo.PublicIdentity = metadata.TryGetValue("Connection.PublicIdentity", out value) ? value : "sip:jondoe@open-ims.test";
+			ConnectionInfo.PrivateIdentity = metadata.TryGetValue("Connection.PrivateIdentity", out value) ? value : "johndoe@open-ims.test";
+			ConnectionInfo.Password = metadata.TryGetValue("Connection.Password", out value) ? value : string.Empty;
+			ConnectionInfo.Realm = metadata.TryGetValue("Connection.Realm", out value) ? value : "open-ims.test";
+			ConnectionInfo.IpVersion = metadata.TryGetValue("Connection.IpVersion", out value) ? (ConnectionInformation.IpVersionType)Enum.Parse(typeof(ConnectionInformation.IpVersionType), value) : ConnectionInformation.IpVersionType.IPv4;
+			ConnectionInfo.Transport = metadata.TryGetValue("Connection.Transport", out value) ? (ConnectionInformation.TransportType)Enum.Parse(typeof(ConnectionInformation.TransportType), value) : ConnectionInformation.TransportType.UDP;
 			ConnectionInfo.Codecs = new List<ConnectionInformation.CodecType>();
 			if (metadata.TryGetValue("Connection.Codec.nb_be", out value) && bool.Parse(value))
 			{
