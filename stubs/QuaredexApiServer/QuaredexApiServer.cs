@@ -99,15 +99,19 @@ namespace Stubs
         }
 
         /// <summary>
-        /// The items whose name holds searchText (any case) and whose status is status when given,
-        /// from startIndex, at most limit of them, with the count of all matches.
+        /// The items whose name holds searchText (any case), whose status is status and testingType
+        /// testingType when given, and that are not archived unless includeArchived, from startIndex,
+        /// at most limit of them, with the count of all matches.
         /// </summary>
         private static JToken Search(JArray items, JToken criteria)
         {
             var text = (string)criteria["searchText"] ?? "";
             var state = (string)criteria["status"];
+            var type = (string)criteria["testingType"];
+            var archived = (bool?)criteria["includeArchived"] == true;
             var found = items.Where(i => ((string)i["name"]).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0
-                && (state == null || (string)i["status"] == state)).ToList();
+                && (state == null || (string)i["status"] == state) && (type == null || (string)i["testingType"] == type)
+                && (archived || ((string)i["status"] != "Archived" && (bool?)i["archived"] != true))).ToList();
             var page = found.Skip((int?)criteria["startIndex"] ?? 0).Take((int?)criteria["limit"] ?? 500);
             return new JObject { ["data"] = new JArray(page), ["totalResults"] = found.Count };
         }

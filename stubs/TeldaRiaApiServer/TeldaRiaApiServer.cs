@@ -66,11 +66,12 @@ namespace Stubs
             }
             if (request.Method == "PUT" && last == "reviewed")
             {
-                foreach (var session in Data.Keys.Where(k => k.EndsWith("/sessions")).ToList().SelectMany(k => Data[k]["sessions"]).Where(s => (string)s["quaredexTestId"] == segments[1]))
+                var sessions = Data.Keys.Where(k => k.EndsWith("/sessions")).ToList().SelectMany(k => Data[k]["sessions"]).Where(s => (string)s["quaredexTestId"] == segments[1]).ToList();
+                foreach (var session in sessions)
                 {
                     session["isReviewed"] = true;
                 }
-                return true;
+                return sessions.Count > 0 ? (JToken)true : null;
             }
             if (request.Method == "PUT" && segments[0] == "quaredexintegration")
             {
@@ -78,15 +79,17 @@ namespace Stubs
             }
             if (request.Method == "DELETE" && segments[0] == "project" && segments.Length == 2)
             {
-                foreach (var key in Data.Keys.Where(k => k.StartsWith(project + "/")).ToList())
+                var keys = Data.Keys.Where(k => k.StartsWith(project + "/")).ToList();
+                foreach (var key in keys)
                 {
                     Data.Remove(key);
                 }
-                foreach (var p in Data.Keys.Where(k => k.StartsWith("project/organization/")).SelectMany(k => Data[k]["projectSummary"]).Where(p => (string)p["quaredexProjectId"] == segments[1]).ToList())
+                var summaries = Data.Keys.Where(k => k.StartsWith("project/organization/")).SelectMany(k => Data[k]["projectSummary"]).Where(p => (string)p["quaredexProjectId"] == segments[1]).ToList();
+                foreach (var p in summaries)
                 {
                     p.Remove();
                 }
-                return true;
+                return keys.Count + summaries.Count > 0 ? (JToken)true : null;
             }
             return base.Handle(request, ref status);
         }

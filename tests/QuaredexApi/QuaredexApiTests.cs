@@ -22,7 +22,8 @@ namespace Welsaro.Tests.QuaredexApi
             server.Data["project"] = JArray.FromObject(new[]
             {
                 new ProjectDetailsResponse(1, "Drive test Boston", 2, "Drive", DateTime.UtcNow, DateTime.UtcNow, "Active", 0.5),
-                new ProjectDetailsResponse(2, "Lab bench", 1, "Lab", DateTime.UtcNow, DateTime.UtcNow, "Active", 0)
+                new ProjectDetailsResponse(2, "Lab bench", 1, "Lab", DateTime.UtcNow, DateTime.UtcNow, "Active", 0),
+                new ProjectDetailsResponse(3, "Drive test Denver", 1, "Drive", DateTime.UtcNow, DateTime.UtcNow, "Archived", 1)
             });
             server.Data["device"] = JArray.FromObject(new[] { new DeviceModelSummary(4, "Pixel 7") });
         }
@@ -39,6 +40,8 @@ namespace Welsaro.Tests.QuaredexApi
             var found = (ProjectFindResponse)client.Project.SearchProjects(new ProjectFindRequest(searchText: "DRIVE"));
             Assert.Equal(1, found.TotalResults);
             Assert.Equal("Drive test Boston", found.Data.Single().Name);
+            Assert.Equal(2, ((ProjectFindResponse)client.Project.SearchProjects(new ProjectFindRequest(searchText: "drive", includeArchived: true))).TotalResults);
+            Assert.Equal("Lab bench", ((ProjectFindResponse)client.Project.SearchProjects(new ProjectFindRequest(testingType: "Lab"))).Data.Single().Name);
 
             var details = (ProjectDetailsResponse)client.Project.GetProjectDetails(2);
             Assert.Equal("Lab bench", details.Name);

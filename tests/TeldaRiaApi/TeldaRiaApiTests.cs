@@ -51,6 +51,16 @@ namespace Welsaro.Tests.TeldaRiaApi
             var progress = (System.Collections.Generic.IList<ProjectOverview>)client.Project.RefreshScenarioReviewed(5);
             Assert.Equal(1, progress.Single().ReviewedCount);
             Assert.Equal("Bearer token", server.Requests[0].Authorization);
+            Assert.Throws<HttpOperationException>(() => client.QuaredexTest.UpdateTestReviewed(9));
+        }
+
+        [Fact]
+        public void DeletingAProjectRemovesItsDataAndAnUnknownProjectIsNotFound()
+        {
+            Assert.Equal(true, client.Project.DeleteProject(5));
+
+            Assert.Throws<HttpOperationException>(() => client.Project.GetSessions(5));
+            Assert.Throws<HttpOperationException>(() => client.Project.DeleteProject(6));
         }
 
         [Fact]
