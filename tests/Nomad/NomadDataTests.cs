@@ -28,13 +28,14 @@ using Welsaro.Tests.UplinkScores;
 using Welsaro.Nomad.Data.Reports;
 using Welsaro.Nomad.Data.Reports.Pages;
 using Welsaro.Nomad.Data.TaskDescriptors;
+using Welsaro.Nomad.Data.Tasks;
 using Xunit;
 
 namespace Welsaro.Tests.Nomad
 {
     /// <summary>
     /// 030's jobs through its own code: the descriptors made by task type as tasks.config registers
-    /// them, a logging session saved and read back, a channel's call figures written to the report's
+    /// them, task configurations kept by name, a logging session saved and read back, a channel's call figures written to the report's
     /// workbook (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
     /// </summary>
     public class NomadDataTests : IDisposable
@@ -144,6 +145,21 @@ namespace Welsaro.Tests.Nomad
             Assert.Same(channel, read.GetChannelLoggerByChannel(1));
             Assert.Equal("5551234", Assert.IsType<CallPerformanceTaskDescriptor>(channel.TaskDescriptor).NumberToDial);
             Assert.Equal(new[] { CallResult.SUCCESS, CallResult.DROP }, channel.GetMessages<ClientCallResultMessage>().Select(m => m.Result).ToArray());
+        }
+
+        [Fact]
+        public void TaskConfigurationAddedUnderAnExistingNameReplacesThatOneOnly()
+        {
+            Func<TaskType, TaskConfig> config = type => new TaskConfig { Name = "cfg-" + type, TaskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(type) };
+            var repository = new TaskConfigRepository();
+            repository.Add(config(TaskType.AQ_RECORD_ONLY));
+            repository.Add(config(TaskType.CPMOVQ));
+            var again = config(TaskType.AQ_RECORD_ONLY);
+
+            repository.Add(again);
+
+            Assert.Equal(new[] { "cfg-CPMOVQ", "cfg-AQ_RECORD_ONLY" }, repository.GetAllItems().Select(c => c.Name));
+            Assert.Same(again, repository.GetItem("cfg-AQ_RECORD_ONLY"));
         }
 
         [Fact]

@@ -57,6 +57,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
             // The setter calls SetDefaultFilePath, which needs ScoringModel to be set first, as on
             // the line above.
             this.SampleRate = (AudioSampleRate)8000;
+            this.PolqaVersion = "V2";
 
             FriendlyTaskClassName = "Voice Quality";
             FriendlySummaryTaskClassName = "VQ";

@@ -325,7 +325,7 @@ namespace Welsaro.Nomad.Data.Tasks
         /// <summary>
         ///     Gets or sets Unique ID
         /// </summary>
-        public Guid ID { get; set; }
+        public Guid ID { get; set; } = Guid.NewGuid();
 
         public XElement GetXElement()
         {
