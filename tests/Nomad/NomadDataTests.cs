@@ -189,7 +189,8 @@ namespace Welsaro.Tests.Nomad
             var random = new Random(1);
             var reference = Enumerable.Range(0, 3 * 8000).Select(i => i % 4000 < 2400 ? (float)(random.NextDouble() - 0.5) / 2 : 0f).ToArray();
             var referencePath = Wav("reference.wav", reference);
-            var degraded = new[] { Wav("a.wav", reference.Select(s => s / 2).ToArray()), Wav("b.wav", reference) };
+            // The last file is listed but missing: its score fails and is left out.
+            var degraded = new[] { Wav("a.wav", reference.Select(s => s / 2).ToArray()), Wav("b.wav", reference), Path.Combine(_folder, "c.wav") };
             var config = new BatchProcessConfig(null, false, true, false)
             {
                 ReferenceFileName = referencePath,
@@ -210,8 +211,9 @@ namespace Welsaro.Tests.Nomad
             Assert.Equal(2, result.P862Stats.ScoreStats.Count);
             Assert.InRange(result.P862Stats.ScoreStats.Min, 4f, 4.6f);
             var lines = File.ReadAllLines(config.OutputFileName);
-            Assert.Equal(2, lines.Length);
+            Assert.Equal(3, lines.Length);
             Assert.StartsWith(degraded[0] + "\tP862\t4.", lines[0]);
+            Assert.StartsWith(degraded[2] + "\tP862\t\t", lines[2]);
         }
 
         [Fact]

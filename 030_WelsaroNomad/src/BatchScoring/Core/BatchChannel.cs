@@ -100,7 +100,7 @@ namespace Welsaro.Nomad.BatchScoring.Core
                     DateTime.UtcNow, _config.SampleRate, AudioTransferDirection.Downlink, model, _config.PKey, false,
                     false, _config.ScoreModel == ScoreOption.P863V3 ? "V3" : "V2.4");
                 var scoreResult = MOSScoreProvider.GetScore(config);
-                return scoreResult == null || scoreResult.SummaryResult == null ? float.NaN : scoreResult.SummaryResult.Score;
+                return scoreResult == null || scoreResult.SummaryResult == null || scoreResult.SummaryResult.Classification == AudioClassification.Error ? float.NaN : scoreResult.SummaryResult.Score;
             }
             catch (Exception ex)
             {
