@@ -28,13 +28,14 @@ using Welsaro.Tests.UplinkScores;
 using Welsaro.Nomad.Data.Reports;
 using Welsaro.Nomad.Data.Reports.Pages;
 using Welsaro.Nomad.Data.TaskDescriptors;
+using Welsaro.Nomad.Data.Tasks;
 using Xunit;
 
 namespace Welsaro.Tests.Nomad
 {
     /// <summary>
     /// 030's jobs through its own code: the descriptors made by task type as tasks.config registers
-    /// them, a logging session saved and read back, a channel's call figures written to the report's
+    /// them, task configurations kept by name, a logging session saved and read back, a channel's call figures written to the report's
     /// workbook (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
     /// </summary>
     public class NomadDataTests : IDisposable
@@ -147,6 +148,21 @@ namespace Welsaro.Tests.Nomad
         }
 
         [Fact]
+        public void TaskConfigurationAddedUnderAnExistingNameReplacesThatOneOnly()
+        {
+            Func<TaskType, TaskConfig> config = type => new TaskConfig { Name = "cfg-" + type, TaskDescriptor = TaskDescriptorFactory.CreateTaskDescriptor(type) };
+            var repository = new TaskConfigRepository();
+            repository.Add(config(TaskType.AQ_RECORD_ONLY));
+            repository.Add(config(TaskType.CPMOVQ));
+            var again = config(TaskType.AQ_RECORD_ONLY);
+
+            repository.Add(again);
+
+            Assert.Equal(new[] { "cfg-CPMOVQ", "cfg-AQ_RECORD_ONLY" }, repository.GetAllItems().Select(c => c.Name));
+            Assert.Same(again, repository.GetItem("cfg-AQ_RECORD_ONLY"));
+        }
+
+        [Fact]
         public void ChannelCallFiguresAreWrittenToTheDevicePerformancePage()
         {
             var channel = new NomadReportChannel(1);
@@ -173,7 +189,8 @@ namespace Welsaro.Tests.Nomad
             var random = new Random(1);
             var reference = Enumerable.Range(0, 3 * 8000).Select(i => i % 4000 < 2400 ? (float)(random.NextDouble() - 0.5) / 2 : 0f).ToArray();
             var referencePath = Wav("reference.wav", reference);
-            var degraded = new[] { Wav("a.wav", reference.Select(s => s / 2).ToArray()), Wav("b.wav", reference) };
+            // The last file is listed but missing: its score fails and is left out.
+            var degraded = new[] { Wav("a.wav", reference.Select(s => s / 2).ToArray()), Wav("b.wav", reference), Path.Combine(_folder, "c.wav") };
             var config = new BatchProcessConfig(null, false, true, false)
             {
                 ReferenceFileName = referencePath,
@@ -194,8 +211,9 @@ namespace Welsaro.Tests.Nomad
             Assert.Equal(2, result.P862Stats.ScoreStats.Count);
             Assert.InRange(result.P862Stats.ScoreStats.Min, 4f, 4.6f);
             var lines = File.ReadAllLines(config.OutputFileName);
-            Assert.Equal(2, lines.Length);
+            Assert.Equal(3, lines.Length);
             Assert.StartsWith(degraded[0] + "\tP862\t4.", lines[0]);
+            Assert.StartsWith(degraded[2] + "\tP862\t\t", lines[2]);
         }
 
         [Fact]
