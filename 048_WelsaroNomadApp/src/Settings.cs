@@ -209,5 +209,44 @@ namespace Welsaro.Nomad.App {
                 this["SelectedAudioServer"] = value;
             }
         }
+        
+        /// <summary>
+        /// The update host and the paths there of the version file and the installer.
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("update.vendor.example")]
+        public string UpdateHost {
+            get {
+                return ((string)(this["UpdateHost"]));
+            }
+            set {
+                this["UpdateHost"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("/Nomad/versioninfo.xml")]
+        public string UpdateVersionFilePath {
+            get {
+                return ((string)(this["UpdateVersionFilePath"]));
+            }
+            set {
+                this["UpdateVersionFilePath"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("/Nomad/setup.msi")]
+        public string UpdateSetupFilePath {
+            get {
+                return ((string)(this["UpdateSetupFilePath"]));
+            }
+            set {
+                this["UpdateSetupFilePath"] = value;
+            }
+        }
     }
 }

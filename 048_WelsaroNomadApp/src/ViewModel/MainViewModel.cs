@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
@@ -8,6 +9,8 @@ using log4net;
 using Microsoft.Win32;
 using Miroria.Components.Shared;
 using Welsaro.Components.AudioServer;
+using Welsaro.Components.AudioServer.WPF.ViewModel;
+using Welsaro.Components.ConnectionAssistant.UI.WPF.View;
 using Welsaro.Components.MVVM;
 using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Devices;
@@ -15,6 +18,11 @@ using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.Tasks.AudioQuality;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 using Welsaro.Components.Tasks.Delay.Model;
+using Welsaro.Components.Updates.Model;
+using Welsaro.Components.Updates.View;
+using Welsaro.Components.Updates.ViewModel;
+using Welsaro.Nomad.AutoLevelAssist.View;
+using Welsaro.Nomad.AutoLevelAssist.ViewModel;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.Tasks;
 
@@ -66,6 +74,9 @@ namespace Welsaro.Nomad.App.ViewModel
             StartCommand = new RelayCommand(o => StartTasks(), o => !IsRunning);
             StopCommand = new RelayCommand(o => StopTasks(), o => IsRunning);
             ImportCommand = new RelayCommand(o => Import());
+            AutoLevelAssistCommand = new RelayCommand(o => OpenAutoLevelAssist(), o => !IsRunning);
+            UpdatesCommand = new RelayCommand(o => OpenUpdates(), o => !IsRunning);
+            AudioServerSetupCommand = new RelayCommand(o => OpenAudioServerSetup(), o => !IsRunning);
         }
 
         public NomadStart Start { get; private set; }
@@ -128,6 +139,12 @@ namespace Welsaro.Nomad.App.ViewModel
 
         public ICommand ImportCommand { get; private set; }
 
+        public ICommand AutoLevelAssistCommand { get; private set; }
+
+        public ICommand UpdatesCommand { get; private set; }
+
+        public ICommand AudioServerSetupCommand { get; private set; }
+
         /// <summary>
         /// The audio-quality rows run in one task manager, each delay row in its own; their logs
         /// belong to a new logging session. Rows whose task type has no task (call performance,
@@ -155,13 +172,7 @@ namespace Welsaro.Nomad.App.ViewModel
             }).ToList();
 
             var info = new AudioQualityTaskManagerInfo { AudioServerInfo = SelectedAudioServer, PKey = Start.Settings.PKey };
-            foreach (var row in rows.Where(row => row.Config.TaskDescriptor is AQTaskDescriptor))
-            {
-                // The row's metadata (numbers, device code) goes with the channel into its log.
-                var metaData = row.Config.MetaData.Clone();
-                metaData.LogicalChannelIndex = row.LogicalChannelIndex;
-                info.AddChannelDescriptor(new AudioQualityChannelDescriptor((AQTaskDescriptor)row.Config.TaskDescriptor, row.Channel, Start.Gps, metaData));
-            }
+            info.AddChannelDescriptors(GetAudioQualityChannelDescriptors());
 
             _audioQualityTaskManager = new AudioQualityTaskManager(Miroria.Nomad.Settings.General.Default.IsSWBPolqaLevelAlignmentEnabled);
             if (info.ChannelDescriptors.Any(descriptor => descriptor.TaskDescriptor is AQPTTTaskDescriptor))
@@ -224,6 +235,22 @@ namespace Welsaro.Nomad.App.ViewModel
             OnPropertyChanged("IsRunning");
         }
 
+        /// <summary>
+        /// A channel descriptor for each audio-quality row; the row's metadata (numbers, device
+        /// code) goes with the channel into its log.
+        /// </summary>
+        private List<AudioQualityChannelDescriptor> GetAudioQualityChannelDescriptors()
+        {
+            var descriptors = new List<AudioQualityChannelDescriptor>();
+            foreach (var row in Rows.Where(row => row.Config != null && row.Config.TaskDescriptor is AQTaskDescriptor))
+            {
+                var metaData = row.Config.MetaData.Clone();
+                metaData.LogicalChannelIndex = row.LogicalChannelIndex;
+                descriptors.Add(new AudioQualityChannelDescriptor((AQTaskDescriptor)row.Config.TaskDescriptor, row.Channel, Start.Gps, metaData));
+            }
+            return descriptors;
+        }
+
         private IEnumerable<ITaskChannel> GetTaskChannels()
         {
             return _audioQualityTaskManager.Channels.Cast<ITaskChannel>()
@@ -237,6 +264,57 @@ namespace Welsaro.Nomad.App.ViewModel
             {
                 TaskConfigs.Import(dialog.FileNames);
                 OnConfigsChanged();
+            }
+        }
+
+        /// <summary>
+        /// The auto-level assist wizard levels the audio-quality rows' channels; the levels it
+        /// applies land in the rows' descriptors.
+        /// </summary>
+        private void OpenAutoLevelAssist()
+        {
+            foreach (var row in Rows.Where(row => row.Config != null))
+            {
+                row.ApplyEditorChanges();
+            }
+            new WizardWindow(new WizardViewModel(GetAudioQualityChannelDescriptors(), AudioServers, SelectedAudioServer)).ShowDialog();
+        }
+
+        /// <summary>
+        /// A downloaded installer replaces the program, which closes for it.
+        /// </summary>
+        private void OpenUpdates()
+        {
+            var updateManager = new UpdateManager("Welsaro Nomad", GetType().Assembly.GetName().Version, Start.Settings.UpdateHost,
+                Start.Settings.UpdateVersionFilePath, Start.Settings.UpdateSetupFilePath);
+            new UpdatesWindow(new UpdatesWindowViewModel(updateManager)).ShowDialog();
+            if (updateManager.UpdateDownloadSuccessful)
+            {
+                Process.Start(UpdateManager.UpdateFilePath);
+                System.Windows.Application.Current.Shutdown();
+            }
+        }
+
+        /// <summary>
+        /// Edits the selected audio server (with none kept yet, a new one); a server whose settings
+        /// were validated is kept and selected.
+        /// </summary>
+        private void OpenAudioServerSetup()
+        {
+            var servers = AudioServers.Count > 0
+                ? AudioServers
+                : new List<AudioServerInfo> { new AudioServerInfo(string.Empty, string.Empty, string.Empty, string.Empty, "Custom") };
+            var setup = new AudioServerSetupViewModel(servers.Select(server => new AudioServerViewModel(server)).ToList(), SelectedAudioServer ?? servers[0]);
+            new EditAudioServerSettingsWindow(setup).ShowDialog();
+            if (setup.AreSettingsValid)
+            {
+                if (!AudioServers.Contains(setup.ASInfo))
+                {
+                    AudioServers.Add(setup.ASInfo);
+                }
+                Start.Settings.AudioServers = AudioServers;
+                SelectedAudioServer = setup.ASInfo;
+                OnPropertyChanged("AudioServers");
             }
         }
 
