@@ -22,6 +22,11 @@ using Welsaro.Components.Updates.Model;
 using Welsaro.Components.Updates.View;
 using Welsaro.Components.Updates.ViewModel;
 using Welsaro.Nomad.AutoLevelAssist.View;
+using Welsaro.Nomad.BatchScoring.Core;
+using Welsaro.Nomad.BatchScoring.WPF.View;
+using Welsaro.Nomad.UplinkScoring.View;
+using Welsaro.Nomad.UplinkScoring.ViewModel;
+using BatchScoringMainWindowViewModel = Welsaro.Nomad.BatchScoring.WPF.ViewModel.MainWindowViewModel;
 using Welsaro.Nomad.AutoLevelAssist.ViewModel;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.Tasks;
@@ -77,6 +82,8 @@ namespace Welsaro.Nomad.App.ViewModel
             AutoLevelAssistCommand = new RelayCommand(o => OpenAutoLevelAssist(), o => !IsRunning);
             UpdatesCommand = new RelayCommand(o => OpenUpdates(), o => !IsRunning);
             AudioServerSetupCommand = new RelayCommand(o => OpenAudioServerSetup(), o => !IsRunning);
+            BatchScoringCommand = new RelayCommand(o => OpenBatchScoring(o as LoggingSessionFile), o => !IsRunning);
+            UplinkScoringCommand = new RelayCommand(o => OpenUplinkScoring(), o => !IsRunning && SelectedSession != null);
         }
 
         public NomadStart Start { get; private set; }
@@ -144,6 +151,13 @@ namespace Welsaro.Nomad.App.ViewModel
         public ICommand UpdatesCommand { get; private set; }
 
         public ICommand AudioServerSetupCommand { get; private set; }
+
+        /// <summary>
+        /// Scores a new batch, or with a logging session as its parameter that session's files.
+        /// </summary>
+        public ICommand BatchScoringCommand { get; private set; }
+
+        public ICommand UplinkScoringCommand { get; private set; }
 
         /// <summary>
         /// The audio-quality rows run in one task manager, each delay row in its own; their logs
@@ -278,6 +292,23 @@ namespace Welsaro.Nomad.App.ViewModel
                 row.ApplyEditorChanges();
             }
             new WizardWindow(new WizardViewModel(GetAudioQualityChannelDescriptors(), AudioServers, SelectedAudioServer)).ShowDialog();
+        }
+
+        private void OpenBatchScoring(LoggingSessionFile existingSession)
+        {
+            var config = new BatchProcessConfig(existingSession, Start.AllowP863, true, Start.AllowP863) { PKey = Start.Settings.PKey };
+            new BatchScoringWindow(new BatchScoringMainWindowViewModel(config)).ShowDialog();
+        }
+
+        /// <summary>
+        /// Scores the selected session's uplink recordings from the audio server; the scored session
+        /// joins the session repository.
+        /// </summary>
+        private void OpenUplinkScoring()
+        {
+            new UplinkScoringWindow(new UplinkScoringViewModel(AudioServers, SelectedAudioServer, SelectedSession, LoggingSessions,
+                Start.AllowP863, (uint)SharedCompnentInfo.Instance.ChannelCount, Start.Settings.PKey)).ShowDialog();
+            OnPropertyChanged("Sessions");
         }
 
         /// <summary>
