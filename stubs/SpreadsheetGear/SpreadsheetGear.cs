@@ -1,7 +1,9 @@
 // Stand-in for the commercial SpreadsheetGear spreadsheet engine (not served by any registry): a plain
 // workbook/worksheet/cell model that holds the values the Nomad report pages (030) write and read, with
 // the members they call. Numbers are held as double and dates as OLE Automation serial numbers, as
-// SpreadsheetGear does; Factory.GetWorkbook reads the first sheet's values of a .csv or .xlsx file.
+// SpreadsheetGear does; Factory.GetWorkbook reads a .csv file or the sheets of an .xlsx file, a workbook set
+// opens an .xlsx workbook from memory (030's report template), and SaveAs writes one (values, number formats,
+// column widths, merged cells).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,29 +29,52 @@ namespace SpreadsheetGear
             return workbook;
         }
 
-        /// <summary>Reads a .csv file or the first sheet of an .xlsx file into a new workbook.</summary>
+        /// <summary>Reads a .csv file or the sheets of an .xlsx file into a new workbook.</summary>
         public static IWorkbook GetWorkbook(string fileName)
         {
             var workbook = new Workbook();
-            var sheet = workbook.AddSheet(Path.GetFileNameWithoutExtension(fileName));
             switch (Path.GetExtension(fileName).ToLowerInvariant())
             {
                 case ".csv":
-                    FileReaders.ReadCsv(fileName, sheet);
+                    FileReaders.ReadCsv(fileName, workbook.AddSheet(Path.GetFileNameWithoutExtension(fileName)));
                     break;
                 case ".xlsx":
-                    FileReaders.ReadXlsx(fileName, sheet);
+                    using (var stream = File.OpenRead(fileName)) FileReaders.ReadXlsx(stream, workbook);
                     break;
                 default:
                     throw new NotSupportedException("The SpreadsheetGear stand-in reads .csv and .xlsx files only: " + fileName);
             }
             return workbook;
         }
+
+        public static IWorkbookSet GetWorkbookSet()
+        {
+            return new WorkbookSet();
+        }
+    }
+
+    public interface IWorkbookSet
+    {
+        IWorkbooks Workbooks { get; }
+    }
+
+    public interface IWorkbooks
+    {
+        /// <summary>Opens the .xlsx workbook held in the buffer.</summary>
+        IWorkbook OpenFromMemory(byte[] buffer);
+    }
+
+    /// <summary>The file formats SaveAs writes.</summary>
+    public enum FileFormat
+    {
+        OpenXMLWorkbook
     }
 
     public interface IWorkbook
     {
         IWorksheets Worksheets { get; }
+        /// <summary>Writes the workbook to the file, replacing it.</summary>
+        void SaveAs(string filename, FileFormat fileFormat);
     }
 
     public interface IWorksheets
@@ -126,6 +151,18 @@ namespace SpreadsheetGear
         void Delete();
     }
 
+    internal class WorkbookSet : IWorkbookSet, IWorkbooks
+    {
+        public IWorkbooks Workbooks { get { return this; } }
+
+        public IWorkbook OpenFromMemory(byte[] buffer)
+        {
+            var workbook = new Workbook();
+            using (var stream = new MemoryStream(buffer)) FileReaders.ReadXlsx(stream, workbook);
+            return workbook;
+        }
+    }
+
     internal class Workbook : IWorkbook, IWorksheets
     {
         internal readonly List<Worksheet> Sheets = new List<Worksheet>();
@@ -151,6 +188,11 @@ namespace SpreadsheetGear
             var sheet = new Worksheet(this, name);
             Sheets.Add(sheet);
             return sheet;
+        }
+
+        public void SaveAs(string filename, FileFormat fileFormat)
+        {
+            using (var stream = File.Create(filename)) FileWriters.WriteXlsx(this, stream);
         }
     }
 
@@ -480,19 +522,19 @@ namespace SpreadsheetGear
             sheet.GetCell(row, column, true).Value = double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (object)number : text;
         }
 
-        /// <summary>The first worksheet of an Office Open XML workbook: shared strings, inline strings, numbers and booleans.</summary>
-        public static void ReadXlsx(string fileName, Worksheet sheet)
+        /// <summary>Each worksheet of an Office Open XML workbook: shared strings, inline strings, numbers and booleans.</summary>
+        public static void ReadXlsx(Stream stream, Workbook workbook)
         {
             XNamespace ns = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
             XNamespace rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
             XNamespace pkg = "http://schemas.openxmlformats.org/package/2006/relationships";
-            using (var zip = ZipFile.OpenRead(fileName))
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Read))
             {
                 Func<string, XDocument> load = name =>
                 {
                     var entry = zip.GetEntry(name);
                     if (entry == null) return null;
-                    using (var stream = entry.Open()) return XDocument.Load(stream);
+                    using (var entryStream = entry.Open()) return XDocument.Load(entryStream);
                 };
 
                 var shared = new List<string>();
@@ -500,26 +542,28 @@ namespace SpreadsheetGear
                 if (sharedDoc != null)
                     shared.AddRange(sharedDoc.Root.Elements(ns + "si").Select(si => string.Concat(si.Descendants(ns + "t").Select(t => t.Value))));
 
-                var firstSheet = load("xl/workbook.xml").Root.Element(ns + "sheets").Elements(ns + "sheet").First();
-                sheet.Name = (string)firstSheet.Attribute("name");
-                var target = load("xl/_rels/workbook.xml.rels").Root.Elements(pkg + "Relationship")
-                    .First(r => (string)r.Attribute("Id") == (string)firstSheet.Attribute(rel + "id")).Attribute("Target").Value;
-                var sheetDoc = load(target.StartsWith("/") ? target.Substring(1) : "xl/" + target);
-
-                foreach (var c in sheetDoc.Descendants(ns + "c"))
+                var relations = load("xl/_rels/workbook.xml.rels").Root.Elements(pkg + "Relationship").ToList();
+                foreach (var sheetElement in load("xl/workbook.xml").Root.Element(ns + "sheets").Elements(ns + "sheet"))
                 {
-                    int row, column;
-                    ParseCellReference((string)c.Attribute("r"), out row, out column);
-                    var type = (string)c.Attribute("t");
-                    var v = (string)c.Element(ns + "v");
-                    object value;
-                    if (type == "s") value = shared[int.Parse(v, CultureInfo.InvariantCulture)];
-                    else if (type == "inlineStr") value = string.Concat(c.Descendants(ns + "t").Select(t => t.Value));
-                    else if (type == "str") value = v;
-                    else if (type == "b") value = v == "1";
-                    else if (v == null) continue;
-                    else value = double.Parse(v, CultureInfo.InvariantCulture);
-                    sheet.GetCell(row, column, true).Value = value;
+                    var sheet = workbook.AddSheet((string)sheetElement.Attribute("name"));
+                    var target = relations.First(r => (string)r.Attribute("Id") == (string)sheetElement.Attribute(rel + "id")).Attribute("Target").Value;
+                    var sheetDoc = load(target.StartsWith("/") ? target.Substring(1) : "xl/" + target);
+
+                    foreach (var c in sheetDoc.Descendants(ns + "c"))
+                    {
+                        int row, column;
+                        ParseCellReference((string)c.Attribute("r"), out row, out column);
+                        var type = (string)c.Attribute("t");
+                        var v = (string)c.Element(ns + "v");
+                        object value;
+                        if (type == "s") value = shared[int.Parse(v, CultureInfo.InvariantCulture)];
+                        else if (type == "inlineStr") value = string.Concat(c.Descendants(ns + "t").Select(t => t.Value));
+                        else if (type == "str") value = v;
+                        else if (type == "b") value = v == "1";
+                        else if (v == null) continue;
+                        else value = double.Parse(v, CultureInfo.InvariantCulture);
+                        sheet.GetCell(row, column, true).Value = value;
+                    }
                 }
             }
         }
@@ -529,6 +573,109 @@ namespace SpreadsheetGear
             var letters = new string(reference.TakeWhile(char.IsLetter).ToArray()).ToUpperInvariant();
             column = letters.Aggregate(0, (n, ch) => n * 26 + (ch - 'A' + 1)) - 1;
             row = int.Parse(reference.Substring(letters.Length), CultureInfo.InvariantCulture) - 1;
+        }
+    }
+    internal static class FileWriters
+    {
+        const string Relationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+        static readonly XNamespace ns = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+        static readonly XNamespace pkg = "http://schemas.openxmlformats.org/package/2006/relationships";
+        static readonly XNamespace types = "http://schemas.openxmlformats.org/package/2006/content-types";
+
+        /// <summary>An Office Open XML workbook: each sheet's values (text inline), number formats as cell
+        /// styles (custom formats from id 164), column widths and merged cells.</summary>
+        public static void WriteXlsx(Workbook workbook, Stream stream)
+        {
+            var sheets = workbook.Sheets;
+            var formats = sheets.SelectMany(sheet => sheet.CellMap.Values).Select(cell => cell.NumberFormat)
+                .Where(format => format != "General").Distinct().ToList();
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Create))
+            {
+                Action<string, XElement> write = (name, root) =>
+                {
+                    using (var entry = zip.CreateEntry(name).Open()) new XDocument(new XDeclaration("1.0", "UTF-8", "yes"), root).Save(entry);
+                };
+                write("[Content_Types].xml", new XElement(types + "Types",
+                    new XElement(types + "Default", new XAttribute("Extension", "rels"), new XAttribute("ContentType", "application/vnd.openxmlformats-package.relationships+xml")),
+                    new XElement(types + "Default", new XAttribute("Extension", "xml"), new XAttribute("ContentType", "application/xml")),
+                    Override("/xl/workbook.xml", "sheet.main"),
+                    Override("/xl/styles.xml", "styles"),
+                    sheets.Select((sheet, i) => Override("/xl/worksheets/sheet" + (i + 1) + ".xml", "worksheet"))));
+                write("_rels/.rels", new XElement(pkg + "Relationships", Relationship(1, "officeDocument", "xl/workbook.xml")));
+                write("xl/workbook.xml", new XElement(ns + "workbook", new XAttribute(XNamespace.Xmlns + "r", Relationships),
+                    new XElement(ns + "sheets", sheets.Select((sheet, i) => new XElement(ns + "sheet", new XAttribute("name", sheet.Name),
+                        new XAttribute("sheetId", i + 1), new XAttribute(XName.Get("id", Relationships), "rId" + (i + 1)))))));
+                write("xl/_rels/workbook.xml.rels", new XElement(pkg + "Relationships",
+                    sheets.Select((sheet, i) => Relationship(i + 1, "worksheet", "worksheets/sheet" + (i + 1) + ".xml")),
+                    Relationship(sheets.Count + 1, "styles", "styles.xml")));
+                write("xl/styles.xml", Styles(formats));
+                for (int i = 0; i < sheets.Count; i++) write("xl/worksheets/sheet" + (i + 1) + ".xml", Sheet(sheets[i], formats));
+            }
+        }
+
+        private static XElement Override(string partName, string type)
+        {
+            return new XElement(types + "Override", new XAttribute("PartName", partName),
+                new XAttribute("ContentType", "application/vnd.openxmlformats-officedocument.spreadsheetml." + type + "+xml"));
+        }
+
+        private static XElement Relationship(int id, string type, string target)
+        {
+            return new XElement(pkg + "Relationship", new XAttribute("Id", "rId" + id), new XAttribute("Type", Relationships + "/" + type), new XAttribute("Target", target));
+        }
+
+        private static XElement Styles(List<string> formats)
+        {
+            Func<int, XElement> xf = numFmtId => new XElement(ns + "xf", new XAttribute("numFmtId", numFmtId), new XAttribute("fontId", 0),
+                new XAttribute("fillId", 0), new XAttribute("borderId", 0), new XAttribute("applyNumberFormat", numFmtId == 0 ? 0 : 1));
+            return new XElement(ns + "styleSheet",
+                formats.Count == 0 ? null : new XElement(ns + "numFmts", new XAttribute("count", formats.Count),
+                    formats.Select((format, i) => new XElement(ns + "numFmt", new XAttribute("numFmtId", 164 + i), new XAttribute("formatCode", format)))),
+                new XElement(ns + "fonts", new XAttribute("count", 1), new XElement(ns + "font", new XElement(ns + "sz", new XAttribute("val", 11)), new XElement(ns + "name", new XAttribute("val", "Calibri")))),
+                new XElement(ns + "fills", new XAttribute("count", 2),
+                    new XElement(ns + "fill", new XElement(ns + "patternFill", new XAttribute("patternType", "none"))),
+                    new XElement(ns + "fill", new XElement(ns + "patternFill", new XAttribute("patternType", "gray125")))),
+                new XElement(ns + "borders", new XAttribute("count", 1), new XElement(ns + "border",
+                    new XElement(ns + "left"), new XElement(ns + "right"), new XElement(ns + "top"), new XElement(ns + "bottom"), new XElement(ns + "diagonal"))),
+                new XElement(ns + "cellStyleXfs", new XAttribute("count", 1), xf(0)),
+                new XElement(ns + "cellXfs", new XAttribute("count", formats.Count + 1), xf(0), formats.Select((format, i) => xf(164 + i))),
+                new XElement(ns + "cellStyles", new XAttribute("count", 1), new XElement(ns + "cellStyle", new XAttribute("name", "Normal"), new XAttribute("xfId", 0), new XAttribute("builtinId", 0))));
+        }
+
+        private static XElement Sheet(Worksheet sheet, List<string> formats)
+        {
+            var cells = sheet.CellMap.Where(p => p.Value.Value != null || p.Value.NumberFormat != "General").OrderBy(p => p.Key).ToList();
+            return new XElement(ns + "worksheet",
+                sheet.ColumnWidths.Count == 0 ? null : new XElement(ns + "cols", sheet.ColumnWidths.OrderBy(p => p.Key).Select(p => new XElement(ns + "col",
+                    new XAttribute("min", p.Key + 1), new XAttribute("max", p.Key + 1), new XAttribute("width", p.Value.ToString("R", CultureInfo.InvariantCulture)), new XAttribute("customWidth", 1)))),
+                new XElement(ns + "sheetData", cells.GroupBy(p => (int)(p.Key >> 16)).Select(row => new XElement(ns + "row", new XAttribute("r", row.Key + 1),
+                    row.Select(p => Cell(Reference(row.Key, (int)(p.Key & 0xFFFF)), p.Value, formats))))),
+                sheet.Merges.Count == 0 ? null : new XElement(ns + "mergeCells", new XAttribute("count", sheet.Merges.Count),
+                    sheet.Merges.Select(m => new XElement(ns + "mergeCell", new XAttribute("ref", Reference(m.Item1, m.Item2) + ":" + Reference(m.Item3, m.Item4))))));
+        }
+
+        /// <summary>Numbers as numbers (NaN and infinities, which a workbook can't hold, as text), booleans, text inline.</summary>
+        private static XElement Cell(string reference, Cell cell, List<string> formats)
+        {
+            var element = new XElement(ns + "c", new XAttribute("r", reference));
+            if (cell.NumberFormat != "General") element.Add(new XAttribute("s", formats.IndexOf(cell.NumberFormat) + 1));
+            var value = cell.Value;
+            if (value is double && !double.IsNaN((double)value) && !double.IsInfinity((double)value))
+                element.Add(new XElement(ns + "v", ((double)value).ToString("R", CultureInfo.InvariantCulture)));
+            else if (value is bool)
+                element.Add(new XAttribute("t", "b"), new XElement(ns + "v", (bool)value ? 1 : 0));
+            else if (value != null)
+                element.Add(new XAttribute("t", "inlineStr"), new XElement(ns + "is", new XElement(ns + "t", new XAttribute(XNamespace.Xml + "space", "preserve"),
+                    Convert.ToString(value, CultureInfo.InvariantCulture))));
+            return element;
+        }
+
+        /// <summary>Zero-based row and column to an A1 reference.</summary>
+        private static string Reference(int row, int column)
+        {
+            var letters = string.Empty;
+            for (int n = column + 1; n > 0; n = (n - 1) / 26) letters = (char)('A' + (n - 1) % 26) + letters;
+            return letters + (row + 1).ToString(CultureInfo.InvariantCulture);
         }
     }
 }
