@@ -14,6 +14,7 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Nomad.BatchScoring.Core;
 using Welsaro.Nomad.Data.CallCollections;
+using Welsaro.Nomad.Data.LoggingSessions.Completion;
 using Welsaro.Nomad.Data.LoggingSessions.Extensions;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.RTTM;
@@ -55,6 +56,19 @@ namespace Welsaro.Tests.Nomad
         private static ClientCallResultMessage Call(uint callId, int second, CallResult result)
         {
             return new ClientCallResultMessage(new MessageHeader(0, Start.AddSeconds(second), false, 0, 0, 0), callId, 45, 5, 60, 20, result);
+        }
+
+        /// <summary>A channel log of the session "drive" in the test folder, with its numbers and messages.</summary>
+        private TaskChannelLogger Channel(uint index, TaskType taskType, string numberToDial, params IMessage[] messages)
+        {
+            var logger = new TaskChannelLogger(Path.Combine(_folder, "drive", "drive_" + index + ".txt"), index, TaskDescriptorFactory.CreateTaskDescriptor(taskType));
+            logger.ChannelMetaData.NumberToDial = numberToDial;
+            logger.ChannelMetaData.NumberDialingFrom = "4445556666";
+            foreach (var message in messages)
+            {
+                logger.AddMessage(message);
+            }
+            return logger;
         }
 
         [Fact]
@@ -144,6 +158,43 @@ namespace Welsaro.Tests.Nomad
             Assert.Same(channel, read.GetChannelLoggerByChannel(1));
             Assert.Equal("5551234", Assert.IsType<CallPerformanceTaskDescriptor>(channel.TaskDescriptor).NumberToDial);
             Assert.Equal(new[] { CallResult.SUCCESS, CallResult.DROP }, channel.GetMessages<ClientCallResultMessage>().Select(m => m.Result).ToArray());
+        }
+
+        [Fact]
+        public void CompletionAddsTheCallDetailRecordsFromTheCdrProxyAndEndsWithEachChannelsStatus()
+        {
+            var service = new CDRProxyServiceStandIn();
+            service.Start("http://127.0.0.1:18738/CDRProxyService.svc");
+            try
+            {
+                // Call server "UN" needs no alias look-up; its record of channel 1's call (35 s to 60 s by the client) ends before the client's result.
+                service.Calls.Add(new CDRProxyServiceStandIn.StoredCall
+                {
+                    CallServerAlias = "cs-un01.example",
+                    Call = new Call { DNIS = "15551234567", ANI = "14445556666", StartTimeUTC = Start.AddSeconds(36), EndTimeUTC = Start.AddSeconds(58) }
+                });
+                var path = Path.Combine(_folder, "drive.nmf");
+                var session = new LoggingSessionFile(path) { StartTimeUTC = Start, EndTimeUTC = Start.AddMinutes(5), CallServerAlias = "UN", UseCDR = true };
+                session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567", Call(1, 60, CallResult.SUCCESS)));
+                session.AddChannelLogger(Channel(1, TaskType.CPMOVQ, "5559999999", Call(2, 60, CallResult.DROP)));
+                session.Save();
+
+                session.CompleteData();
+
+                Assert.Equal(new[] { DataCompleterStatus.Success, DataCompleterStatus.Incomplete }, session.DataCompleters.Select(c => c.Status).ToArray());
+                var read = LoggingSessionFile.Parse(path);
+                Assert.False(read.IsComplete);
+                Assert.True(read.ChannelLoggers[0].IsComplete);
+                var cdr = Assert.Single(read.ChannelLoggers[0].GetMessages<CDRResultMessage>());
+                Assert.Equal("14445556666", cdr.ANI);
+                Assert.Equal(Start.AddSeconds(58), cdr.EndTimeUTC);
+                Assert.Empty(read.ChannelLoggers[1].GetMessages<CDRResultMessage>());
+                Assert.True(File.Exists(Path.Combine(_folder, "drive", "Channel 1", "drive_0_completed.txt")));
+            }
+            finally
+            {
+                service.Stop();
+            }
         }
 
         [Fact]

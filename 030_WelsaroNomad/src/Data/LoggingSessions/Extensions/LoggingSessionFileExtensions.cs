@@ -87,7 +87,6 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
 				// Restore the original index before building the paths below, so the folder and
 				// completed file follow the original channel number.
 				logger.ChannelMetaData.LogicalChannelIndex = logger.OriginalChannelIndex;
-				logger.Save(session.FilePath);
 				// Folder numbers are 1-based but the file suffix is 0-based. Index 0 of
 				// C:\x\s1.nmf gives C:\x\s1\Channel 1\s1_0_completed.txt.
 				var channelDirectory = $"{fileDirectory}\\Channel {logger.ChannelMetaData.LogicalChannelIndex + 1}";
@@ -103,6 +102,24 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
             }
 		    // Clear the flag last, after every completer has been rebuilt.
 		    session.IsComplete = false;
+			// The session file holds every channel's log, so the reset loggers are saved with it.
+			session.Save();
+		}
+
+		/// <summary>
+		/// Completes the session's channels: the completers are rebuilt by ResetCompletionLogic and
+		/// each completes its channel in turn (blocking while scores and CDRs are fetched); the
+		/// session is then complete when every channel succeeded, and is saved. Each channel's
+		/// outcome is its completer's Status in DataCompleters.
+		/// </summary>
+		public static void CompleteData(this LoggingSessionFile session) {
+			session.ResetCompletionLogic();
+			foreach (var completer in session.DataCompleters) {
+				completer.CompleteData(session.ChannelLoggers);
+			}
+
+			session.IsComplete = session.DataCompleters.All(completer => completer.Status == DataCompleterStatus.Success);
+			session.Save();
 		}
 
         /// <summary>
