@@ -219,6 +219,31 @@ namespace Welsaro.Tests.Nomad
         }
 
         [Fact]
+        public void SessionReportWorkbookHoldsTheChannelsFiguresOnTheTemplatesSheets()
+        {
+            var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));
+            session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567", Call(1, 60, CallResult.SUCCESS), Call(2, 150, CallResult.BC_ERROR)));
+            var scoreTime = Start.AddSeconds(200);
+            session.AddChannelLogger(Channel(1, TaskType.AQ_BASE, "5550001111",
+                new P863SummaryResultMessage(new MessageHeader(1, scoreTime, true, 45.1, -93.2), 1, scoreTime, AudioTransferDirection.Downlink, 3.75f, 0, 12, "c1.wav", AudioClassification.Normal, 0)));
+            var path = Path.Combine(_folder, "drive.xlsx");
+
+            SessionReport.SaveWorkbook(session, path, false);
+
+            var workbook = Factory.GetWorkbook(path);
+            // Device Overview: a column per channel from C, the number to dial on row 16 and the input level (the downlink score's hardware level) on row 18.
+            Assert.Equal("5551234567", workbook.Worksheets["Device Overview"].Cells[15, 2].Value);
+            Assert.Equal("12", workbook.Worksheets["Device Overview"].Cells[17, 3].Value);
+            // Device Performance: channel 1's row 9, the Bluetooth error count in column F.
+            Assert.Equal(1.0, workbook.Worksheets["Device Performance"].Cells[8, 5].Value);
+            // VQ_MOSData: the score's row from row 3 with its time, position and channel 2's downlink score in column E.
+            var scores = workbook.Worksheets["VQ_MOSData"].Cells;
+            Assert.Equal(scoreTime.ToOADate(), (double)scores[2, 0].Value, 6);
+            Assert.Equal(45.1, scores[2, 1].Value);
+            Assert.Equal(3.75, scores[2, 4].Value);
+        }
+
+        [Fact]
         public void BatchScoresEachDegradedFileAgainstTheReferenceAndWritesALineEach()
         {
             var random = new Random(1);
