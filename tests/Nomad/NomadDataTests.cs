@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using NAudio.Wave;
 using SpreadsheetGear;
 using Miroria.Components.Hardware.Enums;
@@ -241,6 +242,33 @@ namespace Welsaro.Tests.Nomad
             Assert.Equal(scoreTime.ToOADate(), (double)scores[2, 0].Value, 6);
             Assert.Equal(45.1, scores[2, 1].Value);
             Assert.Equal(3.75, scores[2, 4].Value);
+        }
+
+        [Fact]
+        public void KmlExportPlacesTheSessionsScoresAndCallsAtTheirLoggedPositions()
+        {
+            Func<int, double, double, CallResult, IMessage> call = (second, lat, lon, result) =>
+                new ClientCallResultMessage(new MessageHeader(0, Start.AddSeconds(second), lat != 0, lat, lon, 0), (uint)second, 45, 5, 60, 20, result);
+            Func<uint, double, AudioTransferDirection, float, IMessage> score = (cycle, lat, direction, mos) =>
+                new P863SummaryResultMessage(new MessageHeader(1, Start.AddSeconds(cycle * 20), true, lat, -93.5), cycle, Start.AddSeconds(cycle * 20), direction, mos, 0, 0, "c.wav", AudioClassification.Normal, 0);
+            var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));
+            session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567",
+                call(60, 45.1, -93.2, CallResult.SUCCESS), call(150, 45.2, -93.3, CallResult.DROP), call(240, 0, 0, CallResult.SUCCESS)));
+            session.AddChannelLogger(Channel(1, TaskType.AQ_BASE, "5550001111",
+                score(1, 45.3, AudioTransferDirection.Downlink, 3.9f), score(2, 45.4, AudioTransferDirection.Uplink, 3.0f), score(3, 45.5, AudioTransferDirection.Downlink, 2.0f)));
+            var path = Path.Combine(_folder, "drive.kml");
+
+            Assert.True(session.ExportKml(path, 3.5f, 2.5f).Success);
+
+            XNamespace kml = "http://www.opengis.net/kml/2.2";
+            var placemarks = XDocument.Load(path).Descendants(kml + "Placemark")
+                .Select(p => (string)p.Element(kml + "styleUrl") + " " + (string)p.Descendants(kml + "coordinates").Single()).ToArray();
+            // The call logged without a position is left out; channel 2's scores by direction, coloured by the thresholds.
+            Assert.Equal(new[]
+            {
+                "#green-pushpin -93.2,45.1,0", "#red-pushpin -93.3,45.2,0",
+                "#green-pushpin -93.5,45.3,0", "#red-pushpin -93.5,45.5,0", "#yellow-pushpin -93.5,45.4,0"
+            }, placemarks);
         }
 
         [Fact]

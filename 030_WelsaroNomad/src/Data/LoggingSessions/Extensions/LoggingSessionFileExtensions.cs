@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using Welsaro.Components.KML;
 using Welsaro.Components.Messages;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.LoggingSessions.Completion;
@@ -120,6 +121,36 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
 
 			session.IsComplete = session.DataCompleters.All(completer => completer.Status == DataCompleterStatus.Success);
 			session.Save();
+		}
+
+		/// <summary>
+		/// Writes the session's scores and call results at the positions logged with them to a KML
+		/// file: per channel an audio quality folder (downlink and uplink scores, green from
+		/// greenValue, yellow from yellowValue, red below) and a call performance folder (successful
+		/// calls green, others red). Results logged without a valid position are left out; the status
+		/// fails, writing nothing, when no channel has one.
+		/// </summary>
+		public static KMLStatus ExportKml(this LoggingSessionFile session, string outputFilePath, float greenValue, float yellowValue) {
+			var folders = new List<KMLFolder>();
+			foreach (var logger in session.ChannelLoggers) {
+				var name = $"Channel {logger.ChannelMetaData.LogicalChannelIndex + 1}";
+				var audioQuality = new KMLAudioQualityFolder(name);
+				foreach (var score in logger.Messages.GetVqMosScores().Where(score => score.Header.IsGPSValid)) {
+					var color = score.Score >= greenValue ? KMLColor.Green : score.Score >= yellowValue ? KMLColor.Yellow : KMLColor.Red;
+					var folder = score.TransferDirection == AudioTransferDirection.Uplink ? audioQuality.UplinkFolder : audioQuality.DownlinkFolder;
+					folder.Points.Add(new KMLCoordinates(score.Header.GPSLat, score.Header.GPSLon, score.Score, $"Cycle {score.CycleNumber}: {score.Score:0.00} ({score.TimeStampUTC:u})", color));
+				}
+
+				var callPerformance = new KMLCallPerformanceFolder(name);
+				foreach (var call in logger.GetMessages<CallResultMessageBase>().Where(call => call.Header.IsGPSValid)) {
+					callPerformance.Points.Add(new KMLCoordinates(call.Header.GPSLat, call.Header.GPSLon, 0, $"{call.Result} ({call.Header.DateTime:u})", call.Result == CallResult.SUCCESS ? KMLColor.Green : KMLColor.Red));
+				}
+
+				folders.Add(audioQuality);
+				folders.Add(callPerformance);
+			}
+
+			return new KMLChannelOutputFile(outputFilePath, folders).CreateKMLFile();
 		}
 
         /// <summary>
