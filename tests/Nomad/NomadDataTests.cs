@@ -36,8 +36,9 @@ namespace Welsaro.Tests.Nomad
 {
     /// <summary>
     /// 030's jobs through its own code: the descriptors made by task type as tasks.config registers
-    /// them, a logging session saved and read back, a channel's call figures written to the report's
-    /// workbook (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
+    /// them, a logging session saved, read back, completed (CDR proxy stand-in), reported and exported
+    /// to KML, a channel's call figures written to the report's workbook (SpreadsheetGear stand-in),
+    /// and a batch scored with 021's PESQ (MOS.dll stand-in).
     /// </summary>
     public class NomadDataTests : IDisposable
     {
