@@ -248,5 +248,32 @@ namespace Welsaro.Nomad.App {
                 this["UpdateSetupFilePath"] = value;
             }
         }
+        
+        /// <summary>
+        /// Scores at or above KmlGreenValue are green in a KML export, at or above KmlYellowValue yellow, below it red.
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("3.5")]
+        public float KmlGreenValue {
+            get {
+                return ((float)(this["KmlGreenValue"]));
+            }
+            set {
+                this["KmlGreenValue"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("2.5")]
+        public float KmlYellowValue {
+            get {
+                return ((float)(this["KmlYellowValue"]));
+            }
+            set {
+                this["KmlYellowValue"] = value;
+            }
+        }
     }
 }

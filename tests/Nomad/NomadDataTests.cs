@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using NAudio.Wave;
 using SpreadsheetGear;
 using Miroria.Components.Hardware.Enums;
@@ -14,6 +15,7 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Nomad.BatchScoring.Core;
 using Welsaro.Nomad.Data.CallCollections;
+using Welsaro.Nomad.Data.LoggingSessions.Completion;
 using Welsaro.Nomad.Data.LoggingSessions.Extensions;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.RTTM;
@@ -35,8 +37,9 @@ namespace Welsaro.Tests.Nomad
 {
     /// <summary>
     /// 030's jobs through its own code: the descriptors made by task type as tasks.config registers
-    /// them, task configurations kept by name, a logging session saved and read back, a channel's call figures written to the report's
-    /// workbook (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
+    /// them, task configurations kept by name, a logging session saved, read back, completed (CDR proxy
+    /// stand-in), reported and exported to KML, a channel's call figures written to the report's workbook
+    /// (SpreadsheetGear stand-in), and a batch scored with 021's PESQ (MOS.dll stand-in).
     /// </summary>
     public class NomadDataTests : IDisposable
     {
@@ -56,6 +59,19 @@ namespace Welsaro.Tests.Nomad
         private static ClientCallResultMessage Call(uint callId, int second, CallResult result)
         {
             return new ClientCallResultMessage(new MessageHeader(0, Start.AddSeconds(second), false, 0, 0, 0), callId, 45, 5, 60, 20, result);
+        }
+
+        /// <summary>A channel log of the session "drive" in the test folder, with its numbers and messages.</summary>
+        private TaskChannelLogger Channel(uint index, TaskType taskType, string numberToDial, params IMessage[] messages)
+        {
+            var logger = new TaskChannelLogger(Path.Combine(_folder, "drive", "drive_" + index + ".txt"), index, TaskDescriptorFactory.CreateTaskDescriptor(taskType));
+            logger.ChannelMetaData.NumberToDial = numberToDial;
+            logger.ChannelMetaData.NumberDialingFrom = "4445556666";
+            foreach (var message in messages)
+            {
+                logger.AddMessage(message);
+            }
+            return logger;
         }
 
         [Fact]
@@ -163,6 +179,43 @@ namespace Welsaro.Tests.Nomad
         }
 
         [Fact]
+        public void CompletionAddsTheCallDetailRecordsFromTheCdrProxyAndEndsWithEachChannelsStatus()
+        {
+            var service = new CDRProxyServiceStandIn();
+            service.Start("http://127.0.0.1:18738/CDRProxyService.svc");
+            try
+            {
+                // Call server "UN" needs no alias look-up; its record of channel 1's call (35 s to 60 s by the client) ends before the client's result.
+                service.Calls.Add(new CDRProxyServiceStandIn.StoredCall
+                {
+                    CallServerAlias = "cs-un01.example",
+                    Call = new Call { DNIS = "15551234567", ANI = "14445556666", StartTimeUTC = Start.AddSeconds(36), EndTimeUTC = Start.AddSeconds(58) }
+                });
+                var path = Path.Combine(_folder, "drive.nmf");
+                var session = new LoggingSessionFile(path) { StartTimeUTC = Start, EndTimeUTC = Start.AddMinutes(5), CallServerAlias = "UN", UseCDR = true };
+                session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567", Call(1, 60, CallResult.SUCCESS)));
+                session.AddChannelLogger(Channel(1, TaskType.CPMOVQ, "5559999999", Call(2, 60, CallResult.DROP)));
+                session.Save();
+
+                session.CompleteData();
+
+                Assert.Equal(new[] { DataCompleterStatus.Success, DataCompleterStatus.Incomplete }, session.DataCompleters.Select(c => c.Status).ToArray());
+                var read = LoggingSessionFile.Parse(path);
+                Assert.False(read.IsComplete);
+                Assert.True(read.ChannelLoggers[0].IsComplete);
+                var cdr = Assert.Single(read.ChannelLoggers[0].GetMessages<CDRResultMessage>());
+                Assert.Equal("14445556666", cdr.ANI);
+                Assert.Equal(Start.AddSeconds(58), cdr.EndTimeUTC);
+                Assert.Empty(read.ChannelLoggers[1].GetMessages<CDRResultMessage>());
+                Assert.True(File.Exists(Path.Combine(_folder, "drive", "Channel 1", "drive_0_completed.txt")));
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        [Fact]
         public void ChannelCallFiguresAreWrittenToTheDevicePerformancePage()
         {
             var channel = new NomadReportChannel(1);
@@ -181,6 +234,58 @@ namespace Welsaro.Tests.Nomad
             Assert.Equal(4f, channel.Attempts);
             Assert.Equal(2f / 3 * 100, channel.SuccessInitPercent, 3);
             Assert.Equal(50f, channel.DropPercent, 3);
+        }
+
+        [Fact]
+        public void SessionReportWorkbookHoldsTheChannelsFiguresOnTheTemplatesSheets()
+        {
+            var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));
+            session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567", Call(1, 60, CallResult.SUCCESS), Call(2, 150, CallResult.BC_ERROR)));
+            var scoreTime = Start.AddSeconds(200);
+            session.AddChannelLogger(Channel(1, TaskType.AQ_BASE, "5550001111",
+                new P863SummaryResultMessage(new MessageHeader(1, scoreTime, true, 45.1, -93.2), 1, scoreTime, AudioTransferDirection.Downlink, 3.75f, 0, 12, "c1.wav", AudioClassification.Normal, 0)));
+            var path = Path.Combine(_folder, "drive.xlsx");
+
+            SessionReport.SaveWorkbook(session, path, false);
+
+            var workbook = Factory.GetWorkbook(path);
+            // Device Overview: a column per channel from C, the number to dial on row 16 and the input level (the downlink score's hardware level) on row 18.
+            Assert.Equal("5551234567", workbook.Worksheets["Device Overview"].Cells[15, 2].Value);
+            Assert.Equal("12", workbook.Worksheets["Device Overview"].Cells[17, 3].Value);
+            // Device Performance: channel 1's row 9, the Bluetooth error count in column F.
+            Assert.Equal(1.0, workbook.Worksheets["Device Performance"].Cells[8, 5].Value);
+            // VQ_MOSData: the score's row from row 3 with its time, position and channel 2's downlink score in column E.
+            var scores = workbook.Worksheets["VQ_MOSData"].Cells;
+            Assert.Equal(scoreTime.ToOADate(), (double)scores[2, 0].Value, 6);
+            Assert.Equal(45.1, scores[2, 1].Value);
+            Assert.Equal(3.75, scores[2, 4].Value);
+        }
+
+        [Fact]
+        public void KmlExportPlacesTheSessionsScoresAndCallsAtTheirLoggedPositions()
+        {
+            Func<int, double, double, CallResult, IMessage> call = (second, lat, lon, result) =>
+                new ClientCallResultMessage(new MessageHeader(0, Start.AddSeconds(second), lat != 0, lat, lon, 0), (uint)second, 45, 5, 60, 20, result);
+            Func<uint, double, AudioTransferDirection, float, IMessage> score = (cycle, lat, direction, mos) =>
+                new P863SummaryResultMessage(new MessageHeader(1, Start.AddSeconds(cycle * 20), true, lat, -93.5), cycle, Start.AddSeconds(cycle * 20), direction, mos, 0, 0, "c.wav", AudioClassification.Normal, 0);
+            var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));
+            session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567",
+                call(60, 45.1, -93.2, CallResult.SUCCESS), call(150, 45.2, -93.3, CallResult.DROP), call(240, 0, 0, CallResult.SUCCESS)));
+            session.AddChannelLogger(Channel(1, TaskType.AQ_BASE, "5550001111",
+                score(1, 45.3, AudioTransferDirection.Downlink, 3.9f), score(2, 45.4, AudioTransferDirection.Uplink, 3.0f), score(3, 45.5, AudioTransferDirection.Downlink, 2.0f)));
+            var path = Path.Combine(_folder, "drive.kml");
+
+            Assert.True(session.ExportKml(path, 3.5f, 2.5f).Success);
+
+            XNamespace kml = "http://www.opengis.net/kml/2.2";
+            var placemarks = XDocument.Load(path).Descendants(kml + "Placemark")
+                .Select(p => (string)p.Element(kml + "styleUrl") + " " + (string)p.Descendants(kml + "coordinates").Single()).ToArray();
+            // The call logged without a position is left out; channel 2's scores by direction, coloured by the thresholds.
+            Assert.Equal(new[]
+            {
+                "#green-pushpin -93.2,45.1,0", "#red-pushpin -93.3,45.2,0",
+                "#green-pushpin -93.5,45.3,0", "#red-pushpin -93.5,45.5,0", "#yellow-pushpin -93.5,45.4,0"
+            }, placemarks);
         }
 
         [Fact]

@@ -4,6 +4,8 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 using log4net;
 using Microsoft.Win32;
@@ -28,7 +30,9 @@ using Welsaro.Nomad.UplinkScoring.View;
 using Welsaro.Nomad.UplinkScoring.ViewModel;
 using BatchScoringMainWindowViewModel = Welsaro.Nomad.BatchScoring.WPF.ViewModel.MainWindowViewModel;
 using Welsaro.Nomad.AutoLevelAssist.ViewModel;
+using Welsaro.Nomad.Data.LoggingSessions.Extensions;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
+using Welsaro.Nomad.Data.Reports;
 using Welsaro.Nomad.Data.Tasks;
 
 namespace Welsaro.Nomad.App.ViewModel
@@ -84,6 +88,9 @@ namespace Welsaro.Nomad.App.ViewModel
             AudioServerSetupCommand = new RelayCommand(o => OpenAudioServerSetup(), o => !IsRunning);
             BatchScoringCommand = new RelayCommand(o => OpenBatchScoring(o as LoggingSessionFile), o => !IsRunning);
             UplinkScoringCommand = new RelayCommand(o => OpenUplinkScoring(), o => !IsRunning && SelectedSession != null);
+            CompleteSessionCommand = new RelayCommand(o => CompleteSession(), o => SelectedSession != null);
+            ReportCommand = new RelayCommand(o => WriteReport(), o => SelectedSession != null);
+            ExportKmlCommand = new RelayCommand(o => ExportKml(), o => SelectedSession != null);
         }
 
         public NomadStart Start { get; private set; }
@@ -158,6 +165,12 @@ namespace Welsaro.Nomad.App.ViewModel
         public ICommand BatchScoringCommand { get; private set; }
 
         public ICommand UplinkScoringCommand { get; private set; }
+
+        public ICommand CompleteSessionCommand { get; private set; }
+
+        public ICommand ReportCommand { get; private set; }
+
+        public ICommand ExportKmlCommand { get; private set; }
 
         /// <summary>
         /// The audio-quality rows run in one task manager, each delay row in its own; their logs
@@ -309,6 +322,44 @@ namespace Welsaro.Nomad.App.ViewModel
             new UplinkScoringWindow(new UplinkScoringViewModel(AudioServers, SelectedAudioServer, SelectedSession, LoggingSessions,
                 Start.AllowP863, (uint)SharedCompnentInfo.Instance.ChannelCount, Start.Settings.PKey)).ShowDialog();
             OnPropertyChanged("Sessions");
+        }
+
+        /// <summary>
+        /// Completes the selected session's channels (their tasks' data, call detail records, RF
+        /// reports) away from the window and shows each channel's status.
+        /// </summary>
+        private async void CompleteSession()
+        {
+            var session = SelectedSession;
+            await Task.Run(() =>
+            {
+                session.CompleteData();
+                session.CompleteRttm();
+            });
+            MessageBox.Show(string.Join(Environment.NewLine, session.DataCompleters.Select(completer =>
+                string.Format("Channel {0}: {1}", completer.LogicalChannelIndex + 1, completer.Status))), "Completion");
+        }
+
+        private void WriteReport()
+        {
+            var dialog = new SaveFileDialog { Filter = "Excel workbooks (*.xlsx)|*.xlsx", FileName = Path.GetFileNameWithoutExtension(SelectedSession.FilePath) };
+            if (dialog.ShowDialog() == true)
+            {
+                SessionReport.SaveWorkbook(SelectedSession, dialog.FileName, true);
+            }
+        }
+
+        private void ExportKml()
+        {
+            var dialog = new SaveFileDialog { Filter = "KML files (*.kml)|*.kml", FileName = Path.GetFileNameWithoutExtension(SelectedSession.FilePath) };
+            if (dialog.ShowDialog() == true)
+            {
+                var status = SelectedSession.ExportKml(dialog.FileName, Start.Settings.KmlGreenValue, Start.Settings.KmlYellowValue);
+                if (!status.Success)
+                {
+                    MessageBox.Show(status.Message, "KML export");
+                }
+            }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using Welsaro.Components.KML;
 using Welsaro.Components.Messages;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.LoggingSessions.Completion;
@@ -87,7 +88,6 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
 				// Restore the original index before building the paths below, so the folder and
 				// completed file follow the original channel number.
 				logger.ChannelMetaData.LogicalChannelIndex = logger.OriginalChannelIndex;
-				logger.Save(session.FilePath);
 				// Folder numbers are 1-based but the file suffix is 0-based. Index 0 of
 				// C:\x\s1.nmf gives C:\x\s1\Channel 1\s1_0_completed.txt.
 				var channelDirectory = $"{fileDirectory}\\Channel {logger.ChannelMetaData.LogicalChannelIndex + 1}";
@@ -103,6 +103,54 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
             }
 		    // Clear the flag last, after every completer has been rebuilt.
 		    session.IsComplete = false;
+			// The session file holds every channel's log, so the reset loggers are saved with it.
+			session.Save();
+		}
+
+		/// <summary>
+		/// Completes the session's channels: the completers are rebuilt by ResetCompletionLogic and
+		/// each completes its channel in turn (blocking while scores and CDRs are fetched); the
+		/// session is then complete when every channel succeeded, and is saved. Each channel's
+		/// outcome is its completer's Status in DataCompleters.
+		/// </summary>
+		public static void CompleteData(this LoggingSessionFile session) {
+			session.ResetCompletionLogic();
+			foreach (var completer in session.DataCompleters) {
+				completer.CompleteData(session.ChannelLoggers);
+			}
+
+			session.IsComplete = session.DataCompleters.All(completer => completer.Status == DataCompleterStatus.Success);
+			session.Save();
+		}
+
+		/// <summary>
+		/// Writes the session's scores and call results at the positions logged with them to a KML
+		/// file: per channel an audio quality folder (downlink and uplink scores, green from
+		/// greenValue, yellow from yellowValue, red below) and a call performance folder (successful
+		/// calls green, others red). Results logged without a valid position are left out; the status
+		/// fails, writing nothing, when no channel has one.
+		/// </summary>
+		public static KMLStatus ExportKml(this LoggingSessionFile session, string outputFilePath, float greenValue, float yellowValue) {
+			var folders = new List<KMLFolder>();
+			foreach (var logger in session.ChannelLoggers) {
+				var name = $"Channel {logger.ChannelMetaData.LogicalChannelIndex + 1}";
+				var audioQuality = new KMLAudioQualityFolder(name);
+				foreach (var score in logger.Messages.GetVqMosScores().Where(score => score.Header.IsGPSValid)) {
+					var color = score.Score >= greenValue ? KMLColor.Green : score.Score >= yellowValue ? KMLColor.Yellow : KMLColor.Red;
+					var folder = score.TransferDirection == AudioTransferDirection.Uplink ? audioQuality.UplinkFolder : audioQuality.DownlinkFolder;
+					folder.Points.Add(new KMLCoordinates(score.Header.GPSLat, score.Header.GPSLon, score.Score, $"Cycle {score.CycleNumber}: {score.Score:0.00} ({score.TimeStampUTC:u})", color));
+				}
+
+				var callPerformance = new KMLCallPerformanceFolder(name);
+				foreach (var call in logger.GetMessages<CallResultMessageBase>().Where(call => call.Header.IsGPSValid)) {
+					callPerformance.Points.Add(new KMLCoordinates(call.Header.GPSLat, call.Header.GPSLon, 0, $"{call.Result} ({call.Header.DateTime:u})", call.Result == CallResult.SUCCESS ? KMLColor.Green : KMLColor.Red));
+				}
+
+				folders.Add(audioQuality);
+				folders.Add(callPerformance);
+			}
+
+			return new KMLChannelOutputFile(outputFilePath, folders).CreateKMLFile();
 		}
 
         /// <summary>
