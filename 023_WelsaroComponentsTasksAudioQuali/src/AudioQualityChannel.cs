@@ -31,7 +31,7 @@ using Welsaro.Components.GPS;
 namespace Welsaro.Components.Tasks.AudioQuality
 {
     public class AudioQualityChannel : ObservableObject
-        , IAudioQualityChannel, IScoreConsumer, IScoreProvider
+        , IAudioQualityChannel, IScoreConsumer, IScoreProvider, IAudioQualityChannelReduced
     {
         private log4net.ILog LogTo = log4net.LogManager.GetLogger(String.Format("{0} ", typeof(AudioQualityChannel).Name));
 
@@ -177,6 +177,38 @@ namespace Welsaro.Components.Tasks.AudioQuality
             get { return logFilePath; }
             private set { SetProperty(ref logFilePath, value, "LogFilePath"); }
         }
+        /// <summary>
+        /// Raised with the channel's logical index when a start resets its statistics.
+        /// </summary>
+        public event EventHandler<GenericEventArgs<uint>> ResetStatistics;
+
+        /// <summary>
+        /// The score charts see the channel as an IAudioQualityChannelReduced.
+        /// </summary>
+        string IAudioQualityChannelReduced.LogFilePath
+        {
+            get { return LogFilePath; }
+            set { LogFilePath = value; }
+        }
+
+        AudioStats IAudioQualityChannelReduced.UplinkStats
+        {
+            get { return UplinkStats; }
+            set { UplinkStats = value; }
+        }
+
+        /// <summary>
+        /// Releases the live monitor's sound buffer.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_audioMonitor != null)
+            {
+                _audioMonitor.Dispose();
+                _audioMonitor = null;
+            }
+        }
+
         private uint logicalChannelIndex;
         public uint LogicalChannelIndex
         {
@@ -405,6 +437,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
             DownlinkStats.Initialize();
             UplinkStats.Initialize();
+            ResetStatistics?.Invoke(this, new GenericEventArgs<uint>(LogicalChannelIndex));
 
             SessionGuid = sessionGuid;
             CampaignGuid = campaignGuid;

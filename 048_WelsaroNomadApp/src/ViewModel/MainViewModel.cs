@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using log4net;
 using Microsoft.Win32;
 using Miroria.Components.Shared;
@@ -19,6 +20,7 @@ using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.Tasks.AudioQuality;
 using Welsaro.Components.Tasks.AudioQuality.Model;
+using Welsaro.Components.Tasks.AudioQuality.ViewModel;
 using Welsaro.Components.Tasks.Delay.Model;
 using Welsaro.Components.Updates.Model;
 using Welsaro.Components.Updates.View;
@@ -50,6 +52,7 @@ namespace Welsaro.Nomad.App.ViewModel
         private LoggingSessionFile _runningSession;
         private LoggingSessionFile _selectedSession;
         private AudioServerInfo _selectedAudioServer;
+        private AudioQualityChartViewModel _charts;
 
         public MainViewModel(NomadStart start)
         {
@@ -142,6 +145,19 @@ namespace Welsaro.Nomad.App.ViewModel
         /// </summary>
         public ObservableCollection<ITaskChannelViewModel> LiveViews { get; private set; }
 
+        /// <summary>
+        /// The score charts of the audio-quality channels of the run.
+        /// </summary>
+        public AudioQualityChartViewModel Charts
+        {
+            get { return _charts; }
+            private set
+            {
+                _charts = value;
+                OnPropertyChanged("Charts");
+            }
+        }
+
         public bool IsRunning
         {
             get { return _runningSession != null; }
@@ -207,6 +223,8 @@ namespace Welsaro.Nomad.App.ViewModel
                 _audioQualityTaskManager.PTTProvider = Start.PTTProvider;
             }
             _audioQualityTaskManager.CreateTasks(info);
+            Charts = new AudioQualityChartViewModel(_audioQualityTaskManager.Channels.Cast<IAudioQualityChannelReduced>().ToList(),
+                _audioQualityTaskManager, Dispatcher.CurrentDispatcher);
 
             _delayTaskManagers = new List<DelayTaskManager>();
             foreach (var row in rows.Where(row => row.Config.TaskDescriptor is DelayTaskDescriptor))
