@@ -3,15 +3,18 @@
 // the members they call. Numbers are held as double and dates as OLE Automation serial numbers, as
 // SpreadsheetGear does; Factory.GetWorkbook reads a .csv file or the sheets of an .xlsx file, a workbook set
 // opens an .xlsx workbook from memory (030's report template), and SaveAs writes one (values, number formats,
-// column widths, merged cells).
+// column widths, merged cells). The .xlsx file format is read and written through the Open XML SDK
+// (package DocumentFormat.OpenXml).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using System.Xml.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+
+using Xl = DocumentFormat.OpenXml.Spreadsheet;
 
 using Sheet = SpreadsheetGear.Worksheet;
 
@@ -522,44 +525,31 @@ namespace SpreadsheetGear
             sheet.GetCell(row, column, true).Value = double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (object)number : text;
         }
 
-        /// <summary>Each worksheet of an Office Open XML workbook: shared strings, inline strings, numbers and booleans.</summary>
+        /// <summary>Each worksheet of an Office Open XML workbook, opened with the Open XML SDK: shared strings,
+        /// inline strings, numbers and booleans.</summary>
         public static void ReadXlsx(Stream stream, Workbook workbook)
         {
-            XNamespace ns = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
-            XNamespace rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
-            XNamespace pkg = "http://schemas.openxmlformats.org/package/2006/relationships";
-            using (var zip = new ZipArchive(stream, ZipArchiveMode.Read))
+            using (var document = SpreadsheetDocument.Open(stream, false))
             {
-                Func<string, XDocument> load = name =>
-                {
-                    var entry = zip.GetEntry(name);
-                    if (entry == null) return null;
-                    using (var entryStream = entry.Open()) return XDocument.Load(entryStream);
-                };
-
+                var workbookPart = document.WorkbookPart;
                 var shared = new List<string>();
-                var sharedDoc = load("xl/sharedStrings.xml");
-                if (sharedDoc != null)
-                    shared.AddRange(sharedDoc.Root.Elements(ns + "si").Select(si => string.Concat(si.Descendants(ns + "t").Select(t => t.Value))));
+                if (workbookPart.SharedStringTablePart != null)
+                    shared.AddRange(workbookPart.SharedStringTablePart.SharedStringTable.Elements<Xl.SharedStringItem>().Select(si => string.Concat(si.Descendants<Xl.Text>().Select(t => t.Text))));
 
-                var relations = load("xl/_rels/workbook.xml.rels").Root.Elements(pkg + "Relationship").ToList();
-                foreach (var sheetElement in load("xl/workbook.xml").Root.Element(ns + "sheets").Elements(ns + "sheet"))
+                foreach (var sheetElement in workbookPart.Workbook.Sheets.Elements<Xl.Sheet>())
                 {
-                    var sheet = workbook.AddSheet((string)sheetElement.Attribute("name"));
-                    var target = relations.First(r => (string)r.Attribute("Id") == (string)sheetElement.Attribute(rel + "id")).Attribute("Target").Value;
-                    var sheetDoc = load(target.StartsWith("/") ? target.Substring(1) : "xl/" + target);
-
-                    foreach (var c in sheetDoc.Descendants(ns + "c"))
+                    var sheet = workbook.AddSheet(sheetElement.Name);
+                    foreach (var c in workbookPart.GetPartById(sheetElement.Id).RootElement.Descendants<Xl.Cell>())
                     {
                         int row, column;
-                        ParseCellReference((string)c.Attribute("r"), out row, out column);
-                        var type = (string)c.Attribute("t");
-                        var v = (string)c.Element(ns + "v");
+                        ParseCellReference(c.CellReference, out row, out column);
+                        var type = c.DataType == null ? Xl.CellValues.Number : c.DataType.Value;
+                        var v = c.CellValue == null ? null : c.CellValue.Text;
                         object value;
-                        if (type == "s") value = shared[int.Parse(v, CultureInfo.InvariantCulture)];
-                        else if (type == "inlineStr") value = string.Concat(c.Descendants(ns + "t").Select(t => t.Value));
-                        else if (type == "str") value = v;
-                        else if (type == "b") value = v == "1";
+                        if (type == Xl.CellValues.SharedString) value = shared[int.Parse(v, CultureInfo.InvariantCulture)];
+                        else if (type == Xl.CellValues.InlineString) value = string.Concat(c.Descendants<Xl.Text>().Select(t => t.Text));
+                        else if (type == Xl.CellValues.String) value = v;
+                        else if (type == Xl.CellValues.Boolean) value = v == "1";
                         else if (v == null) continue;
                         else value = double.Parse(v, CultureInfo.InvariantCulture);
                         sheet.GetCell(row, column, true).Value = value;
@@ -577,96 +567,70 @@ namespace SpreadsheetGear
     }
     internal static class FileWriters
     {
-        const string Relationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
-        static readonly XNamespace ns = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
-        static readonly XNamespace pkg = "http://schemas.openxmlformats.org/package/2006/relationships";
-        static readonly XNamespace types = "http://schemas.openxmlformats.org/package/2006/content-types";
-
-        /// <summary>An Office Open XML workbook: each sheet's values (text inline), number formats as cell
-        /// styles (custom formats from id 164), column widths and merged cells.</summary>
+        /// <summary>An Office Open XML workbook, made with the Open XML SDK: each sheet's values (text inline),
+        /// number formats as cell styles (custom formats from id 164), column widths and merged cells.</summary>
         public static void WriteXlsx(Workbook workbook, Stream stream)
         {
             var sheets = workbook.Sheets;
             var formats = sheets.SelectMany(sheet => sheet.CellMap.Values).Select(cell => cell.NumberFormat)
                 .Where(format => format != "General").Distinct().ToList();
-            using (var zip = new ZipArchive(stream, ZipArchiveMode.Create))
+            using (var document = SpreadsheetDocument.Create(stream, SpreadsheetDocumentType.Workbook))
             {
-                Action<string, XElement> write = (name, root) =>
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Xl.Workbook(new Xl.Sheets());
+                workbookPart.AddNewPart<WorkbookStylesPart>().Stylesheet = Styles(formats);
+                for (int i = 0; i < sheets.Count; i++)
                 {
-                    using (var entry = zip.CreateEntry(name).Open()) new XDocument(new XDeclaration("1.0", "UTF-8", "yes"), root).Save(entry);
-                };
-                write("[Content_Types].xml", new XElement(types + "Types",
-                    new XElement(types + "Default", new XAttribute("Extension", "rels"), new XAttribute("ContentType", "application/vnd.openxmlformats-package.relationships+xml")),
-                    new XElement(types + "Default", new XAttribute("Extension", "xml"), new XAttribute("ContentType", "application/xml")),
-                    Override("/xl/workbook.xml", "sheet.main"),
-                    Override("/xl/styles.xml", "styles"),
-                    sheets.Select((sheet, i) => Override("/xl/worksheets/sheet" + (i + 1) + ".xml", "worksheet"))));
-                write("_rels/.rels", new XElement(pkg + "Relationships", Relationship(1, "officeDocument", "xl/workbook.xml")));
-                write("xl/workbook.xml", new XElement(ns + "workbook", new XAttribute(XNamespace.Xmlns + "r", Relationships),
-                    new XElement(ns + "sheets", sheets.Select((sheet, i) => new XElement(ns + "sheet", new XAttribute("name", sheet.Name),
-                        new XAttribute("sheetId", i + 1), new XAttribute(XName.Get("id", Relationships), "rId" + (i + 1)))))));
-                write("xl/_rels/workbook.xml.rels", new XElement(pkg + "Relationships",
-                    sheets.Select((sheet, i) => Relationship(i + 1, "worksheet", "worksheets/sheet" + (i + 1) + ".xml")),
-                    Relationship(sheets.Count + 1, "styles", "styles.xml")));
-                write("xl/styles.xml", Styles(formats));
-                for (int i = 0; i < sheets.Count; i++) write("xl/worksheets/sheet" + (i + 1) + ".xml", Sheet(sheets[i], formats));
+                    var worksheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                    worksheetPart.Worksheet = Sheet(sheets[i], formats);
+                    workbookPart.Workbook.Sheets.AppendChild(new Xl.Sheet { Name = sheets[i].Name, SheetId = (uint)(i + 1), Id = workbookPart.GetIdOfPart(worksheetPart) });
+                }
             }
         }
 
-        private static XElement Override(string partName, string type)
+        private static Xl.Stylesheet Styles(List<string> formats)
         {
-            return new XElement(types + "Override", new XAttribute("PartName", partName),
-                new XAttribute("ContentType", "application/vnd.openxmlformats-officedocument.spreadsheetml." + type + "+xml"));
+            Func<int, Xl.CellFormat> xf = numFmtId => new Xl.CellFormat { NumberFormatId = (uint)numFmtId, FontId = 0, FillId = 0, BorderId = 0, ApplyNumberFormat = numFmtId != 0 };
+            return new Xl.Stylesheet(
+                formats.Count == 0 ? null : new Xl.NumberingFormats(formats.Select((format, i) => new Xl.NumberingFormat { NumberFormatId = (uint)(164 + i), FormatCode = format })) { Count = (uint)formats.Count },
+                new Xl.Fonts(new Xl.Font(new Xl.FontSize { Val = 11 }, new Xl.FontName { Val = "Calibri" })) { Count = 1 },
+                new Xl.Fills(new Xl.Fill(new Xl.PatternFill { PatternType = Xl.PatternValues.None }), new Xl.Fill(new Xl.PatternFill { PatternType = Xl.PatternValues.Gray125 })) { Count = 2 },
+                new Xl.Borders(new Xl.Border(new Xl.LeftBorder(), new Xl.RightBorder(), new Xl.TopBorder(), new Xl.BottomBorder(), new Xl.DiagonalBorder())) { Count = 1 },
+                new Xl.CellStyleFormats(xf(0)) { Count = 1 },
+                new Xl.CellFormats(new[] { xf(0) }.Concat(formats.Select((format, i) => xf(164 + i)))) { Count = (uint)(formats.Count + 1) },
+                new Xl.CellStyles(new Xl.CellStyle { Name = "Normal", FormatId = 0, BuiltinId = 0 }) { Count = 1 });
         }
 
-        private static XElement Relationship(int id, string type, string target)
-        {
-            return new XElement(pkg + "Relationship", new XAttribute("Id", "rId" + id), new XAttribute("Type", Relationships + "/" + type), new XAttribute("Target", target));
-        }
-
-        private static XElement Styles(List<string> formats)
-        {
-            Func<int, XElement> xf = numFmtId => new XElement(ns + "xf", new XAttribute("numFmtId", numFmtId), new XAttribute("fontId", 0),
-                new XAttribute("fillId", 0), new XAttribute("borderId", 0), new XAttribute("applyNumberFormat", numFmtId == 0 ? 0 : 1));
-            return new XElement(ns + "styleSheet",
-                formats.Count == 0 ? null : new XElement(ns + "numFmts", new XAttribute("count", formats.Count),
-                    formats.Select((format, i) => new XElement(ns + "numFmt", new XAttribute("numFmtId", 164 + i), new XAttribute("formatCode", format)))),
-                new XElement(ns + "fonts", new XAttribute("count", 1), new XElement(ns + "font", new XElement(ns + "sz", new XAttribute("val", 11)), new XElement(ns + "name", new XAttribute("val", "Calibri")))),
-                new XElement(ns + "fills", new XAttribute("count", 2),
-                    new XElement(ns + "fill", new XElement(ns + "patternFill", new XAttribute("patternType", "none"))),
-                    new XElement(ns + "fill", new XElement(ns + "patternFill", new XAttribute("patternType", "gray125")))),
-                new XElement(ns + "borders", new XAttribute("count", 1), new XElement(ns + "border",
-                    new XElement(ns + "left"), new XElement(ns + "right"), new XElement(ns + "top"), new XElement(ns + "bottom"), new XElement(ns + "diagonal"))),
-                new XElement(ns + "cellStyleXfs", new XAttribute("count", 1), xf(0)),
-                new XElement(ns + "cellXfs", new XAttribute("count", formats.Count + 1), xf(0), formats.Select((format, i) => xf(164 + i))),
-                new XElement(ns + "cellStyles", new XAttribute("count", 1), new XElement(ns + "cellStyle", new XAttribute("name", "Normal"), new XAttribute("xfId", 0), new XAttribute("builtinId", 0))));
-        }
-
-        private static XElement Sheet(Worksheet sheet, List<string> formats)
+        private static Xl.Worksheet Sheet(Worksheet sheet, List<string> formats)
         {
             var cells = sheet.CellMap.Where(p => p.Value.Value != null || p.Value.NumberFormat != "General").OrderBy(p => p.Key).ToList();
-            return new XElement(ns + "worksheet",
-                sheet.ColumnWidths.Count == 0 ? null : new XElement(ns + "cols", sheet.ColumnWidths.OrderBy(p => p.Key).Select(p => new XElement(ns + "col",
-                    new XAttribute("min", p.Key + 1), new XAttribute("max", p.Key + 1), new XAttribute("width", p.Value.ToString("R", CultureInfo.InvariantCulture)), new XAttribute("customWidth", 1)))),
-                new XElement(ns + "sheetData", cells.GroupBy(p => (int)(p.Key >> 16)).Select(row => new XElement(ns + "row", new XAttribute("r", row.Key + 1),
-                    row.Select(p => Cell(Reference(row.Key, (int)(p.Key & 0xFFFF)), p.Value, formats))))),
-                sheet.Merges.Count == 0 ? null : new XElement(ns + "mergeCells", new XAttribute("count", sheet.Merges.Count),
-                    sheet.Merges.Select(m => new XElement(ns + "mergeCell", new XAttribute("ref", Reference(m.Item1, m.Item2) + ":" + Reference(m.Item3, m.Item4))))));
+            return new Xl.Worksheet(
+                sheet.ColumnWidths.Count == 0 ? null : new Xl.Columns(sheet.ColumnWidths.OrderBy(p => p.Key).Select(p => new Xl.Column
+                    { Min = (uint)(p.Key + 1), Max = (uint)(p.Key + 1), Width = p.Value, CustomWidth = true })),
+                new Xl.SheetData(cells.GroupBy(p => (int)(p.Key >> 16)).Select(row => new Xl.Row(
+                    row.Select(p => Cell(Reference(row.Key, (int)(p.Key & 0xFFFF)), p.Value, formats))) { RowIndex = (uint)(row.Key + 1) })),
+                sheet.Merges.Count == 0 ? null : new Xl.MergeCells(sheet.Merges.Select(m => new Xl.MergeCell { Reference = Reference(m.Item1, m.Item2) + ":" + Reference(m.Item3, m.Item4) }))
+                    { Count = (uint)sheet.Merges.Count });
         }
 
         /// <summary>Numbers as numbers (NaN and infinities, which a workbook can't hold, as text), booleans, text inline.</summary>
-        private static XElement Cell(string reference, Cell cell, List<string> formats)
+        private static Xl.Cell Cell(string reference, Cell cell, List<string> formats)
         {
-            var element = new XElement(ns + "c", new XAttribute("r", reference));
-            if (cell.NumberFormat != "General") element.Add(new XAttribute("s", formats.IndexOf(cell.NumberFormat) + 1));
+            var element = new Xl.Cell { CellReference = reference };
+            if (cell.NumberFormat != "General") element.StyleIndex = (uint)(formats.IndexOf(cell.NumberFormat) + 1);
             var value = cell.Value;
             if (value is double && !double.IsNaN((double)value) && !double.IsInfinity((double)value))
-                element.Add(new XElement(ns + "v", ((double)value).ToString("R", CultureInfo.InvariantCulture)));
+                element.CellValue = new Xl.CellValue(((double)value).ToString("R", CultureInfo.InvariantCulture));
             else if (value is bool)
-                element.Add(new XAttribute("t", "b"), new XElement(ns + "v", (bool)value ? 1 : 0));
+            {
+                element.DataType = Xl.CellValues.Boolean;
+                element.CellValue = new Xl.CellValue((bool)value ? "1" : "0");
+            }
             else if (value != null)
-                element.Add(new XAttribute("t", "inlineStr"), new XElement(ns + "is", new XElement(ns + "t", new XAttribute(XNamespace.Xml + "space", "preserve"),
-                    Convert.ToString(value, CultureInfo.InvariantCulture))));
+            {
+                element.DataType = Xl.CellValues.InlineString;
+                element.InlineString = new Xl.InlineString(new Xl.Text(Convert.ToString(value, CultureInfo.InvariantCulture)) { Space = SpaceProcessingModeValues.Preserve });
+            }
             return element;
         }
 
