@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using Microsoft.Win32;
 using Welsaro.Components.MVVM;
-using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.TaskFramework.UI.ViewModel.TaskManager;
@@ -15,14 +14,13 @@ namespace Welsaro.Nomad.App.ViewModel
 {
     /// <summary>
     /// One channel of a box found: the task configuration it runs, edited in its task part's own
-    /// editor, and while a run goes its task channel's view.
+    /// editor.
     /// </summary>
     public class ChannelRowViewModel : ViewModelBase
     {
         private readonly MainViewModel _owner;
         private TaskConfig _config;
         private ITaskDescriptorViewModel _editor;
-        private ITaskChannelViewModel _liveView;
 
         public ChannelRowViewModel(MainViewModel owner, IAudioDevice device, IAudioChannel channel, uint logicalChannelIndex)
         {
@@ -106,16 +104,6 @@ namespace Welsaro.Nomad.App.ViewModel
             {
                 _editor = value;
                 OnPropertyChanged("Editor");
-            }
-        }
-
-        public ITaskChannelViewModel LiveView
-        {
-            get { return _liveView; }
-            set
-            {
-                _liveView = value;
-                OnPropertyChanged("LiveView");
             }
         }
 

@@ -242,13 +242,7 @@ namespace Welsaro.Nomad.App.ViewModel
             LiveViews.Clear();
             foreach (var channel in GetTaskChannels())
             {
-                var view = channel.GetViewModel();
-                LiveViews.Add(view);
-                var row = Rows.FirstOrDefault(r => r.LogicalChannelIndex == channel.LogicalChannelIndex);
-                if (row != null)
-                {
-                    row.LiveView = view;
-                }
+                LiveViews.Add(channel.GetViewModel());
             }
 
             _runningSession = session;
