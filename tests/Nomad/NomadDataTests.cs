@@ -195,11 +195,12 @@ namespace Welsaro.Tests.Nomad
                 var session = new LoggingSessionFile(path) { StartTimeUTC = Start, EndTimeUTC = Start.AddMinutes(5), CallServerAlias = "UN", UseCDR = true };
                 session.AddChannelLogger(Channel(0, TaskType.CPMOVQ, "5551234567", Call(1, 60, CallResult.SUCCESS)));
                 session.AddChannelLogger(Channel(1, TaskType.CPMOVQ, "5559999999", Call(2, 60, CallResult.DROP)));
+                session.AddChannelLogger(Channel(2, TaskType.DELAY, string.Empty));
                 session.Save();
 
                 session.CompleteData();
 
-                Assert.Equal(new[] { DataCompleterStatus.Success, DataCompleterStatus.Incomplete }, session.DataCompleters.Select(c => c.Status).ToArray());
+                Assert.Equal(new[] { DataCompleterStatus.Success, DataCompleterStatus.Incomplete, DataCompleterStatus.Success }, session.DataCompleters.Select(c => c.Status).ToArray());
                 var read = LoggingSessionFile.Parse(path);
                 Assert.False(read.IsComplete);
                 Assert.True(read.ChannelLoggers[0].IsComplete);
@@ -244,6 +245,12 @@ namespace Welsaro.Tests.Nomad
             var scoreTime = Start.AddSeconds(200);
             session.AddChannelLogger(Channel(1, TaskType.AQ_BASE, "5550001111",
                 new P863SummaryResultMessage(new MessageHeader(1, scoreTime, true, 45.1, -93.2), 1, scoreTime, AudioTransferDirection.Downlink, 3.75f, 0, 12, "c1.wav", AudioClassification.Normal, 0)));
+            // A device-monitor export of channel 2 beside the session: five title rows, then columns B, D, E and G that the report drops.
+            Func<int, string> time = second => scoreTime.AddSeconds(second).ToOADate().ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+            File.WriteAllLines(Path.Combine(_folder, "drive_1.csv"), new[] { "Export", "", "", "", "",
+                "Index,B,Device,D,E,Time,G,[Call Test][VoLTE][RTP Analysis]Rx Delay (Avg)",
+                "1,x,dm,x,x," + time(-20) + ",x,90", "2,x,dm,x,x," + time(-10) + ",x,90", "3,x,dm,x,x," + time(0) + ",x,40",
+                "4,x,dm,x,x," + time(5) + ",x,50", "5,x,dm,x,x," + time(10) + ",x,90" });
             var path = Path.Combine(_folder, "drive.xlsx");
 
             SessionReport.SaveWorkbook(session, path, false);
@@ -259,6 +266,10 @@ namespace Welsaro.Tests.Nomad
             Assert.Equal(scoreTime.ToOADate(), (double)scores[2, 0].Value, 6);
             Assert.Equal(45.1, scores[2, 1].Value);
             Assert.Equal(3.75, scores[2, 4].Value);
+            // DM Analysis: channel 2's score on row 11 with the delays logged in its ten seconds (min/average/max) in its block from column P.
+            Assert.Equal("[Call Test][VoLTE][RTP Analysis]Rx Delay (Avg)", workbook.Worksheets["DM_CH_2"].Cells[0, 3].Value);
+            Assert.Equal(3.75, workbook.Worksheets["DM Analysis"].Cells[10, 3].Value);
+            Assert.Equal("40/45/50", workbook.Worksheets["DM Analysis"].Cells[10, 16].Value);
         }
 
         [Fact]

@@ -395,9 +395,12 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 };
         }
 
+        /// <summary>
+        /// A delay channel's results are all in its own log, so it is complete as it stands.
+        /// </summary>
         public override DataCompletionResult CompleteData(Welsaro.Components.TaskFramework.Channels.TaskChannelLogger logger, List<Welsaro.Components.TaskFramework.Channels.TaskChannelLogger> allLoggers)
         {
-            throw new NotImplementedException();
+            return new DataCompletionResult(CompletionState.Complete, string.Empty);
         }
         #endregion
 

@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using Miroria.Components.Shared;
 using SpreadsheetGear;
+using Welsaro.Components.TaskFramework;
 using Welsaro.Components.TaskFramework.Channels;
+using Welsaro.Components.Tasks.AudioQuality.Model;
 using Welsaro.Nomad.Data.LoggingSessions.Model;
 using Welsaro.Nomad.Data.Reports.Pages;
 
@@ -15,7 +19,8 @@ namespace Welsaro.Nomad.Data.Reports
         /// <summary>
         /// Writes the session's report workbook to outputFilePath, replacing the file. The session
         /// file is the report's source file, so device monitor exports beside it
-        /// ("&lt;session&gt;_&lt;channel&gt;.xlsx/.xls/.csv") are copied in after the analysis page.
+        /// ("&lt;session&gt;_&lt;channel&gt;.xlsx/.xls/.csv") are copied in after the analysis page, trimmed
+        /// and analysed against the session's scores.
         /// </summary>
         public static void SaveWorkbook(LoggingSessionFile session, string outputFilePath, bool useLocalTime)
         {
@@ -24,6 +29,7 @@ namespace Welsaro.Nomad.Data.Reports
             var report = new NomadReport(new[] { sourceFile }, session.ChannelLoggers.Select(GetReportChannel));
 
             var workbook = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(Resources.Nomad_Template);
+            SharedCompnentInfo.Instance.WMSheetsAvailable = false;
             var pages = new NomadReportPageBase[]
             {
                 new DeviceOverviewPage(report, useLocalTime),
@@ -38,8 +44,27 @@ namespace Welsaro.Nomad.Data.Reports
             {
                 page.OutputDataToWorkbook(workbook);
             }
+            if (SharedCompnentInfo.Instance.WMSheetsAvailable)
+            {
+                WirelessMetrixPages.RemoveBadColumns(workbook, useLocalTime);
+                WirelessMetrixPages.Calculate(workbook, useLocalTime, GetChannelPairs(session));
+            }
 
             workbook.SaveAs(outputFilePath, FileFormat.OpenXMLWorkbook);
+        }
+
+        /// <summary>
+        /// Each mobile channel whose task runs against a base task on a local channel, with that channel.
+        /// </summary>
+        private static List<ChannelPair> GetChannelPairs(LoggingSessionFile session)
+        {
+            return session.ChannelLoggers
+                .Where(logger => logger.TaskDescriptor is MobileAQTaskDescriptor && logger.TaskDescriptor.SelectedExternalDevice == ExternalDevice.LocalBase)
+                .Select(logger => new ChannelPair
+                {
+                    MobileSideChannelIndex = (int)logger.ChannelMetaData.LogicalChannelIndex,
+                    BaseSiteChannelIndex = (int)logger.TaskDescriptor.ExternalDeviceChannelIndex
+                }).ToList();
         }
 
         /// <summary>
