@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using Miroria.Activation;
 using Miroria.Components.Shared;
 using Stubs;
 using Welsaro.Components.TaskFramework;
+using Welsaro.Components.AudioServer;
 using Welsaro.Components.TaskFramework.Tasks;
+using Welsaro.Components.Tasks.AudioQuality.ViewModel;
+using Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel;
 using Welsaro.Nomad.App;
 using Welsaro.Nomad.App.ViewModel;
 using Welsaro.Nomad.Data.TaskDescriptors;
+using Welsaro.Nomad.Data.Tasks;
 using Xunit;
 
 namespace Welsaro.Tests.App
@@ -73,20 +78,52 @@ namespace Welsaro.Tests.App
                 Assert.Contains(TaskType.DELAY, main.TaskTypes);
                 Assert.DoesNotContain(TaskType.CC_MO, main.TaskTypes);
 
+                // A row whose editor flags a field is neither saved nor started, and shows the editor's message.
+                var delay = main.Rows[0];
+                delay.NewTaskType = TaskType.DELAY;
+                ((DelayTaskDescriptorViewModel)delay.Editor).DelaySubtractionConstant = "twelve";
+                var aq = main.Rows[1];
+                aq.NewTaskType = TaskType.AQ_BASE;
+                ((AQTaskDescriptorViewModel)aq.Editor).EndVM.SessionEndsAfterCycles = true;
+                ((AQTaskDescriptorViewModel)aq.Editor).EndVM.CycleCount = string.Empty;
+                delay.Save();
+                aq.Save();
+                main.StartTasks();
+                Assert.Equal("Delay Subtraction Constant must be an integer value greater than or equal to 0!", delay.Error);
+                Assert.Equal("Cycles must be a whole positive number!", aq.Error);
+                Assert.False(main.IsRunning);
+                Assert.DoesNotContain(main.StoredConfigs, config => config.Name == delay.Config.Name || config.Name == aq.Config.Name);
+
                 var landLine = main.Rows[5];
                 landLine.NewTaskType = TaskType.LLMOVQ;
                 Assert.IsType<LandLineTaskDescriptor>(landLine.Config.TaskDescriptor);
+                landLine.Config.MetaData.NumberToDial = "5551234567";
+                landLine.Config.MetaData.Make = "Acme";
+                landLine.Config.MetaData.DeviceCode = "DC-7";
                 landLine.Save();
                 var stored = main.StoredConfigs.Single(config => config.Name == landLine.Config.Name);
                 try
                 {
                     Assert.Equal(TaskType.LLMOVQ, stored.TaskDescriptor.TaskType);
                     Assert.Equal(5u, stored.MetaData.LogicalChannelIndex);
+                    var reloaded = new TaskConfigRepository();
+                    reloaded.Load();
+                    var metaData = reloaded.GetAllItems().Single(config => config.Name == landLine.Config.Name).MetaData;
+                    Assert.Equal(new[] { "5551234567", "Acme", "DC-7" }, new[] { metaData.NumberToDial, metaData.Make, metaData.DeviceCode });
                 }
                 finally
                 {
                     main.TaskConfigs.Delete(stored);
                 }
+
+                // A server kept from the audio server setup joins the list that the toolbar follows, selected.
+                var changes = 0;
+                ((INotifyCollectionChanged)main.AudioServers).CollectionChanged += (sender, e) => changes++;
+                var server = new AudioServerInfo("user", "secret", "http://127.0.0.1:18790/", "test", "Test");
+                main.KeepAudioServer(server);
+                Assert.Equal(1, changes);
+                Assert.Same(server, main.SelectedAudioServer);
+                start.Settings.Reset();
             }
             finally
             {

@@ -155,11 +155,11 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
 
 
       #region Public Properties for IDataErrorInfo ...
-      public string Error
+      public override string Error
       {
-         // The ?? reaches the reference path only when the source path has no error, because
+         // Each ?? reaches the next field only when the one before has no error, because
          // GetValidationError returns null for a valid or hidden field.
-         get { return this["AuxSourceFilePath"] ?? this["AuxRefFilePath"] ; }
+         get { return this["AuxSourceFilePath"] ?? this["AuxRefFilePath"] ?? base.Error; }
       }
 
       public string this[string propertyName]

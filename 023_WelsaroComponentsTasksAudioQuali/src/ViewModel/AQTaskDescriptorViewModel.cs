@@ -358,11 +358,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             ApplyChanges();
         }
 
+        /// <summary>
+        /// The session end's error (the cycle count), null when valid.
+        /// </summary>
         public virtual string Error
         {
             get
             {
-                return null;
+                return EndVM.Error;
             }
         }
 

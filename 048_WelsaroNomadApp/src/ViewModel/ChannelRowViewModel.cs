@@ -21,6 +21,7 @@ namespace Welsaro.Nomad.App.ViewModel
         private readonly MainViewModel _owner;
         private TaskConfig _config;
         private ITaskDescriptorViewModel _editor;
+        private string _error;
 
         public ChannelRowViewModel(MainViewModel owner, IAudioDevice device, IAudioChannel channel, uint logicalChannelIndex)
         {
@@ -107,21 +108,41 @@ namespace Welsaro.Nomad.App.ViewModel
             }
         }
 
+        /// <summary>
+        /// The editor's error that kept the row from being applied, shown in the row.
+        /// </summary>
+        public string Error
+        {
+            get { return _error; }
+            private set
+            {
+                _error = value;
+                OnPropertyChanged("Error");
+            }
+        }
+
         public ICommand SaveCommand { get; private set; }
 
         public ICommand ExportCommand { get; private set; }
 
         /// <summary>
-        /// The editor's changes go into the descriptor before the configuration is stored or run.
+        /// The editor's changes go into the descriptor before the configuration is stored or run;
+        /// an editor with an error applies nothing and its error is the row's.
         /// </summary>
-        public void ApplyEditorChanges()
+        public bool ApplyEditorChanges()
         {
+            Error = _editor == null ? null : _editor.Error;
+            if (!string.IsNullOrEmpty(Error))
+            {
+                return false;
+            }
             if (_editor != null)
             {
                 var descriptor = _config.TaskDescriptor;
                 _editor.ApplyChanges(ref descriptor);
                 _config.TaskDescriptor = descriptor;
             }
+            return true;
         }
 
         /// <summary>
@@ -129,17 +150,22 @@ namespace Welsaro.Nomad.App.ViewModel
         /// </summary>
         public void Save()
         {
-            ApplyEditorChanges();
-            _owner.TaskConfigs.Add(_config.Clone());
-            _owner.OnConfigsChanged();
+            if (ApplyEditorChanges())
+            {
+                _owner.TaskConfigs.Add(_config.Clone());
+                _owner.OnConfigsChanged();
+            }
         }
 
         private void Export()
         {
+            if (!ApplyEditorChanges())
+            {
+                return;
+            }
             var dialog = new SaveFileDialog { Filter = "Task configurations (*.xml)|*.xml", FileName = _config.Name };
             if (dialog.ShowDialog() == true)
             {
-                ApplyEditorChanges();
                 _owner.TaskConfigs.Export(dialog.FileName, _config);
             }
         }

@@ -78,7 +78,7 @@ namespace Welsaro.Nomad.App.ViewModel
                 .Where(taskType => ComponentProvider.UniqueInstance.GetComponent<TaskDescriptor>(taskType.ToString()) != null)
                 .ToList();
 
-            AudioServers = start.Settings.AudioServers ?? new List<AudioServerInfo>();
+            AudioServers = new ObservableCollection<AudioServerInfo>(start.Settings.AudioServers ?? new List<AudioServerInfo>());
             _selectedAudioServer = AudioServers.FirstOrDefault(server => server.URL == start.Settings.SelectedAudioServer);
 
             LiveViews = new ObservableCollection<ITaskChannelViewModel>();
@@ -106,7 +106,7 @@ namespace Welsaro.Nomad.App.ViewModel
 
         public List<TaskType> TaskTypes { get; private set; }
 
-        public List<AudioServerInfo> AudioServers { get; private set; }
+        public ObservableCollection<AudioServerInfo> AudioServers { get; private set; }
 
         public AudioServerInfo SelectedAudioServer
         {
@@ -191,10 +191,16 @@ namespace Welsaro.Nomad.App.ViewModel
         /// <summary>
         /// The audio-quality rows run in one task manager, each delay row in its own; their logs
         /// belong to a new logging session. Rows whose task type has no task (call performance,
-        /// landline, data dialer) are not started.
+        /// landline, data dialer) are not started, and none is while a row's editor has an error.
         /// </summary>
         public void StartTasks()
         {
+            var rows = Rows.Where(row => row.Config != null && row.Config.TaskDescriptor != null).ToList();
+            if (rows.Where(row => !row.ApplyEditorChanges()).ToList().Any())
+            {
+                return;
+            }
+
             var sessionFolder = Path.Combine(SharedCompnentInfo.Instance.AppDataFolder, "Sessions");
             Directory.CreateDirectory(sessionFolder);
             var session = new LoggingSessionFile(Path.Combine(sessionFolder, string.Format("Session_{0:yyyyMMdd_HHmmss}.nmf", DateTime.Now)))
@@ -204,8 +210,6 @@ namespace Welsaro.Nomad.App.ViewModel
                 AppVersion = GetType().Assembly.GetName().Version.ToString()
             };
 
-            var rows = Rows.Where(row => row.Config != null && row.Config.TaskDescriptor != null).ToList();
-            rows.ForEach(row => row.ApplyEditorChanges());
             SharedCompnentInfo.Instance.ChannelDNIS = rows.Select(row => new ChannelDNIS
             {
                 ChannelIndex = row.LogicalChannelIndex,
@@ -316,7 +320,7 @@ namespace Welsaro.Nomad.App.ViewModel
             {
                 row.ApplyEditorChanges();
             }
-            new WizardWindow(new WizardViewModel(GetAudioQualityChannelDescriptors(), AudioServers, SelectedAudioServer)).ShowDialog();
+            new WizardWindow(new WizardViewModel(GetAudioQualityChannelDescriptors(), AudioServers.ToList(), SelectedAudioServer)).ShowDialog();
         }
 
         private void OpenBatchScoring(LoggingSessionFile existingSession)
@@ -331,7 +335,7 @@ namespace Welsaro.Nomad.App.ViewModel
         /// </summary>
         private void OpenUplinkScoring()
         {
-            new UplinkScoringWindow(new UplinkScoringViewModel(AudioServers, SelectedAudioServer, SelectedSession, LoggingSessions,
+            new UplinkScoringWindow(new UplinkScoringViewModel(AudioServers.ToList(), SelectedAudioServer, SelectedSession, LoggingSessions,
                 Start.AllowP863, (uint)SharedCompnentInfo.Instance.ChannelCount, Start.Settings.PKey)).ShowDialog();
             OnPropertyChanged("Sessions");
         }
@@ -396,20 +400,27 @@ namespace Welsaro.Nomad.App.ViewModel
         private void OpenAudioServerSetup()
         {
             var servers = AudioServers.Count > 0
-                ? AudioServers
+                ? AudioServers.ToList()
                 : new List<AudioServerInfo> { new AudioServerInfo(string.Empty, string.Empty, string.Empty, string.Empty, "Custom") };
             var setup = new AudioServerSetupViewModel(servers.Select(server => new AudioServerViewModel(server)).ToList(), SelectedAudioServer ?? servers[0]);
             new EditAudioServerSettingsWindow(setup).ShowDialog();
             if (setup.AreSettingsValid)
             {
-                if (!AudioServers.Contains(setup.ASInfo))
-                {
-                    AudioServers.Add(setup.ASInfo);
-                }
-                Start.Settings.AudioServers = AudioServers;
-                SelectedAudioServer = setup.ASInfo;
-                OnPropertyChanged("AudioServers");
+                KeepAudioServer(setup.ASInfo);
             }
+        }
+
+        /// <summary>
+        /// Keeps the server in the list and the settings, and selects it.
+        /// </summary>
+        public void KeepAudioServer(AudioServerInfo server)
+        {
+            if (!AudioServers.Contains(server))
+            {
+                AudioServers.Add(server);
+            }
+            Start.Settings.AudioServers = AudioServers.ToList();
+            SelectedAudioServer = server;
         }
 
         internal void OnConfigsChanged()

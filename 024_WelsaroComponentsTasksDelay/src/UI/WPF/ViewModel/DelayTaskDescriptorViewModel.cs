@@ -277,9 +277,23 @@ namespace Welsaro.Components.Tasks.Delay.UI.WPF.ViewModel
         }
 
         private string _error = string.Empty;
+        /// <summary>
+        /// The first error of the validated settings, empty when all are valid.
+        /// </summary>
         public string Error
         {
-            get { return _error; }
+            get
+            {
+                foreach (var name in new[] { "SampleCount", "SampleSpacingMS", "EdgeThreshold", "Cycles", "DelaySubtractionConstant", "SideToneDuration" })
+                {
+                    var error = this[name];
+                    if (error != string.Empty)
+                    {
+                        return error;
+                    }
+                }
+                return string.Empty;
+            }
         }
 
         #endregion
