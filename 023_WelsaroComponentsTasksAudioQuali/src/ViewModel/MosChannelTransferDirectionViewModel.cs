@@ -1,37 +1,22 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using Welsaro.Components.Messages;
-using Welsaro.Components.MVVM;
 using Welsaro.Components.Tasks.AudioQuality.Model;
 
 namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
 {
     /// <summary>
     /// The scores of one direction for every channel in one chart: a line per logical channel
-    /// (Channels[index]), rebuilt from the channels' stats while the chart is shown.
+    /// (Channels[index]) of its scores by cycle, rebuilt from the channels' stats while the chart
+    /// is shown.
     /// </summary>
-    public class MosChannelTransferDirectionViewModel : ViewModelBase
+    public class MosChannelTransferDirectionViewModel : MosTransferDirectionViewModelBase<MosLinkData>
     {
-        private const int CHANNEL_COUNT = 6;
-
-        private readonly List<IAudioQualityChannelReduced> _channels;
-        private readonly AudioTransferDirection _direction;
-
         public MosChannelTransferDirectionViewModel(List<IAudioQualityChannelReduced> channels, AudioTransferDirection direction)
+            : base(channels, direction)
         {
-            _channels = channels;
-            _direction = direction;
-            Channels = new ObservableCollection<ObservableCollection<MosLinkData>>(
-                Enumerable.Range(0, CHANNEL_COUNT).Select(i => new ObservableCollection<MosLinkData>()));
-            foreach (var channel in _channels)
-                Stats(channel).StatsChanged += OnStatsChanged;
         }
-
-        public event EventHandler DataUpdated;
-
-        public ObservableCollection<ObservableCollection<MosLinkData>> Channels { get; private set; }
 
         public bool IsActive { get; private set; }
 
@@ -54,34 +39,15 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             Refresh();
         }
 
-        private AudioStats Stats(IAudioQualityChannelReduced channel)
+        protected override IEnumerable<MosLinkData> GetPoints(List<MOSSummaryResultBaseMessage> results)
         {
-            return _direction == AudioTransferDirection.Downlink ? channel.DownlinkStats : channel.UplinkStats;
+            return results.Select(result => new MosLinkData(result.CycleNumber, result.Score));
         }
 
-        private void Refresh()
-        {
-            foreach (var channel in _channels.Where(channel => channel.LogicalChannelIndex < CHANNEL_COUNT))
-            {
-                var line = Channels[(int)channel.LogicalChannelIndex];
-                line.Clear();
-                foreach (var result in Stats(channel).GetValidResults())
-                    line.Add(new MosLinkData(result.CycleNumber, result.Score));
-            }
-            DataUpdated?.Invoke(this, EventArgs.Empty);
-        }
-
-        private void OnStatsChanged(object sender, EventArgs e)
+        protected override void OnStatsChanged(object sender, EventArgs e)
         {
             if (IsActive)
-                System.Windows.Application.Current?.Dispatcher.BeginInvoke(new Action(Refresh));
-        }
-
-        protected override void OnDispose()
-        {
-            foreach (var channel in _channels)
-                Stats(channel).StatsChanged -= OnStatsChanged;
-            base.OnDispose();
+                base.OnStatsChanged(sender, e);
         }
     }
 }
