@@ -196,7 +196,8 @@ namespace Welsaro.Nomad.App.ViewModel
         public void StartTasks()
         {
             var rows = Rows.Where(row => row.Config != null && row.Config.TaskDescriptor != null).ToList();
-            if (rows.Where(row => !row.ApplyEditorChanges()).ToList().Any())
+            // Every row is applied, so each flagged row shows its error.
+            if (rows.Count(row => !row.ApplyEditorChanges()) > 0)
             {
                 return;
             }
