@@ -130,11 +130,11 @@ namespace Welsaro.Components.AudioServer
         /// </summary>
         internal static string ReadPage(Uri pageUri)
         {
-            string[] usernamepassword = pageUri.UserInfo.Split(':');
+            string[] usernamepassword = pageUri.UserInfo.Split(new[] { ':' }, 2);
 
             WebClient webClient = new WebClient
             {
-                Credentials = new NetworkCredential(usernamepassword[0], usernamepassword[1])
+                Credentials = new NetworkCredential(Uri.UnescapeDataString(usernamepassword[0]), Uri.UnescapeDataString(usernamepassword[1]))
             };
 
             string pageHTML = webClient.DownloadString(pageUri);
