@@ -70,7 +70,14 @@ namespace Welsaro.Components.AudioServer
                 var fullUriPath = BuildFullDownloadUri(fileSpec);
                 // '*' is not allowed in Windows file names, so it is stored locally as '~'.
                 var localFilename = localDir + "\\" + fileSpec.Filename.Replace("*", "~");
-                webClient.DownloadFileAsync(fullUriPath, localFilename);
+                try
+                {
+                    webClient.DownloadFileAsync(fullUriPath, localFilename);
+                }
+                catch (Exception ex)
+                {
+                    webClient_DownloadFileCompleted(this, new AsyncCompletedEventArgs(ex, false, null));
+                }
             }
             
         }
