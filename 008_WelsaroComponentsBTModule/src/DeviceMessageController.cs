@@ -52,9 +52,8 @@ namespace Welsaro.Components.BTModule
         /// <param name="message"></param>
         internal void SendMessage(string message)
         {
-            // Enqueueing happens on a pool thread, so the caller returns at once and the order in
-            // which messages reach the queue is not guaranteed to match call order.
-            ThreadPools.QueueUserWorkItem(AddMessageToQ, message);
+            // Enqueueing happens on the calling thread, so messages reach the queue in call order.
+            AddMessageToQ(message);
         }
 
         #endregion Exposed Methods
@@ -89,17 +88,21 @@ namespace Welsaro.Components.BTModule
             //Here we look for messages and enqueue them on the other side
             while (WaitHandle.WaitAny(_syncEvents.EventArray) != 1)
             {
-                lock (((ICollection)_messageQ).SyncRoot)
                 {
-                    //We have to lock the Q while we dequeue all the items
+                    //We have to lock the Q while we dequeue each item
                     //for this there is no reason for an individual event.
-                    while (_messageQ.Count > 0)
+                    while (true)
                     {
                         //Get the message
-                        var message = _messageQ.Dequeue();
+                        string message;
+                        lock (((ICollection)_messageQ).SyncRoot)
+                        {
+                            if (_messageQ.Count == 0) break;
+                            message = _messageQ.Dequeue();
+                        }
 
-                        // The lock is held during sending and sleeping, so producers block until
-                        // the whole queue has been sent.
+                        // The lock is not held during sending and sleeping, so producers never
+                        // wait for the queue to be sent.
                         _btChannel.SendCommand(message);
 
                         //This thread needs to only consume a Quantum of time
