@@ -48,9 +48,8 @@ namespace Welsaro.Components.BTModule
         /// <param name="message"></param>
         internal void SendMessage(string message)
         {
-            // Enqueueing runs on a pool thread, so lines from rapid calls may be parsed out of
-            // arrival order.
-            ThreadPools.QueueUserWorkItem(AddMessageToQ, message);
+            // Enqueueing runs on the calling thread, so lines are parsed in arrival order.
+            AddMessageToQ(message);
         }
 
         #endregion Exposed Methods
@@ -81,16 +80,20 @@ namespace Welsaro.Components.BTModule
             //Here we look for messages and enqueue them on the other side
             while (WaitHandle.WaitAny(_syncEvents.EventArray) != 1)
             {
-                // Parsing and sleeping happen under the lock, so new lines wait until the whole
-                // queue is drained.
-                lock (((ICollection) _messageQ).SyncRoot)
+                // Only the dequeue happens under the lock, so new lines can be queued while
+                // parsing and sleeping.
                 {
                     //We have to lock the Q while we dequeue all the items
                     //for this there is no reason for an individual event.
-                    while (_messageQ.Count > 0)
+                    while (true)
                     {
                         //Get the message
-                        var message = _messageQ.Dequeue();
+                        string message;
+                        lock (((ICollection) _messageQ).SyncRoot)
+                        {
+                            if (_messageQ.Count == 0) break;
+                            message = _messageQ.Dequeue();
+                        }
 
                         // A throwing parse discards only that line; the thread keeps running.
                         try
