@@ -180,12 +180,12 @@ namespace Welsaro.Components.ConnectionAssistant.Model
                 StringBuilder html = new StringBuilder();
 
                 request.ContentLength = ascii.GetBytes(postData).Length;
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(ascii.GetBytes(postData), 0, ascii.GetBytes(postData).Length);
+                using (Stream requestStream = request.GetRequestStream())
+                    requestStream.Write(ascii.GetBytes(postData), 0, ascii.GetBytes(postData).Length);
 
-                StreamReader reader = new StreamReader(request.GetResponse().GetResponseStream());
-
-                html.Append(reader.ReadToEnd());
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                    html.Append(reader.ReadToEnd());
                 _plumPhoneNumbers = html.ToString();
 
                 _phoneListRetrieved = true;
