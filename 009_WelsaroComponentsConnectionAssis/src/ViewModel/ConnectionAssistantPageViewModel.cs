@@ -54,8 +54,8 @@ namespace Welsaro.Components.ConnectionAssistant.ViewModel
             Success = false;
 
             // An invalid session opens the modal settings dialog from within the constructor,
-            // before the page is shown.
-            if (false == session.IsValid)
+            // before the page is shown, when settings editing is offered.
+            if (false == session.IsValid && AllowEditAudioServerSettings)
             {
                 EditAudioServerSetting();
             }
