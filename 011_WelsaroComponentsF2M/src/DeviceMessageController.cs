@@ -35,12 +35,12 @@ namespace Welsaro.Components.F2M
 
 
         /// <summary>
-        /// Returns at once; the enqueue runs on a pool thread, so a busy dispatcher never blocks
-        /// the caller.
+        /// Returns at once; the enqueue runs on the caller's thread, in call order, and the
+        /// dispatcher never holds the queue lock while sending, so it never blocks the caller.
         /// </summary>
         internal void SendMessage(string message)
         {
-            ThreadPools.QueueUserWorkItem(AddMessageToQ, message);
+            AddMessageToQ(message);
         }
 
         void AddMessageToQ(object data)
@@ -67,17 +67,19 @@ namespace Welsaro.Components.F2M
         {
             while (WaitHandle.WaitAny(_syncEvents.EventArray) != 1)
             {
-                // The lock is held through every send and pause, so AddMessageToQ waits until the
-                // queue is empty. Messages that arrive meanwhile go out on the next wake-up, still
-                // in order.
-                lock (((ICollection)_messageQ).SyncRoot)
+                // The lock is held only to take each message, so AddMessageToQ never waits for a
+                // send or pause. Messages go out one at a time, in queue order.
+                while (true)
                 {
-                    while (_messageQ.Count > 0)
+                    string message;
+                    lock (((ICollection)_messageQ).SyncRoot)
                     {
-                        string message = _messageQ.Dequeue();
-                        _btChannel.SendCommand(message);
-                        Thread.Sleep(_messageDelayMS);
+                        if (_messageQ.Count == 0)
+                            break;
+                        message = _messageQ.Dequeue();
                     }
+                    _btChannel.SendCommand(message);
+                    Thread.Sleep(_messageDelayMS);
                 }
             }
         }
