@@ -15,6 +15,7 @@ namespace Welsaro.Components.GPS
         private uint _wn_days;
         private GPSFix fix;
         private int satelliteCount;
+        private System.Threading.Timer _timeoutTimer;
 
         public GPSProvider()
         {
@@ -183,7 +184,7 @@ namespace Welsaro.Components.GPS
                 return;
             }
             RunTimeSync = true;
-            System.Threading.Timer _timeoutTimer;
+            if (_timeoutTimer != null) _timeoutTimer.Dispose();
             // One-shot timer: it fires CancelTimeSync once after 5000 ms, and a period of 0 means
             // it never repeats.
             _timeoutTimer = new System.Threading.Timer(CancelTimeSync, new object(), 5000, 0);
@@ -212,6 +213,7 @@ namespace Welsaro.Components.GPS
 
         public void Dispose()
         {
+            if (_timeoutTimer != null) _timeoutTimer.Dispose();
         }
 
         /// <summary>
