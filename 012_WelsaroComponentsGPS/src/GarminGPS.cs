@@ -63,14 +63,14 @@ namespace Welsaro.Components.GPS
             {
                 bInitGPS = _garminGPS18.StartGPS();
 
-                // A Thread object cannot be restarted, so Start runs only on a new thread or one
-                // that never started.
+                // A Thread object cannot be restarted, so Start runs only on a new thread.
                 if ((threadGetData != null) && threadGetData.IsAlive)
                     return;
 
-                if (threadGetData == null)
+                if ((threadGetData == null) || !threadGetData.IsAlive)
                     threadGetData = new Thread(GetGPSData);
 
+                bRun = true;
                 threadGetData.Start();
             }
             catch (Exception e)
