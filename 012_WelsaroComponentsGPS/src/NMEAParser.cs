@@ -186,6 +186,7 @@ namespace Welsaro.Components.GPS
         public bool ParseGPGSV(string sentence)
         {
             string[] words = GetWords(sentence);
+            words[words.Length - 1] = words[words.Length - 1].Split('*')[0];
             int maxRecord = 4;
 
             // GSV holds up to four satellites, with four fields each starting at index 4.
