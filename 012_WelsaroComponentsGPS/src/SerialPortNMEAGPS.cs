@@ -72,6 +72,7 @@ namespace Welsaro.Components.GPS
             // The thread is created before the port opens, so no data event can set the run event
             // while no thread is waiting on it.
             CreateDataProcessThread();
+            _stopGPS = false;
 
             // Data left over from an earlier session is dropped so stale partial sentences are not
             // joined to new ones.
@@ -263,9 +264,11 @@ namespace Welsaro.Components.GPS
                         continue;
 
                     sData = _buffer.ToString();
-                    // The whole buffer is taken, so a trailing partial sentence after the last
-                    // CRLF is split off as its own line and fails its checksum.
-                    _buffer.Remove(0, _buffer.Length);
+                    // Only complete sentences are taken; a trailing partial sentence after the
+                    // last CRLF stays in the buffer until the rest of it arrives.
+                    int completeLength = sData.LastIndexOf("\r\n") + 2;
+                    sData = sData.Substring(0, completeLength);
+                    _buffer.Remove(0, completeLength);
                 }
 
                 if (!string.IsNullOrEmpty(sData))

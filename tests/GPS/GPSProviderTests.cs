@@ -54,8 +54,12 @@ namespace Welsaro.Tests.GPS
                 Assert.True(WaitFor(() => File.Exists(port)));
                 gps.InitGPS();
 
-                socat.StandardInput.Write(NMEAParserTests.Sentence("GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1") +
-                                          NMEAParserTests.Sentence("GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W"));
+                // The position sentence arrives in two reads.
+                string rmc = NMEAParserTests.Sentence("GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W");
+                socat.StandardInput.Write(NMEAParserTests.Sentence("GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1") + rmc.Substring(0, 20));
+                socat.StandardInput.Flush();
+                Thread.Sleep(500);
+                socat.StandardInput.Write(rmc.Substring(20));
                 socat.StandardInput.Flush();
 
                 Assert.True(Passed(p => Math.Abs(p.Item1 - 48.1173) < 1e-4 && p.Item3 == 3 && p.Item5));
