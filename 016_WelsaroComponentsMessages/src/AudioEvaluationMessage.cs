@@ -62,11 +62,10 @@ namespace Welsaro.Components.Messages
             string[] split = unparsedMessage.Split(',');
 
                 CallID = UInt32.Parse(split[0]);
-                // float.Parse uses the current thread culture, while GetString writes en-US, so on
-                // a culture with a comma decimal separator a written score does not read back the
-                // same.
-                Score = float.Parse(split[1]);
-                InsGain = float.Parse(split[2]);
+                // float.Parse uses en-US, matching the culture GetString writes with, so a written
+                // score reads back the same whatever the current thread culture.
+                Score = float.Parse(split[1], CultureInfo.CreateSpecificCulture("en-US"));
+                InsGain = float.Parse(split[2], CultureInfo.CreateSpecificCulture("en-US"));
                 Classification = (AudioEvaluationClassification)Enum.Parse(typeof(AudioEvaluationClassification), split[3]);
         }
 
