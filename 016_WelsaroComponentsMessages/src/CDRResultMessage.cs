@@ -75,17 +75,17 @@ namespace Welsaro.Components.Messages
             DateTime dt;
 
             // parse the dates using EnglishUnitedStates
-            if (DateTime.TryParse(split[2], MessageFactory.EnglishUnitedStates, System.Globalization.DateTimeStyles.None, out dt))
+            if (DateTime.TryParse(split[2], MessageFactory.EnglishUnitedStates, System.Globalization.DateTimeStyles.AdjustToUniversal, out dt))
                 StartTimeUTC = dt;
             else
-                StartTimeUTC = DateTime.Parse(split[2]);
+                StartTimeUTC = DateTime.Parse(split[2], null, System.Globalization.DateTimeStyles.AdjustToUniversal);
 
             // The en-US culture is tried first, then the current thread culture, which throws on
             // text that neither accepts.
-            if (DateTime.TryParse(split[3], MessageFactory.EnglishUnitedStates, System.Globalization.DateTimeStyles.None, out dt))
+            if (DateTime.TryParse(split[3], MessageFactory.EnglishUnitedStates, System.Globalization.DateTimeStyles.AdjustToUniversal, out dt))
                 EndTimeUTC = dt;
             else
-                EndTimeUTC = DateTime.Parse(split[3]);
+                EndTimeUTC = DateTime.Parse(split[3], null, System.Globalization.DateTimeStyles.AdjustToUniversal);
 
             // A fifth field must be an integer, otherwise this throws; without one the id stays at
             // -1.
