@@ -108,9 +108,11 @@ namespace Welsaro.Components.Messages
 
         public override IMessage Clone()
         {
-            // The three-argument constructor always sets IsCallIDValid true, so a clone of an
-            // event built without an id reports a valid id of 0.
-            return new CallControlEventMessage(Header.Clone(), EventType, CallID);
+            // The three-argument constructor always sets IsCallIDValid true, so the flag is
+            // copied from this instance afterwards.
+            CallControlEventMessage clone = new CallControlEventMessage(Header.Clone(), EventType, CallID);
+            clone.IsCallIDValid = IsCallIDValid;
+            return clone;
         }
     }
 }
