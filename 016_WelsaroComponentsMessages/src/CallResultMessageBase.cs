@@ -117,12 +117,12 @@ namespace Welsaro.Components.Messages
             string[] split = unparsedMessage.Split(',');
 
             // Six fields are required; fewer throws IndexOutOfRangeException, and the floats parse
-            // with the current thread culture.
+            // with the invariant culture.
             CallID = UInt32.Parse(split[0]);
             AccessTimeout = UInt32.Parse(split[1]);
-            AccessTime = float.Parse(split[2]);
+            AccessTime = float.Parse(split[2], CultureInfo.InvariantCulture);
             ExpectedDuration = UInt32.Parse(split[3]);
-            ActualDuration = float.Parse(split[4]);
+            ActualDuration = float.Parse(split[4], CultureInfo.InvariantCulture);
             // The old DEVICE_ERROR text is mapped to DEVICE_ERROR_DEPRECATED before the normal
             // enum parse.
             if (split[5] == "DEVICE_ERROR")
