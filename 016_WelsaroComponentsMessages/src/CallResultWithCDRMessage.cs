@@ -131,14 +131,14 @@ namespace Welsaro.Components.Messages
             //<Call Duration>, <Actual Call Duration>, <Call Result>
 
             string[] split = unparsedMessage.Split(',');
-            // Dates parse with en-US; the numeric fields still use the current thread culture.
+            // Dates and the numeric fields parse with en-US.
             CultureInfo cul = MessageFactory.EnglishUnitedStates;
 
             CallID = UInt32.Parse(split[0]);
             AccessTimeout = UInt32.Parse(split[1]);
-            AccessTime = float.Parse(split[2]);
+            AccessTime = float.Parse(split[2], cul);
             ExpectedDuration = UInt32.Parse(split[3]);
-            ClientDuration = float.Parse(split[4]);
+            ClientDuration = float.Parse(split[4], cul);
             // The old DEVICE_ERROR text maps to DEVICE_ERROR_DEPRECATED.
             if (split[5] == "DEVICE_ERROR")
             {
@@ -185,7 +185,7 @@ namespace Welsaro.Components.Messages
             if (split.Length > 11)
             {
                 // A present but empty or invalid duration field throws FormatException here.
-                this.ServerDuration = float.Parse(split[11]);
+                this.ServerDuration = float.Parse(split[11], cul);
             }
             else if (this.ServerStartTimeUTC != null &&
                 this.ServerEndTimeUTC != null)
@@ -221,9 +221,9 @@ namespace Welsaro.Components.Messages
                 ClientStartTimeUTC, //07
                 this.ClientConnectTimeUTC, //08
                 this.ClientEndTimeUTC, //09
-                this.ServerStartTimeUTC == null ? this.ServerStartTimeUTC.ToString() : this.ServerStartTimeUTC.Value.ToString(), //10
-                this.ServerEndTimeUTC == null ? this.ServerEndTimeUTC.ToString() : this.ServerEndTimeUTC.Value.ToString(), //11
-                this.ServerDuration.HasValue ? this.ServerDuration.Value.ToString("F2") : "0"); //12
+                this.ServerStartTimeUTC == null ? this.ServerStartTimeUTC.ToString() : this.ServerStartTimeUTC.Value.ToString(cul), //10
+                this.ServerEndTimeUTC == null ? this.ServerEndTimeUTC.ToString() : this.ServerEndTimeUTC.Value.ToString(cul), //11
+                this.ServerDuration.HasValue ? this.ServerDuration.Value.ToString("F2", cul) : "0"); //12
         }
 
         public override List<object> GetObjectList(bool includeHeader)
