@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -40,12 +41,12 @@ namespace Welsaro.Components.Messages
         {
             string[] split = unparsedMessage.Split(',');
 
-            // TryParse uses the current thread culture, while GetString also writes in the current
+            // TryParse uses the invariant culture, while GetString also writes in the invariant
             // culture.
-            this.Low = double.TryParse(split[0], out double low) ? low : 0.0;
-            this.Time = double.TryParse(split[1], out double time) ? time : 0.0;
-            this.Average = double.TryParse(split[2], out double average) ? average : 0.0;
-            this.Ratio = double.TryParse(split[3], out double ratio) ? ratio : 0.0;
+            this.Low = double.TryParse(split[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double low) ? low : 0.0;
+            this.Time = double.TryParse(split[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double time) ? time : 0.0;
+            this.Average = double.TryParse(split[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double average) ? average : 0.0;
+            this.Ratio = double.TryParse(split[3], NumberStyles.Float, CultureInfo.InvariantCulture, out double ratio) ? ratio : 0.0;
         }
 
         public CorrelationResultMessage(MessageHeader header, double low, double time, double average)
@@ -65,9 +66,9 @@ namespace Welsaro.Components.Messages
 
         public override string GetString(bool includeHeader)
         {
-            // Written with five decimals in the current culture, with no fixed culture, unlike the
-            // other messages.
+            // Written with five decimals in the invariant culture.
             return String.Format(
+                CultureInfo.InvariantCulture,
                 "{0},{1:F5},{2:F5},{3:F5},{4:F5}",
                 base.GetString(includeHeader), this.Low, this.Time, this.Average, this.Ratio);
         }
