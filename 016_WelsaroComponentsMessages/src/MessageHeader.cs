@@ -51,9 +51,9 @@ namespace Welsaro.Components.Messages
             IsGPSValid = isGPSValid;
             GPSLat = lat;
             GPSLon = lon;
-            // When CurrentTaskId is 0 and a non-zero taskID is given, the result is 0. Otherwise
+            // When taskID is 0, CurrentTaskId is used. Otherwise
             // the given taskID is kept.
-            TaskID = CurrentTaskId == 0 && taskID != 0 ? CurrentTaskId : taskID;
+            TaskID = taskID == 0 ? CurrentTaskId : taskID;
         }
 
         /// <summary>

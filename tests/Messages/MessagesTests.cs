@@ -36,7 +36,8 @@ namespace Welsaro.Tests.Messages
                 new RemoteDeviceSignalMessage(Header(), 4),
                 new RemoteDeviceBatteryMessage(Header(), 85),
                 new RemoteDeviceServiceMessage(Header(), true),
-                new RemoteDeviceRoamMessage(Header(), true)
+                new RemoteDeviceRoamMessage(Header(), true),
+                new NetworkOperatorMessage(Header(), 0, (int)AccessTechnology.UTRAN, "Acme")
             };
 
             foreach (var message in messages)
@@ -57,6 +58,8 @@ namespace Welsaro.Tests.Messages
             Assert.Equal(48000u, p863Read.SampleRateHz);
             Assert.True(p863Read.SWBLevelAlignment);
             Assert.Equal(85, ((RemoteDeviceBatteryMessage)MessageFactory.CreateMessage(messages[5].GetString(true))).BatteryLevel);
+            Assert.Equal(AccessTechnology.UTRAN, ((NetworkOperatorMessage)MessageFactory.CreateMessage(messages[8].GetString(true))).AccessTechnology);
+            Assert.Equal(7u, Header().TaskID);
         }
 
         [Fact]
