@@ -47,10 +47,6 @@ namespace Welsaro.Components.Messages
             {
                 AccessTechnology = AccessTechnology.UNKNOWN;
             }
-
-            // Any letter in the operator name forces UNKNOWN, overriding a parsed technology.
-            if (OperatorName.Any(char.IsLetter))
-                AccessTechnology = AccessTechnology.UNKNOWN;
         }
 
         public int Mode { get; private set; }
