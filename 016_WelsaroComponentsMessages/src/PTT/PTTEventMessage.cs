@@ -39,7 +39,7 @@ namespace Welsaro.Components.Messages.PTT
                 {
                     // The format uses ':' before milliseconds, as in "03/15/2020 14:05:09:123", to
                     // match GetString exactly.
-                    this.TimeStampUTC = DateTime.ParseExact(parts[3], "MM/dd/yyyy HH:mm:ss:fff", null);
+                    this.TimeStampUTC = DateTime.ParseExact(parts[3], "MM/dd/yyyy HH:mm:ss:fff", new CultureInfo("en-US"));
                 }
                 else
                 {
