@@ -20,9 +20,9 @@ namespace Welsaro.Components.Messages
         /// <returns></returns>
         public override IMessage Clone()
         {
-            // The header is passed as is, not copied, so the clone and the original share one
-            // header instance.
-            return new ActiveItemFinishedMessage(Header);
+            // The header is copied here, so changes to the clone's header do not reach the
+            // original.
+            return new ActiveItemFinishedMessage(Header.Clone());
         }
     }
 

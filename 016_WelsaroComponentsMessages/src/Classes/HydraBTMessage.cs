@@ -81,11 +81,11 @@ namespace Welsaro.Components.Messages.Classes
         }
 
         /// <summary>
-        /// Header, event args and array are shared with the copy, not duplicated.
+        /// The header is copied; event args and array are shared with the copy, not duplicated.
         /// </summary>
         public override IMessage Clone()
         {
-            return new HydraBTMessage(Header, BluetoothEventArgs,  Message);
+            return new HydraBTMessage(Header.Clone(), BluetoothEventArgs,  Message);
         }
     }
 }

@@ -77,11 +77,11 @@ namespace Welsaro.Components.Messages.Classes
         }
 
         /// <summary>
-        /// The header, args and array are shared with the original.
+        /// The header is copied; args and array are shared with the original.
         /// </summary>
         public override IMessage Clone()
         {
-            return new NomadBTMessage(Header, BluetoothEventArgs, Message);
+            return new NomadBTMessage(Header.Clone(), BluetoothEventArgs, Message);
         }
     }
 }
