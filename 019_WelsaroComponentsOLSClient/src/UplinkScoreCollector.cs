@@ -69,6 +69,7 @@ namespace Welsaro.Components.OLSClient {
 				return;
 			}
 
+			lock (ClientLock) {
 			channel.MessagesToGet.Add(message);
 
 			//remove old messages from the list that have failed to get a score
@@ -87,6 +88,7 @@ namespace Welsaro.Components.OLSClient {
 					if (channel.MessagesToGet.Contains(m))
 						channel.MessagesToGet.Remove(m);
 				}
+			}
 			}
 		}
 
@@ -110,7 +112,9 @@ namespace Welsaro.Components.OLSClient {
 				}
 
 				var requestedChannels = new List<UplinkScoreChannel>();
-				ScoreRange[] ranges = new ScoreRange[_channels.Count(c => c.MessagesToGet.Count > 0)];
+				ScoreRange[] ranges;
+				lock (ClientLock) {
+				ranges = new ScoreRange[_channels.Count(c => c.MessagesToGet.Count > 0)];
 				for (int i = 0; i < _channels.Count; i++) {
 					var channel = _channels[i];
 					// The length check keeps writes inside the array if a channel gains messages
@@ -132,6 +136,7 @@ namespace Welsaro.Components.OLSClient {
 						requestedChannels.Add(channel);
 					}
 				}
+				}
 
 				// call the client
 				PesqScore[][] resultList = _client.GetUplinkScores(ranges, _audioServerAlias);
@@ -142,6 +147,7 @@ namespace Welsaro.Components.OLSClient {
 				}
 
 				int numFound = 0;
+				lock (ClientLock) {
 				for (int i = 0; i < resultList.Length; i++) {
 					if (resultList[i] != null) {
 						// track the messages/scores
@@ -182,6 +188,7 @@ namespace Welsaro.Components.OLSClient {
 						}
 					}
 				}
+				}
 
 				LogTo.InfoFormat("Uplink scores request completed successfully with {0} scores returned", numFound);
 
@@ -190,6 +197,10 @@ namespace Welsaro.Components.OLSClient {
 				OnGotUplinkScores(results);
 			} catch (Exception ex) {
 				LogTo.Error("Failed to download uplink scores", ex);
+				if (_client != null) {
+					_client.Abort();
+					_client = null;
+				}
 			}
 		}
 
