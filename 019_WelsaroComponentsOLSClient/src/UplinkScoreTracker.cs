@@ -31,6 +31,10 @@ namespace Welsaro.Components.OLSClient
         /// One client per tracker is reused for every Nomad server request.
         /// </summary>
         private HttpClient client = new HttpClient();
+        /// <summary>
+        /// Guards MessagesToGet between the caller thread and the pool-thread download.
+        /// </summary>
+        private readonly object _messagesLock = new object();
         #endregion
 
         #region Constructors
@@ -138,22 +142,25 @@ namespace Welsaro.Components.OLSClient
             // A null message, or one with no Header, is ignored without any error.
             if (message != null && message.Header != null)
             {
-                MessagesToGet.Add(message);
-                if (removeOldMessages)
+                lock (_messagesLock)
                 {
-                    DateTime now = SharedCompnentInfo.Instance.NomadDateTimeUtc;
-                    List<MOSSummaryResultBaseMessage> toRemove = new List<MOSSummaryResultBaseMessage>();
-                    // The expired entries are collected first and removed in a second pass,
-                    // because removing from a List while enumerating it with foreach throws
-                    // InvalidOperationException. The new message is checked as well, so it is
-                    // dropped again if its timestamp is more than 5 minutes behind the Nomad
-                    // clock.
-                    foreach (MOSSummaryResultBaseMessage x in MessagesToGet)
-                        if (now.Subtract(x.TimeStampUTC) > TimeSpan.FromMinutes(5))
-                            toRemove.Add(x);
-                    foreach (MOSSummaryResultBaseMessage x in toRemove)
-                        if (MessagesToGet.Contains(x))
-                            MessagesToGet.Remove(x);
+                    MessagesToGet.Add(message);
+                    if (removeOldMessages)
+                    {
+                        DateTime now = SharedCompnentInfo.Instance.NomadDateTimeUtc;
+                        List<MOSSummaryResultBaseMessage> toRemove = new List<MOSSummaryResultBaseMessage>();
+                        // The expired entries are collected first and removed in a second pass,
+                        // because removing from a List while enumerating it with foreach throws
+                        // InvalidOperationException. The new message is checked as well, so it is
+                        // dropped again if its timestamp is more than 5 minutes behind the Nomad
+                        // clock.
+                        foreach (MOSSummaryResultBaseMessage x in MessagesToGet)
+                            if (now.Subtract(x.TimeStampUTC) > TimeSpan.FromMinutes(5))
+                                toRemove.Add(x);
+                        foreach (MOSSummaryResultBaseMessage x in toRemove)
+                            if (MessagesToGet.Contains(x))
+                                MessagesToGet.Remove(x);
+                    }
                 }
             }
         }
@@ -178,18 +185,21 @@ namespace Welsaro.Components.OLSClient
             IEnumerable<MOSSummaryResultBaseMessage> messages = new List<MOSSummaryResultBaseMessage>();
             try
             {
-                if (MessagesToGet.Count > 0)
+                lock (_messagesLock)
                 {
-                    ScoreModel model = GetScoreType(MessagesToGet);
-
-                    switch (model)
+                    if (MessagesToGet.Count > 0)
                     {
-                        case ScoreModel.P862:
-                            messages = GetP862Scores();
-                            break;
-                        case ScoreModel.P863:
-                            messages = GetP863Scores();
-                            break;
+                        ScoreModel model = GetScoreType(MessagesToGet);
+
+                        switch (model)
+                        {
+                            case ScoreModel.P862:
+                                messages = GetP862Scores();
+                                break;
+                            case ScoreModel.P863:
+                                messages = GetP863Scores();
+                                break;
+                        }
                     }
                 }
             }
@@ -214,20 +224,25 @@ namespace Welsaro.Components.OLSClient
             if (MessagesToGet.Count > 0)
             {
                 // check for P862s and P863s
-                ScoreModel model = GetScoreType(MessagesToGet);
+                ScoreModel model;
+                lock (_messagesLock)
+                    model = GetScoreType(MessagesToGet);
 
                 IEnumerable<MOSSummaryResultBaseMessage> messages = new List<MOSSummaryResultBaseMessage>();
 
                 try
                 {
-                    switch (model)
+                    lock (_messagesLock)
                     {
-                        case ScoreModel.P862:
-                            messages = GetP862Scores();
-                            break;
-                        case ScoreModel.P863:
-                            messages = GetP863Scores();
-                            break;
+                        switch (model)
+                        {
+                            case ScoreModel.P862:
+                                messages = GetP862Scores();
+                                break;
+                            case ScoreModel.P863:
+                                messages = GetP863Scores();
+                                break;
+                        }
                     }
 
                     // Raised even when no score matched, with an empty sequence. When the download
