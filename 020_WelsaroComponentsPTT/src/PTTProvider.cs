@@ -769,7 +769,7 @@ namespace Welsaro.Components.PTT
             Thread.Sleep(3000);
 
             // Is set back to true if the native end-session call failed.
-            IsSessionActive = (result == 0);
+            IsSessionActive = (result != 0);
 
             LogMessage(string.Format("End session result: {0}", result));
 
