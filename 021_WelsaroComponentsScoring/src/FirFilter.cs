@@ -323,8 +323,8 @@ namespace Welsaro.Components.Scoring
     {
       var result = new List<double>();
       var values = input as double[] ?? input.ToArray();
-      // Offset 10, size 4 takes indices 10 to 7; when offset ≤ size only input[offset] is taken.
-      var start = (offset - size > 0) ? offset - size : ((offset - 1 > 0) ? offset - 1 : 0);
+      // Offset 10, size 4 takes indices 10 to 7; when offset ≤ size indices offset down to 0 are taken.
+      var start = (offset - size > 0) ? offset - size : -1;
       for (var j = offset; j > start; j--)
       {
         result.Add(values[j]);
@@ -336,8 +336,8 @@ namespace Welsaro.Components.Scoring
     {
       var result = new List<float>();
       var enumerable = input as float[] ?? input.ToArray();
-      // Start falls back to 0 here, so offset 2 with size 4 takes indices 2 and 1.
-      var start = (offset - size > 0) ? offset - size : 0;
+      // When offset ≤ size, indices offset down to 0 are taken, as in the double window.
+      var start = (offset - size > 0) ? offset - size : -1;
       for (var j = offset; j > start; j--)
       {
         result.Add(enumerable[j]);
