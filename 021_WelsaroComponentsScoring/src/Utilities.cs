@@ -35,7 +35,7 @@ namespace Welsaro.Components.Scoring
                 var frames = fileReader.ReadAllSampleFrames();
                 // Max throws InvalidOperationException when there are no frames. A peak of 1.0
                 // gives 0 dB, and a peak of 0.25 gives about -12.04 dB.
-                var maxLevel = frames.Max();
+                var maxLevel = frames.Max(f => Math.Abs(f));
 
                 return 20 * Math.Log10(maxLevel);
             }
