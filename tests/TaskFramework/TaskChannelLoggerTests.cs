@@ -76,6 +76,9 @@ namespace Welsaro.Tests.TaskFramework
             logger.LogMessage(CallResult(1, 0));
             logger.LogMessage(CallResult(2, 30));
             logger.Close();
+            // The last cycle's result is added to the closed file.
+            logger.LogMessageLastCycle(CallResult(3, 60));
+            logger.Close();
 
             var parsed = TaskChannelLogger.ParseFile(logger.FilePath);
 
@@ -83,7 +86,7 @@ namespace Welsaro.Tests.TaskFramework
             Assert.Equal("Acme", parsed.ChannelMetaData.Make);
             Assert.Equal(2u, parsed.OriginalChannelIndex);
             Assert.False(parsed.IsComplete);
-            Assert.Equal(new uint[] { 1, 2 }, parsed.GetMessages<ClientCallResultMessage>().Select(m => m.CallID));
+            Assert.Equal(new uint[] { 1, 2, 3 }, parsed.GetMessages<ClientCallResultMessage>().Select(m => m.CallID));
         }
 
         [Fact]

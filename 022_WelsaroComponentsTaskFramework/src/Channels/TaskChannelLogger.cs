@@ -165,10 +165,13 @@ namespace Welsaro.Components.TaskFramework.Channels
 
         public void CloneSortedList()
         {
-            this.savedSortedMessages.Clear();
+            lock (_messageLock)
+            {
+                this.savedSortedMessages.Clear();
 
-            // Keys are copied unchanged from the live list, so Add cannot collide here.
-            foreach (var message in this.SortedMessages) this.savedSortedMessages.Add(message.Key, message.Value.Clone());
+                // Keys are copied unchanged from the live list, so Add cannot collide here.
+                foreach (var message in this.SortedMessages) this.savedSortedMessages.Add(message.Key, message.Value.Clone());
+            }
         }
 
         /// <summary>
@@ -578,6 +581,7 @@ namespace Welsaro.Components.TaskFramework.Channels
         {
             // The target file is truncated by FileMode.Create. Building the text refreshes the
             // completion keys in ExtendedMetaData.
+            var wasOpen = _isOpen;
             _isOpen = true;
 
             using (var writer = new StreamWriter(File.Open(outputFilePath, FileMode.Create)))
@@ -585,7 +589,7 @@ namespace Welsaro.Components.TaskFramework.Channels
                 writer.WriteLine(GetFileText());
             }
 
-            _isOpen = false;
+            _isOpen = wasOpen;
         }
 
         /// <summary>
@@ -638,8 +642,8 @@ namespace Welsaro.Components.TaskFramework.Channels
                 if (false == _isOpen)
                 {
                     // Unlike Open, this path writes no %CHANNEL header or metadata sections before
-                    // the message line. FileMode.Create also truncates any existing file.
-                    _writer = new StreamWriter(File.Open(FilePath, FileMode.Create, FileAccess.Write, FileShare.Read))
+                    // the message line. FileMode.Append keeps any existing file content.
+                    _writer = new StreamWriter(File.Open(FilePath, FileMode.Append, FileAccess.Write, FileShare.Read))
                     { AutoFlush = true };
                     _isOpen = true;
                 }
