@@ -38,8 +38,9 @@ namespace Welsaro.Components.TaskFramework
                     {
                         if (_instance == null)
                         {
-                            _instance = new ComponentProvider();
-                            _instance.Load("tasks.config", "tasks");
+                            var instance = new ComponentProvider();
+                            instance.Load("tasks.config", "tasks");
+                            _instance = instance;
                         }
                     }
                 }
