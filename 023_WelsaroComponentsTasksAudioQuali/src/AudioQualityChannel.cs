@@ -38,6 +38,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         private ITaskWorkItem _activeItem;
 
         public ImsClient ImsClient;
+        private static ImsClient _releasedSharedClient;
         private AFSLogger _afsLogger = null;
         private AQTaskDescriptor _aqTaskDescriptor = null;
         private AQTaskDescriptor _taskDescriptor = null;
@@ -587,9 +588,9 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 Logger.LogMessage(detailMessage);
             }
 
-            // detailMessage.Header is read after the null check above, so a null detail message
-            // throws here; the header's channel index decides whether IMS playback is stopped.
-            short chIdx = Convert.ToInt16(detailMessage.Header.ChannelIndex);
+            // The channel index comes from the detail message header, or from this channel when
+            // there is no detail message; it decides whether IMS playback is stopped.
+            short chIdx = detailMessage != null ? Convert.ToInt16(detailMessage.Header.ChannelIndex) : Convert.ToInt16(LogicalChannelIndex);
 
             //Stop the RXSPOOF Playback
             if (ImsClient != null)
@@ -658,7 +659,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 }
             }
             
-            short chIdx = Convert.ToInt16(detailMessage.Header.ChannelIndex);
+            short chIdx = detailMessage != null ? Convert.ToInt16(detailMessage.Header.ChannelIndex) : Convert.ToInt16(LogicalChannelIndex);
 
             //Stop the RXSPOOF Playback
             if (ImsClient != null)
@@ -1197,23 +1198,29 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
         public void CleanupIms()
         {
+            ImsClient sharedClient = SharedCompnentInfo.Instance.ImsClient as ImsClient;
             if (ImsClient != null)
             {
-                ImsClient.DestroyImsClient();
-                ImsClient.Dispose();
+                if (!ReferenceEquals(ImsClient, sharedClient) && !ReferenceEquals(ImsClient, _releasedSharedClient))
+                {
+                    ImsClient.DestroyImsClient();
+                    ImsClient.Dispose();
+                }
                 ImsClient = null;
             }
             // Cleanup the Shared objects
 
             if (SharedCompnentInfo.Instance.ImsClient != null)
             {
-                ImsClient Client = SharedCompnentInfo.Instance.ImsClient as ImsClient;
+                ImsClient Client = sharedClient;
                 if (Client != null)
                 {
                     Client.DestroyImsClient();
                     Client.Dispose();
+                    _releasedSharedClient = Client;
                     Client = null;
                 }
+                SharedCompnentInfo.Instance.ImsClient = null;
             }
         }
 
