@@ -310,7 +310,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
             {
                 // the "ImsRemoteRecordPath.txt" file exists (unsemanticly named for convenience), 
                 // it only contains a shared path over the network to properly record the output
-                fullpath = File.ReadAllText(filename) + @"\" + Path.GetFileNameWithoutExtension(channel.LogFilePath);
+                fullpath = File.ReadAllText(filename).Trim() + @"\" + Path.GetFileNameWithoutExtension(channel.LogFilePath);
             }
             else
             {
