@@ -82,6 +82,12 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model.AudioCycles
         {
             PTTChannel.PTTEventRx -= OnPTTEventRx;
 
+            Timer sourceTimer = Interlocked.Exchange(ref _sourceTimer, null);
+            if (sourceTimer != null)
+            {
+                sourceTimer.Dispose();
+            }
+
             StopSourceController();
             base.Stop();
         }
