@@ -106,6 +106,11 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
                 {
                     pttTD = voiceChannel.TaskDescriptor as AQPTTTaskDescriptor;
 
+                    if (pttTD == null)
+                    {
+                        continue;
+                    }
+
                     // MANUAL channels get no device lookup and are not counted, so they never
                     // trigger registration.
                     if (pttTD.Scenario == PTTScenario.MANUAL)
