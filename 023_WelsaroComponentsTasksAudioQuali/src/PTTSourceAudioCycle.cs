@@ -31,6 +31,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
         private PTTSourceController _sourceController;
         private UInt32 _startDelaySeconds;
         private bool _stopping;
+        private int _stopped;
         #endregion
 
         #region Public Constructors
@@ -59,6 +60,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 }
                 // Handlers are attached after StartSourceProcess. Any exception here is only
                 // logged, and the cycle is left unstarted.
+                Interlocked.Exchange(ref _stopped, 0);
                 _sourceController = new PTTSourceController(_pttChannel, null);
                 _sourceController.StartSourceProcess(_startDelaySeconds, _pttTaskDescriptor.Target);
                 _sourceController.ReadyToSendAudio += OnReadyToSendAudio;
@@ -90,6 +92,15 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
         public override void Stop(bool stoppedExternally)
         {
+            if (Interlocked.Exchange(ref _stopped, 1) == 1)
+            {
+                return;
+            }
+            var timer = Interlocked.Exchange(ref _cycleTimer, null);
+            if (timer != null)
+            {
+                timer.Dispose();
+            }
             StopSourceController();
 
             _pttChannel.PTTEventRx -= OnPTTEvent;
@@ -139,6 +150,10 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
         private void TimerCallback(object data)
         {
+            if (Thread.VolatileRead(ref _stopped) == 1)
+            {
+                return;
+            }
             LogMessage("Requesting PTT Up");
             _pttChannel.Status = "Requesting PTT Up";
             // PTT is released before the cycle stops. If the device refuses, the channel logs
