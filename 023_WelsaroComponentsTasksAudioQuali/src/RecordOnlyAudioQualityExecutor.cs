@@ -81,6 +81,7 @@ namespace Welsaro.Components.Tasks.AudioQuality
                     if (_taskDescriptor.CycleCount > 0 && _task.CurrentCycle >= _taskDescriptor.CycleCount)
                     {
                         _task.Stop(false);
+                        return;
                     }
 
                     RecordCycleTimeStamp = GetTimestamp();
