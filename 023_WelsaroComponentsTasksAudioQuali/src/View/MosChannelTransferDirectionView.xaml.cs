@@ -124,9 +124,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.View
                 // event arrives.
                 OnDataUpdated(this, EventArgs.Empty);
             }
-            // This call reads _viewModel.IgnoreTimeSpan, so a DataContext that was never a
-            // MosChannelTransferDirectionViewModel leaves _viewModel null here.
-            SetupChartSeries();
+            // This call reads _viewModel.IgnoreTimeSpan, so it is skipped while no
+            // MosChannelTransferDirectionViewModel has been set.
+            if (_viewModel != null)
+                SetupChartSeries();
         }
 
         private void SetupChartSeries()
