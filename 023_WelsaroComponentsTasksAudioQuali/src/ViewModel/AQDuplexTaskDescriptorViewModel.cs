@@ -72,9 +72,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
          {
             _useDefaultValues = value;
             UpdateFileVisibility();
-            // Raised so bound views re-query the validation error for the source path after its
+            // Raised so bound views re-query the validation errors for the file paths after their
             // visibility changes.
             OnPropertyChanged("AuxSourceFilePath");
+            OnPropertyChanged("AuxRefFilePath");
          }
       }
       public DispatcherCollection<OptionViewModel<DuplexRole>> Roles { get; private set; }
@@ -147,9 +148,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             _selectedScenario = value;
             UpdateHelpImage();
              UpdateFileVisibility();
-             // Visibility decides whether the source path is validated, so its error is
+             // Visibility decides whether the file paths are validated, so their errors are
              // re-evaluated here.
              OnPropertyChanged("AuxSourceFilePath");
+             OnPropertyChanged("AuxRefFilePath");
          }
          }
 
@@ -281,6 +283,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                break;
             }
          }
+         OnPropertyChanged("Scenarios");
+         OnPropertyChanged("SelectedScenario");
       }
 
       /// <summary>
@@ -303,6 +307,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                break;
             }
          }
+         OnPropertyChanged("Roles");
+         OnPropertyChanged("SelectedRole");
       }
        /// <summary>
       /// Update the visibility of the file path fields based on the scenario selected
