@@ -191,9 +191,14 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             set
             {
                 // The numeric value of the descriptor's SampleRate enum is compared with the
-                // file's SampleRate. The value must not be null, because it is read before
-                // anything else. On a mismatch, the setter calls itself again with the first file
+                // file's SampleRate. A null value is stored as the selection without any
+                // comparison. On a mismatch, the setter calls itself again with the first file
                 // of the matching rate.
+                if (value == null)
+                {
+                    SetProperty(ref selectedReferenceFile, value);
+                    return;
+                }
                 uint samplerate = (uint)_taskDescriptor.SampleRate;
                 if (Convert.ToInt32(samplerate) != value.SampleRate)
                 {
