@@ -60,10 +60,10 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
                     MosDownlink.SetActiveShow((mosSelectedIndex == 0));
                     MosUplink.SetActiveShow((mosSelectedIndex != 0));
                 }
-                else if (selectedIndex > 0 && selectedIndex < 7)
+                else if (selectedIndex > 0 && selectedIndex < 7 && selectedIndex <= ChannelChartViewModels.Length)
                 {
                     // Tab numbers are offset by one, so tab 1 activates the chart at index 0.
-                    ChannelChartViewModels[selectedIndex - 1].SetActiveShow(true);
+                    ChannelChartViewModels[selectedIndex - 1]?.SetActiveShow(true);
                 }
             }
         }
