@@ -129,7 +129,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.ViewModel
             }
             set
             {
-                _selectedTarget = value;
+                SetProperty(ref _selectedTarget, value, "SelectedTarget");
                 _taskDescriptor.Target = _selectedTarget;
             }
         }
