@@ -91,6 +91,7 @@ namespace Welsaro.Tests.Delay
             var read = Assert.IsType<DelayTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(descriptor.MetaData));
 
             Assert.Equal(TaskType.DELAY, read.TaskType);
+            Assert.Equal("Voice Delay", read.FriendlyTaskClassName);
             Assert.Equal(500, read.SampleSpacingMs);
             Assert.Equal(DelayMeasurementMethod.TRAILING_EDGE, read.MeasurementMethod);
             Assert.Equal(AudioInterface.Wideband, read.AudioInterface);

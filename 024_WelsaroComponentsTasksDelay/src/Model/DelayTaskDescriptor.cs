@@ -103,10 +103,11 @@ namespace Welsaro.Components.Tasks.Delay.Model
         #region Constructors
 
         /// <summary>
-        /// Does not chain to the default constructor, so keys Parse treats as optional keep plain
-        /// field defaults such as 0 or false rather than the values set there.
+        /// Chains to the default constructor, so keys Parse treats as optional keep the values
+        /// set there.
         /// </summary>
         private DelayTaskDescriptor(Dictionary<string, string> metaData)
+            : this()
         {
 
             SelectedExternalDevice = ExternalDevice.MiroriaCopperBridge;
@@ -175,7 +176,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
         /// Key names here must match the strings tested in GetValidationError; only names in this
         /// list are ever checked.
         /// </summary>
-        private static readonly string[] ValidatedProperties = { "Threshold", "SourceChannelIndex", "SourceChannelOutputLevel", "DestinationChannelIndex", "DestinationChannelInputLevel", "SamplesPerCycle", "SampleSpacingMS", "Cycles" };
+        private static readonly string[] ValidatedProperties = { "Threshold", "SourceChannelIndex", "SourceChannelOutputLevel", "DestinationChannelIndex", "DestinationChannelInputLevel", "SamplesPerCycle", "SampleSpacingMS", "Cycles", "SideToneDuration" };
 
         [XmlIgnore]
         public override Dictionary<string, string> MetaData
@@ -344,8 +345,9 @@ namespace Welsaro.Components.Tasks.Delay.Model
                     case "delaysubtractionconstant":
                         DelaySubtractionConstant = Int32.Parse(value);
                         break;
-                    // The name must be spelled exactly as in this case label for the value to be
-                    // read.
+                    // The name must be spelled exactly as in one of these case labels for the value
+                    // to be read.
+                    case "issidetonerejectionenabled":
                     case "isdidetonerejectionenabled":
                         IsSideToneRejectionEnabled = Boolean.Parse(value);
                         break;
