@@ -209,7 +209,10 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 // Only types 1 to 6 index numDevsByType; anything else is skipped before the
                 // switch and the index below.
                 if ((int)thisDevType <= 0 || (int)thisDevType > 6)
+                {
+                    pathNdx += MaxPathLength;
                     continue;
+                }
 
                 // Finds the terminating zero within this slot; if there is none the whole 256
                 // chars are kept.
@@ -219,8 +222,8 @@ namespace Welsaro.Components.Tasks.Delay.Model
                         break;
                 }
                 string pathStr = new string(devPath, pathNdx, currPathNdx);
-                // Advances only for accepted devices, so a skipped device does not move the path
-                // offset.
+                // Advances to the next device's slot; a skipped device advances it before
+                // continuing.
                 pathNdx += MaxPathLength;
                 string devTypeStr = null;
                 switch (thisDevType)
