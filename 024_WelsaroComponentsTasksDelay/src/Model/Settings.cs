@@ -38,7 +38,7 @@ namespace Welsaro.Components.Tasks.Delay.Model
                 try
                 {
                     XmlSerializer serializer = GetSerializer();
-                    using (FileStream fs = File.Open(SETTINGS_DIRECTORY + SETTINGS_FILE_NAME, FileMode.Open))
+                    using (FileStream fs = File.Open(SETTINGS_DIRECTORY + SETTINGS_FILE_NAME, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         settings = (Settings)serializer.Deserialize(fs);
                     }
