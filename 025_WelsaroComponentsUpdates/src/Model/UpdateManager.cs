@@ -147,7 +147,7 @@ namespace Welsaro.Components.Updates.Model
                 RevisionVersion = CurrentVersion.Revision
             };
 
-            using ( var writer = File.Open( AssemblyDir + @"\versioninfo.xml", FileMode.OpenOrCreate ) )
+            using ( var writer = File.Open( AssemblyDir + @"\versioninfo.xml", FileMode.Create ) )
             {
                 var x = new XmlSerializer( typeof( VersionInfo ) );
                 x.Serialize( writer, versionInfo );
@@ -283,7 +283,7 @@ namespace Welsaro.Components.Updates.Model
             _updateDownloadClient.DownloadFileCompleted -= OnUpdateFileDownloadCompleted;
 
             UpdateDownloadProgressPercent = 0;
-            UpdateDownloadSuccessful = File.Exists( UpdateFilePath );
+            UpdateDownloadSuccessful = !e.Cancelled && e.Error == null && File.Exists( UpdateFilePath );
             OnEvent( UpdateFileDownloadCompleted );
         }
 
