@@ -119,7 +119,7 @@ namespace Welsaro.Components.WaveData
             if (num < num3)
             {
                 this.silenceCount = (num3 - num);
-                Array.Clear(buffer, num, this.silenceCount);
+                Array.Clear(buffer, index + num, this.silenceCount);
             }
             else if (this.srcCount >= this.digitLength)
             {
