@@ -176,7 +176,7 @@ namespace Welsaro.Components.WaveData.UI.Controls
             }
 
             // Erase previous bar.
-            if (curIndex > 0)
+            if (curIndex > 0 && pnts != null)
             {
                 // Paints over the old marker, then redraws that column's envelope and the centre
                 // line it crossed.
