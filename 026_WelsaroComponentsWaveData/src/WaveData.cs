@@ -19,9 +19,8 @@ namespace Welsaro.Components.WaveData
             BinaryReader binaryReader = null;
             try
             {
-                // FileMode.Open without an access argument requests read and write access, so a
-                // read-only file fails here.
-                stream = new FileStream(filename, FileMode.Open);
+                // The file is opened for reading only and shares read access with other readers.
+                stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
                 binaryReader = new BinaryReader(stream);
                 if (this.ReadChunk(binaryReader) != "RIFF")
                 {
@@ -38,7 +37,8 @@ namespace Welsaro.Components.WaveData
                     throw new Exception("Invalid file format");
                 }
                 // The fmt chunk must directly follow WAVE and declare at least 16 bytes.
-                if (binaryReader.ReadInt32() < 16)
+                int fmtSize = binaryReader.ReadInt32();
+                if (fmtSize < 16)
                 {
                     throw new Exception("Invalid file format");
                 }
@@ -48,10 +48,13 @@ namespace Welsaro.Components.WaveData
                 this.AvgBytesPerSecond = binaryReader.ReadInt32();
                 this.BlockAlign = binaryReader.ReadInt16();
                 this.SignificantBitsPerSample = binaryReader.ReadInt16();
-                // Steps four bytes at a time until the data tag or the end of the stream is
-                // reached.
+                stream.Seek(fmtSize - 16 + (fmtSize & 1), SeekOrigin.Current);
+                // Skips whole chunks, including their pad byte, until the data tag or the end of
+                // the stream is reached.
                 while (stream.Position < stream.Length && this.ReadChunk(binaryReader) != "data")
                 {
+                    int chunkSize = binaryReader.ReadInt32();
+                    stream.Seek(chunkSize + (chunkSize & 1), SeekOrigin.Current);
                 }
                 if (stream.Position >= stream.Length)
                 {

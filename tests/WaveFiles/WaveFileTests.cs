@@ -93,7 +93,7 @@ namespace Welsaro.Tests.WaveFiles
             using (var w = new BinaryWriter(File.Create(path)))
             {
                 w.Write(Encoding.ASCII.GetBytes("RIFF"));
-                w.Write(4 + 24 + 12 + 8 + 8);
+                w.Write(4 + 24 + 14 + 8 + 8);
                 w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
                 w.Write(16);
                 w.Write((short)1);
@@ -102,9 +102,10 @@ namespace Welsaro.Tests.WaveFiles
                 w.Write(16000);
                 w.Write((short)2);
                 w.Write((short)16);
+                // A chunk whose size is not a multiple of four.
                 w.Write(Encoding.ASCII.GetBytes("LIST"));
-                w.Write(4);
-                w.Write(Encoding.ASCII.GetBytes("INFOdata"));
+                w.Write(6);
+                w.Write(Encoding.ASCII.GetBytes("INFOabdata"));
                 w.Write(8);
                 foreach (short s in samples)
                 {
