@@ -12,7 +12,7 @@ namespace Welsaro.Components.WaveData
         protected ILog LogTo { get; private set; }
         /// <summary>
         /// Open is used only to obtain the sample rate. Its result is ignored, and a failed open
-        /// reports Rate8K. If WaveData fails, _dataBuffer stays null.
+        /// reports Rate8K. If WaveData fails, _dataBuffer is left empty.
         /// </summary>
         public WaveFileBuffer(string filePath, out WaveSampleRate waveSampleRate)
         {
@@ -32,6 +32,7 @@ namespace Welsaro.Components.WaveData
                 catch (Exception ex)
                 {
                     LogTo.Error("Failed to create WaveData", ex);
+                    _dataBuffer = new short[0];
                 }
             }
         }
