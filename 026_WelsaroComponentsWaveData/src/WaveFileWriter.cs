@@ -97,11 +97,22 @@ namespace Welsaro.Components.WaveData
                 }
                 else
                 {
-                    // Each int is packed by the native converter. sampleCount counts samples, not
-                    // bytes.
+                    // At 24 bits each int is packed by the native converter; at 32 bits it is
+                    // copied as is. sampleCount counts samples, not bytes.
                     Int32 size = samples.Length;
                     byte[] bytes = new byte[size * bytesPerSample];
-                    Convert32To24(samples, bytes, size);
+                    if (bytesPerSample == 3)
+                    {
+                        Convert32To24(samples, bytes, size);
+                    }
+                    else if (bytesPerSample == 4)
+                    {
+                        Buffer.BlockCopy(samples, 0, bytes, 0, bytes.Length);
+                    }
+                    else
+                    {
+                        return false;
+                    }
                     writer.Write(bytes);
                     sampleCount += (uint)size;
                 }
