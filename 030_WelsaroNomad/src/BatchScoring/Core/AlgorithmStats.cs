@@ -29,6 +29,7 @@ namespace Welsaro.Nomad.BatchScoring.Core
 		{
 			ScoreStats.AddValue(score);
 			TimeStats.AddValue(scoreTime);
+			Count++;
 		}
 
 		/// <summary>
