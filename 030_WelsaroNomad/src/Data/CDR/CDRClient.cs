@@ -98,11 +98,18 @@ namespace Welsaro.Nomad.Data.CDR
                     // Uses the configuration-based constructor, not the binding built in
                     // CreateWebServiceInstance.
                     var cdr = new CDRProxyServiceClient();
-                    // The query starts an hour early so calls that began before the window but
-                    // ended inside it are fetched. The EndTimeUTC filter below then drops calls
-                    // that ended before startTimeUtc.
-                    calls = cdr.GetCDRRecords(GetCDRServerAlias(serverAlias),
-                        startTimeUtc.Subtract(TimeSpan.FromHours(1)), endTimeUtc, numberToDial);
+                    try
+                    {
+                        // The query starts an hour early so calls that began before the window but
+                        // ended inside it are fetched. The EndTimeUTC filter below then drops calls
+                        // that ended before startTimeUtc.
+                        calls = cdr.GetCDRRecords(GetCDRServerAlias(serverAlias),
+                            startTimeUtc.Subtract(TimeSpan.FromHours(1)), endTimeUtc, numberToDial);
+                    }
+                    finally
+                    {
+                        CloseClient(cdr);
+                    }
                 }
             }
             catch (FaultException<CDRProxyError> e)
@@ -198,6 +205,7 @@ namespace Welsaro.Nomad.Data.CDR
                 throw new ArgumentNullException("callServerAlias");
             }
 
+            CDRProxyServiceClient cdrService = null;
             try
             {
                 // Read Call Server Alias, based on the IP, as in cdr database it is stored as such
@@ -211,7 +219,7 @@ namespace Welsaro.Nomad.Data.CDR
                     numberToMatch = numberToMatch.Substring(numberToMatch.Length - numReferenceDigits, numReferenceDigits);
                 }
 
-                var cdrService = CreateWebServiceInstance();
+                cdrService = CreateWebServiceInstance();
                 if (cdrService == null)
                 {
                     LogTo.Warn("Could not initialize CDRProxy");
@@ -305,11 +313,31 @@ namespace Welsaro.Nomad.Data.CDR
                 LogTo.Error("Error getting CDR: ", e);
                 return null;
             }
+            finally
+            {
+                if (cdrService != null)
+                    CloseClient(cdrService);
+            }
 
         }
 
 
         public static readonly log4net.ILog LogTo = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        private static void CloseClient(ICommunicationObject client)
+        {
+            try
+            {
+                if (client.State == CommunicationState.Faulted)
+                    client.Abort();
+                else
+                    client.Close();
+            }
+            catch (Exception)
+            {
+                client.Abort();
+            }
+        }
 
         /// <summary>
         /// A call-server alias can be specified, and the connection mediator will consult the NCS
@@ -352,13 +380,15 @@ namespace Welsaro.Nomad.Data.CDR
                 var request = System.Net.WebRequest.Create(sb.ToString());
                 if (timeout.HasValue)
                     request.Timeout = (int)timeout.Value.TotalMilliseconds;
-                var response = request.GetResponse();
-                // The response body must be a string serialized by DataContractSerializer.
-                string obj = (string)serializer.ReadObject(response.GetResponseStream());
-                // An empty answer counts as a failure, so the fallback table below is used.
-                if (string.IsNullOrEmpty(obj))
-                    throw new Exception();
-                return obj;
+                using (var response = request.GetResponse())
+                {
+                    // The response body must be a string serialized by DataContractSerializer.
+                    string obj = (string)serializer.ReadObject(response.GetResponseStream());
+                    // An empty answer counts as a failure, so the fallback table below is used.
+                    if (string.IsNullOrEmpty(obj))
+                        throw new Exception();
+                    return obj;
+                }
             }
             catch (Exception e)
             {
