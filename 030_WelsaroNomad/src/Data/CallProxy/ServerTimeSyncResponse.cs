@@ -37,9 +37,9 @@ namespace Welsaro.Nomad.Data.CallProxy
         [Time]
         public void CalculateTimeDifferences()
         {
-            // The reference time is the response time plus half the request span. Example:
-            // response 12:00:00.400 with a 400 ms span gives 12:00:00.600.
-            AdjustedCalculationTimeUTC = ResponseTimeUTC.AddMilliseconds(RequestTimeSpan.TotalMilliseconds / 2);
+            // The reference time is the response time minus half the request span. Example:
+            // response 12:00:00.400 with a 400 ms span gives 12:00:00.200.
+            AdjustedCalculationTimeUTC = ResponseTimeUTC.AddMilliseconds(-RequestTimeSpan.TotalMilliseconds / 2);
             CallProxyTimeDifference = CallProxyTimeUTC.Subtract(AdjustedCalculationTimeUTC);
             CallServerTimeDifference = CallServerTimeUTC.Subtract(AdjustedCalculationTimeUTC);
             // Only the call server offset decides sync: it must be strictly under 3 seconds either
