@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.ServiceModel.PeerResolvers;
+using System.Threading;
 using System.Threading.Tasks;
 using log4net;
 using System.Diagnostics;
@@ -196,19 +197,26 @@ namespace Welsaro.Nomad.Data.IPAnalytics
             // Shared by the read loop and the exit handler. It collects all tool output for the
             // log and for the final check.
             string rawOutput = String.Empty;
+            // Connected before Start so that an early exit is still seen.
+            var exited = Observable.FromEventPattern(
+                handler => analysis.Exited += handler,
+                handler => analysis.Exited -= handler
+            ).Take(1).Replay();
+            exited.Connect();
             analysis.Start();
             Status = AnalysisStatus.Analyzing;
             
             var rtpDumpOutput = analysis.StandardOutput;
 
             var cancel = new CancellationDisposable();
+            var readDone = new ManualResetEventSlim();
 
             // start by reading the file once line by line (or character by character)
             scheduler.Schedule(() =>
             {
                 _failed = false;
                 _charByChar = false;
-                // The loop ends only when the exit handler disposes cancel. Each pass reads one
+                // The loop ends at the end of the tool's output. Each pass reads one
                 // line or one character.
                 while (!cancel.Token.IsCancellationRequested)
                 {
@@ -216,9 +224,14 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                     {
                         break;
                     }
+                    if (rtpDumpOutput.EndOfStream)
+                    {
+                        break;
+                    }
 
                     rawOutput = ParseStdOut(rtpDumpOutput, rawOutput, analysis);
                 }
+                readDone.Set();
 
                 // if we haven't fails, read the output
                 if (!_failed)
@@ -244,6 +257,12 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                                             }
                                     }
                                 }, 
+                                error =>
+                                {
+                                    LogTo.Error(error.ToString());
+                                    Status = AnalysisStatus.Invalid;
+                                    OnProgress.OnError(error);
+                                },
                                 () =>
                                 {
                                     // file was analyzed successfully
@@ -256,20 +275,19 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                 }
             });
             // Take(1) ends the sequence after the first Exited event, which needs
-            // EnableRaisingEvents. Finally sits before ObserveOn, so the clean-up may run before
-            // or while the handler below runs on the task pool.
-            Observable.FromEventPattern(
-                handler => analysis.Exited += handler,
-                handler => analysis.Exited -= handler
-            ).Take(1).Finally(() =>
+            // EnableRaisingEvents. Both the clean-up and the handler below run on the task pool
+            // and wait until all output has been read.
+            exited.ObserveOn(TaskPoolScheduler.Default).Finally(() =>
             {
                 // clean up
+                readDone.Wait();
                 cancel.Dispose();
                 rtpDumpOutput.Dispose();
                 analysis.Dispose();
             }).ObserveOn(TaskPoolScheduler.Default)
             .Subscribe(pattern =>
             {
+                readDone.Wait();
                 LogTo.Info(" FilePath:" + FilePath + ",rawOutput:" + rawOutput);
                 // sometimes the file finishes at 99% - accept 99% if we said generating kpis last
                 if (PercentComplete == 100)
@@ -679,7 +697,17 @@ namespace Welsaro.Nomad.Data.IPAnalytics
                             {
                                 return;
                             }
-                            device.Capture();
+                            try
+                            {
+                                device.Capture();
+                            }
+                            catch (Exception e)
+                            {
+                                LogTo.Error(e.ToString());
+                                device.Close();
+                                observer.OnError(e);
+                                return;
+                            }
 
                             device.Close();
                             observer.OnCompleted();
