@@ -269,6 +269,7 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
                     // Errors are logged, not thrown; the catch below keeps the loop going.
                     var completion = (RttmCompletion)completer.Complete(channel, channelDirectory, session.AppVersion);
                     responseCompletion.Message = completion.Message;
+                    completions.Add(responseCompletion);
                     if (!RttmCompletionCache.Cache(completion, channel, channelDirectory) || completion.State != DataCompleterStatus.Success) {
                         LogTo.ErrorFormat("Forced RTTM completion for {0} failed", channelDirectory);
                     }
@@ -572,6 +573,10 @@ namespace Welsaro.Nomad.Data.LoggingSessions.Extensions {
                 else if (mobilechannel != null) {
                     bool remotechannelrttmstatus = true;
                     foreach (var channel in paired_channels) {
+                        if (channel == null) {
+                            remotechannelrttmstatus = false;
+                            continue;
+                        }
                          SessionPath = Path.GetDirectoryName(session.FilePath);
                         Sessionfilename = Path.GetFileNameWithoutExtension(session.FilePath);
                         ChannelString = $"Channel {Convert.ToUInt32(channel.OriginalChannelIndex) + 1}";
