@@ -77,6 +77,7 @@ namespace Welsaro.Nomad.Data.RTTM
             if (!responseMessage.StatusCode.Equals(System.Net.HttpStatusCode.OK))
             {
                 responseObject.ProcessedResponse = Observable.Empty<RttmMessage>();
+                return responseObject;
             }
 
             try
