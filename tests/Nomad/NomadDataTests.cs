@@ -238,6 +238,27 @@ namespace Welsaro.Tests.Nomad
         }
 
         [Fact]
+        public void DelayResultsOfEachChannelAreWrittenBelowTheChannelBefore()
+        {
+            Func<uint, NomadReportChannel> channel = index =>
+            {
+                var delays = new NomadReportChannel(index);
+                delays.MessageList.Add(new DelayResultMessage(new MessageHeader(index, Start, false, 0, 0), index, 10, 1 - index, 10, 1, 1, 1500));
+                return delays;
+            };
+            var workbook = Factory.GetWorkbook();
+            workbook.Worksheets[0].Name = "Delay Measurements";
+
+            Assert.True(new DelayMeasurementsPage(new NomadReport(new ReportSourceFile[0], new[] { channel(0), channel(1) }), false).OutputDataToWorkbook(workbook));
+
+            // Each channel: its header row, then a row per result (source channel in column D, one-based).
+            var cells = workbook.Worksheets["Delay Measurements"].Cells;
+            Assert.Equal("1", cells[1, 3].Value);
+            Assert.Equal("Date/Time", cells[2, 0].Value);
+            Assert.Equal("2", cells[3, 3].Value);
+        }
+
+        [Fact]
         public void SessionReportWorkbookHoldsTheChannelsFiguresOnTheTemplatesSheets()
         {
             var session = new LoggingSessionFile(Path.Combine(_folder, "drive.nmf"));

@@ -32,6 +32,8 @@ namespace Welsaro.Nomad.Data.Reports.Pages
             foreach (var channel in Report.Channels)
             {
                 GetReportChannel(channel, initialRange);
+                // The next channel starts below this channel's header row and data rows.
+                if (!GetDelayResults(channel, out var written)) initialRange = initialRange[written.Count() + 1, 0];
             }
 
             return true;
