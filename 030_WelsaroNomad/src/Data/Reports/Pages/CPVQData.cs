@@ -649,12 +649,16 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                 cdrMessages = cdrMessages.OrderBy(m => m.StartTimeUTC);
                 if (cdrMessages.Count() > 0)
                 {
+                    // Many-to-many keeps rows per channel, so only this channel's rows are searched.
+                    var channelRows = ismanytoMany
+                        ? result.Where(m => m.ChannelIndex == channel.ChannelIndex).ToList()
+                        : result;
                     foreach (var cdrMessage in cdrMessages)
                     {
                         // Either lookup may return null when no row covers that time, and that
                         // mark is then skipped. Each mark overwrites whatever the UL slot held.
-                        MosDataRow startMosRow = GetDataRowForCDRTimestamp(result, cdrMessage.StartTimeUTC);
-                        MosDataRow endMosRow = GetDataRowForCDRTimestamp(result, cdrMessage.EndTimeUTC);
+                        MosDataRow startMosRow = GetDataRowForCDRTimestamp(channelRows, cdrMessage.StartTimeUTC);
+                        MosDataRow endMosRow = GetDataRowForCDRTimestamp(channelRows, cdrMessage.EndTimeUTC);
 
                         switch (channel.ChannelIndex)
                         {
@@ -726,9 +730,9 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                     }
 
                     // Runs after all of this channel's hook marks are placed, because the run
-                    // boundaries are found from them. The list holds every channel's rows built so
-                    // far.
-                    var rowsBetweenHookEvents = GetRowsBetweenHookEvents(result, channel.ChannelIndex);
+                    // boundaries are found from them. Without many-to-many, the list holds every
+                    // channel's rows built so far.
+                    var rowsBetweenHookEvents = GetRowsBetweenHookEvents(channelRows, channel.ChannelIndex);
                     if (rowsBetweenHookEvents.Count > 0)
                     {
                         MosDataRow prevMosRow = null;

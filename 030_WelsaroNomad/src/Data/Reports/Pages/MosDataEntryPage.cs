@@ -687,10 +687,14 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                 // outside every row's window leaves no marker.
                 if (cdrMessages.Count() > 0)
                 {
+                    // With remote channels, rows are kept per channel, so only this channel's rows are searched.
+                    var channelRows = hasRemoteMessages
+                        ? rows.Where(m => m.ChannelIndex == channel.ChannelIndex).ToList()
+                        : rows;
                     foreach (var cdrMessage in cdrMessages)
                     {
-                        MosDataRow offHookDataRow = GetDataRowForCDRTimestamp(rows, cdrMessage.StartTimeUTC);
-                        MosDataRow onHookDataRow = GetDataRowForCDRTimestamp(rows, cdrMessage.EndTimeUTC);
+                        MosDataRow offHookDataRow = GetDataRowForCDRTimestamp(channelRows, cdrMessage.StartTimeUTC);
+                        MosDataRow onHookDataRow = GetDataRowForCDRTimestamp(channelRows, cdrMessage.EndTimeUTC);
 
                         switch (channel.ChannelIndex)
                         {
@@ -765,7 +769,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                     //Now that we have written the offhook and onhook, we need to make sure that we don't have any dangling
                     //results.  Any data that occurs between an onhook, offhook is completely bogus. In this section, we will
                     //look at each set for each channel.  If we see one without the proper markers, we will clear the data.
-                    var workingSet = GetRowsBetweenHookEvents(rows, channel.ChannelIndex);
+                    var workingSet = GetRowsBetweenHookEvents(channelRows, channel.ChannelIndex);
                     // An empty working set means this channel has no ONHOOK in an unbroken
                     // 10-second series, and nothing is cleared.
                     if (workingSet.Count > 0)
