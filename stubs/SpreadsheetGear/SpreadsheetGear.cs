@@ -92,6 +92,8 @@ namespace SpreadsheetGear
     public interface IWorksheet
     {
         string Name { get; set; }
+        /// <summary>The sheet's zero-based position in its workbook.</summary>
+        int Index { get; }
         IWorkbook Workbook { get; }
         /// <summary>All cells of the sheet, from A1.</summary>
         IRange Cells { get; }
@@ -230,6 +232,7 @@ namespace SpreadsheetGear
         }
 
         public string Name { get; set; }
+        public int Index { get { return _workbook.Sheets.IndexOf(this); } }
         public IWorkbook Workbook { get { return _workbook; } }
         public IHyperlinks Hyperlinks { get { return _hyperlinks; } }
 

@@ -86,9 +86,9 @@ namespace Welsaro.Nomad.Data.Reports
                     {
                         var newWorkbook = Factory.GetWorkbook(fileXLSX);
                         newWorkbook.Worksheets[0].CopyAfter(previousSheet);
-                        // The rename goes to the last sheet in the workbook, so it names the copy
-                        // only when CopyAfter has placed it last.
-                        workbook.Worksheets[workbook.Worksheets.Count - 1].Name = newWorkSheetName;
+                        // The rename goes to the sheet right after previousSheet, where CopyAfter
+                        // has placed the copy.
+                        workbook.Worksheets[previousSheet.Index + 1].Name = newWorkSheetName;
                         SharedCompnentInfo.Instance.WMSheetsAvailable = true;
 
                         previousSheet = workbook.Worksheets[newWorkSheetName];
@@ -97,7 +97,7 @@ namespace Welsaro.Nomad.Data.Reports
                     {
                         var newWorkbook = Factory.GetWorkbook(fileXLS);
                         newWorkbook.Worksheets[0].CopyAfter(previousSheet);
-                        workbook.Worksheets[workbook.Worksheets.Count - 1].Name = newWorkSheetName;
+                        workbook.Worksheets[previousSheet.Index + 1].Name = newWorkSheetName;
                         SharedCompnentInfo.Instance.WMSheetsAvailable = true;
 
                         previousSheet = workbook.Worksheets[newWorkSheetName];
@@ -106,7 +106,7 @@ namespace Welsaro.Nomad.Data.Reports
                     {
                         var newWorkbook = Factory.GetWorkbook(fileCSV);
                         newWorkbook.Worksheets[0].CopyAfter(previousSheet);
-                        workbook.Worksheets[workbook.Worksheets.Count - 1].Name = newWorkSheetName;
+                        workbook.Worksheets[previousSheet.Index + 1].Name = newWorkSheetName;
                         SharedCompnentInfo.Instance.WMSheetsAvailable = true;
 
                         previousSheet = workbook.Worksheets[newWorkSheetName];
@@ -435,10 +435,11 @@ namespace Welsaro.Nomad.Data.Reports
 
         /// <summary>
         /// A header must match the full text exactly, case included. A blank header cell has a null
-        /// value and makes colname.ToString() throw.
+        /// value and is skipped.
         /// </summary>
         private static void MapColumnNameToIndex(object colname, int i)
         {
+            if (colname == null) return;
             string colnameString = colname.ToString();
             switch (colnameString)
             {
@@ -687,11 +688,12 @@ namespace Welsaro.Nomad.Data.Reports
                                     {
                                         if (!sid.ToString().Contains("SID")) // jitter should be only for VOICE frames. Not for SID frames
                                         {
-                                            // Unlike the other metrics, jitter has no blank check.
-                                            // Convert.ToInt32 turns a null cell into 0, so a voice
-                                            // frame with an empty jitter cell adds a 0 to the
-                                            // jitter figures.
-                                            jitter.Add(Convert.ToInt32(wksheet.Cells.Rows[i + j, jitterIndex].Value));
+                                            // Like the other metrics, an empty jitter cell is
+                                            // skipped.
+                                            if (wksheet.Cells.Rows[i + j, jitterIndex].Value != null && !String.IsNullOrEmpty(wksheet.Cells.Rows[i + j, jitterIndex].Value.ToString()))
+                                            {
+                                                jitter.Add(Convert.ToInt32(wksheet.Cells.Rows[i + j, jitterIndex].Value));
+                                            }
                                         }
                                     }
 
