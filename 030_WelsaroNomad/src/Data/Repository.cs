@@ -223,13 +223,27 @@ namespace Welsaro.Nomad.Data
                         try
                         {
                             // If the root name differs, Element returns null and the call throws.
-                            // That exception, like any parse error, is only logged, and the caller
-                            // gets an empty sequence.
+                            // That exception, like any parse error, is logged, the repository's own
+                            // file is copied aside, and the caller gets an empty sequence.
                             retVal = XDocument.Load(xmlRdr).Element(XDocElementName).Elements(ItemXElementName);
                         }
                         catch (Exception ex)
                         {
                             LogTo.Warn("Get XElements failure", ex);
+                            // Keep a copy of the unreadable repository file, since the next Save replaces it.
+                            if (filePath == GetFilePath())
+                            {
+                                try
+                                {
+                                    fs.Position = 0;
+                                    using (var copy = new FileStream(filePath + ".bad", FileMode.Create))
+                                        fs.CopyTo(copy);
+                                }
+                                catch (Exception copyEx)
+                                {
+                                    LogTo.Warn("Copy of unreadable file failed", copyEx);
+                                }
+                            }
                         }
                     }
                 }
