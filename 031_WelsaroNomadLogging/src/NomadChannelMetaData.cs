@@ -131,6 +131,7 @@ namespace Welsaro.Nomad.Logging
                            {Resources.LoggingStrings.LastConnectedDeviceADDR, ConnectedDeviceID},
                            {Resources.LoggingStrings.NomadHWSerialNumber, NomadHWSerialNumber},
                            {Resources.LoggingStrings.Adapter, Adapter},
+                           {Resources.LoggingStrings.HardwareID, HardwareID},
                            {Resources.LoggingStrings.AudioInterface, AudioInterface.ToString() },
                            {"InternetTimeSyncServer", InternetTimeSyncServer},
                            {"BluetoothWaitBeforeAnswer", BluetoothWaitBeforeAnswer.ToString()},
