@@ -192,7 +192,7 @@ namespace Welsaro.Nomad.UplinkScoring.Model
 
                     if (directoryDateTime >= StartTimeUTC)
                     {
-                        if (directoryDateTime <= EndTimeUTC)
+                        if (directoryDateTime.Date <= EndTimeUTC.Date)
                         {
                             Directories.Add(directory);
                         }
@@ -308,7 +308,17 @@ namespace Welsaro.Nomad.UplinkScoring.Model
                     break;
                 }
 
-                var timeStamp = GetTimeStampFromFile(fileSpec);
+                DateTime timeStamp;
+                try
+                {
+                    timeStamp = GetTimeStampFromFile(fileSpec);
+                }
+                catch (Exception ex)
+                {
+                    // An unreadable file name falls outside the window and is skipped.
+                    timeStamp = DateTime.MinValue;
+                    LogTo.Error("exception", ex);
+                }
 
                 if (timeStamp >= StartTimeUTC && timeStamp <= EndTimeUTC)
                 {
