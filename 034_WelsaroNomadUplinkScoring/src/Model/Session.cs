@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Windows;
 using Welsaro.Components.AudioServer;
 using Welsaro.Components.TaskFramework.Channels;
@@ -218,8 +219,7 @@ namespace Welsaro.Nomad.UplinkScoring.Model
         /// </summary>
         private void OnChannelComplete(object sender, EventArgs e)
         {
-             _completedChannelCount++;
-            if (_completedChannelCount < Channels.Count)
+            if (Interlocked.Increment(ref _completedChannelCount) != Channels.Count)
             {
                 return;
             }
@@ -251,7 +251,10 @@ namespace Welsaro.Nomad.UplinkScoring.Model
                 _config.Repository.Delete(_config.SessionFile);
             }
 
-            _config.Repository.Add(session);
+            if (_config.Repository != null)
+            {
+                _config.Repository.Add(session);
+            }
             
             IsRunning = false;
             OnIsRunningChanged();
