@@ -199,7 +199,10 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
             }
            
 
-            SelectedScoreModel = ScoringModels[0];
+            if (ScoringModels.Count > 0)
+            {
+                SelectedScoreModel = ScoringModels[0];
+            }
         }
         #endregion
 
@@ -307,7 +310,10 @@ namespace Welsaro.Nomad.UplinkScoring.ViewModel
             Config.SessionFile = _sessionFile;
             Config.Repository = _repository;
 
-            Config.ScoringModel = SelectedScoreModel.GetValue();
+            if (SelectedScoreModel != null)
+            {
+                Config.ScoringModel = SelectedScoreModel.GetValue();
+            }
             Config.AudioServerInfo = new AudioServerInfo(
               AudioServerVM.Username,
               AudioServerVM.Password,
