@@ -61,6 +61,7 @@ namespace Welsaro.NomadConfigurationService.Data
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                throw;
             }
         }
 
