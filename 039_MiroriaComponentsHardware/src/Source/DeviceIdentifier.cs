@@ -78,8 +78,8 @@ namespace Miroria.Components.Hardware.Source
                     vt = (DeviceType)devType[deviceIndex];
                 }
 
-                // Entries at or below NONE are skipped, and the path index is not advanced for
-                // them. Such an entry shifts every later path one slot earlier.
+                // Entries at or below NONE are skipped, and the path index is still advanced past
+                // their slot so later paths stay aligned.
                 if (vt > DeviceType.None)
                 {
                     // The path ends at the first null, or runs the full slot if no null is found:
@@ -144,6 +144,10 @@ namespace Miroria.Components.Hardware.Source
                     // gets 0, the second 1.
                     deviceList.Add(new DeviceIdentifier(novelString, vt, devTypeName, typeInstanceCount[deviceClass]));
                     typeInstanceCount[deviceClass]++;
+                }
+                else
+                {
+                    index += MaxPathLength;
                 }
             }
 
