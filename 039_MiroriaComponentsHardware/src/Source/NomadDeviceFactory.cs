@@ -56,6 +56,21 @@ namespace Miroria.Components.Hardware.Source
                 }
                 catch(Exception ex)
                 {
+                    foreach (var created in result.Values)
+                    {
+                        var disposable = created as IDisposable;
+                        if (disposable != null)
+                        {
+                            try
+                            {
+                                disposable.Dispose();
+                            }
+                            catch (Exception disposeEx)
+                            {
+                                LogTo.Error("Error releasing an initialized device", disposeEx);
+                            }
+                        }
+                    }
                     throw ex;
                 }
             }
