@@ -91,9 +91,9 @@ namespace Miroria.Components.Hardware.Source
 
         public override void AnswerIncomingCall()
         {
-            // The channel answers after Common.WaitBeforeAnswer on the current-thread scheduler,
+            // The channel answers after Common.WaitBeforeAnswer on the default scheduler,
             // while base.AnswerIncomingCall runs straight away.
-            Scheduler.Schedule(CurrentThreadScheduler.Instance, Common.WaitBeforeAnswer,
+            Scheduler.Schedule(DefaultScheduler.Instance, Common.WaitBeforeAnswer,
                 () =>
                 {
                     _landLineChannelNomad.AnswerIncomingCall();
