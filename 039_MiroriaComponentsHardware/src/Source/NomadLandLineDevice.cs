@@ -37,10 +37,9 @@ namespace Miroria.Components.Hardware.Source
         private readonly Timer _statusTimer = new Timer(STATUS_INTERVAL);
 
         /// <summary>
-        /// Four entries, one per landline channel. A Kraken unit with six channels would index past
-        /// this array for channels 4 and 5.
+        /// Six entries, one per landline channel, enough for a six-channel Kraken unit.
         /// </summary>
-        private AudioSampleRate[] _audioSampleRate = new AudioSampleRate[4];
+        private AudioSampleRate[] _audioSampleRate = new AudioSampleRate[6];
 
         private IAudioChannel[] _audioChannels;
         private ILandLineChannel[] _landLineChannels;
@@ -375,7 +374,7 @@ namespace Miroria.Components.Hardware.Source
         }
 
         /// <summary>
-        /// channelIndex must be 0 to 3, or the array index throws.
+        /// channelIndex must be 0 to 5, or the array index throws.
         /// </summary>
         public AudioSampleRate GetSampleRateByChannelIndex(int channelIndex)
         {
@@ -420,7 +419,7 @@ namespace Miroria.Components.Hardware.Source
         }
 
         /// <summary>
-        /// Only caches the rate for channels 0 to 3; nothing is sent to the hardware.
+        /// Only caches the rate for channels 0 to 5; nothing is sent to the hardware.
         /// </summary>
         public void SetSampleRate(AudioSampleRate audioSampleRate)
         {
@@ -428,6 +427,8 @@ namespace Miroria.Components.Hardware.Source
             AudioSampleRates[1] = audioSampleRate;
             AudioSampleRates[2] = audioSampleRate;
             AudioSampleRates[3] = audioSampleRate;
+            AudioSampleRates[4] = audioSampleRate;
+            AudioSampleRates[5] = audioSampleRate;
         }
 
         /// <summary>
