@@ -20,7 +20,7 @@ namespace Miroria.Components.Shared
         throw new ArgumentNullException("Output file error");
       }
 
-      using (FileStream fs = System.IO.File.OpenWrite(outFile))
+      using (FileStream fs = new FileStream(outFile, FileMode.Create, FileAccess.Write, FileShare.None))
       {
         foreach (string inputFile in inputFiles)
         {
