@@ -68,7 +68,7 @@ namespace Miroria.QXDM
                 var observable = Observable.Create<object>(
                     observer =>
                     {
-                        var cancellable = new CompositeDisposable { cancellation == null ? Disposable.Empty : new CancellationDisposable(cancellation) };
+                        var cancellable = new CompositeDisposable { cancellation == null ? Disposable.Empty : new CancellationDisposable(CancellationTokenSource.CreateLinkedTokenSource(cancellation.Token)) };
                         if (cancellation != null)
                         {
                             // Cancelling the token disposes the composite, which also cancels the
@@ -84,8 +84,8 @@ namespace Miroria.QXDM
                                 dynamic _ = _qxdm2.GetClientItem(handle, 1);
                                 if ((bool)IsErrorResponse(_))
                                 {
-                                    observer.OnCompleted();
                                     observer.OnError(new Exception("Error response encountered"));
+                                    observer.OnCompleted();
                                 }
                                 else
                                 {
