@@ -59,13 +59,10 @@ namespace Miroria.QXDM
             var result = Observable.Create<int>(
                     observer =>
                     {
-                        // Wrapping the caller's source means that disposing the subscription
-                        // cancels that source. This happens on unsubscribe, on a Timeout or on
-                        // completion of ToTask, and any other work sharing the same source is then
-                        // cancelled too.
-                        var composite = cancellation == null
-                            ? new CompositeDisposable()
-                            : new CompositeDisposable(new CancellationDisposable(cancellation));
+                        // The caller's source is not wrapped, so disposing the subscription on
+                        // unsubscribe, on a Timeout or on completion of ToTask leaves that source
+                        // as it is.
+                        var composite = new CompositeDisposable();
                         if (cancellation != null)
                         {
                             var token = cancellation.Token;
@@ -168,8 +165,7 @@ namespace Miroria.QXDM
             {
                 // The Rx Timeout counts from subscription and then from each element. A long list
                 // therefore gets no overall limit, only a limit on the gap between enabled ids. On
-                // expiry a TimeoutException is raised and the source is disposed, which cancels
-                // the caller's source.
+                // expiry a TimeoutException is raised and the source is disposed.
                 return result.Timeout(timeout.Value);
             }
         }
@@ -591,19 +587,16 @@ namespace Miroria.QXDM
                 ? new CancellationDisposable()
                 : new CancellationDisposable(cancellation);
 
-            // ToEnumerable is lazy, so this task completes with an enumerable before any request
-            // is sent. The requests run on whichever thread enumerates it, the timeout and
-            // cancellation apply at that time, and enumerating it twice enables the interfaces
-            // twice.
-            return Task.Factory.StartNew(() =>
-                {
-                    return EnableInterfacesAsObservable(
-                        interfaceIds,
-                        timeout,
-                        Scheduler.Immediate,
-                        cancellation).ToEnumerable();
-                },
-                cancellationDisposable.Token);
+            // The requests run on the task pool and the task completes with the collected ids
+            // once every request is done.
+            return EnableInterfacesAsObservable(
+                interfaceIds,
+                timeout,
+                TaskPoolScheduler.Default,
+                cancellation)
+                .ToList()
+                .Select(list => (System.Collections.Generic.IEnumerable<int>)list)
+                .ToTask(cancellationDisposable.Token);
         }
         #endregion // EnableInterfaceAsync
 
