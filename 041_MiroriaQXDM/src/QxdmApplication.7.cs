@@ -129,7 +129,7 @@ namespace Miroria.QXDM {
                                                     RedirectStandardError = true
                                                 }
                                             },
-                                            OutputFolder = DumpFolder ?? Directory.GetParent(channel.Folder).FullName,
+                                            OutputFolder = $"{channel.Folder}{Path.DirectorySeparatorChar}Channel{channel.Index + 1}PCAP",
                                             AggregateFolder = $"{channel.Folder}/Channel{channel.Index + 1}",
                                             Index = channel.Index
                                         };
@@ -148,7 +148,9 @@ namespace Miroria.QXDM {
                                 // KillAllMergeProcesses can find it.
                                 mergerProcesses.Add(qxdm.Process);
 
+                                qxdm.Process.ErrorDataReceived += (sender, e) => { if (e.Data != null) LogTo.Error(e.Data); };
                                 qxdm.Process.Start();
+                                qxdm.Process.BeginErrorReadLine();
 
                                 // This resets the channel's error for the run. The checks below
                                 // fill it only once.
@@ -166,12 +168,13 @@ namespace Miroria.QXDM {
                                     // SingleOrDefault throws if the folder holds more than one
                                     // ".pcap" file and returns null if it holds none. The
                                     // extension match is case-sensitive.
-                                    _pcapFilepath = Directory.EnumerateFiles(qxdm.OutputFolder).SingleOrDefault(path => !string.IsNullOrWhiteSpace(path) && Path.HasExtension(path) && Path.GetExtension(path).Equals(".pcap"));
+                                    var pcapFilepath = Directory.EnumerateFiles(qxdm.OutputFolder).SingleOrDefault(path => !string.IsNullOrWhiteSpace(path) && Path.HasExtension(path) && Path.GetExtension(path).Equals(".pcap"));
+                                    _pcapFilepath = pcapFilepath;
                                     TestingDebugging();
                                     var flowsFilepath = Directory.EnumerateFiles(qxdm.OutputFolder).SingleOrDefault(path => !string.IsNullOrWhiteSpace(path) && Path.HasExtension(path) && Path.GetExtension(path).Equals(".csv"));
 
-                                    if (_pcapFilepath != null && flowsFilepath != null) {
-                                        var destPcapFilename = Path.GetFileName(_pcapFilepath);
+                                    if (pcapFilepath != null && flowsFilepath != null) {
+                                        var destPcapFilename = Path.GetFileName(pcapFilepath);
                                         var flowsFilename = Path.GetFileName(flowsFilepath);
                                         // The "u" format contains colons, which Windows folder
                                         // names cannot hold, so they become dots. The result looks
@@ -182,7 +185,7 @@ namespace Miroria.QXDM {
                                         var destDir = !Directory.Exists(destDirPath) ? Directory.CreateDirectory(destDirPath) : new DirectoryInfo(destDirPath);
 
                                         try {
-                                            File.Move(_pcapFilepath, Path.Combine(destDir.FullName, destPcapFilename));
+                                            File.Move(pcapFilepath, Path.Combine(destDir.FullName, destPcapFilename));
                                             File.Move(flowsFilepath, Path.Combine(destDir.FullName, flowsFilename));
                                             // The relative names are set only after both moves
                                             // succeed. If the flows move throws, the pcap has
@@ -216,7 +219,8 @@ namespace Miroria.QXDM {
                         if (stdErr != null) { stdErr.Dispose(); }
                     })
                     .Subscribe(
-                        _ => { }
+                        _ => { },
+                        ex => MessageBus.Current.SendMessage(ex.Message)
                     );
             }
             catch (Exception ex) {
@@ -233,7 +237,7 @@ namespace Miroria.QXDM {
 
         private void TestingDebugging()
         {
-            if (DumpFolder == null) {
+            if (DumpFolder == null && !string.IsNullOrWhiteSpace(Channel1Folder)) {
                 var destFolder = Directory.GetParent(Channel1Folder).FullName;
             }
 
