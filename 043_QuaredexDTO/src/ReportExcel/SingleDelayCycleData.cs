@@ -137,16 +137,18 @@ namespace Quaredex.DTO.ReportExcel
             if (!(obj is SingleDelayCycleData that))
                 return false;
 
-            // DestDeviceLabelsDictionary is dereferenced on both sides, so a row whose dictionary
-            // is null throws NullReferenceException here instead of returning false.
+            // Two null DestDeviceLabelsDictionary values match; a null one never matches a
+            // dictionary that is set.
             if (that.ProbeChannelNumber == this.ProbeChannelNumber &&
                 that.ClientSessionId == this.ClientSessionId &&
                 that.Cycle == this.Cycle &&
                 that.DelayMeasurement == this.DelayMeasurement &&
                 that.DestDeviceCode == this.DestDeviceCode &&
                 that.DestDeviceLabels == this.DestDeviceLabels &&
-                that.DestDeviceLabelsDictionary.Count == this.DestDeviceLabelsDictionary.Count &&
-                !that.DestDeviceLabelsDictionary.Except(this.DestDeviceLabelsDictionary).Any() &&
+                (that.DestDeviceLabelsDictionary == this.DestDeviceLabelsDictionary ||
+                 (that.DestDeviceLabelsDictionary != null && this.DestDeviceLabelsDictionary != null &&
+                  that.DestDeviceLabelsDictionary.Count == this.DestDeviceLabelsDictionary.Count &&
+                  !that.DestDeviceLabelsDictionary.Except(this.DestDeviceLabelsDictionary).Any())) &&
                 that.QuaredexDeviceCode == this.QuaredexDeviceCode &&
                 that.DeviceMake == this.DeviceMake &&
                 that.DeviceModel == this.DeviceModel &&
