@@ -246,8 +246,8 @@ namespace Quaredex.DTO.ReportExcel
                 item.DataConnectionState == DataConnectionState &&
                 item.DeviceCode == DeviceCode &&
                 item.DeviceLabels == DeviceLabels &&
-                item.DeviceLabelsDictionary.Count == DeviceLabelsDictionary.Count &&
-                item.DeviceLabelsDictionary.Except(DeviceLabelsDictionary).Any() == false &&
+                (item.DeviceLabelsDictionary == DeviceLabelsDictionary || (item.DeviceLabelsDictionary != null && DeviceLabelsDictionary != null && item.DeviceLabelsDictionary.Count == DeviceLabelsDictionary.Count &&
+                item.DeviceLabelsDictionary.Except(DeviceLabelsDictionary).Any() == false)) &&
                 item.Direction == Direction &&
                 item.GsmBitErrorRate == GsmBitErrorRate &&
                 item.HardwareId == HardwareId &&
@@ -273,8 +273,8 @@ namespace Quaredex.DTO.ReportExcel
                 item.NumberOfOtherReportsDuringCall == NumberOfOtherReportsDuringCall &&
                 item.PhoneType == PhoneType &&
                 item.ScenarioLabels == ScenarioLabels &&
-                item.ScenarioLabelsDictionary.Count == ScenarioLabelsDictionary.Count &&
-                item.ScenarioLabelsDictionary.Except(ScenarioLabelsDictionary).Any() == false &&
+                (item.ScenarioLabelsDictionary == ScenarioLabelsDictionary || (item.ScenarioLabelsDictionary != null && ScenarioLabelsDictionary != null && item.ScenarioLabelsDictionary.Count == ScenarioLabelsDictionary.Count &&
+                item.ScenarioLabelsDictionary.Except(ScenarioLabelsDictionary).Any() == false)) &&
                 item.SessionId == SessionId &&
                 item.SessionInfo == SessionInfo &&
                 item.SignalStrength == SignalStrength &&
