@@ -266,8 +266,8 @@ namespace Quaredex.DTO.ReportExcel
             if (!(obj is SingleVqCycleDataV2 that))
                 return false;
 
-            // DeviceLabelsDictionary and ScenarioLabelsDictionary are dereferenced on both sides,
-            // so a null dictionary on either row throws instead of returning false.
+            // DeviceLabelsDictionary and ScenarioLabelsDictionary are compared through LabelsEqual,
+            // so a null dictionary matches only another null dictionary.
             if (that.Attenuation == this.Attenuation &&
                 that.BatteryHealth == this.BatteryHealth &&
                 that.BatteryLevel == this.BatteryLevel &&
@@ -285,8 +285,7 @@ namespace Quaredex.DTO.ReportExcel
                 that.DataConnectionState == this.DataConnectionState &&
                 that.DeviceCode == this.DeviceCode &&
                 that.DeviceLabels == this.DeviceLabels &&
-                that.DeviceLabelsDictionary.Count == this.DeviceLabelsDictionary.Count &&
-                !that.DeviceLabelsDictionary.Except(this.DeviceLabelsDictionary).Any() &&
+                LabelsEqual(that.DeviceLabelsDictionary, this.DeviceLabelsDictionary) &&
                 that.Direction == this.Direction &&
                 that.GsmBitErrorRate == this.GsmBitErrorRate &&
                 that.HardwareId == this.HardwareId &&
@@ -328,8 +327,7 @@ namespace Quaredex.DTO.ReportExcel
                 that.NumberOfOtherReportsDuringCall == this.NumberOfOtherReportsDuringCall &&
                 that.PhoneType == this.PhoneType &&
                 that.ScenarioLabels == this.ScenarioLabels &&
-                that.ScenarioLabelsDictionary.Count == this.ScenarioLabelsDictionary.Count &&
-                !that.ScenarioLabelsDictionary.Except(this.ScenarioLabelsDictionary).Any() &&
+                LabelsEqual(that.ScenarioLabelsDictionary, this.ScenarioLabelsDictionary) &&
                 that.SessionId == this.SessionId &&
                 that.SignalStrength == this.SignalStrength &&
                 that.SimCountryIso == this.SimCountryIso &&
@@ -349,6 +347,13 @@ namespace Quaredex.DTO.ReportExcel
             }
 
             return false;
+        }
+
+        private static bool LabelsEqual(Dictionary<string, string> a, Dictionary<string, string> b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return a.Count == b.Count && !a.Except(b).Any();
         }
     }
 }
