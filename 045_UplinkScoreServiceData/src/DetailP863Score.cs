@@ -83,6 +83,7 @@ namespace UplinkScoreService.Data {
             AvgDelay_ms = score.AvgDelay_ms.HasValue ? (double) score.AvgDelay_ms : (double) 0;
             DegActiveSpeechRatio = score.DegActiveSpeechRatio.HasValue ? (double) score.DegActiveSpeechRatio : (double) 0;
             DegFile = score.DegFile;
+            DegLevel_dBov = score.DegLevel_dBov.HasValue ? (double) score.DegLevel_dBov : (double) 0;
             DegP56PauseLevel_dB = score.DegP56PauseLevel_dB.HasValue ? (double) score.DegP56PauseLevel_dB : (double) 0;
             DegP56ActiveSpeechLevel_dB = score.DegP65ActiveSpeechLevel_dB.HasValue ? (double) score.DegP65ActiveSpeechLevel_dB : (double) 0;
             DegPitch_Hz = score.DegPitch_Hz.HasValue ? (double) score.DegPitch_Hz : (double) 0;

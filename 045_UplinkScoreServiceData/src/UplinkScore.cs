@@ -58,6 +58,7 @@ namespace UplinkScoreService.Data
         public double? MaxDelay_ms { get; set; }
         public double? MinDelay_ms { get; set; }
         public double? DegActiveSpeechRatio { get; set; }
+        public double? DegLevel_dBov { get; set; }
         public double? DegP56PauseLevel_dB { get; set; }
         public double? DegP65ActiveSpeechLevel_dB { get; set; }
         public double? DegPitch_Hz { get; set; }
