@@ -88,28 +88,26 @@ namespace Welsaro.Components.BTModule
             //Here we look for messages and enqueue them on the other side
             while (WaitHandle.WaitAny(_syncEvents.EventArray) != 1)
             {
+                //We have to lock the Q while we dequeue each item
+                //for this there is no reason for an individual event.
+                while (true)
                 {
-                    //We have to lock the Q while we dequeue each item
-                    //for this there is no reason for an individual event.
-                    while (true)
+                    //Get the message
+                    string message;
+                    lock (((ICollection)_messageQ).SyncRoot)
                     {
-                        //Get the message
-                        string message;
-                        lock (((ICollection)_messageQ).SyncRoot)
-                        {
-                            if (_messageQ.Count == 0) break;
-                            message = _messageQ.Dequeue();
-                        }
-
-                        // The lock is not held during sending and sleeping, so producers never
-                        // wait for the queue to be sent.
-                        _btChannel.SendCommand(message);
-
-                        //This thread needs to only consume a Quantum of time
-                        //so we yeild or sleep for a moment at the moment sleep
-                        //is easyer.
-                        Thread.Sleep(_messageDelayMS);
+                        if (_messageQ.Count == 0) break;
+                        message = _messageQ.Dequeue();
                     }
+
+                    // The lock is not held during sending and sleeping, so producers never
+                    // wait for the queue to be sent.
+                    _btChannel.SendCommand(message);
+
+                    //This thread needs to only consume a Quantum of time
+                    //so we yeild or sleep for a moment at the moment sleep
+                    //is easyer.
+                    Thread.Sleep(_messageDelayMS);
                 }
             }
         }

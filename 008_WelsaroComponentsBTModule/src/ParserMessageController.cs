@@ -82,35 +82,31 @@ namespace Welsaro.Components.BTModule
             {
                 // Only the dequeue happens under the lock, so new lines can be queued while
                 // parsing and sleeping.
+                while (true)
                 {
-                    //We have to lock the Q while we dequeue all the items
-                    //for this there is no reason for an individual event.
-                    while (true)
+                    //Get the message
+                    string message;
+                    lock (((ICollection) _messageQ).SyncRoot)
                     {
-                        //Get the message
-                        string message;
-                        lock (((ICollection) _messageQ).SyncRoot)
-                        {
-                            if (_messageQ.Count == 0) break;
-                            message = _messageQ.Dequeue();
-                        }
-
-                        // A throwing parse discards only that line; the thread keeps running.
-                        try
-                        {
-                            _parser.Parse(message);
-                        }
-                        catch (System.Exception)
-                        {
-                            //Ignore, Parse will throw an exception on a bad parse
-                            //if it has been normalized already.
-                        }
-                 
-                        //This thread needs to only consume a Quantum of time
-                        //so we yeild or sleep for a moment at the moment sleep
-                        //is easyer.
-                        Thread.Sleep(_messageDelayMS);
+                        if (_messageQ.Count == 0) break;
+                        message = _messageQ.Dequeue();
                     }
+
+                    // A throwing parse discards only that line; the thread keeps running.
+                    try
+                    {
+                        _parser.Parse(message);
+                    }
+                    catch (System.Exception)
+                    {
+                        //Ignore, Parse will throw an exception on a bad parse
+                        //if it has been normalized already.
+                    }
+                 
+                    //This thread needs to only consume a Quantum of time
+                    //so we yeild or sleep for a moment at the moment sleep
+                    //is easyer.
+                    Thread.Sleep(_messageDelayMS);
                 }
             }
         }

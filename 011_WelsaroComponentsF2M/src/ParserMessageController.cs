@@ -64,9 +64,8 @@ namespace Welsaro.Components.F2M
 
         internal void SendMessage(string message)
         {
-            // Enqueueing runs on the thread pool, so the order of lines sent close together is not
-            // guaranteed.
-            ThreadPools.QueueUserWorkItem(AddMessageToQ, message);
+            // Enqueueing runs on the calling thread, so lines are parsed in arrival order.
+            AddMessageToQ(message);
         }
 
         #endregion
@@ -93,28 +92,30 @@ namespace Welsaro.Components.F2M
             // other index.
             while (WaitHandle.WaitAny(_syncEvents.EventArray) != 1)
             {
-                lock (((ICollection)_messageQ).SyncRoot)
+                // Only each dequeue happens under the lock, so new lines can be queued while
+                // parsing and sleeping.
+                while (true)
                 {
-                    // The whole queue is drained under the lock, so producers block until the
-                    // drain and every sleep are done.
-                    while (_messageQ.Count > 0)
+                    string messageToProcess;
+                    lock (((ICollection)_messageQ).SyncRoot)
                     {
-                        string messageToProcess = _messageQ.Dequeue();
-                        try
-                        {
-                            // A parse failure on one line is logged and the next line is still
-                            // handled.
-                            _parser.Parse(messageToProcess);
-                        }
-                        catch (Exception ex)
-                        {
-                            LogTo.Debug(ex.Message);
-                        }
-
-                        // Waits after every message, so N queued lines hold the lock for at least
-                        // N times the delay.
-                        Thread.Sleep(_messageDelayMS);
+                        if (_messageQ.Count == 0)
+                            break;
+                        messageToProcess = _messageQ.Dequeue();
                     }
+                    try
+                    {
+                        // A parse failure on one line is logged and the next line is still
+                        // handled.
+                        _parser.Parse(messageToProcess);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogTo.Debug(ex.Message);
+                    }
+
+                    // Waits after every message.
+                    Thread.Sleep(_messageDelayMS);
                 }
             }
         }
