@@ -70,24 +70,24 @@ namespace Welsaro.Components.OLSClient {
 			}
 
 			lock (ClientLock) {
-			channel.MessagesToGet.Add(message);
+				channel.MessagesToGet.Add(message);
 
-			//remove old messages from the list that have failed to get a score
-			if (removeOldMessages) {
-				var timeNow = SharedCompnentInfo.Instance.NomadDateTimeUtc;
-				var messageToRemove = new List<MOSSummaryResultBaseMessage>();
-				foreach (var m in channel.MessagesToGet) {
-					// Pruning runs only when removeOldMessages is true. It drops messages more
-					// than 5 minutes older than NomadDateTimeUtc, including the one just added.
-					if (timeNow.Subtract(m.TimeStampUTC) > TimeSpan.FromMinutes(5)) {
-						messageToRemove.Add(m);
+				//remove old messages from the list that have failed to get a score
+				if (removeOldMessages) {
+					var timeNow = SharedCompnentInfo.Instance.NomadDateTimeUtc;
+					var messageToRemove = new List<MOSSummaryResultBaseMessage>();
+					foreach (var m in channel.MessagesToGet) {
+						// Pruning runs only when removeOldMessages is true. It drops messages more
+						// than 5 minutes older than NomadDateTimeUtc, including the one just added.
+						if (timeNow.Subtract(m.TimeStampUTC) > TimeSpan.FromMinutes(5)) {
+							messageToRemove.Add(m);
+						}
 					}
-				}
 
-				foreach (var m in messageToRemove) {
-					if (channel.MessagesToGet.Contains(m))
-						channel.MessagesToGet.Remove(m);
-				}
+					foreach (var m in messageToRemove) {
+						if (channel.MessagesToGet.Contains(m))
+							channel.MessagesToGet.Remove(m);
+					}
 			}
 			}
 		}
@@ -114,27 +114,27 @@ namespace Welsaro.Components.OLSClient {
 				var requestedChannels = new List<UplinkScoreChannel>();
 				ScoreRange[] ranges;
 				lock (ClientLock) {
-				ranges = new ScoreRange[_channels.Count(c => c.MessagesToGet.Count > 0)];
-				for (int i = 0; i < _channels.Count; i++) {
-					var channel = _channels[i];
-					// The length check keeps writes inside the array if a channel gains messages
-					// after the count was taken.
-					if (channel.MessagesToGet.Count > 0 && requestedChannels.Count < ranges.Length) {
-						var range = new ScoreRange();
-						range.ANI = channel.ANI;
-						range.DNIS = channel.DNIS;
-						// No sort is done here, so the bounds are the first and last queued
-						// messages in insertion order.
-						range.StartTime = channel.MessagesToGet[0].TimeStampUTC;
-						range.EndTime = channel.MessagesToGet[channel.MessagesToGet.Count - 1].TimeStampUTC;
+					ranges = new ScoreRange[_channels.Count(c => c.MessagesToGet.Count > 0)];
+					for (int i = 0; i < _channels.Count; i++) {
+						var channel = _channels[i];
+						// The length check keeps writes inside the array if a channel gains messages
+						// after the count was taken.
+						if (channel.MessagesToGet.Count > 0 && requestedChannels.Count < ranges.Length) {
+							var range = new ScoreRange();
+							range.ANI = channel.ANI;
+							range.DNIS = channel.DNIS;
+							// No sort is done here, so the bounds are the first and last queued
+							// messages in insertion order.
+							range.StartTime = channel.MessagesToGet[0].TimeStampUTC;
+							range.EndTime = channel.MessagesToGet[channel.MessagesToGet.Count - 1].TimeStampUTC;
 
-						// log the range used in the request
-						LogTo.InfoFormat("Requesting uplink scores from OLS: {0},{1},{2},{3}", range.ANI, range.DNIS, range.StartTime, range.EndTime);
-						// Position n in ranges always belongs to requestedChannels[n], and the
-						// response arrays are read back the same way.
-						ranges[requestedChannels.Count] = range;
-						requestedChannels.Add(channel);
-					}
+							// log the range used in the request
+							LogTo.InfoFormat("Requesting uplink scores from OLS: {0},{1},{2},{3}", range.ANI, range.DNIS, range.StartTime, range.EndTime);
+							// Position n in ranges always belongs to requestedChannels[n], and the
+							// response arrays are read back the same way.
+							ranges[requestedChannels.Count] = range;
+							requestedChannels.Add(channel);
+						}
 				}
 				}
 
@@ -148,45 +148,45 @@ namespace Welsaro.Components.OLSClient {
 
 				int numFound = 0;
 				lock (ClientLock) {
-				for (int i = 0; i < resultList.Length; i++) {
-					if (resultList[i] != null) {
-						// track the messages/scores
-						List<MOSSummaryResultBaseMessage> foundMessages = new List<MOSSummaryResultBaseMessage>();
-						// Result arrays beyond the requested channels are ignored.
-						var channel = i < requestedChannels.Count ? requestedChannels[i] : null;
-						if (channel != null) {
-							foreach (var pesqScore in resultList[i]) {
-								// Counts every returned score, whether or not it matched a queued
-								// message.
-								numFound++;
-								foreach (var message in channel.MessagesToGet) {
-									if (pesqScore.TimeStamp == message.TimeStampUTC) {
-										// create a P862SummaryResultMessage from the data returned
-										AudioClassification classification = AudioClassification.Normal;
-										if (pesqScore.MOS == -1f)
-										{
-											classification = AudioClassification.Error;
-										} else if (pesqScore.MOS == 0f)
-										{
-											classification = AudioClassification.NA;
+					for (int i = 0; i < resultList.Length; i++) {
+						if (resultList[i] != null) {
+							// track the messages/scores
+							List<MOSSummaryResultBaseMessage> foundMessages = new List<MOSSummaryResultBaseMessage>();
+							// Result arrays beyond the requested channels are ignored.
+							var channel = i < requestedChannels.Count ? requestedChannels[i] : null;
+							if (channel != null) {
+								foreach (var pesqScore in resultList[i]) {
+									// Counts every returned score, whether or not it matched a queued
+									// message.
+									numFound++;
+									foreach (var message in channel.MessagesToGet) {
+										if (pesqScore.TimeStamp == message.TimeStampUTC) {
+											// create a P862SummaryResultMessage from the data returned
+											AudioClassification classification = AudioClassification.Normal;
+											if (pesqScore.MOS == -1f)
+											{
+												classification = AudioClassification.Error;
+											} else if (pesqScore.MOS == 0f)
+											{
+												classification = AudioClassification.NA;
+											}
+
+											var newResult = new P862SummaryResultMessage(message.Header, message.CycleNumber, pesqScore.TimeStamp, AudioTransferDirection.Uplink, pesqScore.MOS, pesqScore.InsertionGain, message.HardwareAudioLevel, pesqScore.FileName, classification, 0);
+
+											results.Add(newResult);
+
+											// track the messages for removal
+											foundMessages.Add(message);
 										}
-
-										var newResult = new P862SummaryResultMessage(message.Header, message.CycleNumber, pesqScore.TimeStamp, AudioTransferDirection.Uplink, pesqScore.MOS, pesqScore.InsertionGain, message.HardwareAudioLevel, pesqScore.FileName, classification, 0);
-
-										results.Add(newResult);
-
-										// track the messages for removal
-										foundMessages.Add(message);
 									}
 								}
-							}
 
-							foreach (var message in foundMessages) {
-								if (channel.MessagesToGet.Contains(message))
-									channel.MessagesToGet.Remove(message);
+								foreach (var message in foundMessages) {
+									if (channel.MessagesToGet.Contains(message))
+										channel.MessagesToGet.Remove(message);
+								}
 							}
 						}
-					}
 				}
 				}
 
