@@ -352,7 +352,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         }
 
         /// <summary>
-        /// Step 3. Will generate a relative descriptor or this descriptor if the external device is a local (relative) external device.
+        /// Will generate a relative descriptor or this descriptor if the external device is a local (relative) external device.
         /// Else null.
         /// </summary>
         /// <param name="localTargetIndex">This index (rerfence to OLST index or external device channel index) to use in wiring the relative task based off of the external device channel index that the task descriptor was initialized with.</param>

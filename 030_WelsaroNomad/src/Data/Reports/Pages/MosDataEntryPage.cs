@@ -414,7 +414,7 @@ namespace Welsaro.Nomad.Data.Reports.Pages
                         rows.Add(newRow); 
                     }
 
-                    //V15 Request 47  Change MOS score to output English word in the Nomad Report data detail worksheet.
+                    //Change MOS score to output English word in the Nomad Report data detail worksheet.
                     //Hack to make sure that the OUT file's detail sheet (MOS) shows the silence/number when configured  .
                     var classification = ((MOSResultBaseMessage)aqMessage).Classification;
                     // The modulo maps remote channels 1000–1005 onto the same Ch1–Ch6 slots as
