@@ -136,16 +136,16 @@ namespace Welsaro.Components.Tasks.AudioQuality
 
         private void MobileThread()
         {
-            int num;
+            int handleIndex;
             // Handle 2 ends the loop. Handle 0 queues a source cycle and handle 1 queues a record
             // cycle.
-            while ((num = WaitHandle.WaitAny(base.MainThreadWaitHandles)) != 2)
+            while ((handleIndex = WaitHandle.WaitAny(base.MainThreadWaitHandles)) != 2)
             {
                 if (!this.IsRunning)
                 {
                     break;
                 }
-                switch (num)
+                switch (handleIndex)
                 {
                     case 0:
                         ThreadPools.QueueUserWorkItem(new Action<object>(this.Source));

@@ -48,51 +48,51 @@ namespace Welsaro.Components.WaveData
                 return false;
             }
             int index = 0;
-            int num;
+            int count;
             // The pending gap is finished first. Only when the gap completes is it decided whether
             // any character is left.
             if (this.silenceCount >= 0)
             {
-                num = this.digitLength - this.silenceCount;
-                if (num > buffer.Length)
+                count = this.digitLength - this.silenceCount;
+                if (count > buffer.Length)
                 {
-                    num = buffer.Length;
+                    count = buffer.Length;
                 }
-                Array.Clear(buffer, 0, num);
-                this.silenceCount += num;
+                Array.Clear(buffer, 0, count);
+                this.silenceCount += count;
                 if (this.silenceCount >= this.digitLength)
                 {
                     this.silenceCount = -1;
                     this.isRunning = this.digitIndex < this.dtmfString.Length;
                     // The last gap ended inside this block, so the rest is zeroed and true is
                     // returned once more. The next call returns false.
-                    if (!this.isRunning && num < buffer.Length)
+                    if (!this.isRunning && count < buffer.Length)
                     {
-                        Array.Clear(buffer, num, buffer.Length - num);
+                        Array.Clear(buffer, count, buffer.Length - count);
                         return true;
                     }
                 }
-                if (num >= buffer.Length)
+                if (count >= buffer.Length)
                 {
                     return true;
                 }
-                index = num;
+                index = count;
             }
             if (this.srcCount >= this.digitLength)
             {
                 // The table follows the order "0123456789*#ABCD": digits go to slots 0-9, '*' to
                 // 10 and 'A'-'D' to 12-15. Anything else can only be '#' after filtering, so it
                 // goes to 11.
-                int num2 = this.dtmfString[this.digitIndex++];
-                if (num2 >= 48 && num2 <= 57)
+                int digit = this.dtmfString[this.digitIndex++];
+                if (digit >= '0' && digit <= '9')
                 {
-                    this.srcIndex = num2 - 48;
+                    this.srcIndex = digit - '0';
                 }
-                else if (num2 >= 65 && num2 <= 68)
+                else if (digit >= 'A' && digit <= 'D')
                 {
-                    this.srcIndex = (num2 - 65 + 12);
+                    this.srcIndex = (digit - 'A' + 12);
                 }
-                else if (num2 == 42)
+                else if (digit == '*')
                 {
                     this.srcIndex = 10;
                 }
@@ -105,21 +105,21 @@ namespace Welsaro.Components.WaveData
                 this.srcIndex *= this.digitLength;
                 this.srcCount = 0;
             }
-            num = this.digitLength - this.srcCount;
-            int num3 = buffer.Length - index;
-            if (num > num3)
+            count = this.digitLength - this.srcCount;
+            int room = buffer.Length - index;
+            if (count > room)
             {
-                num = num3;
+                count = room;
             }
-            Array.Copy(this.sampleBuffer, this.srcIndex, buffer, index, num);
-            this.srcIndex += num;
-            this.srcCount += num;
+            Array.Copy(this.sampleBuffer, this.srcIndex, buffer, index, count);
+            this.srcIndex += count;
+            this.srcCount += count;
             // The tone ended inside this block. The rest is zeroed and counted as the start of the
             // following gap.
-            if (num < num3)
+            if (count < room)
             {
-                this.silenceCount = (num3 - num);
-                Array.Clear(buffer, index + num, this.silenceCount);
+                this.silenceCount = (room - count);
+                Array.Clear(buffer, index + count, this.silenceCount);
             }
             else if (this.srcCount >= this.digitLength)
             {
@@ -155,16 +155,16 @@ namespace Welsaro.Components.WaveData
             // Upper-casing lets 'a'-'d' through. Every other character outside the keypad set is
             // dropped.
             this.dtmfString = dtmf.ToUpper();
-            int num = 0;
-            while (num < this.dtmfString.Length)
+            int position = 0;
+            while (position < this.dtmfString.Length)
             {
-                if ("0123456789*#ABCD".IndexOf(this.dtmfString[num]) < 0)
+                if ("0123456789*#ABCD".IndexOf(this.dtmfString[position]) < 0)
                 {
-                    this.dtmfString = this.dtmfString.Remove(num, 1);
+                    this.dtmfString = this.dtmfString.Remove(position, 1);
                 }
                 else
                 {
-                    num++;
+                    position++;
                 }
             }
             if (this.dtmfString.Length < 1)

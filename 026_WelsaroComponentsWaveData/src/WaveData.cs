@@ -62,17 +62,17 @@ namespace Welsaro.Components.WaveData
                 }
                 // A data size that disagrees with the bytes left is replaced by the bytes left, so
                 // truncated files still load.
-                long num = binaryReader.ReadInt32();
-                long num2 = stream.Length - stream.Position;
-                if (num2 != num)
+                long dataSize = binaryReader.ReadInt32();
+                long bytesLeft = stream.Length - stream.Position;
+                if (bytesLeft != dataSize)
                 {
-                    num = num2;
+                    dataSize = bytesLeft;
                 }
                 // One short is read per block: 32000 data bytes with BlockAlign 2 give 16000
                 // samples. A zero BlockAlign throws and is logged.
-                long num3 = num / this.BlockAlign;
-                this.Data = new short[num3];
-                for (int i = 0; i < num3; i++)
+                long sampleCount = dataSize / this.BlockAlign;
+                this.Data = new short[sampleCount];
+                for (int i = 0; i < sampleCount; i++)
                 {
                     this.Data[i] = binaryReader.ReadInt16();
                 }

@@ -207,7 +207,7 @@ namespace Welsaro.Components.WaveData.UI.Controls
         /// </summary>
         public void Plot(WaveData wave)
         {
-            int num = wave.Data.Length / graphWidth;
+            int samplesPerColumn = wave.Data.Length / graphWidth;
 
             pnts = new Point[graphWidth*2];
 
@@ -216,9 +216,9 @@ namespace Welsaro.Components.WaveData.UI.Controls
                 int amp = 0;
                 int y;
 
-                for (int j = 0; j < num; ++j)
+                for (int j = 0; j < samplesPerColumn; ++j)
                 {
-                    amp = Math.Max(amp, wave.Data[i * num + j]);
+                    amp = Math.Max(amp, wave.Data[i * samplesPerColumn + j]);
                 }
                 
                 y = (int)(amp * (bottom - middle) / 32767.0f);
@@ -236,10 +236,10 @@ namespace Welsaro.Components.WaveData.UI.Controls
 
                 if (this.wave != null)
                 {
-                    // Each column takes the peak of num consecutive samples; the samples past num
-                    // * graphWidth are left out. Example: 44100 samples over 234 columns gives num
-                    // 188.
-                    int num = wave.Length / graphWidth;
+                    // Each column takes the peak of samplesPerColumn consecutive samples; the samples
+                    // past samplesPerColumn * graphWidth are left out. Example: 44100 samples over 234
+                    // columns gives samplesPerColumn 188.
+                    int samplesPerColumn = wave.Length / graphWidth;
 
                     pnts = new Point[graphWidth * 2];
 
@@ -248,11 +248,11 @@ namespace Welsaro.Components.WaveData.UI.Controls
                         int amp = 0;
                         int y;
 
-                        for (int j = 0; j < num; ++j)
+                        for (int j = 0; j < samplesPerColumn; ++j)
                         {
                             // amp starts at 0, so negative samples never raise it; the envelope
                             // mirrors the positive peak about the centre line.
-                            amp = Math.Max(amp, wave[i * num + j]);
+                            amp = Math.Max(amp, wave[i * samplesPerColumn + j]);
                         }
 
                         // A full-scale 32767 spans bottom - middle pixels; with the default
