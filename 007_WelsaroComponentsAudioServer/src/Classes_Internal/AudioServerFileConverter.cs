@@ -23,7 +23,7 @@ namespace Welsaro.Components.AudioServer.Classes_Internal
          const int headerOffsetUncompressed = 44;
          const int headerOffsetCompressed = 58;
 
-         FileStream fs = new FileStream(fileName, FileMode.Open);
+         FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
          if (fs.Length <= 0)
          {
