@@ -223,17 +223,15 @@ namespace Welsaro.Components.OLSClient
             // thread.
             if (MessagesToGet.Count > 0)
             {
-                // check for P862s and P863s
-                ScoreModel model;
-                lock (_messagesLock)
-                    model = GetScoreType(MessagesToGet);
-
                 IEnumerable<MOSSummaryResultBaseMessage> messages = new List<MOSSummaryResultBaseMessage>();
 
                 try
                 {
                     lock (_messagesLock)
                     {
+                        // check for P862s and P863s
+                        ScoreModel model = GetScoreType(MessagesToGet);
+
                         switch (model)
                         {
                             case ScoreModel.P862:
