@@ -25,7 +25,6 @@ namespace Welsaro.Components.OLSClient
         /// </summary>
         private static object ClientLock = new object();
         private string _audioServerAlias;
-        private MuseDataServiceClient _client;
         private List<MOSSummaryResultBaseMessage> _messagesToGet;
         private string _numberDialingFrom;
         private string _numberToDial;
@@ -59,23 +58,26 @@ namespace Welsaro.Components.OLSClient
         {
             // After adding, any message stamped more than 5 minutes before NomadDateTimeUtc is
             // dropped, including the one just added. A message stamped 6 minutes ago never gets
-            // queued.
-            _messagesToGet.Add(message);
+            // queued. The queue is locked against a download running on a pool thread.
+            lock (_messagesToGet)
+            {
+                _messagesToGet.Add(message);
 
-            // clean up messages over 5 minutes old from the list
-            var timeNow = SharedCompnentInfo.Instance.NomadDateTimeUtc;
-            var messageToRemove = new List<MOSSummaryResultBaseMessage>();
-            foreach (var m in _messagesToGet)
-            {
-                if (timeNow.Subtract(m.TimeStampUTC) > TimeSpan.FromMinutes(5))
+                // clean up messages over 5 minutes old from the list
+                var timeNow = SharedCompnentInfo.Instance.NomadDateTimeUtc;
+                var messageToRemove = new List<MOSSummaryResultBaseMessage>();
+                foreach (var m in _messagesToGet)
                 {
-                    messageToRemove.Add(m);
+                    if (timeNow.Subtract(m.TimeStampUTC) > TimeSpan.FromMinutes(5))
+                    {
+                        messageToRemove.Add(m);
+                    }
                 }
-            }
-            foreach (var m in messageToRemove)
-            {
-                if (_messagesToGet.Contains(m))
-                    _messagesToGet.Remove(m);
+                foreach (var m in messageToRemove)
+                {
+                    if (_messagesToGet.Contains(m))
+                        _messagesToGet.Remove(m);
+                }
             }
         }
 
@@ -84,9 +86,12 @@ namespace Welsaro.Components.OLSClient
         /// </summary>
         public void AddMessagesToGet(IEnumerable<MOSSummaryResultBaseMessage> messages)
         {
-            foreach (var message in messages)
+            lock (_messagesToGet)
             {
-                _messagesToGet.Add(message);
+                foreach (var message in messages)
+                {
+                    _messagesToGet.Add(message);
+                }
             }
         }
 
@@ -101,6 +106,9 @@ namespace Welsaro.Components.OLSClient
 
             List<P862SummaryResultMessage> newScores = new List<P862SummaryResultMessage>();
             PesqScore[][] resultList = null;
+            // The client is this download's own, so another download on this collector can't
+            // close it.
+            MuseDataServiceClient client = null;
 
             // An empty queue still raises the event with an empty list, so subscribers always get
             // a callback.
@@ -113,15 +121,18 @@ namespace Welsaro.Components.OLSClient
             AudioMessageComparer comparer = new AudioMessageComparer();
             // Sorting makes index 0 the earliest and the last index the latest. Times 10:00:05,
             // 10:00:20 and 10:01:00 give a range from 10:00:05 to 10:01:00.
-            _messagesToGet.Sort(comparer);
+            lock (_messagesToGet)
+                _messagesToGet.Sort(comparer);
 
             try
             {
-                // lock the exeution until the client call has completed
+                // lock the exeution until the client call has completed, and the queue until the
+                // matched messages are removed
                 lock (ClientLock)
+                lock (_messagesToGet)
                 {
                     // create the client
-                    _client = new MuseDataServiceClient();
+                    client = new MuseDataServiceClient();
                     ScoreRange[] range = new ScoreRange[1] { new ScoreRange() };
                     range[0].ANI = _numberDialingFrom;
                     range[0].DNIS = _numberToDial;
@@ -133,7 +144,7 @@ namespace Welsaro.Components.OLSClient
                     LogTo.Info("Starting uplink scores request");
 
                     // call the client
-                    resultList = _client.GetUplinkScores(range, _audioServerAlias);
+                    resultList = client.GetUplinkScores(range, _audioServerAlias);
 
                     int numFound = 0;
                     // Only one range is sent, so only the first result array is read.
@@ -201,11 +212,11 @@ namespace Welsaro.Components.OLSClient
             }
             finally
             {
-                // close the _client
+                // close the client
                 try {
                     // Errors from Close are swallowed, including when the client was never
                     // created.
-                    _client.Close();
+                    client.Close();
                 }catch { }
             }
         }
