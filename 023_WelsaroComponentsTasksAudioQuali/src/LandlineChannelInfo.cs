@@ -167,6 +167,10 @@ namespace Welsaro.Components.Tasks.AudioQuality
                 {
                     this._consecutiveNullCycles = this._consecutiveNullCycles + 1;
                 }
+                else
+                {
+                    this._consecutiveNullCycles = 0;
+                }
                 if (this._consecutiveNullCycles >= this._settings.HibernationSettings.HibernationThresholdCycles)
                 {
                     LogTo.InfoFormat("Landline channel {0} is ready for hibernation", LogicalChannelIndex);
@@ -212,6 +216,10 @@ namespace Welsaro.Components.Tasks.AudioQuality
                         // cycles.
                         this._consecutiveSilentCycles = 0;
                     }
+                }
+                else
+                {
+                    this._consecutiveSilentCycles = 0;
                 }
             }
         }
