@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Welsaro.Components.Messages;
 using Welsaro.Components.Messages.PTT;
 using Welsaro.Components.TaskFramework;
@@ -48,6 +49,10 @@ namespace Welsaro.Tests.AudioQuality
             Assert.Equal("swb_ref_48kHz.wav", Path.GetFileName(read.SourceFilePath));
             Assert.Equal("aux_ref.wav", Assert.IsType<AQFullDuplexTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(duplex.MetaData)).AuxReferenceFilePath);
             Assert.Equal("10.9.8.7", Assert.IsType<MobileAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(mobile.MetaData)).ConnectionInfo.Host);
+            // A field without name and value first in the XML is dropped, and the fields after it are read.
+            var xml = descriptor.GetXElement();
+            xml.AddFirst(new XElement("descriptorfield"));
+            Assert.Equal(4u, Assert.IsType<RecordOnlyAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(xml)).CycleCount);
         }
 
         [Fact]

@@ -121,6 +121,10 @@ namespace Welsaro.Tests.Nomad
             var readLandline = Assert.IsType<LandLineTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(landline.MetaData));
 
             Assert.Equal("DC-42", readDialer.DeviceCode);
+            // A field without name and value first in the XML is dropped, and the fields after it are read.
+            var xml = dialer.GetXElement();
+            xml.AddFirst(new XElement("descriptorfield"));
+            Assert.Equal("DC-42", Assert.IsType<DatumDialerTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(xml)).DeviceCode);
             Assert.Equal(TaskType.LLMTVQ, readLandline.TaskType);
             Assert.Equal("Landline", readLandline.FriendlyTaskClassName);
             // 4 calls of 30 s plus the 45 s access timeout (variable initiation), 3 waits of 5 s.

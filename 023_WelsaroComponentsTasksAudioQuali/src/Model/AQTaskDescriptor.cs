@@ -499,7 +499,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         public override void Parse(XElement element)
         {
             CycleTimeSeconds = 10;
-            foreach (XElement descriptorField in element.Elements("descriptorfield"))
+            foreach (XElement descriptorField in element.Elements("descriptorfield").ToList())
             {
                 XAttribute name = descriptorField.Attribute("name");
                 XAttribute valueAttribute = descriptorField.Attribute("value");

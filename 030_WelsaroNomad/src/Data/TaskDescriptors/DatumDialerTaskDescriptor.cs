@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
@@ -113,7 +114,7 @@ namespace Welsaro.Nomad.Data.TaskDescriptors
         /// <param name="element">The element.</param>
         public override void Parse(XElement element)
         {
-            foreach (XElement childElement in element.Elements("descriptorfield"))
+            foreach (XElement childElement in element.Elements("descriptorfield").ToList())
             {
                 XAttribute nameAttribute = childElement.Attribute("name");
                 XAttribute valueAttribute = childElement.Attribute("value");
