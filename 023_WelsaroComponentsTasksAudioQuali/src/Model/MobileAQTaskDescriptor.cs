@@ -169,7 +169,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			// The existing instance is reused, so fields missing from the element keep their
 			// values.
 			ConnectionInfo = ConnectionInfo ?? new ConnectionInformation();
-			foreach (var xElement in element.Elements("descriptorfield"))
+			foreach (var xElement in element.Descendants("descriptorfield"))
 			{
 				var xAttrValue = xElement.Attribute("value");
 				// Unknown names are skipped. A known name with no value attribute, or text that
