@@ -6,6 +6,7 @@ using Miroria.Activation;
 using Miroria.Components.Shared;
 using Stubs;
 using Welsaro.Components.TaskFramework;
+using Welsaro.Components.TaskFramework.Devices;
 using Welsaro.Components.AudioServer;
 using Welsaro.Components.TaskFramework.Tasks;
 using Welsaro.Components.Tasks.AudioQuality.ViewModel;
@@ -100,6 +101,7 @@ namespace Welsaro.Tests.App
                 landLine.Config.MetaData.NumberToDial = "5551234567";
                 landLine.Config.MetaData.Make = "Acme";
                 landLine.Config.MetaData.DeviceCode = "DC-7";
+                landLine.Config.AudioConfig.SampleRate = AudioSampleRate.Rate16kHz;
                 landLine.Save();
                 var stored = main.StoredConfigs.Single(config => config.Name == landLine.Config.Name);
                 try
@@ -108,8 +110,10 @@ namespace Welsaro.Tests.App
                     Assert.Equal(5u, stored.MetaData.LogicalChannelIndex);
                     var reloaded = new TaskConfigRepository();
                     reloaded.Load();
-                    var metaData = reloaded.GetAllItems().Single(config => config.Name == landLine.Config.Name).MetaData;
+                    var reloadedConfig = reloaded.GetAllItems().Single(config => config.Name == landLine.Config.Name);
+                    var metaData = reloadedConfig.MetaData;
                     Assert.Equal(new[] { "5551234567", "Acme", "DC-7" }, new[] { metaData.NumberToDial, metaData.Make, metaData.DeviceCode });
+                    Assert.Equal(AudioSampleRate.Rate16kHz, reloadedConfig.AudioConfig.SampleRate);
                 }
                 finally
                 {

@@ -281,8 +281,6 @@ namespace Welsaro.Nomad.Data.Tasks
             config.RemoteBTAddress = this.RemoteBTAddress;
             config.LinkKey = this.LinkKey;
             config.HFPVersion = this.HFPVersion;
-            // SampleRate is copied here but has no attribute in GetXElement or ParseElement. After
-            // a save and load, it therefore keeps the constructor default Rate8kHz.
             config.SampleRate = this.SampleRate;
 
             // Every branch assigns the source value unchanged, so the result equals a direct copy.
@@ -324,7 +322,8 @@ namespace Welsaro.Nomad.Data.Tasks
                                     new XAttribute("autoredialwaittimeseconds", AutoRedialWaitTimeSeconds),
                                     new XAttribute("remotebtaddress", RemoteBTAddress ?? string.Empty),
                                     new XAttribute("linkkey", LinkKey ?? string.Empty),
-                                    new XAttribute("hfpversion", HFPVersion)
+                                    new XAttribute("hfpversion", HFPVersion),
+                                    new XAttribute("samplerate", SampleRate)
 
                                     );
         }
@@ -401,6 +400,11 @@ namespace Welsaro.Nomad.Data.Tasks
             if (IsAttributeValid(element, "hfpversion"))
             {
                 this.HFPVersion = (BluetoothHfpVersion)Enum.Parse(typeof(BluetoothHfpVersion), element.Attribute("hfpversion").Value);
+            }
+
+            if (IsAttributeValid(element, "samplerate"))
+            {
+                this.SampleRate = (AudioSampleRate)Enum.Parse(typeof(AudioSampleRate), element.Attribute("samplerate").Value);
             }
         }
 
