@@ -109,13 +109,9 @@ namespace Welsaro.Nomad.Logging
                     lastMessageWithHeader = message;
                     uint signalLevel = ((RemoteDeviceSignalMessage)message).SignalStrength;
 
-                    // A zero reading is not cached, so signalCached only ever holds the last
-                    // nonzero level.
-                    if (signalLevel > 0)
-                    {
-                        signalCached = signalLevel;
-                        received = true;
-                    }
+                    // A zero reading is cached too, so a later server result is NO_SERVICE.
+                    signalCached = signalLevel;
+                    received = true;
 
                     _outputMessageList.Add(message);
                 }

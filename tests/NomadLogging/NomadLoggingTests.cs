@@ -140,9 +140,11 @@ namespace Welsaro.Tests.NomadLogging
                 new CallControlDeviceStateMessage(At(7), CallControlDeviceState.READY),
                 new RemoteDeviceServiceMessage(At(8), false),
                 new RemoteDeviceServiceMessage(At(10), true),
-                new RemoteDeviceSignalMessage(At(12), 3)
+                new RemoteDeviceSignalMessage(At(12), 3),
+                new RemoteDeviceSignalMessage(At(14), 0),
+                new RemoteDeviceSignalMessage(At(16), 2)
             });
-            file.AddServerMessages(new[] { 0, 5, 9, 11, 13 }.Select(second =>
+            file.AddServerMessages(new[] { 0, 5, 9, 11, 15, 17 }.Select(second =>
                 (IMessage)new ServerCallResultMessage(At(second), (uint)second, 45, 5, 60, 20, CallResult.SUCCESS)).ToList());
             file.Close();
 
@@ -152,7 +154,7 @@ namespace Welsaro.Tests.NomadLogging
             // the server's.
             var results = file.OutputMessageList.OfType<CallResultMessageBase>().Select(r => $"{r.CallID} {r.Result} {r.GetType().Name}");
             Assert.Equal(new[] { "0 BC_ERROR ClientCallResultMessage", "5 DROP ClientCallResultMessage",
-                "9 NO_SERVICE ClientCallResultMessage", "11 SUCCESS ServerCallResultMessage" }, results);
+                "9 NO_SERVICE ClientCallResultMessage", "11 SUCCESS ServerCallResultMessage", "15 NO_SERVICE ClientCallResultMessage" }, results);
         }
     }
 }
