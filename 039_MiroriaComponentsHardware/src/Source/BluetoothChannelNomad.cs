@@ -65,10 +65,10 @@ namespace Miroria.Components.Hardware.Source
         {
             int ScoPacketTypeSet = 0;
 
-            // The whole mask is sent as one ushort. When the stored mask equals 64575, 64512 is
-            // added to it before the cast, and the overflow is cut off by the ushort conversion.
+            // The whole mask is sent as one ushort. When the stored mask is the plain six-bit mask
+            // 63, 64512 is added to it, giving the default 64575 with its upper bits set.
             // The audio link is always reconnected afterwards so the mask is applied.
-            if (64575 == ScoPacketTypeBitMask)
+            if (63 == ScoPacketTypeBitMask)
             {
                 ScoPacketTypeSet = 64512 + ScoPacketTypeBitMask;
                 BluetoothDevice.NomadDevice.BtSetScoPacketMask(ChannelIndex, (ushort)ScoPacketTypeSet);
@@ -548,7 +548,7 @@ namespace Miroria.Components.Hardware.Source
         public void SetPower(bool enable)
         {
             _logTo.InfoFormat("Enable the Ports, Channel : {0}", ChannelIndex);
-            var powerStatus = _baseDevice.SetPortPower(ChannelIndex, true);
+            var powerStatus = _baseDevice.SetPortPower(ChannelIndex, enable);
             _logTo.InfoFormat("Result : {0}, Channel : {1}", powerStatus, ChannelIndex);
         }
 

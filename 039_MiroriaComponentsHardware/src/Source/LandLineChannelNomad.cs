@@ -630,9 +630,7 @@ namespace Miroria.Components.Hardware.Source
         public void SetPower(bool enable)
         {
             _logTo.InfoFormat("Enable the Ports, Channel : {0}", ChannelIndex);
-            // The argument is ignored here: this method always turns port power on. SetPowerOff is
-            // the way to turn it off.
-            var isPowerSet = BaseDevice.SetPortPower(ChannelIndex, true);
+            var isPowerSet = BaseDevice.SetPortPower(ChannelIndex, enable);
             _logTo.InfoFormat("Result : {0}, Channel : {1}", isPowerSet, ChannelIndex);
         }
 
