@@ -198,6 +198,8 @@ namespace Welsaro.Tests.Hardware
             Assert.IsType<BluetoothChannelNomad>(_devices.Values.First().AudioChannels[0]);
             Assert.IsType<LandLineChannelNomad>(_devices.Values.Last().AudioChannels[0]);
             Assert.True(File.Exists(Path.Combine(FirmwareExtractor.OutputDirectory, "HydraConfig.bin")));
+            // A box released before it was initialized has no channels to release.
+            new NomadBluetoothDevice(_devices.Keys.First()).Dispose();
         }
     }
 }

@@ -78,11 +78,12 @@ namespace Miroria.Components.Hardware.Source
             set
             {
                 // The channel is notified only on a change, not on every one-second poll. Repeated
-                // over-range readings therefore raise one notification.
+                // over-range readings therefore raise one notification. The first read, in
+                // Initialize, comes before the channels exist, and none is notified.
                 if (_ch1OverRange != value)
                 {
                     _ch1OverRange = value;
-                    ((BluetoothChannelNomad)BluetoothChannels[0]).ChannelOverRange(_ch1OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[0])?.ChannelOverRange(_ch1OverRange);
                 }
             }
         }
@@ -95,7 +96,7 @@ namespace Miroria.Components.Hardware.Source
                 if (_ch2OverRange != value)
                 {
                     _ch2OverRange = value;
-                    ((BluetoothChannelNomad)BluetoothChannels[1]).ChannelOverRange(_ch2OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[1])?.ChannelOverRange(_ch2OverRange);
                 }
             }
         }
@@ -109,7 +110,7 @@ namespace Miroria.Components.Hardware.Source
                 {
                     _ch3OverRange = value;
 
-                    ((BluetoothChannelNomad)BluetoothChannels[2]).ChannelOverRange(_ch3OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[2])?.ChannelOverRange(_ch3OverRange);
                 }
             }
         }
@@ -122,7 +123,7 @@ namespace Miroria.Components.Hardware.Source
                 if (_ch4OverRange != value)
                 {
                     _ch4OverRange = value;
-                    ((BluetoothChannelNomad)BluetoothChannels[3]).ChannelOverRange(_ch4OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[3])?.ChannelOverRange(_ch4OverRange);
                 }
             }
         }
@@ -135,7 +136,7 @@ namespace Miroria.Components.Hardware.Source
                 if (_ch5OverRange != value)
                 {
                     _ch5OverRange = value;
-                    ((BluetoothChannelNomad)BluetoothChannels[4]).ChannelOverRange(_ch5OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[4])?.ChannelOverRange(_ch5OverRange);
                 }
             }
         }
@@ -148,7 +149,7 @@ namespace Miroria.Components.Hardware.Source
                 if (_ch6OverRange != value)
                 {
                     _ch6OverRange = value;
-                    ((BluetoothChannelNomad)BluetoothChannels[5]).ChannelOverRange(_ch6OverRange);
+                    ((BluetoothChannelNomad)BluetoothChannels?[5])?.ChannelOverRange(_ch6OverRange);
                 }
             }
         }
@@ -686,7 +687,8 @@ namespace Miroria.Components.Hardware.Source
             StopUSBEventDetection();
             _statusTimer.Stop();
             _statusTimer.Dispose();
-            foreach (BluetoothChannelNomad channel in BluetoothChannels)
+            // Without a successful Initialize there are no channels.
+            foreach (BluetoothChannelNomad channel in BluetoothChannels ?? new IBluetoothChannel[0])
             {
                 channel.Dispose();
             }
