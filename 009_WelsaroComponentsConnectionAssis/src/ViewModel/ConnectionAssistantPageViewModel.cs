@@ -178,8 +178,8 @@ namespace Welsaro.Components.ConnectionAssistant.ViewModel
         }
 
         /// <summary>
-        /// New settings reach the session and trigger a reload only when the dialog closes with
-        /// valid settings.
+        /// New settings reach the session and trigger a reload only when the dialog closes by OK
+        /// with valid settings.
         /// </summary>
         private void EditAudioServerSetting()
         {
@@ -191,9 +191,7 @@ namespace Welsaro.Components.ConnectionAssistant.ViewModel
 
             AudioServerSetupViewModel asViewModel = new AudioServerSetupViewModel(asSelections, _audioServerInfo);
             EditAudioServerSettingsWindow window = new EditAudioServerSettingsWindow(asViewModel);
-            window.ShowDialog();
-
-            if (asViewModel.AreSettingsValid)
+            if (window.ShowDialog() == true && asViewModel.AreSettingsValid)
             {
                 // Stored so the next dialog opens with these values.
                 _audioServerInfo = new AudioServerInfo(asViewModel.Username, asViewModel.Password, asViewModel.SelectedAudioServer.FullURL);

@@ -396,7 +396,7 @@ namespace Welsaro.Nomad.App.ViewModel
 
         /// <summary>
         /// Edits the selected audio server (with none kept yet, a new one); a server whose settings
-        /// were validated is kept and selected.
+        /// were validated when the dialog closed by OK is kept and selected.
         /// </summary>
         private void OpenAudioServerSetup()
         {
@@ -404,8 +404,7 @@ namespace Welsaro.Nomad.App.ViewModel
                 ? AudioServers.ToList()
                 : new List<AudioServerInfo> { new AudioServerInfo(string.Empty, string.Empty, string.Empty, string.Empty, "Custom") };
             var setup = new AudioServerSetupViewModel(servers.Select(server => new AudioServerViewModel(server)).ToList(), SelectedAudioServer ?? servers[0]);
-            new EditAudioServerSettingsWindow(setup).ShowDialog();
-            if (setup.AreSettingsValid)
+            if (new EditAudioServerSettingsWindow(setup).ShowDialog() == true && setup.AreSettingsValid)
             {
                 KeepAudioServer(setup.ASInfo);
             }

@@ -21,7 +21,7 @@ namespace Welsaro.Components.ConnectionAssistant.UI.WPF.View
 
         /// <summary>
         /// Keeps the window open while the settings fail validation, so a dialog closed by OK
-        /// always leaves AreSettingsValid true.
+        /// always leaves AreSettingsValid true, and ShowDialog returns true.
         /// </summary>
         private void OnOKButtonClick(object sender, RoutedEventArgs e)
         {
@@ -31,12 +31,12 @@ namespace Welsaro.Components.ConnectionAssistant.UI.WPF.View
                 return;
             }
 
-            Close();
+            DialogResult = true;
         }
 
         /// <summary>
-        /// Closes without validating. The caller decides whether to apply anything by checking
-        /// AreSettingsValid alone.
+        /// Closes without validating, and ShowDialog returns false, so the caller applies nothing
+        /// even when settings validated earlier.
         /// </summary>
         private void OnCancelButtonClick(object sender, RoutedEventArgs e)
         {
