@@ -31,12 +31,13 @@ namespace Welsaro.Components.DTMFDetector.Model
         public static List<DTMFResult> ScanFile(string inputFile, uint logicalChannelIndex)
         {
             List<DTMFResult> result = new List<DTMFResult>();
-            string pcmFileSpec = WritePCMFile(inputFile, logicalChannelIndex);
+            WaveSampleRate sampleRate;
+            string pcmFileSpec = WritePCMFile(inputFile, logicalChannelIndex, out sampleRate);
             // Redirect the output stream of the child process.
             ProcessStartInfo psi = new ProcessStartInfo(
                 String.Format(@"{0}\dtmfscan.exe", DirectoryHelper.GetCurrentDirectory()),
-                String.Format(@"--samplerate 8000 --input ""{0}""",
-                    pcmFileSpec));                
+                String.Format(@"--samplerate {0} --input ""{1}""",
+                    (int)sampleRate, pcmFileSpec));
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             psi.CreateNoWindow = true;
@@ -84,13 +85,11 @@ namespace Welsaro.Components.DTMFDetector.Model
 
         /// <summary>
         /// Rewrites the WAV samples as raw little-endian 16-bit PCM in the WAV's directory for the
-        /// scanner; the WAV sample rate read here is not checked, yet the scanner is always told
-        /// 8000.
+        /// scanner, and gives the WAV's sample rate, which the scanner is told.
         /// </summary>
-        private static string WritePCMFile(string inputFile, uint logicalChannelIndex)
+        private static string WritePCMFile(string inputFile, uint logicalChannelIndex, out WaveSampleRate sampleRate)
         {
             WaveFileReader reader = new WaveFileReader();
-            WaveSampleRate sampleRate;
             string pcmFileSpec = DirectoryHelper.GetTonesPCMFileSpec(Path.GetDirectoryName(inputFile), logicalChannelIndex);
             reader.Open(inputFile, out sampleRate);
             using (BinaryWriter stream = new BinaryWriter(File.Open(pcmFileSpec, FileMode.Create)))

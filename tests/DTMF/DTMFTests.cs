@@ -21,6 +21,16 @@ namespace Welsaro.Tests.DTMF
             Assert.Single(results);
             Assert.Equal("1590*#AD", results[0].Sequence);
             Assert.Equal("0", results[0].SequenceStartTime);
+
+            // A recording at 16 kHz is scanned at its own rate.
+            string wideband = Path.Combine(TempDirectory(), "tones16k.wav");
+            var tones = new Welsaro.Components.WaveData.DTMFGenerator();
+            tones.StartNewString("47", Welsaro.Components.WaveData.WaveSampleRate.Rate16K);
+            var writer = new Welsaro.Components.WaveData.WaveFileWriter();
+            writer.Create(wideband, Welsaro.Components.WaveData.WaveSampleRate.Rate16K, 16);
+            for (var block = new short[320]; tones.ReadSamples(block); ) writer.WriteSamples(block);
+            writer.Close();
+            Assert.Equal("47", Assert.Single(DTMFScanner.ScanFile(wideband, 4)).Sequence);
         }
 
         [Fact]
