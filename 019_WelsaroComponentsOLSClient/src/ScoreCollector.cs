@@ -119,18 +119,18 @@ namespace Welsaro.Components.OLSClient
             }
 
             AudioMessageComparer comparer = new AudioMessageComparer();
-            // Sorting makes index 0 the earliest and the last index the latest. Times 10:00:05,
-            // 10:00:20 and 10:01:00 give a range from 10:00:05 to 10:01:00.
-            lock (_messagesToGet)
-                _messagesToGet.Sort(comparer);
 
             try
             {
-                // lock the exeution until the client call has completed, and the queue until the
-                // matched messages are removed
+                // lock the exeution until the client call has completed, and the queue from the
+                // sort until the matched messages are removed
                 lock (ClientLock)
                 lock (_messagesToGet)
                 {
+                    // Sorting makes index 0 the earliest and the last index the latest. Times
+                    // 10:00:05, 10:00:20 and 10:01:00 give a range from 10:00:05 to 10:01:00.
+                    _messagesToGet.Sort(comparer);
+
                     // create the client
                     client = new MuseDataServiceClient();
                     ScoreRange[] range = new ScoreRange[1] { new ScoreRange() };
