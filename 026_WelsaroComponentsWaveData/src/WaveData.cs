@@ -68,13 +68,16 @@ namespace Welsaro.Components.WaveData
                 {
                     dataSize = bytesLeft;
                 }
-                // One short is read per block: 32000 data bytes with BlockAlign 2 give 16000
-                // samples. A zero BlockAlign throws and is logged.
+                // One sample is kept per block, its first channel's: 32000 data bytes with BlockAlign
+                // 2 give 16000 samples. 8-bit samples are unsigned and are centred and widened to 16
+                // bits; wider ones keep their top two bytes. A zero BlockAlign throws and is logged.
                 long sampleCount = dataSize / this.BlockAlign;
+                int bytesPerSample = this.BlockAlign / this.NumberOfChannels;
                 this.Data = new short[sampleCount];
                 for (int i = 0; i < sampleCount; i++)
                 {
-                    this.Data[i] = binaryReader.ReadInt16();
+                    byte[] block = binaryReader.ReadBytes(this.BlockAlign);
+                    this.Data[i] = bytesPerSample == 1 ? (short)((block[0] - 128) << 8) : BitConverter.ToInt16(block, bytesPerSample - 2);
                 }
             }
             catch (Exception ex)

@@ -254,12 +254,12 @@ namespace Welsaro.Nomad.Logging
                                 {
                                     DateTime startTime;
 
-                                    // Tries a culture-dependent parse first, then the exact format
-                                    // OutputMetaData writes.
-                                    if (!DateTime.TryParse(metaData.MetaDataValue, out startTime))
+                                    // Tries the exact format OutputMetaData writes first, then a
+                                    // culture-dependent parse.
+                                    if (!DateTime.TryParseExact(metaData.MetaDataValue, "MM/dd/yyyy HH:mm:ss", 
+                                        null, System.Globalization.DateTimeStyles.None, out startTime))
                                     {
-                                        if (!DateTime.TryParseExact(metaData.MetaDataValue, "MM/dd/yyyy HH:mm:ss", 
-                                            null, System.Globalization.DateTimeStyles.None, out startTime))
+                                        if (!DateTime.TryParse(metaData.MetaDataValue, out startTime))
                                         {
                                             throw new System.Exception("Failed to parse start time meta-data");    
                                         }

@@ -38,6 +38,9 @@ namespace Welsaro.Tests.AudioQuality
             duplex.AuxReferenceFilePath = "aux_ref.wav";
             var mobile = Assert.IsType<MobileAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_MOBILE));
             mobile.ConnectionInfo.Host = "10.9.8.7";
+            var ptt = Assert.IsType<AQPTTTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(TaskType.AQ_PTT));
+            // A clone's connection is its own.
+            ((MobileAQTaskDescriptor)mobile.Clone()).ConnectionInfo.Host = "10.1.1.1";
 
             var read = Assert.IsType<RecordOnlyAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(descriptor.MetaData));
 
@@ -47,7 +50,9 @@ namespace Welsaro.Tests.AudioQuality
             Assert.Equal(ScoreModel.P863, read.ScoringModel);
             Assert.Equal(AudioSampleRate.Rate48kHz, read.SampleRate);
             Assert.Equal("swb_ref_48kHz.wav", Path.GetFileName(read.SourceFilePath));
-            Assert.Equal("aux_ref.wav", Assert.IsType<AQFullDuplexTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(duplex.MetaData)).AuxReferenceFilePath);
+            var readDuplex = Assert.IsType<AQFullDuplexTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(duplex.MetaData));
+            Assert.Equal(new[] { "aux_ref.wav", "Full-Duplex" }, new[] { readDuplex.AuxReferenceFilePath, readDuplex.FriendlyTaskTypeName });
+            Assert.Equal(ptt.FriendlyTaskTypeName, TaskDescriptorFactory.CreateTaskDescriptor(ptt.MetaData).FriendlyTaskTypeName);
             Assert.Equal("10.9.8.7", Assert.IsType<MobileAQTaskDescriptor>(TaskDescriptorFactory.CreateTaskDescriptor(mobile.MetaData)).ConnectionInfo.Host);
             // A field without name and value first in the XML is dropped, and the fields after it are read.
             var xml = descriptor.GetXElement();
@@ -77,6 +82,16 @@ namespace Welsaro.Tests.AudioQuality
             Assert.Equal(AudioTransferDirection.Uplink, uplink.TransferDirection);
             Assert.Equal(3.9f, uplink.Score);
             Assert.Equal(new float[] { 800, 650 }, targetLog.GetMessages<PTHLatencyMessage>().Select(m => m.LatencyMS).OrderByDescending(l => l));
+        }
+
+        [Fact]
+        public void MobileDataOfAnotherDescriptorFailsToComplete()
+        {
+            var log = new TaskChannelLogger(0, Descriptor(ExternalDevice.PTT_LOCAL_SOURCE, 1));
+
+            var result = new MobileAQTaskDescriptor().CompleteData(log, new List<TaskChannelLogger> { log });
+
+            Assert.Equal(CompletionState.Error, result.State);
         }
 
         [Fact]

@@ -108,6 +108,9 @@ namespace Welsaro.Tests.AudioServer
             Assert.Equal(new[] { 16, 16, 44 + 160000 }, new[] { (int)BitConverter.ToInt16(pcm, 34), (int)BitConverter.ToInt16(mulaw, 34), mulaw.Length });
             Assert.Equal(new short[] { 0, 1, unchecked((short)79999) }, new[] { 44, 46, 44 + 2 * 79999 }.Select(o => BitConverter.ToInt16(pcm, o)));
             Assert.Equal(-32124, BitConverter.ToInt16(mulaw, 44));
+            // A recording shorter than ten seconds is copied whole.
+            WriteWav(Path.Combine(root, "5551-123-0412", "5551-123-041224-100000.wav"), 1, new byte[16000]);
+            Assert.Equal(44 + 16000, File.ReadAllBytes(user.DownloadFileSync(new AudioServerFileSpec(folder, "041224", "100000"))).Length);
             Assert.Equal("", user.DownloadFileSync(new AudioServerFileSpec(folder, "041224", "120000")));
         }
 

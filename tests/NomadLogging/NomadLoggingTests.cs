@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -106,6 +107,17 @@ namespace Welsaro.Tests.NomadLogging
             Assert.Equal("route 3", Assert.IsType<RouteDescriptor>(file.TaskDescriptor).Route);
             Assert.Equal(4u, Assert.IsType<RemoteDeviceSignalMessage>(file.MessageList[0]).SignalStrength);
             Assert.True(Assert.IsType<RemoteDeviceServiceMessage>(file.MessageList[1]).HasService);
+            // On a day-first machine the month-first start time keeps its month.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                Assert.Equal(Start, Read<ChannelNomadLogFile>(path).StartTimeUTC);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

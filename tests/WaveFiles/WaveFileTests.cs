@@ -65,6 +65,7 @@ namespace Welsaro.Tests.WaveFiles
             var samples = new short[4];
             Assert.True(reader.ReadSamples(samples));
             Assert.Equal(new short[] { 0x7FFF, -1, 0x1234, short.MinValue }, samples);
+            Assert.Equal(samples, new WaveData(path24).Data);
 
             // 8-bit data is unsigned: the writer only makes the header, the bytes are appended.
             string path8 = TempFile();
@@ -78,6 +79,7 @@ namespace Welsaro.Tests.WaveFiles
             samples = new short[3];
             Assert.True(reader.ReadSamples(samples));
             Assert.Equal(new short[] { short.MinValue, 0, 32512 }, samples);
+            Assert.Equal(samples, new WaveData(path8).Data);
             reader.Open(path8, out rate);
             wide = new int[3];
             Assert.True(reader.ReadSamples(wide));

@@ -8,9 +8,8 @@ namespace Welsaro.Components.AudioServer.Classes_Internal
       private enum FileType { LinearPCM = 0, MuLaw, Unknown }
 
       /// <summary>
-      /// Reads at most 10 seconds of audio into a fixed-size array; a shorter file makes the reader
-      /// throw at end of stream. Returns null for an unrecognised format and a one-element array
-      /// for an empty file.
+      /// Reads every sample after the header. Returns null for an unrecognised format and a
+      /// one-element array for an empty file.
       /// </summary>
       public static short[] FileToShortArray(string fileName)
       {
@@ -58,16 +57,8 @@ namespace Welsaro.Components.AudioServer.Classes_Internal
             // before the sample data.
             reader.ReadBytes(headerOffsetUncompressed - exponentOffset - 7);
 
-            if (sampleRate == 8000)
-            {
-               // enough to read 10 seconds at 8000Hz
-               temp = new short[80000];
-            }
-            else
-            {
-               // enough to read 10 seconds at 16000Hz
-               temp = new short[160000];
-            }
+            // Sized by the bytes left, whatever the rate and length of the recording.
+            temp = new short[(fs.Length - fs.Position) / 2];
 
             for (int i = 0; i < temp.Length; i++)
             {
@@ -78,8 +69,8 @@ namespace Welsaro.Components.AudioServer.Classes_Internal
          {
             // skip past header
             reader.ReadBytes(headerOffsetCompressed - exponentOffset);
-            // Mu-law is always sized for 8000 Hz, so 80000 samples.
-            temp = new short[80000];
+            // One sample per byte left.
+            temp = new short[fs.Length - fs.Position];
 
             for (int i = 0; i < temp.Length; i++)
             {

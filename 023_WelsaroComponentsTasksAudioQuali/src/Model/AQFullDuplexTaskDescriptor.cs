@@ -186,7 +186,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         /// <param name="descriptorDefinitions">Dictionary of metadata that describes a task desriptor.</param>
         protected AQFullDuplexTaskDescriptor(Dictionary<string, string> descriptorDefinitions)
-            : base(descriptorDefinitions)
+            : this()
         {
             // This is for parsing a task descriptor from Test Plan metadata
             AuxReferenceFilePath = string.Empty;

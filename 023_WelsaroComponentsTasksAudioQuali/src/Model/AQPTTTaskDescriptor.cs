@@ -176,13 +176,11 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         /// </summary>
         /// <param name="descriptorDefinitions">Dictionary of metadata that describes a task desriptor.</param>
         protected AQPTTTaskDescriptor(Dictionary<string, string> descriptorDefinitions)
-            : base(descriptorDefinitions)
+            : this()
         {
             // This is for parsing a task descriptor from Test Plan metadata
             SetDefaultValues();
 
-            // Only the base constructor runs, so the task type, friendly names and the audio
-            // server flag are not set here.
             this.Parse(descriptorDefinitions);
         }
                 

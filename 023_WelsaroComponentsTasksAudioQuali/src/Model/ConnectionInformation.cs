@@ -47,5 +47,13 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
         public TransportType Transport { get; set; }
 
         public List<CodecType> Codecs { get; set; } = new List<CodecType>();
+
+        /// <summary>A copy with its own codec list.</summary>
+        public ConnectionInformation Clone()
+        {
+            var copy = (ConnectionInformation)MemberwiseClone();
+            copy.Codecs = new List<CodecType>(Codecs);
+            return copy;
+        }
     }
 }

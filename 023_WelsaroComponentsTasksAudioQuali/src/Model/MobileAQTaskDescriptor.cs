@@ -365,8 +365,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			var td = base.Clone() as MobileAQTaskDescriptor;
 			td.CollectUplinkFiles = CollectUplinkFiles;
 			td.CollectUplinkScores = CollectUplinkScores;
-			// A null ConnectionInfo becomes a new default instance in the clone.
-			td.ConnectionInfo = ConnectionInfo ?? new ConnectionInformation();
+			// The clone gets its own copy; a null ConnectionInfo becomes a new default instance.
+			td.ConnectionInfo = ConnectionInfo?.Clone() ?? new ConnectionInformation();
 			td.BoghePath = BoghePath;
 			return td;
 		}
@@ -377,8 +377,8 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 		/// <returns></returns>
 		public override DataCompletionResult CompleteData(TaskChannelLogger logger, List<TaskChannelLogger> allLoggers)
 		{
-			// Any exception, including a failed internet check, still reports Completed, with the
-			// exception text as the message.
+			// Any exception, including a failed internet check, reports Error, with the exception
+			// text as the message.
 			try
 			{
 				MobileAQTaskDescriptor taskDescriptor = logger.TaskDescriptor as MobileAQTaskDescriptor;
@@ -423,7 +423,7 @@ namespace Welsaro.Components.Tasks.AudioQuality.Model
 			}
 			catch (Exception ex)
 			{
-				return new DataCompletionResult(CompletionState.Complete, ex.ToString());
+				return new DataCompletionResult(CompletionState.Error, ex.ToString());
 			}
 		}
 

@@ -202,11 +202,18 @@ namespace Welsaro.Components.WaveData.UI.Controls
         }
 
         /// <summary>
-        /// Does not store the data, so the next OnPaint rebuilds pnts from the short[] field and
-        /// replaces this plot. A zero graphWidth throws here to the caller.
+        /// Stores the data, so the next OnPaint rebuilds the same plot; a wave that failed to load
+        /// leaves the points as they were, as Plot(null) does. A zero graphWidth throws here to the
+        /// caller.
         /// </summary>
         public void Plot(WaveData wave)
         {
+            this.wave = wave.Data;
+            if (this.wave == null)
+            {
+                return;
+            }
+
             int samplesPerColumn = wave.Data.Length / graphWidth;
 
             pnts = new Point[graphWidth*2];
